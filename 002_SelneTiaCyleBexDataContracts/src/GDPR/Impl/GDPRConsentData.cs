@@ -1,0 +1,24 @@
+using CodeTitans.JSon;
+using SelneTia.CyleBex.DataContracts.Impl;
+
+namespace SelneTia.CyleBex.DataContracts.GDPR.Impl
+{
+    internal class GDPRConsentData : ErrorableData, IGDPRConsentData
+    {
+        public string PromptText { get; private set; }
+        public bool ShouldAsk { get; private set; }
+        public string Url { get; private set; }
+
+        /// <summary>
+        /// popup_text and consent_form_url are read without a presence check, unlike
+        /// consent_required, which defaults to false when absent.
+        /// </summary>
+        public override void Read(IJSonObject input)
+        {
+            base.Read(input);
+            PromptText = input["popup_text"].StringValue;
+            ShouldAsk = input.Contains("consent_required") ? input["consent_required"].BooleanValue : false;
+            Url = input["consent_form_url"].StringValue;
+        }
+    }
+}

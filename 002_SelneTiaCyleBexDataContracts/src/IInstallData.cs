@@ -1,0 +1,10 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    /// <summary>
+    /// Install response carrying the new player.
+    /// </summary>
+    public interface IInstallData
+    {
+        IPlayer User { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    /// <summary>
+    /// Recurring reward that carries a typed value.
+    /// </summary>
+    public interface IRecurringReward<T> : IRecurringReward
+    {
+        T Value { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    /// <summary>
+    /// Id of a collected reward.
+    /// </summary>
+    public interface IRewardCollectedData
+    {
+        int Id { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    /// <summary>
+    /// Lobby tile size setting.
+    /// </summary>
+    public interface ITileConfiguration
+    {
+        TileSize TileSize { get; }
+    }
+}

@@ -1,0 +1,40 @@
+using CodeTitans.JSon;
+
+namespace SelneTia.CyleBex.DataContracts.Impl
+{
+    /// <summary>
+    /// base.Read runs first and also gets a null input. User and Crm stay null when the input is
+    /// null or lacks their keys.
+    /// </summary>
+    internal class PromotionTriggeredData : ErrorableData, IPromotionTriggeredData
+    {
+
+        public IPlayer User { get; private set; }
+        public ICrm Crm { get; private set; }
+
+        private const string UserKey = "user";
+        private const string CrmKey = "crm";
+
+        public override void Read(IJSonObject input)
+        {
+            base.Read(input);
+
+            if (input != null)
+            {
+                if (input.Contains(UserKey))
+                {
+                    var player = new Player();
+                    player.Read(input[UserKey]);
+                    User = player;
+                }
+
+                if (input.Contains(CrmKey))
+                {
+                    var crm = new Crm();
+                    crm.Read(input[CrmKey]);
+                    Crm = crm;
+                }
+            }
+        }
+    }
+}

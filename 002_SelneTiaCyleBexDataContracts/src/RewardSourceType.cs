@@ -1,0 +1,26 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    public enum RewardSourceType
+    {
+        /// <summary>
+        /// Origin of an uncollected reward; Unknown is the default.
+        /// </summary>
+        Unknown,
+        Mission,
+        Objective,
+        ObjectiveCount,
+        Quest,
+        QuestMission,
+        Subscription,
+        DripPackage,
+        LightningMilestone,
+        LeaguesRoundReward,
+        CollectableAlbum,
+        CollectableSet,
+        IntraGroupTournamentReward,
+        /// <summary>
+        /// Append new sources at the end to keep the values stable.
+        /// </summary>
+        CollectableTrade
+    }
+}

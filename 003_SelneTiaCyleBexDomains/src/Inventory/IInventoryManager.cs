@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using SelneTia.CyleBex.DataContracts;
+
+namespace SelneTia.CyleBex.Domains.Inventory {
+    /// <summary>
+    /// Each Update replaces the whole set of that kind; items left out of the new set are treated
+    /// as removed.
+    /// </summary>
+    public interface IInventoryWriter {
+        void Update(IEnumerable<DataContracts.IDripPackage> dripPackages);
+        void Update(IEnumerable<DataContracts.ISubscription> subscriptions);
+        void Clear();
+    }
+
+    public interface IInventoryReader {
+        event Action Updated;
+        event Action<IEnumerable<IDripPackage>> DripPackagesAdded;
+        event Action<IEnumerable<IDripPackage>> DripPackagesRemoved;
+        event Action<IEnumerable<ISubscription>> SubscriptionsAdded;
+        event Action<IEnumerable<ISubscription>> SubscriptionsRemoved;
+        IEnumerable<IDripPackage> DripPackages { get; }
+        IEnumerable<ISubscription> Subscriptions { get; }
+    }
+}

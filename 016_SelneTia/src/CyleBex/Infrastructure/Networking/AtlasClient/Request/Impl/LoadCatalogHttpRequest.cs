@@ -1,0 +1,35 @@
+namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
+{
+  public class LoadCatalogHttpRequest : DefaultHttpRequest
+  {
+    #region Constants
+
+    private const string LocationKey = "location";
+
+    private const string TypeKey = "type";
+
+    #endregion
+
+    #region Constructor
+
+    /// <summary>
+    /// location and type are optional, and a null one is left out of the form. When both are null,
+    /// only the base fields are sent.
+    /// </summary>
+    public LoadCatalogHttpRequest(string apiToken, string client, string version, string location = null, string type = null)
+      : base(apiToken, client, version)
+    {
+      if (location != null)
+      {
+        FormData.Add(LocationKey, location);
+      }
+
+      if (type != null)
+      {
+        FormData.Add(TypeKey, type);
+      }
+    }
+
+    #endregion
+  }
+}

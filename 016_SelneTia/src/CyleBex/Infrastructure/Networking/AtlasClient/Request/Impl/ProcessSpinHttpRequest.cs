@@ -1,0 +1,64 @@
+namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
+{
+  /// <summary>
+  /// Form request for one slot spin. SlotMachineId, GdmString and UserId are written as given. Bet
+  /// is a string and is skipped when null.
+  /// </summary>
+  public class ProcessSpinHttpRequest : DefaultHttpRequest
+  {
+    #region Constants
+
+    private const string SlotMachineIdKey = "slot_machine_id";
+
+    private const string GdmStringKey = "gdm_string";
+
+    private const string UserIdKey = "user_id";
+
+    private const string BetKey = "bet";
+
+    #endregion
+
+    #region Constructor
+
+    public ProcessSpinHttpRequest(string apiToken, string client, string version) : 
+      base(apiToken, client, version)
+    {
+    }
+
+    #endregion
+
+    #region Properties
+
+    public string SlotMachineId 
+    {
+      get { return FormData.Get<string>(SlotMachineIdKey); }
+      set { FormData.Add(SlotMachineIdKey, value);}
+    }
+
+    public string GdmString 
+    {
+      get { return FormData.Get<string>(GdmStringKey); }
+      set { FormData.Add(GdmStringKey, value);}
+    }
+
+    public string UserId 
+    {
+      get { return FormData.Get<string>(UserIdKey); }
+      set { FormData.Add(UserIdKey, value);}
+    }
+
+    public string Bet
+    {
+      get { return FormData.Get<string>(BetKey); }
+      set
+      {
+        if (value != null)
+        {
+          FormData.Add(BetKey, value);
+        }
+      }
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,10 @@
+namespace SelneTia.CyleBex.Infrastructure.OS
+{
+    /// <summary>
+    /// Shows the platform's app rating prompt.
+    /// </summary>
+    public interface IRatingMessageBox
+    {
+        void ShowRatingBox();
+    }
+}

@@ -1,0 +1,17 @@
+namespace SelneTia.Framework.Debug.Commands
+{
+    using CoreTech.Core.Logging;
+    using CoreTech.Infrastructure.Facebook;
+    using Selderen.CommandHandlerSystem;
+
+    public class LogoutOfFacebookDebugCommand : DebugBehaviour
+    {
+        [CommandHandler(Description = "Logout of Facebook")]
+        public void DebugLogoutOfFacebook()
+        {
+            // Logged first so the console shows the request even if logout does nothing.
+            Log.Info(this, "Logout of Facebook");
+            FacebookFactory.Instance.Logout();
+        }
+    }
+}

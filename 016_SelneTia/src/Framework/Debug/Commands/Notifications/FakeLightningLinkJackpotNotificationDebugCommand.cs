@@ -1,0 +1,144 @@
+namespace SelneTia.Framework.Debug.Commands.Notifications
+{
+    using CoreTech.DataContracts;
+    using CoreTech.Integration.Jackpots.v2;
+    using Facts;
+    using Mvp.Models.Jackpots;
+    using Selderen.CommandHandlerSystem;
+    using Utility.Timer;
+
+    /// <summary>
+    /// Fake push flagged as a Lightning Link jackpot, with a WAP template type.
+    /// </summary>
+    internal class LightningLinkJackpotPush : IWinInfoNotification
+    {
+        public JackpotTemplateType Type
+        {
+            get { return JackpotTemplateType.WAP; }
+        }
+
+        public IJackpotWinInfo WinInfo
+        {
+            // Created lazily once per push, so repeated reads return the same instance.
+            get { return _winInfo ?? (_winInfo = new WapJackpotWinInfo()); }
+        }
+
+        public IJackpotTier WinningTier
+        {
+            get { return _winningTier ?? (_winningTier = new LightningLinkJackpotTier()); }
+        }
+
+        public bool IsLightningLinkJackpot
+        {
+            get { return true; }
+        }
+
+        public bool IsLightningLinkGame { get { return false; } }
+
+        private IJackpotWinInfo _winInfo;
+        private IJackpotTier _winningTier;
+    }
+
+    internal class LightningLinkJackpotTier : IJackpotTier
+    {
+        public long MaxJackpotAmount
+        {
+            get { return 00; }
+        }
+
+        public string Name
+        {
+            get { return "WAP"; }
+        }
+
+        public bool NotifyWins
+        {
+            get { return true; }
+        }
+
+        public int Position
+        {
+            get { return 0; }
+        }
+
+        public JackpotTemplateType Type
+        {
+            get { return JackpotTemplateType.WAP; }
+        }
+    }
+
+    internal class LightningLinkJackpotWinInfo : IJackpotWinInfo
+    {
+        static int _counter = 0;
+        public LightningLinkJackpotWinInfo()
+        {
+            // Static counter shared by every instance, so GameId alternates between pushes.
+            ++_counter;
+        }
+
+        public string Name
+        {
+            get { return "Kitty K."; }
+        }
+
+        public string Image
+        {
+            get { return "http://placekitten.com/g/200/200"; }
+        }
+
+        public long Value
+        {
+            get { return 1000000; }
+        }
+
+        public string PlatformAccountId
+        {
+            get { return "0"; }
+        }
+
+        public int TemplateId
+        {
+            get { return 0; } // Lightning link is always ID 0
+        }
+
+        public int GameId
+        {
+            // The first instance gets 15, the second 1, and so on alternately.
+            get { return _counter % 2 == 0 ? 1 : 15; }
+        }
+
+        public int Position
+        {
+            get { return 1; }
+        }
+
+        public bool ShouldNotify
+        {
+            get { return true; }
+        }
+
+        public bool IsCurrentUser
+        {
+            get { return false; }
+        }
+    }
+
+
+    public class FakeLightningLinkJackpotNotificationDebugCommand : DebugBehaviour
+    {
+        [CommandHandler(Description = "Fake single jackpot notification")]
+        public void FakeLightningLinkJackpotNotification()
+        {
+            // The push fires 3 units after the command, giving the tester time to close the
+            // console.
+            this.SetTimeout(ShowNotification, 3);
+        }
+
+        private void ShowNotification()
+        {
+            var jackpotsModel = Locator.Get<JackpotsModel>();
+            // The fake push goes through the model's debug entry point rather than the network.
+            jackpotsModel.FakeJackpotWinPush(new LightningLinkJackpotPush());
+        }
+    }
+}

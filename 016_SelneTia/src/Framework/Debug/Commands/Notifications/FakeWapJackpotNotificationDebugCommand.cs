@@ -1,0 +1,140 @@
+namespace SelneTia.Framework.Debug.Commands.Notifications
+{
+    using CoreTech.DataContracts;
+    using CoreTech.Integration.Jackpots.v2;
+    using Facts;
+    using Mvp.Models.Jackpots;
+    using Selderen.CommandHandlerSystem;
+    using Utility.Timer;
+
+    /// <summary>
+    /// Fake WAP jackpot push, not flagged as Lightning Link.
+    /// </summary>
+    internal class WapJackpotPush : IWinInfoNotification
+    {
+        public JackpotTemplateType Type
+        {
+            get { return JackpotTemplateType.WAP; }
+        }
+
+        public IJackpotWinInfo WinInfo
+        {
+            get { return _winInfo ?? (_winInfo = new WapJackpotWinInfo()); }
+        }
+
+        public IJackpotTier WinningTier
+        {
+            get { return _winningTier ?? (_winningTier = new WapJackpotTier()); }
+        }
+
+        public bool IsLightningLinkJackpot
+        {
+            get { return false; }
+        }
+
+        public bool IsLightningLinkGame { get { return false; } }
+
+        private IJackpotWinInfo _winInfo;
+        private IJackpotTier _winningTier;
+    }
+
+    internal class WapJackpotTier : IJackpotTier
+    {
+        public long MaxJackpotAmount
+        {
+            get { return 00; }
+        }
+
+        public string Name
+        {
+            get { return "WAP"; }
+        }
+
+        public bool NotifyWins
+        {
+            get { return true; }
+        }
+
+        public int Position
+        {
+            get { return 0; }
+        }
+
+        public JackpotTemplateType Type
+        {
+            get { return JackpotTemplateType.WAP; }
+        }
+    }
+
+    internal class WapJackpotWinInfo : IJackpotWinInfo
+    {
+        static int _counter = 0;
+        public WapJackpotWinInfo()
+        {
+            // The static count is shared across instances, so each new push flips GameId.
+            ++_counter;
+        }
+
+        public string Name
+        {
+            get { return "Kitty K."; }
+        }
+
+        public string Image
+        {
+            get { return "http://placekitten.com/g/200/200"; }
+        }
+
+        public long Value
+        {
+            get { return 1000000; }
+        }
+
+        public string PlatformAccountId
+        {
+            get { return "0"; }
+        }
+
+        public int TemplateId
+        {
+            get { return 0; }
+        }
+
+        public int GameId
+        {
+            // The first instance gets 15, the next 1, and so on.
+            get { return _counter % 2 == 0 ? 1 : 15; }
+        }
+
+        public int Position
+        {
+            get { return 1; }
+        }
+
+        public bool ShouldNotify
+        {
+            get { return true; }
+        }
+
+        public bool IsCurrentUser
+        {
+            get { return false; }
+        }
+    }
+
+    public class FakeWapJackpotNotificationDebugCommand : DebugBehaviour
+    {
+        [CommandHandler(Description = "Fake single jackpot notification")]
+        public void FakeWapJackpotNotification()
+        {
+            // Delayed by 3 before the push is handed to the jackpots model.
+            this.SetTimeout(ShowNotification, 3);
+        }
+
+        private void ShowNotification()
+        {
+            var jackpotsModel = Locator.Get<JackpotsModel>();
+            jackpotsModel.FakeJackpotWinPush(new WapJackpotPush());
+        }
+    }
+}

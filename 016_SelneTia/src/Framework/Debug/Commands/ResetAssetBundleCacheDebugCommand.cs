@@ -1,0 +1,17 @@
+namespace SelneTia.Framework.Debug.Commands
+{
+    using CoreTech.Core.Logging;
+    using Selderen.CommandHandlerSystem;
+    using UnityEngine;
+
+    public class ResetAssetBundleCacheDebugCommand : DebugBehaviour
+    {
+        [CommandHandler(Description = "Clean Unity cache")]
+        public void ResetCache()
+        {
+            Log.Info(this, "Clean Unity cache");
+            // Clears the Unity asset bundle cache.
+            Caching.CleanCache();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace SelneTia.Framework.Mvp.Models.Game.Data
+{
+	/// <summary>
+	/// Constructed with no message, so the base Message is the default one and Error carries the
+	/// detail.
+	/// </summary>
+	public class LoadingException : Exception
+	{
+		public readonly LoadingError Error;
+
+		public LoadingException(LoadingError error)
+		{
+			Error = error;
+		}
+	}
+}

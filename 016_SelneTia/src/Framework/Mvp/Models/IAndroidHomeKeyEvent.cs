@@ -1,0 +1,9 @@
+using System;
+
+namespace SelneTia.Framework.Mvp.Models
+{
+    public interface IAndroidHomeKeyEvent
+    {
+        event Action AndroidHomeKeyPressed;
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelneTia.Framework.StateMachine
+{
+	public interface IEnterStateHandler
+	{
+		/// <summary>
+		/// Called when the state becomes current.
+		/// </summary>
+		void OnEnterState();
+	}
+}

@@ -1,0 +1,48 @@
+using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.Framework.Mvp;
+using SelneTia.Framework.Mvp.Models;
+using SelneTia.JalraTo.Core.Models;
+using SelneTia.Cashman.Core.Models;
+
+namespace SelneTia.JalraTo.CashmanRewards.Presenters
+{
+    /// <summary>
+    /// Coins-won popup of the daily wheel.
+    /// </summary>
+    public class DailyWheelCoinsWonPresenter : PresenterBehaviour
+    {
+        private CashmanRewardsModel RewardsModel
+        {
+            get { return Locator.Get< CashmanRewardsModel >(); }
+        }
+
+        private WalletModel WalletModel
+        {
+            get { return Locator.Get<WalletModel>(); }
+        }
+
+        public bool IsVault
+        {
+            get { return RewardsModel.DailyReward.LastWinWasVault; }
+        }
+
+        public long PrizeValue
+        {
+            get { return RewardsModel.DailyReward.LastCoinReward; }
+        }
+
+        /// <summary>
+        /// The balance is updated before the close trigger goes out.
+        /// </summary>
+        public void OnCollectClicked()
+        {
+            ShowNewUserBalance();
+            Dispatch( StateMachineEvents.Triggers.CloseDailyWheelCollectMessage, true );
+        }
+
+        private void ShowNewUserBalance()
+        {
+            WalletModel.IncrementDisplayBalance(RewardsModel.DailyReward.LastCoinReward);
+        }
+    }
+}

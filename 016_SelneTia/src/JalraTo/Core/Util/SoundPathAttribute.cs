@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Core.Util {
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SoundPathAttribute : PropertyAttribute
+    {
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Linq;
+using SelneTia.JalraTo.Utilities;
+
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Data.DeviceInformation
+{
+    [CreateAssetMenu(fileName = "CustomDeviceInfoDatabase", menuName = "JalraTo/DeviceInfoDatabase/CustomDeviceInfoDatabase", order = 1)]
+
+    public class CustomDeviceInfoDatabase : ScriptableObject
+    {
+        [SerializeField]
+        private bool _activeInEditor;
+        [SerializeField]
+        private List<CustomDeviceSpecification> _customDeviceIOSSpecificationList = new List<CustomDeviceSpecification>();
+        [SerializeField]
+        private List<CustomDeviceSpecification> _customDeviceAndroidSpecificationList = new List<CustomDeviceSpecification>();
+
+        [SerializeField]
+        private CustomDeviceSpecification _customDeviceEditorSpecification = new CustomDeviceSpecification();
+
+        public bool ActiveInEditor => _activeInEditor;
+
+        /// <summary>
+        /// The first match wins if a model name is listed twice.
+        /// </summary>
+        private CustomDeviceSpecification GetCustomDeviceSpecification(List<CustomDeviceSpecification> list, string deviceModel)
+        {
+            return list.FirstOrDefault(x => x.ModelName == deviceModel);
+        }
+
+        /// <summary>
+        /// Only the Android list is searched, whatever the platform; the iOS list and the editor
+        /// entry are not read here. Returns null when no entry's ModelName equals
+        /// SystemInfo.deviceModel exactly.
+        /// </summary>
+        public CustomDeviceSpecification GetCustomDeviceSpecification()
+        {
+            var deviceModel = SystemInfo.deviceModel;
+            return GetCustomDeviceSpecification(_customDeviceAndroidSpecificationList, deviceModel);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmAllocatedItemDebugCommand : BaseCrmDebugCommand
+    {
+        [CommandHandler(Group = "Crms", Name = "AllocatedItem")]
+        public void CrmAllocatedItem()
+        {
+            // Publishes the allocated item sample through the router like a server message.
+            Load("allocated_item").Then(Router.Publish<ICrm>);
+        }
+    }
+}

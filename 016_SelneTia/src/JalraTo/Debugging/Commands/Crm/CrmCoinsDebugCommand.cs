@@ -1,0 +1,15 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmCoinsDebugCommand : BaseCrmDebugCommand
+    {
+        [CommandHandler(Group = "Crms", Name = "Coins")]
+        public void CrmCoins()
+        {
+            // Publishes the coins sample file through the router like a server message.
+            Load("coins").Then(Router.Publish<ICrm>);
+        }
+    }
+}

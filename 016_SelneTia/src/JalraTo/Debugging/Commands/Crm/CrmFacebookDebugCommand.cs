@@ -1,0 +1,15 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmFacebookDebugCommand : BaseCrmDebugCommand
+    {
+        [CommandHandler(Group = "Crms", Name = "Facebook")]
+        public void CrmFacebook()
+        {
+            // Publishes the facebook sample file through the router like a server message.
+            Load("facebook").Then(Router.Publish<ICrm>);
+        }
+    }
+}

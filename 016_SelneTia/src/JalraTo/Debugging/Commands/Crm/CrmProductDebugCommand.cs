@@ -1,0 +1,15 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmProductDebugCommand : BaseCrmDebugCommand
+    {
+        [CommandHandler(Group = "Crms", Name = "Product")]
+        public void CrmProduct()
+        {
+            // Publishes the product sample file through the router like a server message.
+            Load("product").Then(Router.Publish<ICrm>);
+        }
+    }
+}

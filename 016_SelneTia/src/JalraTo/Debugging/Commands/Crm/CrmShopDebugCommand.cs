@@ -1,0 +1,17 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmShopDebugCommand : BaseCrmDebugCommand
+    {
+        /// <summary>
+        /// The console name is ShopDebugCommand while the file loaded is shop.json.
+        /// </summary>
+        [CommandHandler(Group = "Crms", Name = "ShopDebugCommand")]
+        public void CrmShop()
+        {
+            Load("shop").Then(Router.Publish<ICrm>);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace SelneTia.JalraTo.Debugging.Commands.Crm
+{
+    using CoreTech.DataContracts;
+    using Selderen.CommandHandlerSystem;
+
+    public class CrmSpecialOfferDebugCommand : BaseCrmDebugCommand
+    {
+        [CommandHandler(Group = "Crms", Name = "SpecialOffer")]
+        public void CrmSpecialOffer()
+        {
+            // Publishes the special offer sample file through the router like a server message.
+            Load("special_offer").Then(Router.Publish<ICrm>);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Selderen.CommandHandlerSystem;
+using SelneTia.JalraTo.Debugging;
+using SelneTia.JalraTo.Mvp.Models.Game;
+using SelneTia.JalraTo.Mvp.StateMachine.Events;
+using SelneTia.Framework.Mvp.Models.Game.Data;
+using SelneTia.CyleBex.DataContracts;
+
+namespace SelneTia.JalraTo.Debugging.Commands
+{
+    public class ToGamePreloaderDebugCommand : CashmanDebugCommand
+    {
+        [CommandHandler(Group = "State Machine", Description = "Go to Game Preloader")]
+        public void DebugGoToGamePreloader()
+        {
+            ICashmanGameModel gameModel = Get<ICashmanGameModel>();
+            ICategory category = gameModel.GetCategory(GameCategory.SlotMachine);
+            // Takes the fourth tile of the slot machine category. This throws if there are fewer
+            // than four tiles, or gives null if that tile is not an IGameTile.
+            var tile = category.Tiles.ToList()[3] as IGameTile;
+
+            Dispatch(StateMachineEvents.Triggers.ToGamePreloader, tile.Game);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using SelneTia.CyleBex.Core.Logging;
+using SelneTia.Framework.Mvp.Models.Assets;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Fx
+{
+    public class CoinPileContainer : MonoBehaviour
+    {
+        public CoinPileRange[] CoinPile;
+
+        public void InstanciateCoinPile(AssetModel assetModel, long coinAmount, System.Action<Animator> callback)
+        {
+            // Every matching range loads its own pile. If no range matches, nothing loads and the
+            // callback never runs.
+            foreach (var item in CoinPile)
+            {
+                if (item.IsCoinAmountInRange(coinAmount))
+                {
+                    assetModel.LoadAsset<Object>(item.CoinPileURL, true, true).Then(obj =>
+                    {
+                        // The pile is parented here and keeps its local position.
+                        var pile = Instantiate(obj, transform, false) as GameObject;
+                        if (callback != null)
+                            callback(pile.GetComponent<Animator>());
+                    }).Fail(exp =>
+                    {
+                        // On failure, the error is only logged and the callback is not called.
+                        Log.Error("CoinPileContainer", "Error loading asset " + exp.Message);
+                    });
+                }
+            }
+        }
+    }
+}

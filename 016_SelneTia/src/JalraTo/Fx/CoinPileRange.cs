@@ -1,0 +1,31 @@
+using System;
+using SelneTia.JalraTo;
+using SelneTia.Framework.Events;
+using SelneTia.Framework.Events.Views;
+using SelneTia.Framework.Structure;
+using SelneTia.Framework.Utility;
+using SelneTia.Framework.View.Controls.Layout;
+using SelneTia.Cashman.CashmanAudio.Models;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.Utility;
+using UnityEngine;
+using UnityEngine.Audio;
+#if NGUI
+using SelneTia.Framework.View.Animation;
+#endif
+
+namespace SelneTia.JalraTo.Fx
+{
+    [Serializable]
+    public class CoinPileRange
+    {
+        public string CoinPileURL = "ui/CoinPileSet_Level_1";
+        public long MinRange = long.MinValue;
+        public long MaxRange = long.MaxValue;
+
+        public bool IsCoinAmountInRange(long coinAmount)
+        {
+            return coinAmount >= MinRange && coinAmount < MaxRange;
+        }
+    }
+}

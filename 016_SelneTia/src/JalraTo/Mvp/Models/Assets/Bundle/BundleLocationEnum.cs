@@ -1,0 +1,13 @@
+namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
+{
+    /// <summary>
+    /// Where bundles are fetched from.
+    /// </summary>
+    public enum BundleLocationEnum
+    {
+        DeviceEmbedded,
+        LocalServer,
+        FTPServer,
+        CDN
+    }
+}

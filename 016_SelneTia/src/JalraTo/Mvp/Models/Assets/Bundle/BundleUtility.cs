@@ -1,0 +1,46 @@
+using SelneTia.JalraTo.Assets;
+using SelneTia.JalraTo.Configs.Bootstrapping;
+using SelneTia.JalraTo.DataStrutures;
+using SelneTia.JalraTo.DataWrappers.Bootstrap;
+using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
+using SelneTia.JalraTo.Mvp.Models.TvGlass;
+using SelneTia.CyleBex.Core.Logging;
+using SelneTia.CyleBex.Infrastructure.Platform.Device;
+using SelneTia.Framework.Configs;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
+{
+    /// <summary>
+    /// Static helpers for build-dependent settings; app slicing is always reported as disabled.
+    /// </summary>
+    public class BundleUtility
+    {
+        private static string IOSBundleEnterpriseIdentifierKey = "enterprise";
+
+        public BundleUtility()
+        {
+        }
+
+        private static bool ContainTheiOSEnterpiseKey(string identifier)
+        {
+            // Case-insensitive substring match on the application identifier.
+            return identifier.ToLower().Contains(IOSBundleEnterpriseIdentifierKey);
+        }
+
+        private static bool IsAnEnterpriseBuild
+        {
+            get { return ContainTheiOSEnterpiseKey(Application.identifier); }
+        }
+
+        public static bool IsAppSlicingEnabled
+        {
+            get { return false; }
+        }
+
+        public static bool IsRuntimeAppSlicingEnabled
+        {
+            get { return false; }
+        }
+    }
+}

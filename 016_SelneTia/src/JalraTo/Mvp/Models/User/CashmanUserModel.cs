@@ -1,0 +1,60 @@
+namespace SelneTia.JalraTo.Mvp.Models.User
+{
+    using System.Linq;
+    using SelneTia.JalraTo.Mvp.Models.User;
+    using SelneTia.CyleBex.Core.Messaging;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.Framework.Mvp.Models.Level;
+    using SelneTia.Framework.Mvp.Models.User.Impl;
+
+    /// <summary>
+    /// Adds the account status, the game account id and the highest loaded level to the base user
+    /// model.
+    /// </summary>
+    public class CashmanUserModel : UserModel, ICashmanUserModel
+    {
+        public IAccountStatus AccountStatus { get; private set; }
+        public string GameAccountId { get; private set; }
+
+        public long HighestLoadedLevel
+        {
+            get
+            {
+                // Takes the last level returned over the full range; this is the highest only if
+                // GetLevels returns levels in ascending order. No levels gives 0.
+                var lastLevel = Get<ILevelModel>().GetLevels(0L, long.MaxValue).LastOrDefault();
+                return lastLevel != null ? lastLevel.Number : 0L;
+            }
+        }
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+
+            // Both values stay at their defaults until these router messages arrive.
+            CoreTechContext.Router.Subscribe<IInitData>(OnInitData);
+            CoreTechContext.Router.Subscribe<IPlayer>(OnPlayerData);
+        }
+
+        protected override void Dispose()
+        {
+            base.Dispose();
+
+            // Unsubscribes the same handlers registered in Initialize so that no callbacks reach a
+            // disposed model.
+            CoreTechContext.Router.Unsubscribe<IInitData>(OnInitData);
+            CoreTechContext.Router.Unsubscribe<IPlayer>(OnPlayerData);
+        }
+
+        protected virtual void OnInitData(IInitData initData)
+        {
+            AccountStatus = initData.AccountStatus;
+        }
+
+        private void OnPlayerData(IPlayer player)
+        {
+            GameAccountId = player.GameAccountId;
+        }
+
+    }
+}

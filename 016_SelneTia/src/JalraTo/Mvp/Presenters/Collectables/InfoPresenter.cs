@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
+{
+	/// <summary>
+	/// Info popup using only the shared popup behaviour.
+	/// </summary>
+	public class InfoPresenter : BaseCollectablesPopupPresenter
+	{
+	}
+}

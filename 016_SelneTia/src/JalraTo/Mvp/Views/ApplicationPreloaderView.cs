@@ -1,0 +1,14 @@
+using SelneTia.JalraTo.Mvp.Presenters;
+
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Mvp.Views
+{
+    /// <summary>
+    /// The presenter is required on the same GameObject so the generic base can resolve it.
+    /// </summary>
+    [RequireComponent(typeof(CashmanApplicationPreloaderPresenter))]
+    public class ApplicationPreloaderView : PreloaderView<CashmanApplicationPreloaderPresenter>
+    {
+    }
+}

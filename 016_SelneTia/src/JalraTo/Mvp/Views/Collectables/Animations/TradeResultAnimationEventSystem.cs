@@ -1,0 +1,9 @@
+namespace SelneTia.JalraTo.Mvp.Views.Collectables.Animations
+{
+	/// <summary>
+	/// Binds the animation event system to TradeResultAnimationTriggers.
+	/// </summary>
+	public sealed class TradeResultAnimationEventSystem : AbstractAnimationEventSystem<TradeResultAnimationTriggers>
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using SelneTia.JalraTo.Mvp.Presenters.Crms;
+using SelneTia.JalraTo.Mvp.Utility.Extensions;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SelneTia.JalraTo.Mvp.Views.Crm
+{
+    /// <summary>
+    /// Non-generic form bound to GenericCrmPresenter, for use as a component.
+    /// </summary>
+    public class GenericCrmImageView : GenericCrmImageView<GenericCrmPresenter>
+    {
+
+    }
+}

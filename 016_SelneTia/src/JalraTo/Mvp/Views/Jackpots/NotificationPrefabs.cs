@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Mvp.Views.Jackpots
+{
+    /// <summary>
+    /// One set of jackpot banner prefabs; two sets exist, for high-limit and regular rooms.
+    /// </summary>
+    [Serializable]
+    public class JackpotNotificationPrefabs
+    {
+        public GameObject MultiTierJackpotNotificationPrefab;
+        public GameObject SapJackpotNotificationPrefab;
+        public GameObject SingleJackpotNotificationPrefab;
+        public GameObject WapJackpotNotificationPrefab;
+        public GameObject LightningLinkJackpotNotificationPrefab;
+    }
+
+    /// <summary>
+    /// Inspector-assigned banner templates; each is cloned per notification and never shown
+    /// directly.
+    /// </summary>
+    [Serializable]
+    public class NotificationPrefabs
+    {
+        public GameObject BonusNotificationPrefab;
+        public GameObject QualifyingForJackpot;
+        public GameObject NotQualifyingForJackpot;
+        public GameObject JackpotHasBeenDisabled;
+
+        public JackpotNotificationPrefabs HighLimitJackpotNotifications;
+        public JackpotNotificationPrefabs RegularJackpotNotifications;
+    }
+}

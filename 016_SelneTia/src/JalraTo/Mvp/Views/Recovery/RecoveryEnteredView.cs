@@ -1,0 +1,12 @@
+using SelneTia.JalraTo.Mvp.Presenters.Recovery;
+using SelneTia.Framework.Mvp;
+
+namespace SelneTia.JalraTo.Mvp.Views.Recovery
+{
+	/// <summary>
+	/// Notice shown when recovery starts; all behaviour sits in the presenter.
+	/// </summary>
+	public class RecoveryEnteredView : ViewBehaviour<RecoveryEnteredPresenter>
+	{
+	}
+}

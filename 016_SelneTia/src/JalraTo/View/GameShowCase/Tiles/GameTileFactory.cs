@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using SelneTia.JalraTo.Mvp.Views.Carousel;
+using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.Framework.Mvp.Models.Games;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.View.GameShowCase.Tiles
+{
+    public class GameTileFactory : TileFactoryBase, ITileFactory
+    {
+        private const string TilesBundleName = "gametiles";
+        private const string TilesNamePrefix = "tile";
+        private const string TileSmallSuffix = "1x1";
+        private const string TileTallSuffix = "1x2";
+        private const string TileHugeSuffix = "2x2";
+
+        public IPromise<GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
+        {
+            // An IGameTile is assumed, because GetPrefabName reads Game and TileSize without a
+            // null check.
+            var gameTile = tile as IGameTile;
+            var sources = new List<string> { TilesBundleName + "/" + GetPrefabName(gameTile) };
+           
+            return Create(assetModel, tile, showCaseType, sources);
+        }
+
+        protected override GameObject SetupCreatedTile(ITileConfiguration tile, ShowCaseType showCaseType, List<UnityEngine.Object> resourcesLoaded)
+        {
+            var gameTile = tile as IGameTile;
+            GameObject createdTile = null;
+            // The loaded asset's name must equal the computed prefab name exactly, or GetFromList
+            // returns null.
+            var tilePrefab = GetFromList<UnityEngine.Object>(GetPrefabName(gameTile), resourcesLoaded);
+            createdTile = UnityEngine.Object.Instantiate(tilePrefab) as GameObject;
+
+            return createdTile;
+        }
+
+        public bool HasToBeShowed(ITileConfiguration tile)
+        {
+            var gameTile = tile as IGameTile;
+            // Locked games are hidden. Any other status, or a non-game tile, is decided by this
+            // check alone.
+            return gameTile != null && gameTile.Game.Status != GameStatus.Locked;
+        }
+
+        private string GetPrefabName(IGameTile tile)
+        {
+            // A lowercased spritesheet name "Wolf" on a OneSmall tile gives "tile_wolf_1x1".
+            return string.Format("{0}_{1}_{2}", TilesNamePrefix, tile.Game.SpritesheetName.ToLower(), GetTileSizeSuffix(tile));
+        }
+
+        private string GetTileSizeSuffix(IGameTile tile)
+        {
+            // OneSmall maps to 1x1, the two tall sizes to 1x2, and One to 2x2. Any unlisted size
+            // falls back to 1x2.
+            switch (tile.TileSize)
+            {
+                case TileSize.OneSmall:
+                    return TileSmallSuffix;
+                case TileSize.OneTall:
+                case TileSize.OneTalllgish:
+                   return TileTallSuffix;
+                case TileSize.One:
+                    return TileHugeSuffix;
+                default:
+                    return TileTallSuffix;
+            }
+        }
+
+        public bool Creates(ITileConfiguration tile)
+        {
+            return tile as IGameTile != null;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using SelneTia.JalraTo.Mvp.Presenters;
+using SelneTia.Framework.Mvp;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Views
+{
+	public class PaymentProcessingView : ViewBehaviour<PaymentProcessingPresenter>
+	{
+	}
+}
