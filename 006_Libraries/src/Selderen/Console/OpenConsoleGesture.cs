@@ -7,6 +7,7 @@ public class OpenConsoleGesture : MonoBehaviour {
 	bool _isEnabled;
 	bool _isValidAttemptToOpenDebug;
 	Touch _touch;
+	public event Action DebugConsoleOpening;
 	public OpenConsoleGesture() {
 	}
 	public void OnEnable () {
@@ -27,6 +28,9 @@ public class OpenConsoleGesture : MonoBehaviour {
 			// 21.6.
 			_isValidAttemptToOpenDebug = IsValidStartTouch;
 		} else if (_touch.phase == TouchPhase.Ended && IsValidEndTouch) {
+			if (DebugConsoleOpening != null) {
+				DebugConsoleOpening ();
+			}
 			DebugConsole.IsVisible = true;
 			_isValidAttemptToOpenDebug = false;
 		}
