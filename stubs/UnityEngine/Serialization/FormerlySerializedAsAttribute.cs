@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine): names a field's old serialized name.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        private readonly string _oldName;
+
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            _oldName = oldName;
+        }
+
+        public string oldName
+        {
+            get { return _oldName; }
+        }
+    }
+}
