@@ -36,9 +36,6 @@ namespace SelneTia.CyleBex.Core.Logging
         /// </summary>
         public void AddLogTarget(ILogTarget target, LogLevel level = LogLevel.Debug)
         {
-            if (target == null)
-                throw new ArgumentNullException(nameof(target));
-
             _targets.Add(new KeyValuePair<ILogTarget, LogLevel>(target, level));
         }
 
@@ -50,16 +47,14 @@ namespace SelneTia.CyleBex.Core.Logging
             }
 
             // A line without arguments is taken as it is, so braces in it need no escaping.
-            var message = args == null || args.Length == 0 || format == null
-                              ? format
-                              : string.Format(format, args);
+            var message = args == null || args.Length == 0 ? format : string.Format(format, args);
             var timestamp = DateTime.Now.Ticks;
 
-            foreach (var target in _targets.ToArray())
+            for (var i = 0; i < _targets.Count; i++)
             {
-                if (level >= target.Value)
+                if (level >= _targets[i].Value)
                 {
-                    target.Key.Log(message, level, source, timestamp);
+                    _targets[i].Key.Log(message, level, source, timestamp);
                 }
             }
         }
