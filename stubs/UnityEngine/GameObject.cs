@@ -76,6 +76,8 @@ namespace UnityEngine
             get { return _transform.root._gameObject; }
         }
 
+        public bool isStatic { get; set; }
+
         public bool activeSelf
         {
             get { return _activeSelf; }

@@ -35,6 +35,76 @@ namespace UnityEngine
             return m;
         }
 
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                // Gauss-Jordan elimination; a singular matrix gives the zero matrix, as Unity's does.
+                float[,] a = new float[4, 8];
+                for (int i = 0; i < 4; i++)
+                {
+                    for (int j = 0; j < 4; j++)
+                    {
+                        a[i, j] = Get(i, j);
+                    }
+                    a[i, i + 4] = 1f;
+                }
+                for (int column = 0; column < 4; column++)
+                {
+                    int pivot = column;
+                    for (int row = column + 1; row < 4; row++)
+                    {
+                        if (Math.Abs(a[row, column]) > Math.Abs(a[pivot, column]))
+                        {
+                            pivot = row;
+                        }
+                    }
+                    if (Math.Abs(a[pivot, column]) < 1E-12f)
+                    {
+                        return new Matrix4x4();
+                    }
+                    for (int j = 0; j < 8; j++)
+                    {
+                        float swap = a[column, j];
+                        a[column, j] = a[pivot, j];
+                        a[pivot, j] = swap;
+                    }
+                    float scale = a[column, column];
+                    for (int j = 0; j < 8; j++)
+                    {
+                        a[column, j] /= scale;
+                    }
+                    for (int row = 0; row < 4; row++)
+                    {
+                        if (row != column)
+                        {
+                            float factor = a[row, column];
+                            for (int j = 0; j < 8; j++)
+                            {
+                                a[row, j] -= factor * a[column, j];
+                            }
+                        }
+                    }
+                }
+                Matrix4x4 result = new Matrix4x4();
+                for (int i = 0; i < 4; i++)
+                {
+                    for (int j = 0; j < 4; j++)
+                    {
+                        result.Set(i, j, a[i, j + 4]);
+                    }
+                }
+                return result;
+            }
+        }
+
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            Vector3 r = MultiplyPoint3x4(p);
+            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+            return w == 0f ? r : r / w;
+        }
+
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
             return new Vector3(

@@ -39,6 +39,18 @@ namespace UnityEngine
             set { _anchoredPosition = value; }
         }
 
+        public Vector3 anchoredPosition3D
+        {
+            get { return new Vector3(_anchoredPosition.x, _anchoredPosition.y, localPosition.z); }
+            set
+            {
+                _anchoredPosition = new Vector2(value.x, value.y);
+                Vector3 position = localPosition;
+                position.z = value.z;
+                localPosition = position;
+            }
+        }
+
         public Vector2 offsetMin
         {
             get { return _anchoredPosition - _sizeDelta * _pivot; }

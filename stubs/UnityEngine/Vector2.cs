@@ -15,6 +15,19 @@ namespace UnityEngine
             this.y = y;
         }
 
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return x;
+                    case 1: return y;
+                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
+                }
+            }
+        }
+
         public static Vector2 zero
         {
             get { return new Vector2(0f, 0f); }

@@ -1,4 +1,6 @@
 // Part of the UnityEngine stand-in (Unity engine): the one frame loop and the registry of live objects. The Player (or a test) drives it:
+//   Engine.ResourcesFolder, Engine.AddResource(path, asset) and Engine.CreateAsset(name) feed Resources.Load and prefabs;
+//   Application's paths, version and platform, and Screen's size, have setters;
 //   Engine.AddScene(name, build) registers the scenes by build index; SceneManager.LoadScene builds them;
 //   Engine.Build(action) makes objects whose scripts wake (Awake, OnEnable) only when the action is over, as a scene load does;
 //   Engine.Frame(seconds) runs one frame: Start, Update, coroutines, Invoke, LateUpdate, destruction, end-of-frame coroutines;
@@ -7,6 +9,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.Core
@@ -26,6 +29,7 @@ namespace UnityEngine.Core
         private static readonly List<MonoBehaviour> _toWake = new List<MonoBehaviour>();
         private static readonly HashSet<MonoBehaviour> _toWakeSet = new HashSet<MonoBehaviour>();
         private static int _building;
+        private static string _resourcesFolder;
 
         // Set by Application.Quit: the Player stops its loop and calls Quit().
         public static bool QuitRequested { get; internal set; }
@@ -64,6 +68,35 @@ namespace UnityEngine.Core
             }
         }
 
+        // Where Resources.Load finds its files; by default the Resources folder of the project
+        // (016_SelneTia/Resources) found above the working directory.
+        public static string ResourcesFolder
+        {
+            get
+            {
+                if (_resourcesFolder == null)
+                {
+                    for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null && _resourcesFolder == null; dir = dir.Parent)
+                    {
+                        string candidate = Path.Combine(dir.FullName, "016_SelneTia", "Resources");
+                        if (Directory.Exists(candidate))
+                        {
+                            _resourcesFolder = candidate;
+                        }
+                    }
+                    _resourcesFolder = _resourcesFolder ?? Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+                }
+                return _resourcesFolder;
+            }
+            set { _resourcesFolder = value; }
+        }
+
+        // An object that Resources.Load(path) answers, before any file.
+        public static void AddResource(string path, Object asset)
+        {
+            Resources.Register(path, asset);
+        }
+
         // A prefab held as an asset (for Resources or an AssetBundle): never in a scene, never
         // woken; Instantiate makes live copies of it.
         public static GameObject CreateAsset(string name)
@@ -93,6 +126,7 @@ namespace UnityEngine.Core
             _objects.RemoveAll(o => o._destroyed);
             _scripts.RemoveAll(s => s._destroyed);
             SceneManager.ProcessLoads();
+            Networking.UnityWebRequest.PollAll();
             RunStarts();
             foreach (MonoBehaviour script in _scripts.ToArray())
             {
@@ -168,6 +202,7 @@ namespace UnityEngine.Core
             Coroutines.Clear();
             Invocations.Clear();
             SceneManager.Reset();
+            Resources.Reset();
             Time.Reset();
         }
 

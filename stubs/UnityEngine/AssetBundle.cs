@@ -1,0 +1,160 @@
+// Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
+// plain bundles. A bundle is opened from a file or from downloaded bytes and answers as an empty bundle (no assets), except that
+// its manifest asset is an empty manifest. As in Unity, a bundle of the same name cannot be open twice.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        private static readonly List<AssetBundle> _open = new List<AssetBundle>();
+
+        private byte[] _bytes;
+
+        internal static AssetBundle Open(string name, byte[] bytes)
+        {
+            foreach (AssetBundle open in _open)
+            {
+                if (open.name == name)
+                {
+                    Debug.LogError(string.Format("The AssetBundle '{0}' can't be loaded because another AssetBundle with the same files is already loaded.", name));
+                    return null;
+                }
+            }
+            AssetBundle bundle = new AssetBundle();
+            bundle.name = name;
+            bundle._bytes = bytes;
+            _open.Add(bundle);
+            return bundle;
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            return File.Exists(path) ? Open(Path.GetFileName(path), File.ReadAllBytes(path)) : null;
+        }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            AssetBundleCreateRequest request = new AssetBundleCreateRequest();
+            request._assetBundle = LoadFromFile(path);
+            request.Complete();
+            return request;
+        }
+
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
+        {
+            return _open.ToArray();
+        }
+
+        public bool isStreamedSceneAssetBundle
+        {
+            get { return false; }
+        }
+
+        public string[] GetAllAssetNames()
+        {
+            return new string[0];
+        }
+
+        public Object LoadAsset(string name)
+        {
+            return LoadAsset(name, typeof(Object));
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return (T)LoadAsset(name, typeof(T));
+        }
+
+        public Object LoadAsset(string name, Type type)
+        {
+            if (name == "AssetBundleManifest" && type.IsAssignableFrom(typeof(AssetBundleManifest)))
+            {
+                AssetBundleManifest manifest = new AssetBundleManifest();
+                manifest.name = name;
+                return manifest;
+            }
+            return null;
+        }
+
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+        {
+            AssetBundleRequest request = new AssetBundleRequest();
+            request._asset = LoadAsset(name, typeof(T));
+            request._allAssets = request._asset == null ? new Object[0] : new[] { request._asset };
+            request.Complete();
+            return request;
+        }
+
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            return new T[0];
+        }
+
+        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
+        {
+            AssetBundleRequest request = new AssetBundleRequest();
+            request._allAssets = new Object[0];
+            request.Complete();
+            return request;
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            _open.Remove(this);
+            _bytes = null;
+            _destroyed = true;
+        }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object _asset;
+        internal Object[] _allAssets;
+
+        public Object asset
+        {
+            get { return _asset; }
+        }
+
+        public Object[] allAssets
+        {
+            get { return _allAssets; }
+        }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle _assetBundle;
+
+        public AssetBundle assetBundle
+        {
+            get { return _assetBundle; }
+        }
+    }
+
+    public class AssetBundleManifest : Object
+    {
+        public string[] GetAllAssetBundles()
+        {
+            return new string[0];
+        }
+
+        public string[] GetAllAssetBundlesWithVariant()
+        {
+            return new string[0];
+        }
+
+        public Hash128 GetAssetBundleHash(string assetBundleName)
+        {
+            return new Hash128();
+        }
+
+        public string[] GetAllDependencies(string assetBundleName)
+        {
+            return new string[0];
+        }
+    }
+}
