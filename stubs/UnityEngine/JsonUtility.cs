@@ -150,7 +150,21 @@ namespace UnityEngine
             }
             if (type.IsPrimitive)
             {
-                return JsonValue.Create(value is char ? (object)(int)(char)value : value);
+                switch (Type.GetTypeCode(type))
+                {
+                    case TypeCode.Boolean:
+                        return JsonValue.Create((bool)value);
+                    case TypeCode.Single:
+                        return JsonValue.Create((float)value);
+                    case TypeCode.Double:
+                        return JsonValue.Create((double)value);
+                    case TypeCode.Char:
+                        return JsonValue.Create((int)(char)value);
+                    case TypeCode.UInt64:
+                        return JsonValue.Create((ulong)value);
+                    default:
+                        return JsonValue.Create(Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                }
             }
             Type elementType = type.IsArray ? type.GetElementType() : (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null);
             if (elementType != null)
