@@ -1,0 +1,47 @@
+// Stands in for UnityEngine.EventSystems.UIBehaviour: the base of the UI components, with the overridable messages they use.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake()
+        {
+        }
+
+        protected virtual void OnEnable()
+        {
+        }
+
+        protected virtual void Start()
+        {
+        }
+
+        protected virtual void OnDisable()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        protected virtual void OnRectTransformDimensionsChange()
+        {
+        }
+
+        protected virtual void OnTransformParentChanged()
+        {
+        }
+
+        protected virtual void OnDidApplyAnimationProperties()
+        {
+        }
+
+        protected virtual void OnTransformChildrenChanged()
+        {
+        }
+    }
+}
