@@ -11,6 +11,7 @@ namespace UnityEngine
         {
             get
             {
+                _cameras.RemoveAll(camera => camera == null);
                 foreach (var camera in _cameras)
                 {
                     if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
@@ -24,7 +25,11 @@ namespace UnityEngine
 
         public static Camera[] allCameras
         {
-            get { return _cameras.FindAll(camera => camera.isActiveAndEnabled).ToArray(); }
+            get
+            {
+                _cameras.RemoveAll(camera => camera == null);
+                return _cameras.FindAll(camera => camera.isActiveAndEnabled).ToArray();
+            }
         }
 
         public RenderTexture targetTexture { get; set; }
@@ -40,14 +45,9 @@ namespace UnityEngine
             get { return transform.localToWorldMatrix; }
         }
 
-        private void Awake()
+        public Camera()
         {
             _cameras.Add(this);
-        }
-
-        private void OnDestroy()
-        {
-            _cameras.Remove(this);
         }
 
         public void Render()
