@@ -78,11 +78,8 @@ namespace UnityEngine
 
     public class AndroidJavaProxy
     {
-        public readonly string javaInterfaceName;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            javaInterfaceName = javaInterface;
         }
     }
 

@@ -137,11 +137,6 @@ namespace UnityEngine
 
     public class AssetBundleManifest : Object
     {
-        public string[] GetAllAssetBundles()
-        {
-            return new string[0];
-        }
-
         public string[] GetAllAssetBundlesWithVariant()
         {
             return new string[0];

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool _isDone;
-        private float _progress;
         private Action<AsyncOperation> _completed;
 
         public bool isDone
@@ -16,10 +15,8 @@ namespace UnityEngine
 
         public float progress
         {
-            get { return _isDone ? 1f : _progress; }
+            get { return _isDone ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation { get; set; }
 
         public event Action<AsyncOperation> completed
         {
@@ -35,16 +32,6 @@ namespace UnityEngine
                 }
             }
             remove { _completed -= value; }
-        }
-
-        public AsyncOperation()
-        {
-            allowSceneActivation = true;
-        }
-
-        internal void SetProgress(float value)
-        {
-            _progress = value;
         }
 
         internal void Complete()

@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public Vector2 position { get; set; }
 
-        public Vector2 deltaPosition { get; set; }
-
         public float deltaTime { get; set; }
 
         public TouchPhase phase { get; set; }

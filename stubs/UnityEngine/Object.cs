@@ -187,21 +187,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> result = new List<T>();
-            foreach (Object found in Engine.FindObjects(typeof(T)))
-            {
-                result.Add((T)found);
-            }
-            return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindObjects(type)).ToArray();
-        }
-
         #endregion
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
         public static float unscaledDeltaTime { get; private set; }
 
         public static float smoothDeltaTime { get; private set; }
@@ -44,7 +42,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = realDelta;
-            unscaledTime += realDelta;
             realtimeSinceStartup += realDelta;
             deltaTime = realDelta * _timeScale;
             time += deltaTime;
@@ -58,7 +55,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             _levelLoadTime = 0f;
             _timeScale = 1f;

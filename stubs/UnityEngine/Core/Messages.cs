@@ -11,9 +11,11 @@ namespace UnityEngine.Core
 
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> _cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        // The most derived method of that name, private ones of base classes included.
-        internal static MethodInfo Find(Type type, string name)
+        // The most derived method of that name taking that many arguments, private ones of base
+        // classes included.
+        internal static MethodInfo Find(Type type, string name, int argumentCount)
         {
+            string key = name + "/" + argumentCount;
             lock (_cache)
             {
                 Dictionary<string, MethodInfo> methods;
@@ -23,23 +25,20 @@ namespace UnityEngine.Core
                     _cache[type] = methods;
                 }
                 MethodInfo found;
-                if (!methods.TryGetValue(name, out found))
+                if (!methods.TryGetValue(key, out found))
                 {
                     for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
                     {
                         foreach (MethodInfo method in t.GetMethods(Flags))
                         {
-                            if (method.Name == name && !method.IsGenericMethodDefinition && method.GetParameters().Length <= 1)
+                            if (method.Name == name && !method.IsGenericMethodDefinition && method.GetParameters().Length == argumentCount)
                             {
                                 found = method;
-                                if (method.GetParameters().Length == 0)
-                                {
-                                    break;
-                                }
+                                break;
                             }
                         }
                     }
-                    methods[name] = found;
+                    methods[key] = found;
                 }
                 return found;
             }
@@ -48,20 +47,14 @@ namespace UnityEngine.Core
         // Calls the message if the object has it; an exception is logged, as Unity does, and the caller goes on.
         internal static object Call(object target, string name, params object[] args)
         {
-            MethodInfo method = Find(target.GetType(), name);
+            MethodInfo method = Find(target.GetType(), name, args.Length);
             if (method == null)
             {
                 return null;
             }
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] values = new object[parameters.Length];
-            for (int i = 0; i < parameters.Length; i++)
-            {
-                values[i] = i < args.Length ? args[i] : (parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null);
-            }
             try
             {
-                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, values, null);
+                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {

@@ -89,11 +89,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (PendingLoad load in _pending.ToArray())
             {
-                if (!load.Operation.allowSceneActivation)
-                {
-                    load.Operation.SetProgress(0.9f);
-                    continue;
-                }
                 _pending.Remove(load);
                 Registered registered = _registered[load.BuildIndex];
                 if (load.Mode == LoadSceneMode.Single)
