@@ -5,7 +5,7 @@
 //   Engine.Build(action) makes objects whose scripts wake (Awake, OnEnable) only when the action is over, as a scene load does;
 //   Engine.Frame(seconds) runs one frame: Start, Update, coroutines, Invoke, LateUpdate, destruction, end-of-frame coroutines;
 //   Engine.FeedTouch/FeedKey give the input of the next frame;
-//   Engine.Pause(bool) and Engine.Quit() send OnApplicationPause and OnApplicationQuit; Engine.QuitRequested tells Application.Quit was called.
+//   Engine.Pause(bool), Engine.Focus(bool) and Engine.Quit() send OnApplicationPause, OnApplicationFocus and OnApplicationQuit; Engine.QuitRequested tells Application.Quit was called.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -151,11 +151,21 @@ namespace UnityEngine.Core
 
         public static void Pause(bool paused)
         {
+            Broadcast("OnApplicationPause", paused);
+        }
+
+        public static void Focus(bool focused)
+        {
+            Broadcast("OnApplicationFocus", focused);
+        }
+
+        private static void Broadcast(string message, params object[] args)
+        {
             foreach (MonoBehaviour script in _scripts.ToArray())
             {
                 if (!script._destroyed && script._gameObject.activeInHierarchy)
                 {
-                    Messages.Call(script, "OnApplicationPause", paused);
+                    Messages.Call(script, message, args);
                 }
             }
         }
@@ -163,13 +173,7 @@ namespace UnityEngine.Core
         // OnApplicationQuit to every script, then everything is destroyed and the prefs saved.
         public static void Quit()
         {
-            foreach (MonoBehaviour script in _scripts.ToArray())
-            {
-                if (!script._destroyed && script._gameObject.activeInHierarchy)
-                {
-                    Messages.Call(script, "OnApplicationQuit");
-                }
-            }
+            Broadcast("OnApplicationQuit");
             foreach (GameObject gameObject in _objects.ToArray())
             {
                 if (!gameObject._destroyed && gameObject._transform._parent == null)
