@@ -7,7 +7,15 @@ namespace UnityEngine
 
         public static float time { get; private set; }
 
-        public static float deltaTime { get; private set; }
+        private static float _deltaTime;
+
+        // Inside FixedUpdate, the fixed step, as in Unity.
+        public static float deltaTime
+        {
+            get { return _inFixedUpdate ? fixedDeltaTime : _deltaTime; }
+        }
+
+        internal static bool _inFixedUpdate;
 
         public static float unscaledDeltaTime { get; private set; }
 
@@ -43,9 +51,9 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = realDelta;
             realtimeSinceStartup += realDelta;
-            deltaTime = realDelta * _timeScale;
-            time += deltaTime;
-            smoothDeltaTime = frameCount == 1 ? deltaTime : smoothDeltaTime + (deltaTime - smoothDeltaTime) * 0.2f;
+            _deltaTime = realDelta * _timeScale;
+            time += _deltaTime;
+            smoothDeltaTime = frameCount == 1 ? _deltaTime : smoothDeltaTime + (_deltaTime - smoothDeltaTime) * 0.2f;
         }
 
         internal static void LevelLoaded()
@@ -55,7 +63,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
+            time = _deltaTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             _levelLoadTime = 0f;
             _timeScale = 1f;

@@ -90,6 +90,7 @@ namespace UnityEngine
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
             GameObject oldRoot = _gameObject.Root;
+            Transform oldParent = _parent;
             if (_parent != null)
             {
                 _parent._children.Remove(this);
@@ -111,6 +112,7 @@ namespace UnityEngine
                 _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
             Engine.RefreshTree(_gameObject);
+            Engine.ParentChanged(this, oldParent);
         }
 
         private static float Divide(float a, float b)

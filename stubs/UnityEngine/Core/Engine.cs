@@ -3,7 +3,7 @@
 //   Application's paths, version and platform, and Screen's size, have setters;
 //   Engine.AddScene(name, build) registers the scenes by build index; SceneManager.LoadScene builds them;
 //   Engine.Build(action) makes objects whose scripts wake (Awake, OnEnable) only when the action is over, as a scene load does;
-//   Engine.Frame(seconds) runs one frame: Start, Update, coroutines, Invoke, LateUpdate, destruction, end-of-frame coroutines;
+//   Engine.Frame(seconds) runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, destruction, end-of-frame coroutines;
 //   Engine.FeedTouch/FeedKey give the input of the next frame;
 //   Engine.Pause(bool), Engine.Focus(bool) and Engine.Quit() send OnApplicationPause, OnApplicationFocus and OnApplicationQuit; Engine.QuitRequested tells Application.Quit was called.
 using System;
@@ -30,6 +30,8 @@ namespace UnityEngine.Core
         private static readonly HashSet<MonoBehaviour> _toWakeSet = new HashSet<MonoBehaviour>();
         private static int _building;
         private static string _resourcesFolder;
+        private static float _fixedTime;
+        private const int MaxFixedSteps = 10;
 
         // Set by Application.Quit: the Player stops its loop and calls Quit().
         public static bool QuitRequested { get; internal set; }
@@ -128,6 +130,7 @@ namespace UnityEngine.Core
             SceneManager.ProcessLoads();
             Networking.UnityWebRequest.PollAll();
             RunStarts();
+            RunFixedUpdates();
             foreach (MonoBehaviour script in _scripts.ToArray())
             {
                 if (script._isEnabled && script._started && !script._destroyed)
@@ -202,6 +205,7 @@ namespace UnityEngine.Core
             _toWake.Clear();
             _toWakeSet.Clear();
             _building = 0;
+            _fixedTime = 0f;
             QuitRequested = false;
             Coroutines.Clear();
             Invocations.Clear();
@@ -398,6 +402,66 @@ namespace UnityEngine.Core
                     {
                         Coroutines.Start(script, routine, null);
                     }
+                }
+            }
+        }
+
+        // FixedUpdate once for each fixed step of game time that the frame covered.
+        private static void RunFixedUpdates()
+        {
+            _fixedTime += Time.deltaTime;
+            Time._inFixedUpdate = true;
+            try
+            {
+                for (int step = 0; step < MaxFixedSteps && Time.fixedDeltaTime > 0f && _fixedTime >= Time.fixedDeltaTime; step++)
+                {
+                    _fixedTime -= Time.fixedDeltaTime;
+                    foreach (MonoBehaviour script in _scripts.ToArray())
+                    {
+                        if (script._isEnabled && script._started && !script._destroyed)
+                        {
+                            Messages.Call(script, "FixedUpdate");
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Time._inFixedUpdate = false;
+            }
+            _fixedTime %= Math.Max(Time.fixedDeltaTime, 1E-6f);
+        }
+
+        // Tells the scripts of the object and its children that their parent changed, and the
+        // old and new parents' scripts that their children did.
+        internal static void ParentChanged(Transform transform, Transform oldParent)
+        {
+            foreach (GameObject gameObject in Subtree(transform._gameObject))
+            {
+                Send(gameObject, "OnTransformParentChanged");
+            }
+            if (oldParent != null)
+            {
+                Send(oldParent._gameObject, "OnTransformChildrenChanged");
+            }
+            if (transform._parent != null)
+            {
+                Send(transform._parent._gameObject, "OnTransformChildrenChanged");
+            }
+        }
+
+        private static void Send(GameObject gameObject, string message)
+        {
+            if (_building > 0 || !gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component component in gameObject._components.ToArray())
+            {
+                MonoBehaviour script = component as MonoBehaviour;
+                if (script != null && script._isEnabled)
+                {
+                    Messages.Call(script, message);
                 }
             }
         }
