@@ -42,7 +42,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            object result = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Create(type);
+            object result = Create(type);
             FromJsonOverwrite(json, result);
             return result;
         }

@@ -75,17 +75,18 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Object asset = null;
                 if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
                 {
-                    asset = (Object)JsonUtility.FromJson(File.ReadAllText(file), type);
+                    // Its fields are in place before it wakes, as for a loaded asset.
+                    ScriptableObject scriptable = (ScriptableObject)Activator.CreateInstance(type, true);
+                    JsonUtility.FromJsonOverwrite(File.ReadAllText(file), scriptable);
+                    scriptable.name = name;
+                    ScriptableObject.Wake(scriptable);
+                    return scriptable;
                 }
-                else if (type.IsAssignableFrom(typeof(TextAsset)))
+                if (type.IsAssignableFrom(typeof(TextAsset)))
                 {
-                    asset = new TextAsset(File.ReadAllBytes(file));
-                }
-                if (asset != null)
-                {
+                    TextAsset asset = new TextAsset(File.ReadAllBytes(file));
                     asset.name = name;
                     return asset;
                 }
