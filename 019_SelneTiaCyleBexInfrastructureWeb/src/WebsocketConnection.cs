@@ -54,9 +54,9 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			_ws.OnMessage += HandleOnMessage;
 			_ws.OnClose += HandleOnClose;
 
-			// Sets the library's static logger, so the connection created last receives
-			// WebSocketSharp output from every socket.
-			Logger.ExtLogger = new WebsocketLogAdapter((level, s) => Log(level, s));
+			// Hands this socket's WebSocketSharp output, at every level, to the adapter.
+			_ws.Log.Level = WebSocketSharp.LogLevel.Trace;
+			_ws.Log.Output = new WebsocketLogAdapter((level, s) => Log(level, s)).Output;
 			BackOffStrategy = new ExponentialEscalationStrategy(DefaultBackOffTimeout, DefaultClamp);
 			RetryStrategy = new InfiniteRetriesStrategy();
 			AdditionalPingTimeout = TimeSpan.FromSeconds(5);
@@ -367,7 +367,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			// The handlers are removed above before the disposal here.
 			if (_ws != null)
 			{
-				_ws.Dispose();
+				((IDisposable) _ws).Dispose();
 			}
 		}
 

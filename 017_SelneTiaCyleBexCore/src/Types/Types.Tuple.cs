@@ -6,6 +6,13 @@ namespace SelneTia.CyleBex.Core.Types
 {
 	#region ITuple
 	/// <summary>
+	/// Common base of every tuple; the Rest of a long tuple is constrained to it.
+	/// </summary>
+	public interface ITuple
+	{
+	}
+
+	/// <summary>
 	/// A tuple of one element.
 	/// </summary>
 	/// <typeparam name="T1">Type of the first element.</typeparam>

@@ -43,7 +43,11 @@ namespace SelneTia.CyleBex.Integration.Websocket.Messages
         Unknown = 0, 
         Handshake,
         Subscribe,
-        Unsubscribe
+        Unsubscribe,
+        /// <summary>
+        /// Kind of a reply that is not a handshake; it has no wire name.
+        /// </summary>
+        Error
     }
     
     public interface IHandshakeResponse : IWebsocketControlMessage
