@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
 using CodeTitans.JSon;
-using CodeTitans.JSon.Deserializer;
 namespace SelneTia.CyleBex.DataContracts {
     /// <summary>
     /// The enums below start with Unknown, None or UnknownBonus at zero, so an unset or

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CodeTitans.JSon;
-using SelneTia.CyleBex.DataContracts.Generic.Impl;
 
 namespace SelneTia.CyleBex.DataContracts.Impl {
     public class Badges : IBadges, IJSonReadable {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using CodeTitans.JSon;
-using CodeTitans.JSon.Deserializer;
 namespace SelneTia.CyleBex.DataContracts.Impl {
     /// <summary>
     /// Reads the server's answer for the selected game. Every field is optional, and a missing or

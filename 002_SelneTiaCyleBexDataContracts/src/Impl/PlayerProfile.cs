@@ -1,5 +1,4 @@
 using CodeTitans.JSon;
-using SelneTia.CyleBex.DataContracts.Generic.Impl;
 using SelneTia.CyleBex.DataContracts.Impl;
 
 namespace SelneTia.CyleBex.DataContracts.Impl {

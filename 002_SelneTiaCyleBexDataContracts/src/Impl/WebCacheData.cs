@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CodeTitans.JSon.Deserializer;
 using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl

@@ -1,9 +1,7 @@
 using System;
 using CodeTitans.JSon;
-using SelneTia.CyleBex.Infrastructure.JSon;
 using SelneTia.CyleBex.Infrastructure.Rest;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Infrastructure.JSon.Convert;
 
 using SelneTia.CyleBex.LiveOpsClient.DataContracts;
 using SelneTia.CyleBex.LiveOpsClient.DataContracts.Impl;

@@ -5,7 +5,7 @@ namespace CodeTitans.JSon
 {
 	/// <summary>
 	/// Parses JSON text into an <see cref="IJSonObject"/> tree. Malformed text throws
-	/// <see cref="JsonException"/>.
+	/// <see cref="JSonException"/>.
 	/// </summary>
 	public class JSonReader
 	{
@@ -31,9 +31,16 @@ namespace CodeTitans.JSon
 		public IJSonObject ReadAsJSonObject(string text)
 		{
 			var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-			using (JsonDocument document = JsonDocument.Parse(text, options))
+			try
 			{
-				return Convert(document.RootElement);
+				using (JsonDocument document = JsonDocument.Parse(text, options))
+				{
+					return Convert(document.RootElement);
+				}
+			}
+			catch (JsonException ex)
+			{
+				throw new JSonException(ex.Message, ex);
 			}
 		}
 

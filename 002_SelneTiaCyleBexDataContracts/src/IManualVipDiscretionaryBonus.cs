@@ -1,0 +1,9 @@
+namespace SelneTia.CyleBex.DataContracts
+{
+    /// <summary>
+    /// Manually granted discretionary VIP bonus.
+    /// </summary>
+    public interface IManualVipDiscretionaryBonus : IManualBonus
+    {
+    }
+}
