@@ -7,6 +7,7 @@ using SelneTia.CyleBex.Infrastructure.Websocket;
 using SelneTia.CyleBex.Integration.Websocket.Impl;
 using SelneTia.CyleBex.Integration.Websocket.Impl.Watchers;
 using SelneTia.CyleBex.Integration.Websocket.Messages;
+using LogLevel = SelneTia.CyleBex.Infrastructure.Websocket.LogLevel;
 
 namespace SelneTia.CyleBex.Integration.Websocket
 {
@@ -132,7 +133,7 @@ namespace SelneTia.CyleBex.Integration.Websocket
                 case LogLevel.Info:
                     Core.Logging.Log.Info(this, msg, parameters);
                     break;
-                case LogLevel.Warn:
+                case LogLevel.Warning:
                 case LogLevel.Error:
                     Core.Logging.Log.Warn(this, msg, parameters);
                     break;
@@ -343,7 +344,7 @@ namespace SelneTia.CyleBex.Integration.Websocket
             if (!Connected && request.Type != ControlMessageType.Handshake)
             {
                 var reason = $"Trying to send {request.Type.AsString()} message before connecting";
-                Log(LogLevel.Warn,reason);
+                Log(LogLevel.Warning,reason);
                 promise.ReportFail(new Exception(reason));
                 return;
             }
@@ -357,7 +358,7 @@ namespace SelneTia.CyleBex.Integration.Websocket
                     if (promise == null || promise.State != BasePromise.PromiseState.Pending) return;
                     
                     _requestWatcher.SetTimedOut(request.Id);
-                    Log(LogLevel.Warn, "Timeout waiting for {0} response after {1} seconds", request.Type.AsString(),
+                    Log(LogLevel.Warning, "Timeout waiting for {0} response after {1} seconds", request.Type.AsString(),
                         timeout.TotalSeconds);
                     _mainThreadDispatcher.SubmitAction(() => { promise?.ReportFail(new TimeoutException()); });
                 },false, true);
