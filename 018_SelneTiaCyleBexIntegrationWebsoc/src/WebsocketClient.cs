@@ -374,7 +374,7 @@ namespace SelneTia.CyleBex.Integration.Websocket
                     if (response.Error == null)
                         onRespond?.Invoke(response);
                     else
-                        onError?.Invoke(new WebsocketException(response.Error));
+                        (onError ?? promise.ReportFail)(new WebsocketException(response.Error));
                 });
             });
             

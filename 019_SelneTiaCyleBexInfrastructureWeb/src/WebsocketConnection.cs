@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.Core.Policies.Reconnect;
 using SelneTia.CyleBex.Core.Promises;
@@ -301,7 +302,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 		IPromise OpenConnection()
 		{
-			// Reconnect attempts and Open share this promise, so ConnectAsync runs once per
+			// Reconnect attempts and Open share this promise, so Connect runs once per
 			// pending open.
 			if (_openPromise != null)
 			{
@@ -311,7 +312,9 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			Log(LogLevel.Info, "Service Connecting to {0}", _serverUrl);
 
 			_openPromise = new Promise();
-			_ws.ConnectAsync();
+			// The package's ConnectAsync, SendAsync and CloseAsync rest on delegate BeginInvoke, which
+			// .NET does not support; their blocking forms run on the thread pool instead.
+			Task.Run(() => _ws.Connect());
 			return _openPromise;
 		}
 
@@ -321,7 +324,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 			var promise = new Promise();
 
-			_ws.SendAsync(msg, result =>
+			Task.Run(() => _ws.Send(msg)).ContinueWith(result =>
 			{
 				promise.Dispatch();
 			});
@@ -343,7 +346,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 			_closePromise = new Promise();
 
-			_ws.CloseAsync();
+			Task.Run(() => _ws.Close());
 
 			return _closePromise;
 		}

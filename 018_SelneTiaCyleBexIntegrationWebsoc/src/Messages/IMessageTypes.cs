@@ -45,9 +45,9 @@ namespace SelneTia.CyleBex.Integration.Websocket.Messages
         Subscribe,
         Unsubscribe,
         /// <summary>
-        /// Kind of a reply that is not a handshake; it has no wire name.
+        /// The protocols' name for Unknown: a reply read before it is matched to its request.
         /// </summary>
-        Error
+        Error = Unknown
     }
     
     public interface IHandshakeResponse : IWebsocketControlMessage

@@ -1,0 +1,221 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Threading;
+using CodeTitans.JSon;
+using SelneTia.CyleBex.Core.Async;
+using SelneTia.CyleBex.Core.Async.Impl;
+using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.Integration.LiveOps.Websocket;
+using SelneTia.CyleBex.Integration.Websocket;
+using WebSocketSharp;
+using WebSocketSharp.Server;
+using Xunit;
+
+namespace SelneTia.Tests.Infrastructure
+{
+    /// <summary>
+    /// The LiveOps websocket client, built as the program builds it, against a WebSocketSharp
+    /// server on 127.0.0.1 that answers handshakes and subscriptions like the push service.
+    /// </summary>
+    public class WebsocketClientTests : IDisposable
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+        private readonly WebSocketServer _server;
+        private readonly MainThread _mainThread = new MainThread();
+        private readonly BlockingCollection<string> _fromClient = new BlockingCollection<string>();
+        private readonly IWebsocketClient _client;
+
+        public WebsocketClientTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint) probe.LocalEndpoint).Port;
+            probe.Stop();
+            _server = new WebSocketServer(IPAddress.Loopback, port);
+            _server.AddWebSocketService<PushService>("/push", () => new PushService(_fromClient));
+            _server.Start();
+
+            BaseDeferredCall.Initialise(_mainThread);
+            _client = new LiveOpsWebsocketFactory(new DeferredCallFactory(), _mainThread).Create();
+            _client.Initialise("http://127.0.0.1:" + port + "/push");
+        }
+
+        public void Dispose()
+        {
+            _client.Dispose();
+            _server.Stop();
+            _mainThread.Dispose();
+        }
+
+        [Fact]
+        public void RoutesChannelMessagesToTheirSubscribersAndAnswersPings()
+        {
+            var alpha = new BlockingCollection<int>();
+            var beta = new BlockingCollection<int>();
+            Settle(_client.SubscribeTo("alpha", data => alpha.Add(data["n"].Int32Value)));
+            Settle(_client.SubscribeTo("beta", data => beta.Add(data["n"].Int32Value)));
+            Assert.True(_client.Connected);
+
+            Publish("gamma", 0);
+            Publish("beta", 2);
+            Publish("alpha", 1);
+            Assert.Equal(1, Take(alpha));
+            Assert.Equal(2, Take(beta));
+
+            _server.WebSocketServices["/push"].Sessions.Broadcast("hello");
+            _server.WebSocketServices["/push"].Sessions.Broadcast("#7");
+            Assert.Equal("#7", Take(_fromClient));
+
+            Settle(_client.UnsubscribeFrom("alpha"));
+            Publish("alpha", 3);
+            Publish("beta", 4);
+            Assert.Equal(4, Take(beta));
+            Assert.Empty(alpha);
+        }
+
+        [Fact]
+        public void RefusedOrUnansweredSubscriptionsFailAndGetNoMessages()
+        {
+            var received = new BlockingCollection<string>();
+            _client.RequestTimeout = TimeSpan.FromMilliseconds(500);
+            Settle(_client.SubscribeTo("beta", data => received.Add("beta")));
+
+            var refused = Settle(_client.SubscribeTo("denied", data => received.Add("denied")));
+            Assert.Equal("Forbidden", Assert.IsType<WebsocketException>(refused).Name);
+            Assert.IsType<TimeoutException>(Settle(_client.SubscribeTo("silent", data => received.Add("silent"))));
+
+            Publish("denied", 1);
+            Publish("silent", 1);
+            Publish("beta", 1);
+            Assert.Equal("beta", Take(received));
+            Assert.Empty(received);
+        }
+
+        private void Publish(string channel, int n)
+        {
+            var text = "{\"event\":\"#publish\",\"data\":{\"channel\":\"" + channel + "\",\"data\":{\"n\":" + n + "}}}";
+            _server.WebSocketServices["/push"].Sessions.Broadcast(text);
+        }
+
+        private static T Take<T>(BlockingCollection<T> items)
+        {
+            T item;
+            Assert.True(items.TryTake(out item, Wait), "nothing arrived");
+            return item;
+        }
+
+        /// <summary>
+        /// Waits for the promise; gives its failure, or null when it resolved.
+        /// </summary>
+        private static Exception Settle(IPromise promise)
+        {
+            var done = new BlockingCollection<Exception>();
+            promise.Then(() => done.Add(null)).Fail(e => done.Add(e ?? new Exception()));
+            Exception error;
+            Assert.True(done.TryTake(out error, Wait), "promise never settled");
+            return error;
+        }
+
+        /// <summary>
+        /// Answers the client's control requests by cid: subscribing to "denied" is refused and to
+        /// "silent" never answered. Text that is not JSON (pongs) is handed to the test.
+        /// </summary>
+        private class PushService : WebSocketBehavior
+        {
+            private readonly BlockingCollection<string> _fromClient;
+
+            public PushService(BlockingCollection<string> fromClient)
+            {
+                _fromClient = fromClient;
+            }
+
+            protected override void OnMessage(MessageEventArgs e)
+            {
+                if (!e.Data.StartsWith("{"))
+                {
+                    _fromClient.Add(e.Data);
+                    return;
+                }
+                var request = JsonDocument.Parse(e.Data).RootElement;
+                var cid = request.GetProperty("cid").GetInt32();
+                var channel = request.TryGetProperty("data", out var data) ? data.GetString() : null;
+                if (request.GetProperty("event").GetString() == "#handshake")
+                {
+                    Send("{\"rid\":" + cid + ",\"data\":{\"id\":\"client-1\",\"pingTimeout\":60000}}");
+                }
+                else if (channel == "denied")
+                {
+                    Send("{\"rid\":" + cid + ",\"error\":{\"message\":\"not allowed\",\"name\":\"Forbidden\"}}");
+                }
+                else if (channel != "silent")
+                {
+                    Send("{\"rid\":" + cid + "}");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The game's main thread: one thread running submitted actions in order.
+        /// </summary>
+        private class MainThread : IScheduler, IDisposable
+        {
+            private readonly BlockingCollection<Action> _actions = new BlockingCollection<Action>();
+            private readonly Thread _thread;
+
+            public MainThread()
+            {
+                _thread = new Thread(() =>
+                {
+                    foreach (var action in _actions.GetConsumingEnumerable())
+                    {
+                        // A throwing action must not stop the thread; the test then times out.
+                        try
+                        {
+                            action();
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }) { IsBackground = true };
+                _thread.Start();
+            }
+
+            public event Action<float> GameClock
+            {
+                add { }
+                remove { }
+            }
+
+            public bool IsMainThread
+            {
+                get { return Thread.CurrentThread == _thread; }
+            }
+
+            public void SubmitAction(Action action)
+            {
+                _actions.Add(action);
+            }
+
+            public void SubmitCoroutine(IEnumerator coroutine)
+            {
+                throw new NotSupportedException();
+            }
+
+            public IPromise SubmitCoroutines(IEnumerable<IEnumerator> batch)
+            {
+                throw new NotSupportedException();
+            }
+
+            public void Dispose()
+            {
+                _actions.CompleteAdding();
+            }
+        }
+    }
+}
