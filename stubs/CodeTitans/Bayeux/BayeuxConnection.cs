@@ -427,11 +427,10 @@ namespace CodeTitans.Bayeux
 			var dropped = false;
 			lock (_sync)
 			{
-				if (_disposed)
+				if (_disposed || !Free(body))
 				{
 					return;
 				}
-				Free(body);
 
 				foreach (var message in messages)
 				{
@@ -519,50 +518,42 @@ namespace CodeTitans.Bayeux
 		}
 
 		/// <summary>
-		/// A failed disconnect still ends the connection. Any other failure drops the connection
-		/// once: failures of requests still in flight after that stay silent.
+		/// A failed disconnect still ends the connection; any other failure drops it as failed.
+		/// Requests still in flight then are dropped with it, so their failures stay silent.
 		/// </summary>
 		private void OnFailure(string requestChannel, string body, HttpStatusCode status, string description)
 		{
 			EventHandler<BayeuxConnectionEventArgs> handler;
 			lock (_sync)
 			{
-				if (_disposed)
+				if (_disposed || !Free(body))
 				{
 					return;
 				}
-				Free(body);
-				if (requestChannel == DisconnectChannel)
-				{
-					handler = Disconnected;
-				}
-				else if (State == BayeuxConnectionState.Disconnected)
-				{
-					return;
-				}
-				else
-				{
-					handler = ConnectionFailed;
-				}
+				handler = requestChannel == DisconnectChannel ? Disconnected : ConnectionFailed;
 				Drop();
 			}
 			Raise(handler, new BayeuxConnectionEventArgs(status, description, null, null));
 		}
 
 		/// <summary>
-		/// Frees the line that carried this request, unless a later request already took it.
+		/// Frees the line that carried this request. False when the request was dropped meanwhile
+		/// (by Disconnect or a failure): its outcome no longer counts.
 		/// </summary>
-		private void Free(string body)
+		private bool Free(string body)
 		{
 			if (ReferenceEquals(Request, body))
 			{
 				Request = null;
+				return true;
 			}
 			if (ReferenceEquals(LongPollingRequest, body))
 			{
 				LongPollingRequest = null;
 				_pollCancel = null;
+				return true;
 			}
+			return false;
 		}
 
 		private void ReadAdvice(IJSonObject advice)
