@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-    internal class AssetsConfiguration : IAssetsConfiguration
+    internal class AssetsConfiguration : IAssetsConfiguration, IJSonReadable
     {
         public void Read(IJSonObject input)
         {

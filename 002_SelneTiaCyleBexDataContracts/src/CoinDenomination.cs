@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-	public class CoinDenomination : ICoinDenomination
+	public class CoinDenomination : ICoinDenomination, IJSonReadable
 	{
 		#region Properties
 

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-    internal class DisplayAdSettings : IDisplayAdSettings
+    internal class DisplayAdSettings : IDisplayAdSettings, IJSonReadable
     {
         private const string ApiKeyKey = "app_key";
         private const string IdentifierKey = "placement_name";

@@ -8,5 +8,9 @@ namespace SelneTia.CyleBex.DataContracts
         Unknown,
         Toast,
         Popup,
+        /// <summary>
+        /// None means a mode was given that is neither toast nor popup.
+        /// </summary>
+        None,
     }
 }

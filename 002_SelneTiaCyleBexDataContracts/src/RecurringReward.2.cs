@@ -1,6 +1,7 @@
 using CodeTitans.JSon;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.DataContracts.Impl;
+using SelneTia.CyleBex.Infrastructure.Rest;
 
 namespace SelneTia.CyleBex.DataContracts
 {

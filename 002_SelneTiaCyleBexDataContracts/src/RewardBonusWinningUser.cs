@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-    internal class RewardBonusWinningUser : IRewardBonusWinningUser
+    internal class RewardBonusWinningUser : IRewardBonusWinningUser, IJSonReadable
     {
         /// <summary>
         /// Every field is optional; absent keys leave the property null on a fresh instance.

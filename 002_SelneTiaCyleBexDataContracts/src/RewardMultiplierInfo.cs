@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-    public class RewardMultiplierInfo : IRewardMultiplierInfo
+    public class RewardMultiplierInfo : IRewardMultiplierInfo, IJSonReadable
     {
         public void Read(IJSonObject input)
         {

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts
 {
-    public class XpMultiplier : IXpMultiplier
+    public class XpMultiplier : IXpMultiplier, IJSonReadable
     {
         public void Read(IJSonObject input)
         {

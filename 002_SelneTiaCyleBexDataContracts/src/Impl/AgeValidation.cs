@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Settings for whether and how to check the player's age.
     /// </summary>
-    internal class AgeValidation : IAgeValidation
+    internal class AgeValidation : IAgeValidation, IJSonReadable
     {
         private const string PerformAgeValidationKey = "perform_age_validation";
         private const string MinimumAgeKey = "minimum_age";

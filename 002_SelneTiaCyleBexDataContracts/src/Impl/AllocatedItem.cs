@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// An item granted to the player. Its game ids come from "game_id" and "game_ids" merged
     /// without duplicates.
     /// </summary>
-    internal class AllocatedItem : IAllocatedItem
+    internal class AllocatedItem : IAllocatedItem, IJSonReadable
     {
         private const string AllocatedItemIdKey = "allocated_item_id";
         private const string ItemTypeKey = "item_type";

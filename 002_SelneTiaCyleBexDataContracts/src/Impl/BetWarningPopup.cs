@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class BetWarningPopup : IBetWarningPopup
+    internal class BetWarningPopup : IBetWarningPopup, IJSonReadable
     {
         private const string EnabledKey = "enabled";
         private const string BalancePercentKey = "balance_percent";

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class BetsPerLine : IBetsPerLine
+    internal class BetsPerLine : IBetsPerLine, IJSonReadable
     {
         private const string BetsPerLineKey = "betsPerLine";
         private const string IdKey = "id";

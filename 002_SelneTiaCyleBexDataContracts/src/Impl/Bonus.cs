@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Base for all bonus kinds. Only "id" and "type" are read unguarded; every other key is
     /// optional and keeps its default when absent.
     /// </summary>
-    internal abstract class Bonus : IBonus
+    internal abstract class Bonus : IBonus, IJSonReadable
     {
         public int Id { get; private set; }
         public string TypeString { get; private set; }

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	internal class BonusUpdateNotification : IBonusUpdateNotification
+	internal class BonusUpdateNotification : IBonusUpdateNotification, IJSonReadable
 	{
 		private const string VaultInstancesKey = "vault_instances";
 		private const string WinInfoKey = "win_info";

@@ -11,7 +11,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Holds one cached file's bookkeeping, saved to and loaded from local JSON.
     /// </summary>
-    internal class CacheEntry : ICacheEntry
+    internal class CacheEntry : ICacheEntry, IJSonSerializable
     {
         #region Constants and Fields
 

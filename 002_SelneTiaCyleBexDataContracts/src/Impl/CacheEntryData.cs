@@ -12,7 +12,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Maps a resource key to its cache entry. Each entry is written as a nested object named by
     /// its key.
     /// </summary>
-    internal class CacheEntryData : ICacheEntryData
+    internal class CacheEntryData : ICacheEntryData, IJSonSerializable
     {
         public CacheEntryData()
         {

@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// A shop catalog; every key is optional, and an upsale catalog nests as another Catalog read
     /// recursively.
     /// </summary>
-    internal class Catalog : ICatalog
+    internal class Catalog : ICatalog, IJSonReadable
     {
         private const string IdKey = "id";
         private const string CatalogIdKey = "catalog_id";

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	public class CoinDenominationInfo : ICoinDenomination
+	public class CoinDenominationInfo : ICoinDenomination, IJSonReadable
 	{
 		private readonly string BetMultiplierKey = "bet_multiplier";
 		private readonly string AvailableFromKey = "available_from";

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	internal class CoinRewardPrizeValue : ICoinRewardPrizeValue
+	internal class CoinRewardPrizeValue : ICoinRewardPrizeValue, IJSonReadable
 	{
 		public long MultipliedValue { get; private set; }
 		public long Value { get; set; }

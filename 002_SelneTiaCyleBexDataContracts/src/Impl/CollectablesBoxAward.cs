@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Collectables box award; a missing album or tier id stays 0.
     /// </summary>
-    internal class CollectablesBoxAward : ICollectablesBoxAward
+    internal class CollectablesBoxAward : ICollectablesBoxAward, IJSonReadable
     {
         private const string AlbumIdKey = "album_id";
         private const string TierIdKey = "tier_id";

@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// A shared downloadable asset with its location and signature.
     /// </summary>
-    internal class CommonAsset : ICommonAsset
+    internal class CommonAsset : ICommonAsset, IJSonReadable
     {
         public string Provider { get; private set; }
         public string Url { get; private set; }

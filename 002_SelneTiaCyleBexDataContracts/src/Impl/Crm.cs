@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Reads one marketing offer with its delivery method; the raw JSON is also kept.
     /// </summary>
-    internal class Crm : ICrm
+    internal class Crm : ICrm, IJSonReadable
     {
         private const string TypeKey = "type";
         private const string OfferIdKey = "offer_id";

@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 	/// <summary>
 	/// AdEnabled defaults to false when displayad_ad_enabled is absent.
 	/// </summary>
-	public class DisplayAd : IDisplayAd
+	public class DisplayAd : IDisplayAd, IJSonReadable
 	{
 		public bool AdEnabled { get; private set; }
 

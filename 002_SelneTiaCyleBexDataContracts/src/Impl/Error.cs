@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Error code and message; each stays at its default (0 or null) when its key is missing.
     /// </summary>
-    internal class Error : IError
+    internal class Error : IError, IJSonReadable
     {
         private static string CodeKey = "code";
         private static string MessageKey = "message";

@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Base class for replies that may carry an error, either nested under "error" or at the top
     /// level.
     /// </summary>
-    internal abstract class ErrorableData : IErrorableData
+    internal abstract class ErrorableData : IErrorableData, IJSonReadable
     {
         private static string ErrorKey = "error";
         public IError Error { get; private set; }

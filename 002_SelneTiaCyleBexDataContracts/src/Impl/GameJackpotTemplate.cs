@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    public class GameJackpotTemplate : IGameJackpotTemplate
+    public class GameJackpotTemplate : IGameJackpotTemplate, IJSonReadable
     {
         public int Id { get; private set; }
         public ICollection<IJackpotWinTopups> WinTopups { get; private set; }

@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// One recovery log record; every field is optional.
     /// </summary>
-    public class GdkRecoveryLogResponse : IGdkRecoveryLogResponse
+    public class GdkRecoveryLogResponse : IGdkRecoveryLogResponse, IJSonReadable
     {
         private const string IdKey = "id";
         private const string GameAccountIdKey = "game_account_id";

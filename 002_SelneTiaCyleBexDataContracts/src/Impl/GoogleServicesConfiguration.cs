@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Reads the FCM project value; it stays null when "fcm_project_id" is absent.
     /// </summary>
-    public class GoogleServicesConfiguration : IGoogleServicesConfiguration
+    public class GoogleServicesConfiguration : IGoogleServicesConfiguration, IJSonReadable
     {
         public string FcmProjectNumber { get; private set; }
 

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class HeadStartTierConfiguration : IHeadStartTierConfiguration
+    internal class HeadStartTierConfiguration : IHeadStartTierConfiguration, IJSonReadable
     {
         private const string TierIdKey = "tier_id";
         private const string TierNameKey = "tier_name";

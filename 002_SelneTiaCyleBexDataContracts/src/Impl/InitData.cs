@@ -9,7 +9,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Parses the start-up payload. Keys read without a Contains check are expected in every reply;
     /// the guarded ones are optional and leave their property null when absent.
     /// </summary>
-    internal class InitData : IInitData
+    internal class InitData : IInitData, IJSonReadable
     {
         /// <summary>
         /// List-backed collections are never null, only empty. They are appended to and never

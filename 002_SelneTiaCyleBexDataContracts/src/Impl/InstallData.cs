@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Install reply; only "user" is read, and it is read without a presence check.
     /// </summary>
-    internal class InstallData : IInstallData
+    internal class InstallData : IInstallData, IJSonReadable
     {
         public IPlayer User { get; private set; }
 

@@ -18,7 +18,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         #endregion
 
         public JackpotSapTemplate()
-            : base()
+            : base(JackpotTemplateType.Sap)
         {
         }
 
@@ -28,7 +28,6 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         {
             base.Read(input);
             // Type must be set before the tiers are built, since each tier is created with it.
-            Type = JackpotTemplateType.Sap;
 
             List<IJackpotTier> tiers = new List<IJackpotTier>();
             if (input.Contains(TiersKey))

@@ -18,7 +18,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         #endregion
 
         public JackpotWapTemplate()
-            : base()
+            : base(JackpotTemplateType.Wap)
         {
         }
 
@@ -28,7 +28,6 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         {
             base.Read(input);
             // Type must be set before the tiers are built, since each tier is created with it.
-            Type = JackpotTemplateType.Wap;
 
             List<IJackpotTier> tiers = new List<IJackpotTier>();
             if (input.Contains(TiersKey))

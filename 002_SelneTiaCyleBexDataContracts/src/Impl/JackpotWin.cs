@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 	/// <summary>
 	/// Base jackpot win. Subclasses set Type after calling Read.
 	/// </summary>
-	internal class JackpotWin : IJackpotWin
+	internal class JackpotWin : IJackpotWin, IJSonReadable
 	{
 		private const string WinIdKey = "win_id";
 		private const string TypeKey = "type";

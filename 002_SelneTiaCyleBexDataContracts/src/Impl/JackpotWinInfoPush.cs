@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Pushed message with a jackpot's new state and the win that changed it.
     /// </summary>
-    public class JackpotWinInfoPush : IJackpotWinInfoPush
+    public class JackpotWinInfoPush : IJackpotWinInfoPush, IJSonReadable
     {
         private const string JackpotKey = "jackpot";
 		private const string WinInfoKey = "win_info";

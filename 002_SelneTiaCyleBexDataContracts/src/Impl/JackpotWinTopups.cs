@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 	/// <summary>
 	/// Extra coins added to each tier's jackpot at one bet level.
 	/// </summary>
-	internal class JackpotWinTopups : IJackpotWinTopups
+	internal class JackpotWinTopups : IJackpotWinTopups, IJSonReadable
 	{
 		public long BetLevel { get; private set; }
 

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	public class LeaguesMultiplier : ILeaguesMultiplier
+	public class LeaguesMultiplier : ILeaguesMultiplier, IJSonReadable
 	{
 		private const string TierIdKey = "tier_id";
 		private const string ValueKey = "value";

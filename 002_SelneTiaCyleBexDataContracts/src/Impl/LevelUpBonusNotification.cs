@@ -4,7 +4,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class LevelUpBonusNotification : ILevelUpBonusNotification
+    internal class LevelUpBonusNotification : ILevelUpBonusNotification, IJSonReadable
     {
         private const string TimestampKey = "timestamp";
         private const string PlatformAccountIdKey = "platform_account_id";

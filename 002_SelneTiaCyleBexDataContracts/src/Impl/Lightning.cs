@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Every field is optional; absent keys leave zero amounts and a null TierId.
     /// </summary>
-    internal class Lightning : ILightning
+    internal class Lightning : ILightning, IJSonReadable
     {
         private const string AmountKey = "amount";
         private const string SpinToWinKey = "spin_to_win";

@@ -77,7 +77,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 		/// Result of a lightning bonus run: center reel prize and rewards, side reel rewards,
 		/// per-spin side prizes and full-set rewards.
 		/// </summary>
-		private class _ResultData : ILightningBonusResultData
+		private class _ResultData : ILightningBonusResultData, IJSonReadable
 		{
 			private const string CenterReelRewardsKey = "center_reel_rewards";
 			private const string SideReelRewardsKey = "side_reel_rewards";
@@ -156,7 +156,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 			/// <summary>
 			/// One spin step: the side reel prizes it landed and how many spins remain after it.
 			/// </summary>
-			private class _ReelSpins : IReelSpins
+			private class _ReelSpins : IReelSpins, IJSonReadable
 			{
 				private const string SideReelPrizesKey = "side_reel_prizes";
 				private const string SpinsLeftKey = "spins_left";
@@ -185,7 +185,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 				/// A single side reel prize, given by its prize id and reel position; both keys are
 				/// required.
 				/// </summary>
-				private class _ReelPrize : IReelPrize
+				private class _ReelPrize : IReelPrize, IJSonReadable
 				{
 					private const string IdKey = "prize_id";
 					private const string PositionKey = "position";

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	internal class LightningReelReward : ILightningReelReward
+	internal class LightningReelReward : ILightningReelReward, IJSonReadable
 	{
 		private const string TriggerSideReelsKey = "triggers_side_reels";
 

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class LightningRewardSet : ILightningRewardSet
+    internal class LightningRewardSet : ILightningRewardSet, IJSonReadable
     {
         public IEnumerable<ILightningTier> Tiers { get; private set; }
 

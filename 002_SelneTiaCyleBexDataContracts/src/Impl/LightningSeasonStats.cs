@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Season counters for the lightning feature; every counter is optional and stays zero when
     /// absent.
     /// </summary>
-    internal class LightningSeasonStats : ILightningSeasonStats
+    internal class LightningSeasonStats : ILightningSeasonStats, IJSonReadable
     {
         /// <summary>
         /// The constant name is misspelt, but its value "lightning" is the key the server actually

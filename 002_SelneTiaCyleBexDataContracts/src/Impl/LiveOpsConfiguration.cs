@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Both URLs are optional and stay null when absent.
     /// </summary>
-    internal class LiveOpsConfiguration : ILiveOpsConfiguration
+    internal class LiveOpsConfiguration : ILiveOpsConfiguration, IJSonReadable
     {
         private const string LiveOpsServerUrlKey = "liveops_server_url";
         private const string LiveOpsShowUrlKey = "liveops_show_url";

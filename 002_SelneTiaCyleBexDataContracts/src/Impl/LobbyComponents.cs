@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Maps every top-level key of the object to its string value.
     /// </summary>
-    public class LobbyComponents : ILobbyComponents
+    public class LobbyComponents : ILobbyComponents, IJSonReadable
     {
         public IDictionary<string, string> Assets { get; private set; }
 

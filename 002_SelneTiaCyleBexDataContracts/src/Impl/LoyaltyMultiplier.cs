@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class LoyaltyMultiplier : ILoyaltyMultiplier
+    internal class LoyaltyMultiplier : ILoyaltyMultiplier, IJSonReadable
     {
         public int LoyaltyLevelId { get; private set; }
         public float Value { get; private set; }

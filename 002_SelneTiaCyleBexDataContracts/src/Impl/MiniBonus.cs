@@ -14,7 +14,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 		/// Reel result payload; each list stays null unless its key holds an array, so a non-array
 		/// value is ignored.
 		/// </summary>
-		private class _ResultData : IMiniBonusResultData
+		private class _ResultData : IMiniBonusResultData, IJSonReadable
 		{
 			private const string ReelRewardsKey = "reel_rewards";
 			private const string ReelPrizesKey = "reel_prizes";

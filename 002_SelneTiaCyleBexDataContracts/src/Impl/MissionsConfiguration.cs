@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Only "list_url" is required; the timeframes default to TimeSpan.Zero when absent.
     /// </summary>
-    internal class MissionsConfiguration : IMissionsConfiguration
+    internal class MissionsConfiguration : IMissionsConfiguration, IJSonReadable
     {
         private const string ListUrlKey = "list_url";
         private const string TimeframeKey = "get_missions_timeframe";

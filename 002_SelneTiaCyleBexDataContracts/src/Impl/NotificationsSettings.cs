@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Quiet hours for notifications, read as times of day; absent keys leave midnight
     /// (TimeSpan.Zero).
     /// </summary>
-    internal class NotificationsSettings : INotificationsSettings
+    internal class NotificationsSettings : INotificationsSettings, IJSonReadable
     {
         private const string BlackoutStartTimeKey = "blackout_start_time";
         private const string BlackoutEndTimeKey = "blackout_end_time";

@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// All keys are optional; a missing name limit leaves PlayerNameMaxChar at 0 and missing URLs
     /// stay null.
     /// </summary>
-    public class PlayerProfileConfiguration : IPlayerProfileConfiguration
+    public class PlayerProfileConfiguration : IPlayerProfileConfiguration, IJSonReadable
     {
         private const string NameMaxCharKey = "name_max_char";
         private const string PlayerProfileUrlKey = "get_player_profile_url";

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// A recurring reward package. The id, period and expiration type are required and are indexed
     /// without checks.
     /// </summary>
-    internal class RecurringRewardPackage : IRecurringRewardPackage
+    internal class RecurringRewardPackage : IRecurringRewardPackage, IJSonReadable
     {
         private const string RecurringRewardIdKey = "recurring_reward_id";
         private const string ExpirationTypeKey = "expiration_type";

@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// One selectable reason; a missing id stays 0 and a missing reason stays null.
     /// </summary>
-    internal class ReportingReason : IReportingReason
+    internal class ReportingReason : IReportingReason, IJSonReadable
     {
         private const string IdKey = "id";
         private const string ReasonKey = "reason";

@@ -14,7 +14,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// Base for requirements whose targets are compared with the relational operator read from the
     /// message; T must be IComparable so Target and SecondTarget can be compared.
     /// </summary>
-    internal abstract class Requirement<T> : Requirement, IRequirement<T> where T : IComparable
+    internal abstract class Requirement<T> : Requirement, IRequirement<T>, IJSonReadable where T : IComparable
     {
         public T Target { get; protected set; }
 

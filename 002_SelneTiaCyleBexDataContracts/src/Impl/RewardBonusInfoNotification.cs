@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class RewardBonusInfoNotification : IRewardBonusInfoNotification
+    internal class RewardBonusInfoNotification : IRewardBonusInfoNotification, IJSonReadable
     {
         private const string VaultInstancesKey = "vault_instances";
 

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class RewardBonusWinInfo : IRewardBonusWinInfo
+    internal class RewardBonusWinInfo : IRewardBonusWinInfo, IJSonReadable
     {
         private const string TypeKey = "bonus_type"; 
         private const string PrizesKey = "prizes"; 

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-	public class RewardMultiplierSettings : IRewardMultiplierSettings
+	public class RewardMultiplierSettings : IRewardMultiplierSettings, IJSonReadable
 	{
 		public IEnumerable<ILoyaltyMultiplier> LoyaltyMultipliers { get; private set; }
 		public IEnumerable<IXpMultiplier> XpMultipliers { get; private set; }

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class RewardsConfiguration : IRewardsConfiguration
+    internal class RewardsConfiguration : IRewardsConfiguration, IJSonReadable
     {
         private const string RewardsCollectCallUrlKey = "rewards_collect_call_url";
         private const string RewardsListUrlKey = "rewards_list_url";

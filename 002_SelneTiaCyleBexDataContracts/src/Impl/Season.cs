@@ -4,7 +4,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class Season : ISeason
+    internal class Season : ISeason, IJSonReadable
     {
         private const string SeasonKey = "season";
         private const string NameKey = "name";

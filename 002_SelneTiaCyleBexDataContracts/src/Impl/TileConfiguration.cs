@@ -5,7 +5,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// Base for tiles; reads the required "tile_size" key and maps unlisted values to Unknown.
     /// </summary>
-    internal abstract class TileConfiguration : ITileConfiguration
+    internal abstract class TileConfiguration : ITileConfiguration, IJSonReadable
     {
         public TileSize TileSize { get; private set; }
 

@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class Tip : ITip
+    internal class Tip : ITip, IJSonReadable
     {
         public string Name { get; private set; }
         public string Description { get; private set; }

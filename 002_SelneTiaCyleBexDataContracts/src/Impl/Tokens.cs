@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     /// <summary>
     /// A token grant.
     /// </summary>
-    public class Tokens : ITokens
+    public class Tokens : ITokens, IJSonReadable
     {
         private const string TokenTypeKey = "token_type";
         private const string AmountKey = "amount";

@@ -3,7 +3,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    internal class UncollectedReward : IUncollectedReward
+    internal class UncollectedReward : IUncollectedReward, IJSonReadable
     {
         public int? UncollectedRewardId { get; private set; }
         public RewardSourceType Source { get; private set; }

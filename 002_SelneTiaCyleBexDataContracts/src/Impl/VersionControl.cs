@@ -2,7 +2,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Impl
 {
-    public class VersionControl : IVersionControl
+    public class VersionControl : IVersionControl, IJSonReadable
     {
         public bool IsRequired { get; private set; }
         public string Version { get; private set; }

@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl {
     /// <summary>
     /// Album settings read from and written to JSON; every timestamp is stored as .NET ticks.
     /// </summary>
-    public class AlbumConfiguration : IAlbumConfiguration {
+    public class AlbumConfiguration : IAlbumConfiguration, IJSonSerializable {
         private const string IdKey = "id";
         private const string AssetIdKey = "asset_id";
         private const string NameKey = "name";

@@ -9,7 +9,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl {
     /// <summary>
     /// Wrapper for the list of a user's album statuses under the "statuses" member.
     /// </summary>
-    public class AlbumStatusResponse : IAlbumStatusResponse {
+    public class AlbumStatusResponse : IAlbumStatusResponse, IJSonSerializable {
         private const string StatusesKey = "statuses";
         
         public IEnumerable<IUserAlbumStatus> Statuses { get; set; }

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl {
     /// Push message telling the client a box was delivered for an album tier, with where the box
     /// came from.
     /// </summary>
-    public class BoxDeliveryFayePush : IBoxDeliveryFayePush {
+    public class BoxDeliveryFayePush : IBoxDeliveryFayePush, IJSonSerializable {
         private const string AlbumIdKey = "album_id";
         private const string TierIdKey = "tier_id";
         private const string BoxSourceTypeKey = "box_source_type";

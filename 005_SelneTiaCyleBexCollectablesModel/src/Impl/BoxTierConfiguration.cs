@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl {
     /// Settings for one box tier; the optional members are written only when set, so a read then
     /// write keeps absent values absent.
     /// </summary>
-    public class BoxTierConfiguration : IBoxTierConfiguration {
+    public class BoxTierConfiguration : IBoxTierConfiguration, IJSonSerializable {
         private const string IdKey = "id";
         private const string AssetIdKey = "asset_id";
         private const string PublicNameKey = "public_name";

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Box tiers and the count of unopened boxes per key, read from and written back to JSON.
     /// </summary>
-    public class Boxes : IBoxes
+    public class Boxes : IBoxes, IJSonSerializable
     {
         private const string BoxTiersKey = "box_tiers";
 

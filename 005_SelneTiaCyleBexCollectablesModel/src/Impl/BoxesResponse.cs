@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Reply naming one album and its boxes. Both keys are required on read.
     /// </summary>
-    public class BoxesResponse : IBoxesResponse
+    public class BoxesResponse : IBoxesResponse, IJSonSerializable
     {
         private const string AlbumIdKey = "album_id";
 

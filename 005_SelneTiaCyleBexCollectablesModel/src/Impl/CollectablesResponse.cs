@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Reply carrying the current season and the user's status for each album.
     /// </summary>
-    public class CollectablesResponse : ICollectablesResponse
+    public class CollectablesResponse : ICollectablesResponse, IJSonSerializable
     {
         private const string SeasonKey = "season";
 

@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Error reply made of a numeric code and a message, both read without presence checks.
     /// </summary>
-    public class ErrorModel : IErrorModel
+    public class ErrorModel : IErrorModel, IJSonSerializable
     {
         private const string CodeKey = "code";
 

@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Static description of one collectible item. All four keys are read unconditionally.
     /// </summary>
-    public class ItemConfiguration : IItemConfiguration
+    public class ItemConfiguration : IItemConfiguration, IJSonSerializable
     {
         private const string IdKey = "id";
 

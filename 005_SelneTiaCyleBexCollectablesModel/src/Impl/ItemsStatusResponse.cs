@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// <summary>
     /// Item-state changes for one album, plus any rewards handed out with them.
     /// </summary>
-    public class ItemsStatusResponse : IItemsStatusResponse
+    public class ItemsStatusResponse : IItemsStatusResponse, IJSonSerializable
     {
         private const string AlbumIdKey = "album_id";
 

@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// Result of opening a box: the album, the tier, the new duplicate balance and the changed item
     /// states.
     /// </summary>
-    public class OpenedBoxResponse : IOpenedBoxResponse
+    public class OpenedBoxResponse : IOpenedBoxResponse, IJSonSerializable
     {
         private const string AlbumIdKey = "album_id";
 

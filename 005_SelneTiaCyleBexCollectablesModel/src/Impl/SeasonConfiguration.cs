@@ -11,7 +11,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// A season holds its albums, a time window, a completion message and rewards. Every key is
     /// required on read.
     /// </summary>
-    public class SeasonConfiguration : ISeasonConfiguration
+    public class SeasonConfiguration : ISeasonConfiguration, IJSonSerializable
     {
         private const string IdKey = "id";
 

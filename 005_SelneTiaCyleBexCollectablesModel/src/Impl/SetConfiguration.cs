@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// A set groups item configurations and carries its own tooltip, completion message and
     /// optional rewards.
     /// </summary>
-    public class SetConfiguration : ISetConfiguration
+    public class SetConfiguration : ISetConfiguration, IJSonSerializable
     {
         private const string IdKey = "id";
 

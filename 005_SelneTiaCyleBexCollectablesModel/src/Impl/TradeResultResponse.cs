@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
     /// Outcome of a trade: the album, the user, any rewards granted and the resulting trading
     /// status.
     /// </summary>
-    public class TradeResultResponse : ITradeResultResponse
+    public class TradeResultResponse : ITradeResultResponse, IJSonSerializable
     {
         private const string AlbumIdKey = "album_id";
 

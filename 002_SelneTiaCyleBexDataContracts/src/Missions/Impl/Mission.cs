@@ -11,7 +11,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
 	/// A mission with its template, timing, game assignment, objectives and rewards. Every key is
 	/// optional, and an absent key leaves that property at its default.
 	/// </summary>
-	internal class Mission : IMission
+	internal class Mission : IMission, IJSonReadable
 	{
 		private const string IdKey = "id";
 		private const string InstanceIdKey = "instance_id";

@@ -4,7 +4,7 @@ using SelneTia.CyleBex.DataContracts.Impl;
 
 namespace SelneTia.CyleBex.DataContracts.Missions.Impl
 {
-    internal class MissionObjective : IMissionObjective
+    internal class MissionObjective : IMissionObjective, IJSonReadable
     {
         private const string InstanceIdKey = "instance_id";
         private const string StatusKey =  "status";

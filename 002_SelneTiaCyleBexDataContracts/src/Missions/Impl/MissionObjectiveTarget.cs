@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
     /// Progress toward an objective goal; TargetValue is nullable so a missing goal stays distinct
     /// from a goal of zero.
     /// </summary>
-    internal class MissionObjectiveTarget : IMissionObjectiveTarget
+    internal class MissionObjectiveTarget : IMissionObjectiveTarget, IJSonReadable
     {
         private const string TypeKey = "type";
         private const string ValueKey = "value";

@@ -9,7 +9,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
     /// A pushed progress update carrying changed objectives plus the player and rewards state that
     /// came with it.
     /// </summary>
-    internal class MissionProgressPush : IMissionProgressPush
+    internal class MissionProgressPush : IMissionProgressPush, IJSonReadable
     {
         private const string ObjectivesKey = "objectives";
         private const string UserKey = "user";

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
     /// Rewards granted once a given number of objectives is reached.
     /// </summary>
     internal class ObjectiveCountReward
-        : IObjectiveCountReward
+        : IObjectiveCountReward, IJSonReadable
     {
         private const string CountKey = "count";
         private const string RewardsKey = "rewards";

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
     /// <summary>
     /// A timed quest grouping several missions, with a remaining duration and a start and end time.
     /// </summary>
-    internal class Quest : IQuest
+    internal class Quest : IQuest, IJSonReadable
     {
         private const string InstanceIdKey = "instance_id";
         private const string NameKey = "name";

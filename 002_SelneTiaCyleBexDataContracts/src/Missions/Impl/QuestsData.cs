@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.DataContracts.Missions.Impl
     /// <summary>
     /// Response listing the active quests.
     /// </summary>
-    internal class QuestsData : IQuestsData
+    internal class QuestsData : IQuestsData, IJSonReadable
     {
         private const string QuestsKey = "quests";
 

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Rewards.Impl
     /// Pushed notice of granted rewards; each part is read only when its key is present and stays
     /// null otherwise.
     /// </summary>
-    internal class CollectRewardPush : ICollectRewardPush
+    internal class CollectRewardPush : ICollectRewardPush, IJSonReadable
     {
         private const string RewardedKey = "rewarded";
         private const string UserKey = "user";

@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Rewards.Impl
     /// <summary>
     /// Holds only the id of one collected reward.
     /// </summary>
-    internal class RewardCollectedData : IRewardCollectedData
+    internal class RewardCollectedData : IRewardCollectedData, IJSonReadable
     {
         public int Id { get; private set; }
 

@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.DataContracts.Rewards.Impl
     /// <summary>
     /// Rewards granted in a reply, read from the rewarded key without a Contains check.
     /// </summary>
-    internal class RewardsData : IRewardsData
+    internal class RewardsData : IRewardsData, IJSonReadable
     {
         private const string RewardedKey = "rewarded";
 

@@ -4,6 +4,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
 {
+    using Impl = SelneTia.CyleBex.DataContracts.Impl;
     /// <summary>
     /// Reads one tournament group. Keys guarded by Contains are optional and keep their default (0
     /// or null) when absent; the others are read with no presence check.

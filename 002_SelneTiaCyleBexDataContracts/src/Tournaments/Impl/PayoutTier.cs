@@ -6,7 +6,7 @@ namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
     /// One prize tier of a tournament payout table, filled from a JSON object whose five keys are
     /// all read unconditionally.
     /// </summary>
-    internal class PayoutTier : IPayoutTier
+    internal class PayoutTier : IPayoutTier, IJSonReadable
     {
         public int Tier { get; private set; }
         public string TierName { get; private set; }

@@ -4,6 +4,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
 {
+    using Impl = SelneTia.CyleBex.DataContracts.Impl;
     /// <summary>
     /// Server push with the outcome of one bet round's contribution. Every field is read with no
     /// presence check.

@@ -4,6 +4,7 @@ using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
 {
+    using Impl = SelneTia.CyleBex.DataContracts.Impl;
     internal class TournamentData : ITournamentData, IJSonReadable
     {
         private const string StartTimeKey = "start_time";

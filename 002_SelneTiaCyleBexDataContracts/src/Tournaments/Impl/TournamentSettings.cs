@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
     /// Tournament feature switches, endpoint URLs and polling intervals read from the server
     /// settings object.
     /// </summary>
-    internal class TournamentSettings : ITournamentSettings
+    internal class TournamentSettings : ITournamentSettings, IJSonReadable
     {
         private const string EnabledKey = "enabled";
         private const string TestModeKey = "test_mode";

@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
     /// One tournament win for the user, with its rank, points, prize value and the leaderboard it
     /// was won on.
     /// </summary>
-    internal class TournamentWin : ITournamentWin
+    internal class TournamentWin : ITournamentWin, IJSonReadable
     {
         private const string TournamentWinIdKey = "tournament_win_id";
         private const string IdKey = "id";
