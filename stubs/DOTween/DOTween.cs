@@ -125,6 +125,12 @@ namespace DG.Tweening
             _tweens.RemoveAll(IsDone);
         }
 
+        /// <summary>Drops every tween without a callback.</summary>
+        internal static void Forget()
+        {
+            _tweens.Clear();
+        }
+
         private static bool IsDone(Tween tween)
         {
             return !tween.isActive || tween.isNested;

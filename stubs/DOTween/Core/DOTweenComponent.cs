@@ -14,6 +14,12 @@ namespace DG.Tweening.Core
             {
                 return;
             }
+            if (!ReferenceEquals(_instance, null))
+            {
+                // The old one was destroyed with the world it played in (engine quit or reset):
+                // its tweens go with it.
+                DOTween.Forget();
+            }
             GameObject holder = new GameObject("[DOTween]");
             Object.DontDestroyOnLoad(holder);
             _instance = holder.AddComponent<DOTweenComponent>();
@@ -22,14 +28,6 @@ namespace DG.Tweening.Core
         private void Update()
         {
             DOTween.Update(Time.deltaTime);
-        }
-
-        private void OnDestroy()
-        {
-            if (_instance == this)
-            {
-                _instance = null;
-            }
         }
     }
 }
