@@ -16,6 +16,7 @@ namespace DG.Tweening
 
         private static readonly List<Tween> _tweens = new List<Tween>();
         private static readonly FloatPlugin _floatPlugin = new FloatPlugin();
+        private static readonly DoublePlugin _doublePlugin = new DoublePlugin();
         private static readonly LongPlugin _longPlugin = new LongPlugin();
         private static readonly Vector2Plugin _vector2Plugin = new Vector2Plugin();
         private static readonly ColorPlugin _colorPlugin = new ColorPlugin();
@@ -29,6 +30,11 @@ namespace DG.Tweening
         public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return To(_floatPlugin, getter, setter, endValue, duration);
+        }
+
+        public static TweenerCore<double, double, NoOptions> To(DOGetter<double> getter, DOSetter<double> setter, double endValue, float duration)
+        {
+            return To(_doublePlugin, getter, setter, endValue, duration);
         }
 
         public static TweenerCore<long, long, NoOptions> To(DOGetter<long> getter, DOSetter<long> setter, long endValue, float duration)
