@@ -87,7 +87,7 @@ namespace DG.Tweening
             {
                 if (tween.isActive && !tween.isNested && (Equals(targetOrId, tween.id) || Equals(targetOrId, tween.target)))
                 {
-                    tween.Kill(complete);
+                    tween.DoKill(complete);
                     killed++;
                 }
             }
@@ -120,7 +120,7 @@ namespace DG.Tweening
                     UnityEngine.Debug.LogException(e);
                     try
                     {
-                        tween.Kill(false);
+                        tween.DoKill(false);
                     }
                     catch (Exception killException)
                     {

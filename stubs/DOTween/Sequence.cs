@@ -122,7 +122,7 @@ namespace DG.Tweening
             {
                 if (item.tween != null)
                 {
-                    item.tween.Kill(false);
+                    item.tween.DoKill(false);
                 }
             }
         }

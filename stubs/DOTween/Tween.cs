@@ -46,7 +46,7 @@ namespace DG.Tweening
             get { return delay + LoopDuration * Math.Max(loops, 1); }
         }
 
-        internal float Elapsed(bool includeLoops)
+        internal float ElapsedTime(bool includeLoops)
         {
             return includeLoops ? _loop * LoopDuration + _position : _position;
         }
@@ -133,7 +133,7 @@ namespace DG.Tweening
                 Call(onComplete);
                 if (autoKill && !isNested)
                 {
-                    Kill(false);
+                    DoKill(false);
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace DG.Tweening
         /// Stops the tween for good. With `complete` it first goes to its end and calls its
         /// completion; otherwise no completion is called. Kill callbacks are called either way.
         /// </summary>
-        internal void Kill(bool complete)
+        internal void DoKill(bool complete)
         {
             if (!isActive)
             {

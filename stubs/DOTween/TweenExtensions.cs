@@ -9,7 +9,7 @@ namespace DG.Tweening
         /// </summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            t.Kill(complete);
+            t.DoKill(complete);
         }
 
         public static T Play<T>(this T t) where T : Tween
@@ -21,7 +21,7 @@ namespace DG.Tweening
         /// <summary>Seconds played, without the delay; with `includeLoops` the finished loops count too.</summary>
         public static float Elapsed(this Tween t, bool includeLoops = true)
         {
-            return t.Elapsed(includeLoops);
+            return t.ElapsedTime(includeLoops);
         }
     }
 }
