@@ -1,0 +1,225 @@
+// Stands in for the game's server ("Atlas"): the collectables REST calls under /api/collectables (season, boxes, album status, opening boxes, trading, item updates).
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace StandIn.Server
+{
+    /// <summary>
+    /// The season and its albums come from data/collectables.json at each call (their times are
+    /// relative to now); the player's album status (items, unopened boxes, duplicates) is kept.
+    /// A box gives the album's next uncollected item, or one duplicate once all are collected.
+    /// Errors answer 422 with {code, message}.
+    /// </summary>
+    public class CollectablesApi
+    {
+        public const string BasePath = "/api/collectables";
+
+        private const int Unprocessable = 422;
+
+        private readonly ServerState _state;
+        private readonly DataFiles _data;
+
+        public CollectablesApi(ServerState state, DataFiles data)
+        {
+            _state = state;
+            _data = data;
+        }
+
+        public bool Handles(string path)
+        {
+            return path.StartsWith(BasePath + "/");
+        }
+
+        public ServerReply Handle(ServerRequest request)
+        {
+            lock (_state)
+            {
+                if (string.IsNullOrEmpty(request.Get("api_token")))
+                {
+                    return Failure(400, "Missing required parameter 'api_token'");
+                }
+                switch (request.Path.Substring(BasePath.Length))
+                {
+                    case "/get_collectables":
+                        return new ServerReply(new JsonObject
+                        {
+                            ["season"] = _data.LoadObject("collectables")["season"].DeepClone(),
+                            ["user_albums_status"] = _state.AlbumStatuses.DeepClone()
+                        });
+                    case "/boxes":
+                        return Boxes(request);
+                    case "/user_album_status":
+                        return AlbumStatuses(request);
+                    case "/open_box":
+                        return OpenBox(request);
+                    case "/trade":
+                        return Trade(request);
+                    case "/update_items":
+                        return UpdateItems(request);
+                    default:
+                        return ServerReply.NotFound(request.Path);
+                }
+            }
+        }
+
+        private JsonObject FindAlbum(int albumId)
+        {
+            var season = (JsonObject)_data.LoadObject("collectables")["season"];
+            foreach (JsonObject album in (JsonArray)season["albums"])
+            {
+                if (ServerState.ToLong(album["id"]) == albumId)
+                {
+                    return album;
+                }
+            }
+            return null;
+        }
+
+        private ServerReply Boxes(ServerRequest request)
+        {
+            var albumId = request.GetInt("album_id", -1);
+            var album = FindAlbum(albumId);
+            var status = _state.FindAlbumStatus(albumId);
+            if (album == null || status == null)
+            {
+                return Failure(Unprocessable, "Unknown album " + albumId);
+            }
+            return new ServerReply(new JsonObject
+            {
+                ["album_id"] = albumId,
+                ["boxes"] = new JsonObject
+                {
+                    ["box_tiers"] = album["box_tiers"].DeepClone(),
+                    ["unopened_boxes"] = status["unopened_boxes"].DeepClone()
+                }
+            });
+        }
+
+        private ServerReply AlbumStatuses(ServerRequest request)
+        {
+            var ids = request.GetList("album_ids");
+            var statuses = new JsonArray();
+            foreach (JsonObject status in _state.AlbumStatuses)
+            {
+                if (ids.Count == 0 || ids.Contains(ServerState.ToLong(status["album_id"]).ToString()))
+                {
+                    statuses.Add(status.DeepClone());
+                }
+            }
+            return new ServerReply(new JsonObject { ["statuses"] = statuses });
+        }
+
+        private ServerReply OpenBox(ServerRequest request)
+        {
+            var albumId = request.GetInt("album_id", -1);
+            var tierId = request.GetInt("tier_id", -1).ToString();
+            var status = _state.FindAlbumStatus(albumId);
+            if (status == null)
+            {
+                return Failure(Unprocessable, "Unknown album " + albumId);
+            }
+            var boxes = (JsonObject)status["unopened_boxes"];
+            var count = boxes.ContainsKey(tierId) ? ServerState.ToLong(boxes[tierId]) : 0;
+            if (count <= 0)
+            {
+                return Failure(Unprocessable, "No unopened box of tier " + tierId);
+            }
+            boxes[tierId] = count - 1;
+
+            var updates = new JsonObject();
+            var items = (JsonObject)status["items"];
+            string given = null;
+            foreach (var item in items)
+            {
+                if ((string)item.Value == "Uncollected")
+                {
+                    given = item.Key;
+                    break;
+                }
+            }
+            var tradingStatus = (JsonObject)status["trading_status"];
+            if (given != null)
+            {
+                items[given] = "Collected";
+                updates[given] = "Collected";
+            }
+            else
+            {
+                tradingStatus["duplicate_balance"] = ServerState.ToLong(tradingStatus["duplicate_balance"]) + 1;
+            }
+            _state.Record("box opened: album " + albumId + " tier " + tierId + (given != null ? " item " + given : " duplicate"));
+            return new ServerReply(new JsonObject
+            {
+                ["album_id"] = albumId,
+                ["tier_id"] = int.Parse(tierId),
+                ["duplicate_balance"] = ServerState.ToLong(tradingStatus["duplicate_balance"]),
+                ["item_updates"] = updates
+            });
+        }
+
+        /// <summary>
+        /// Trading turns the duplicates into one box of the album's first tier.
+        /// </summary>
+        private ServerReply Trade(ServerRequest request)
+        {
+            var albumId = request.GetInt("album_id", -1);
+            var album = FindAlbum(albumId);
+            var status = _state.FindAlbumStatus(albumId);
+            if (album == null || status == null)
+            {
+                return Failure(Unprocessable, "Unknown album " + albumId);
+            }
+            var tradingStatus = (JsonObject)status["trading_status"];
+            if (ServerState.ToLong(tradingStatus["duplicate_balance"]) <= 0)
+            {
+                return Failure(Unprocessable, "No duplicates to trade");
+            }
+            tradingStatus["duplicate_balance"] = 0;
+            var tierId = ServerState.ToLong(((JsonObject)((JsonArray)album["box_tiers"])[0])["id"]).ToString();
+            var boxes = (JsonObject)status["unopened_boxes"];
+            boxes[tierId] = (boxes.ContainsKey(tierId) ? ServerState.ToLong(boxes[tierId]) : 0) + 1;
+            _state.Record("traded duplicates: album " + albumId);
+            return new ServerReply(new JsonObject
+            {
+                ["album_id"] = albumId,
+                ["user"] = _state.UserCopy(),
+                ["rewarded"] = new JsonArray(),
+                ["trading_status"] = tradingStatus.DeepClone()
+            });
+        }
+
+        /// <summary>
+        /// Items the player has looked at become "Shown".
+        /// </summary>
+        private ServerReply UpdateItems(ServerRequest request)
+        {
+            var albumId = request.GetInt("album_id", -1);
+            var status = _state.FindAlbumStatus(albumId);
+            if (status == null)
+            {
+                return Failure(Unprocessable, "Unknown album " + albumId);
+            }
+            var items = (JsonObject)status["items"];
+            var updates = new JsonObject();
+            foreach (var id in request.GetList("item_ids"))
+            {
+                if (items.ContainsKey(id) && (string)items[id] == "Collected")
+                {
+                    items[id] = "Shown";
+                    updates[id] = "Shown";
+                }
+            }
+            return new ServerReply(new JsonObject
+            {
+                ["album_id"] = albumId,
+                ["item_updates"] = updates,
+                ["rewards"] = new JsonArray()
+            });
+        }
+
+        private static ServerReply Failure(int status, string message)
+        {
+            return new ServerReply(new JsonObject { ["code"] = status, ["message"] = message }, status);
+        }
+    }
+}
