@@ -1,13 +1,14 @@
 // Stands in for the game's server ("Atlas"): reads the JSON files in data/ that hold what it serves.
 using System;
 using System.IO;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
 namespace StandIn.Server
 {
     /// <summary>
-    /// Loads data/NAME.json. Before parsing, {{base_url}} becomes the server's own address and
+    /// Loads data/NAME.json (comments allowed). Before parsing, {{base_url}} becomes the server's own address and
     /// {{now_s}}, {{now_ms}} or {{now_ticks}} the current time in epoch seconds, epoch milliseconds
     /// or .NET ticks, optionally moved by whole days: {{now_ms+30d}}, {{now_s-1d}}.
     /// </summary>
@@ -28,7 +29,7 @@ namespace StandIn.Server
         public JsonNode Load(string name)
         {
             var text = File.ReadAllText(Path.Combine(_directory, name + ".json"));
-            return JsonNode.Parse(Expand(text));
+            return JsonNode.Parse(Expand(text), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         }
 
         public JsonObject LoadObject(string name)
