@@ -42,7 +42,15 @@ namespace StandIn.Server
             {
                 server.State.Settings["refuse_install"] = true;
             }
-            server.Start();
+            try
+            {
+                server.Start();
+            }
+            catch (System.Net.HttpListenerException e)
+            {
+                Console.Error.WriteLine("cannot listen on {0}: {1}", server.BaseUrl, e.Message);
+                return 1;
+            }
             Console.WriteLine("Server stand-in listening on {0} (data: {1})", server.BaseUrl, dataDirectory);
 
             var stop = new ManualResetEvent(false);

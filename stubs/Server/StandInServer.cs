@@ -31,6 +31,8 @@ namespace StandIn.Server
             _collectables = new CollectablesApi(State, _data);
             _faye = new FayeEndpoint(State);
             _listener.Prefixes.Add(BaseUrl + "/");
+            // The same port by name, so a host written as localhost is answered too.
+            _listener.Prefixes.Add("http://localhost:" + port + "/");
         }
 
         public string BaseUrl { get; private set; }
