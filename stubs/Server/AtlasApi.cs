@@ -133,6 +133,12 @@ namespace StandIn.Server
             _state.Record("init: client " + request.Get("client") + ", version " + request.Get("version"));
 
             var init = _data.LoadObject("init");
+            // {"blocked": true, "display_text": ...} in the settings blocks the player.
+            var accountStatus = _state.Settings["account_status"] as JsonObject;
+            if (accountStatus != null)
+            {
+                init["account_status"] = accountStatus.DeepClone();
+            }
             init["user"] = _state.UserCopy();
             init["bonuses"] = RenderBonuses(null);
             AddGames(init);

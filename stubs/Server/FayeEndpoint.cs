@@ -24,6 +24,7 @@ namespace StandIn.Server
             public readonly Queue<JsonObject> Pending = new Queue<JsonObject>();
             public TaskCompletionSource<bool> Waiter;
             public bool Connected;
+            public DateTime LastSeen = DateTime.UtcNow;
         }
 
         private readonly Dictionary<string, Client> _clients = new Dictionary<string, Client>();
@@ -98,8 +99,10 @@ namespace StandIn.Server
         public int Push(string channel, JsonNode data)
         {
             var delivered = 0;
+            var timeout = TimeoutMs;
             lock (_clients)
             {
+                ForgetSilentClients(timeout);
                 foreach (var client in _clients.Values)
                 {
                     if (!Matches(client.Subscriptions, channel))
@@ -171,7 +174,10 @@ namespace StandIn.Server
             Client known;
             lock (_clients)
             {
-                _clients.TryGetValue(clientId ?? string.Empty, out known);
+                if (_clients.TryGetValue(clientId ?? string.Empty, out known))
+                {
+                    known.LastSeen = DateTime.UtcNow;
+                }
             }
             reply["clientId"] = clientId;
             if (known == null)
@@ -245,6 +251,7 @@ namespace StandIn.Server
                 _clients.TryGetValue(clientId ?? string.Empty, out client);
                 if (client != null)
                 {
+                    client.LastSeen = DateTime.UtcNow;
                     // A connect already held for this client is answered now.
                     Wake(client);
                     if (client.Connected && client.Pending.Count == 0)
@@ -282,6 +289,27 @@ namespace StandIn.Server
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// A client that has sent nothing for two connect timeouts (and ten seconds) is gone: it
+        /// gets no more messages.
+        /// </summary>
+        private void ForgetSilentClients(int timeout)
+        {
+            var limit = DateTime.UtcNow.AddMilliseconds(-2.0 * timeout).AddSeconds(-10);
+            var silent = new List<string>();
+            foreach (var client in _clients.Values)
+            {
+                if (client.LastSeen < limit)
+                {
+                    silent.Add(client.Id);
+                }
+            }
+            foreach (var id in silent)
+            {
+                _clients.Remove(id);
+            }
         }
 
         private static void Wake(Client client)
