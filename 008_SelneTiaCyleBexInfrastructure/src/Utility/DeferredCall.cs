@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 
 namespace SelneTia.CyleBex.Infrastructure.Utility {
+    using Timer = System.Threading.Timer;
     /// <summary>
     /// This class is used to schedule a method call on the main update
     /// thread after a certain interval has passed.

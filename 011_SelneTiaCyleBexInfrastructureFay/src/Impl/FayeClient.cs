@@ -8,6 +8,7 @@ using SelneTia.CyleBex.Infrastructure.Utility;
 
 namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 {
+	using Timer = System.Threading.Timer;
 	/// <summary>
 	/// Faye Client Implementation that provides core functionality
 	/// </summary>

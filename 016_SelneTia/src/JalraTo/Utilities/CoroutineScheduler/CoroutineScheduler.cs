@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using SelneTia.JalraTo.EditorDebug;
 using SelneTia.Framework.Utilities;
 using System;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using CodeTitans.JSon;
 using Core.DataStructures.PriortyQueue;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
 
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework;

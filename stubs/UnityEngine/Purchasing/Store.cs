@@ -1,0 +1,182 @@
+// Stands in for Unity IAP (UnityEngine.Purchasing): the store the program talks to, answering unpaid.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing
+{
+    public interface IPurchasingModule
+    {
+    }
+
+    public interface IStoreExtension
+    {
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        private static readonly StandardPurchasingModule _instance = new StandardPurchasingModule();
+
+        public static StandardPurchasingModule Instance()
+        {
+            return _instance;
+        }
+    }
+
+    /// <summary>
+    /// The products the program hands the store before it starts.
+    /// </summary>
+    public class ConfigurationBuilder
+    {
+        private readonly List<ProductDefinition> _products = new List<ProductDefinition>();
+
+        private ConfigurationBuilder()
+        {
+        }
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ICollection<ProductDefinition> products
+        {
+            get { return _products; }
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            _products.Add(new ProductDefinition(id, id, type));
+            return this;
+        }
+    }
+
+    /// <summary>
+    /// Billing is not rebuilt. The store lists the products it was handed, with empty store data,
+    /// and every purchase fails as not paid (PaymentDeclined), unless a test's own call to
+    /// SetPaidForTest says otherwise. Answers come at once, inside the call that asks.
+    /// </summary>
+    public static class UnityPurchasing
+    {
+        private static bool _paidForTest;
+        private static readonly List<Product> _transactionLog = new List<Product>();
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var products = new List<Product>();
+            foreach (var definition in builder.products)
+            {
+                products.Add(new Product(definition, new ProductMetadata(string.Empty, string.Empty, string.Empty, string.Empty, 0m)));
+            }
+            listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
+        }
+
+        /// <summary>
+        /// Forgets the purchases the store has recorded.
+        /// </summary>
+        public static void ClearTransactionLog()
+        {
+            _transactionLog.Clear();
+        }
+
+        /// <summary>
+        /// For tests only: true makes the purchases that follow go through as paid, each with a
+        /// new transaction id and a receipt that says it came from this stand-in.
+        /// </summary>
+        public static void SetPaidForTest(bool paid)
+        {
+            _paidForTest = paid;
+        }
+
+        private class ExtensionProvider : IExtensionProvider
+        {
+            public T GetExtension<T>() where T : IStoreExtension
+            {
+                return default(T);
+            }
+        }
+
+        private class StoreController : IStoreController
+        {
+            private readonly IStoreListener _listener;
+
+            public StoreController(IStoreListener listener, ProductCollection products)
+            {
+                _listener = listener;
+                this.products = products;
+            }
+
+            public ProductCollection products { get; private set; }
+
+            public void InitiatePurchase(Product product)
+            {
+                if (product == null || products.WithID(product.definition.id) == null)
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                    return;
+                }
+
+                if (!_paidForTest)
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    return;
+                }
+
+                product.transactionID = Guid.NewGuid().ToString("N");
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                _transactionLog.Add(product);
+                // A purchase left Pending stays in the log until ConfirmPendingPurchase.
+                if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+                {
+                    _transactionLog.Remove(product);
+                }
+            }
+
+            public void InitiatePurchase(string productId)
+            {
+                var product = products.WithID(productId);
+                if (product == null)
+                {
+                    _listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
+                    return;
+                }
+                InitiatePurchase(product);
+            }
+
+            public void ConfirmPendingPurchase(Product product)
+            {
+                _transactionLog.Remove(product);
+            }
+        }
+    }
+}
