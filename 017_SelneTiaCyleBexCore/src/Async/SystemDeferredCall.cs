@@ -3,6 +3,7 @@ using System.Threading;
 
 namespace SelneTia.CyleBex.Core.Async
 {
+    using Timer = System.Threading.Timer;
     public class SystemDeferredCall : BaseDeferredCall
     {
         private Timer _timer;
