@@ -23,6 +23,12 @@ namespace UnityEngine
             get { return RuntimeInformation.OSDescription; }
         }
 
+        // A desktop graphics card takes the uncompressed formats, not the mobile ETC ones.
+        public static bool SupportsTextureFormat(TextureFormat format)
+        {
+            return format != TextureFormat.ETC_RGB4 && format != TextureFormat.ETC2_RGBA8;
+        }
+
         // Stable for the machine and user, as Unity's desktop identifier is.
         public static string deviceUniqueIdentifier
         {
