@@ -30,6 +30,11 @@ namespace UnityEngine
             return bundle;
         }
 
+        internal static void Reset()
+        {
+            _open.Clear();
+        }
+
         public static AssetBundle LoadFromFile(string path)
         {
             return File.Exists(path) ? Open(Path.GetFileName(path), File.ReadAllBytes(path)) : null;

@@ -76,6 +76,12 @@ namespace UnityEngine
             }
         }
 
+        internal static void Reset()
+        {
+            _caches.Clear();
+            _currentCacheForWriting = null;
+        }
+
         public static int cacheCount
         {
             get { return Caches.Count; }

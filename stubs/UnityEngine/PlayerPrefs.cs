@@ -33,6 +33,15 @@ namespace UnityEngine
             }
         }
 
+        // Read again from the file (under the persistent data path of the time) on next use.
+        internal static void Reset()
+        {
+            lock (_lock)
+            {
+                _values = null;
+            }
+        }
+
         public static bool HasKey(string key)
         {
             lock (_lock)

@@ -187,7 +187,8 @@ namespace UnityEngine.Core
             PlayerPrefs.Save();
         }
 
-        // Forgets every object, coroutine, scene and clock, for a fresh start (tests).
+        // Forgets every object, coroutine, scene, registered resource, open bundle and clock, and
+        // reads the prefs and bundle cache anew from the (new) paths: a fresh start for tests.
         public static void Reset()
         {
             foreach (GameObject gameObject in _objects)
@@ -211,6 +212,9 @@ namespace UnityEngine.Core
             Invocations.Clear();
             SceneManager.Reset();
             Resources.Reset();
+            PlayerPrefs.Reset();
+            AssetBundle.Reset();
+            Caching.Reset();
             Time.Reset();
         }
 
