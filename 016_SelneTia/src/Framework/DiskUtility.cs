@@ -89,7 +89,7 @@ namespace SelneTia.Framework
             {
                 // Measures the volume holding DefaultStorageLocation. The other figures do not
                 // take a path.
-                return BytesToMegaBytes (CoreTech.Infrastructure.Device.DiskUsage.Instance.GetUsableSpace (DefaultStorageLocation));
+                return BytesToMegaBytes (SelneTia.CyleBex.Infrastructure.Device.DiskUsage.Instance.GetUsableSpace (DefaultStorageLocation));
             }
         }
  
@@ -97,7 +97,7 @@ namespace SelneTia.Framework
         {
             get
             {
-                return BytesToMegaBytes (CoreTech.Infrastructure.Device.DiskUsage.Instance.FreeSpace);
+                return BytesToMegaBytes (SelneTia.CyleBex.Infrastructure.Device.DiskUsage.Instance.FreeSpace);
             }
         }
  
@@ -105,7 +105,7 @@ namespace SelneTia.Framework
         {
             get
             {
-                return BytesToMegaBytes (CoreTech.Infrastructure.Device.DiskUsage.Instance.TotalSpace);
+                return BytesToMegaBytes (SelneTia.CyleBex.Infrastructure.Device.DiskUsage.Instance.TotalSpace);
             }
         }
  
@@ -113,7 +113,7 @@ namespace SelneTia.Framework
         {
             get
             {
-                return BytesToMegaBytes (CoreTech.Infrastructure.Device.DiskUsage.Instance.UsedSpace);
+                return BytesToMegaBytes (SelneTia.CyleBex.Infrastructure.Device.DiskUsage.Instance.UsedSpace);
             }
         }
         #endregion

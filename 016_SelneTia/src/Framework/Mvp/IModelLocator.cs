@@ -1,4 +1,5 @@
 using System;
+using SelneTia.CyleBex.Context;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Application;
 
@@ -28,6 +29,11 @@ namespace SelneTia.Framework.Mvp
         /// Returns core components, as opposed to the models returned by Get.
         /// </summary>
         TComponent GetCoreTechComponent<TComponent>();
+        /// <summary>
+        /// The backend context the models and presenters read; set once it has been built.
+        /// </summary>
+        ICoreTechContext GetCoreTechContext();
+        void SetCoreTechContext(ICoreTechContext coreTechContext);
         /// <summary>
         /// This method is not a good practice.
         /// It should only be used in the case of a major error.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.Framework.Mvp.Models.Application;
@@ -14,6 +15,7 @@ namespace SelneTia.Framework.Mvp
     public abstract class ModelLocator : UnityEngine.MonoBehaviour, IModelLocator
     {
         private bool _modelsCreated;
+        private ICoreTechContext _coreTechContext;
 
         public event Action OnModelsInit;
         public event Action OnModelsReset;
@@ -81,6 +83,16 @@ namespace SelneTia.Framework.Mvp
         public TComponent GetCoreTechComponent<TComponent>()
         {
             return GetComponentInChildren<TComponent>();
+        }
+
+        public ICoreTechContext GetCoreTechContext()
+        {
+            return _coreTechContext;
+        }
+
+        public void SetCoreTechContext(ICoreTechContext coreTechContext)
+        {
+            _coreTechContext = coreTechContext;
         }
 
         private void CreateAndInitModels()

@@ -3,7 +3,7 @@ namespace SelneTia.Framework.Mvp
     using System;
     using System.Collections.Generic;
     using JalraTo.Mvp.Models;
-    using CoreTech.Core.Promises;
+    using SelneTia.CyleBex.Core.Promises;
     using Models;
     using Models.Analytics;
     using Models.Application;

@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.Core.Logging;
-    using CoreTech.Infrastructure.Facebook;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Infrastructure.Facebook;
     using Selderen.CommandHandlerSystem;
 
     public class LogoutOfFacebookDebugCommand : DebugBehaviour

@@ -2,7 +2,7 @@ namespace SelneTia.Framework.Debug.Commands
 {
     using System;
     using System.Collections.Generic;
-    using CoreTech.Integration.NewRelic;
+    using SelneTia.CyleBex.Integration.NewRelic;
     using Selderen.CommandHandlerSystem;
 
     public class NewRelicDebugCommands : DebugBehaviour

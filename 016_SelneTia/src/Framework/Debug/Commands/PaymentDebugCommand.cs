@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.Core.Logging;
-    using CoreTech.Infrastructure.Json;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Infrastructure.Json;
     using Mvp.Models;
     using Mvp.Models.PersistentStore;
     using Selderen.CommandHandlerSystem;

@@ -1,6 +1,6 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.Infrastructure.Networking.Reachability.Impl;
+    using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
     using Selderen.CommandHandlerSystem;
 
     public class RefreshNetworkStatusDebugCommand : DebugBehaviour

@@ -1,6 +1,6 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Logging;
     using Mvp.Models.PersistentStore;
     using Selderen.CommandHandlerSystem;
 

@@ -1,6 +1,6 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.Infrastructure.Facebook;
+    using SelneTia.CyleBex.Infrastructure.Facebook;
     using Mvp.Models;
     using Mvp.Models.Balance;
     using Mvp.Models.PersistentStore;

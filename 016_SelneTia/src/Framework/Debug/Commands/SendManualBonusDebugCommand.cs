@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands
 {
-    using CoreTech.DataContracts;
-    using CoreTech.Integration.Routing;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Integration.Routing;
     using Selderen.CommandHandlerSystem;
 
     public class SendManualBonusDebugCommand : DebugBehaviour

@@ -5,12 +5,12 @@ namespace SelneTia.Framework.Mvp.Presenters
     using JalraTo.Mvp.Models;
     using JalraTo.Mvp.Presenters;
     using JalraTo.Utilities;
-    using CoreTech.Core.Logging;
-    using CoreTech.Core.Promises;
-    using CoreTech.DataContracts;
-    using CoreTech.Infrastructure.Facebook;
-    using CoreTech.Infrastructure.Networking.AtlasClient;
-    using CoreTech.Infrastructure.Networking.WebClient.Http;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Infrastructure.Facebook;
+    using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
+    using SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http;
     using Framework.StateMachine;
     using Models;
     using Models.Assets.Bundle;

@@ -2,8 +2,8 @@ namespace SelneTia.Framework.Mvp.Presenters
 {
     using System;
     using System.Collections;
-    using CoreTech.Core.Logging;
-    using CoreTech.Core.Promises;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Core.Promises;
     using UnityEngine;
 
     /// <summary>

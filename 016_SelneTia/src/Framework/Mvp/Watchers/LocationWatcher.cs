@@ -28,7 +28,7 @@ namespace SelneTia.Framework.Mvp.Watchers
         /// </summary>
         protected virtual void OnLocationChanged(string current, string previous)
         {
-            CoreTech.Integration.Analytics.AnalyticsEventService.Location = current;
+            SelneTia.CyleBex.Integration.Analytics.AnalyticsEventService.Location = current;
             AnalyticsModel.LogTransition(previous, current);
         }
     }

@@ -41,7 +41,7 @@ namespace SelneTia.Framework.StateMachine.Impl
             get
             {
                 var name = From.Name + "_TO_" + To.Name;
-                CoreTech.Core.Logging.Log.Info(name, ToString());
+                SelneTia.CyleBex.Core.Logging.Log.Info(name, ToString());
                 return name;
             }
         }

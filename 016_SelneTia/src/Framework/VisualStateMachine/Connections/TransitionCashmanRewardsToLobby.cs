@@ -3,7 +3,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 	using System;
 	using JalraTo.View.GameShowCase;
 	using JalraTo.Views;
-	using CoreTech.DataContracts;
+	using SelneTia.CyleBex.DataContracts;
 	using Mvp.Models.Games;
 	using UnityEngine;
 	using Object = UnityEngine.Object;

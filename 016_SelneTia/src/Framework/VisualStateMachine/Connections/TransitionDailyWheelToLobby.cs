@@ -29,7 +29,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         {
             // Read before AddView so the camera move matches the room the player is in.
             var isHighLimitRoom =
-                Locator.Get<GameModel>().CurrentCategory.Value == CoreTech.DataContracts.GameCategory.HighLimit;
+                Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
             _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.DailyWheelLobbyHighRollerAnime : CameraAnimation.Triggers.DailyWheelLobby;
 
             AddView();

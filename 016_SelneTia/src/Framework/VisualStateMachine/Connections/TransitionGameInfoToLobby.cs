@@ -16,7 +16,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         {
             // Read before AddView so the camera returns to the matching room.
             var isHighLimitRoom =
-            Locator.Get<GameModel>().CurrentCategory.Value == CoreTech.DataContracts.GameCategory.HighLimit;
+            Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
             _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.HighRollerLobbyAnime : CameraAnimation.Triggers.LobbyIntro;
 
             AddView();

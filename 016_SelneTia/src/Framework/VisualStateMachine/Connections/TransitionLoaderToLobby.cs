@@ -44,11 +44,11 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             _cameraAnimationEvents = Camera3D.GetComponentInParent<CameraAnimation>();
 
             // Must be read before the category is reset on the next line.
-            _returnedToHighLimitRoom = GameModel.CurrentCategory.Value == CoreTech.DataContracts.GameCategory.HighLimit;
+            _returnedToHighLimitRoom = GameModel.CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
 
             // Setting the category to None first means the ChangeCategory call in LoadTiles is a
             // real change, so tile loading starts.
-            GameModel.ChangeCategory(CoreTech.DataContracts.GameCategory.None);
+            GameModel.ChangeCategory(SelneTia.CyleBex.DataContracts.GameCategory.None);
 
             AddView();
 
@@ -62,11 +62,11 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
                 _showCaseBehaviour = gameShowCase.ShowCaseBehaviour;
                 _showCaseBehaviour.Show(null, false, false);
                 EnableHighLimitRoomNavigation();
-                LoadTiles<GameShowCaseHiRollerPresenter>(HiRollerInstanceName, CoreTech.DataContracts.GameCategory.HighLimit, OnHighLimitRoomTilesLoaded);
+                LoadTiles<GameShowCaseHiRollerPresenter>(HiRollerInstanceName, SelneTia.CyleBex.DataContracts.GameCategory.HighLimit, OnHighLimitRoomTilesLoaded);
             }
             else
             {
-                LoadTiles<GameShowCaseLobbyPresenter>(LobbyInstanceName, CoreTech.DataContracts.GameCategory.Lobby, OnLobbyTilesLoaded);
+                LoadTiles<GameShowCaseLobbyPresenter>(LobbyInstanceName, SelneTia.CyleBex.DataContracts.GameCategory.Lobby, OnLobbyTilesLoaded);
             }
         }
 
@@ -74,7 +74,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         /// The completion handler is subscribed before the category changes, so a load finished
         /// during ChangeCategory is not missed.
         /// </summary>
-        private void LoadTiles<T>(string carouselName, CoreTech.DataContracts.GameCategory category, Action<CashManShowCaseBehaviour> onComplete) where T : GameShowCasePresenter
+        private void LoadTiles<T>(string carouselName, SelneTia.CyleBex.DataContracts.GameCategory category, Action<CashManShowCaseBehaviour> onComplete) where T : GameShowCasePresenter
         {
             var carousel = _toContainer.transform.FindChild(carouselName).gameObject;
             _carouselPresenter = carousel.GetComponent<T>();
@@ -139,7 +139,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             // The curtains are used only on entry, so they are destroyed, then unused assets are
             // released.
             UnityEngine.Object.Destroy(_view_Lobby3DCurtainOpen);
-            AssetModel.UnloadUnusedAssets(() => CoreTech.Core.Logging.Log.Debug("TransitionLoaderToLobby", "UnloadUnusedAssets"));
+            AssetModel.UnloadUnusedAssets(() => SelneTia.CyleBex.Core.Logging.Log.Debug("TransitionLoaderToLobby", "UnloadUnusedAssets"));
             Complete();
         }
     }

@@ -26,7 +26,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         public override void ExecuteLogic()
         {
             var isHighLimitRoom =
-                Locator.Get<GameModel>().CurrentCategory.Value == CoreTech.DataContracts.GameCategory.HighLimit;
+                Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
             // Read before AddView so the camera move starts from the correct room.
             _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.RewardsHighRollerAnime : CameraAnimation.Triggers.Rewards;
 

@@ -28,7 +28,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 		public override void ExecuteLogic()
 		{
 			var isHighLimitRoom =
-				Locator.Get<GameModel>().CurrentCategory.Value == CoreTech.DataContracts.GameCategory.HighLimit;
+				Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
 			// Read before AddView so the camera move matches the current room.
 			_cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.DailyWheelHighRollerAnime : CameraAnimation.Triggers.DailyWheel;
 

@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands.Crm
 {
     using Selderen.CommandHandlerSystem;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     /// <summary>
     /// Command for sending CrmFacebook from json

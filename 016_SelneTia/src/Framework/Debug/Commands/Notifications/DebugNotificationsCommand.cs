@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands.Notifications
 {
-    using CoreTech.Core.Logging;
-    using CoreTech.Integration.Notifications;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Integration.Notifications;
     using Selderen.CommandHandlerSystem;
 
     public class DebugNotificationsCommand : DebugBehaviour

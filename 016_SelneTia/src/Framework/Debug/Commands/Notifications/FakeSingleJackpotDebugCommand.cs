@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands.Notifications
 {
-    using CoreTech.DataContracts;
-    using CoreTech.Integration.Jackpots.v2;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Integration.Jackpots.v2;
     using Facts;
     using Mvp.Models.Jackpots;
     using Selderen.CommandHandlerSystem;

@@ -1,7 +1,7 @@
 namespace SelneTia.Framework.Mvp.Models.Application
 {
     using System;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     /// <summary>
     /// Raised through the startup promise when the backend reports the account as blocked; the

@@ -57,7 +57,7 @@ namespace SelneTia.Framework.Mvp.Models.Game
         /// <summary>
         /// StartGame is the only lifecycle call here that returns a promise.
         /// </summary>
-        CoreTech.Core.Promises.IPromise StartGame(IGameSession session);
+        SelneTia.CyleBex.Core.Promises.IPromise StartGame(IGameSession session);
         void CreateGame();
         /// <summary>
         /// immediate defaults to false for both EndGame and DestroyGame.

@@ -124,7 +124,7 @@ namespace SelneTia.Framework.Mvp.Models.User
         /// </summary>
         public void ResetUser()
         {
-            Locator.GetCoreTechComponent<CoreTech.Integration.Atlas.AtlasComponent>().DeactivatePlatformAccount();
+            Locator.GetCoreTechComponent<SelneTia.CyleBex.Integration.Atlas.AtlasComponent>().DeactivatePlatformAccount();
         }
 
         #endregion

@@ -1,6 +1,6 @@
 namespace SelneTia.Framework.Mvp.Presenters.Crm
 {
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
     using Framework.StateMachine;
     using Models;
     using Models.Games;

@@ -9,7 +9,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
     /// Chooses and instantiates the popup prefab for a CRM item by the runtime type of its delivery
     /// target. When no popup is created, entering the state exits straight away.
     /// </summary>
-    public class CrmFactory : PresenterBehaviour, StateMachine.IEnterStateHandler, StateMachine.IInitializeStateHandler<CoreTech.Domain.Crm.ICrmItem>
+    public class CrmFactory : PresenterBehaviour, StateMachine.IEnterStateHandler, StateMachine.IInitializeStateHandler<SelneTia.CyleBex.Domain.Crm.ICrmItem>
     {
         public GameObject BlankTargetPrefab;
         public GameObject UrlTargetPrefab;
@@ -47,7 +47,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             var targetType = typeof(TTarget);
             if (crmPrefab == null)
             {
-                CoreTech.Core.Logging.Log.Warn(this, "Trying to register a null object as handler for Crms of target type {0}", targetType);
+                SelneTia.CyleBex.Core.Logging.Log.Warn(this, "Trying to register a null object as handler for Crms of target type {0}", targetType);
             }
             // A null prefab is still registered. A matching target then gets a null prefab and is
             // closed as unhandled.
@@ -67,14 +67,14 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
         /// Runs before OnEnterState. Clearing _shouldExit here is what keeps the state open for the
         /// popup that was created.
         /// </summary>
-        public void OnInitializeState(CoreTech.Domain.Crm.ICrmItem crmItem)
+        public void OnInitializeState(SelneTia.CyleBex.Domain.Crm.ICrmItem crmItem)
         {
-            CoreTech.Core.Logging.Log.Warn(null, "Handling CRM with target type {0}", crmItem.DeliveryMethod.Target);
+            SelneTia.CyleBex.Core.Logging.Log.Warn(null, "Handling CRM with target type {0}", crmItem.DeliveryMethod.Target);
             var targetType = crmItem.DeliveryMethod.Target.GetType();
             var prefab = FindCrmTargetPrefab(targetType);
             if (prefab == null)
             {
-                CoreTech.Core.Logging.Log.Warn(this, "We don't have a CRM handler for {0}. Closing it immediately.", targetType);
+                SelneTia.CyleBex.Core.Logging.Log.Warn(this, "We don't have a CRM handler for {0}. Closing it immediately.", targetType);
                 // Closing the CRM without creating a popup leaves _shouldExit set, so OnEnterState
                 // dispatches ToExit.
                 Locator.Get<Models.CrmModel>().CloseCrm();

@@ -17,7 +17,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             Dispatch(StateMachineEvents.Triggers.ToAllocatingItem);
         }
 
-        public override void Initialize(CoreTech.Domain.Crm.ICrmItem crm)
+        public override void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)
         {
             base.Initialize(crm);
             // Any item type other than "game_unlock" counts as carrying coins. This makes the view

@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
         {
         }
 
-        public override void Initialize(CoreTech.Domain.Crm.ICrmItem crm)
+        public override void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)
         {
             base.Initialize(crm);
 

@@ -7,7 +7,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
     {
         private string _targetUrl;
 
-        public override void Initialize(CoreTech.Domain.Crm.ICrmItem crm)
+        public override void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)
         {
             base.Initialize(crm);
             var urlTarget = crm.DeliveryMethod.Target as ICrmUrlTarget;

@@ -67,7 +67,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             Back();
         }
 
-        public virtual void Initialize(CoreTech.Domain.Crm.ICrmItem crm)
+        public virtual void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)
         {
             byte[] imageBytes;
             // Only asset 0 is used as the image. If it is missing or cannot be decoded, Image
@@ -79,14 +79,14 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
                 var texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 if (! texture.LoadImage(imageBytes))
                 {
-                    CoreTech.Core.Logging.Log.Warn(this, "failed to load texture");
+                    SelneTia.CyleBex.Core.Logging.Log.Warn(this, "failed to load texture");
                 }
                 else
                 {
                     _image.Value = texture;
                 }
             }
-            CoreTech.Core.Logging.Log.Debug(this, "GenericCrmPresenter > Initialize");
+            SelneTia.CyleBex.Core.Logging.Log.Debug(this, "GenericCrmPresenter > Initialize");
 
             if (crm.DeliveryMethod is ICrmImagePopupDeliveryMethod)
             {

@@ -29,7 +29,7 @@ namespace SelneTia.Framework.Mvp.Views.Crm
                 }
                 else
                 {
-                    CoreTech.Core.Logging.Log.Warn(this, "The button prefab on the catalog, does not have a button attached. It should!");
+                    SelneTia.CyleBex.Core.Logging.Log.Warn(this, "The button prefab on the catalog, does not have a button attached. It should!");
                 }
             }
         }

@@ -1,8 +1,8 @@
 namespace SelneTia.Framework.Mvp.Models.Application.Impl
 {
     using System.Collections;
-    using CoreTech.Context;
-    using CoreTech.Infrastructure;
+    using SelneTia.CyleBex.Context;
+    using SelneTia.CyleBex.Infrastructure;
     using UnityEngine;
 
     /// <summary>

@@ -2,10 +2,10 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 {
     using System.Collections.Generic;
     using System.IO;
-    using CoreTech.Context;
+    using SelneTia.CyleBex.Context;
     using MiniJSON;
     using UnityEngine;
-    using CoreTech.Infrastructure;
+    using SelneTia.CyleBex.Infrastructure;
 
     /// <summary>
     /// Lazily created singleton holding values from config.json; the file is read once, on first

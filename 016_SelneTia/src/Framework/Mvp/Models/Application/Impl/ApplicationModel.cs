@@ -2,12 +2,12 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 {
     using System;
     using System.Collections.Generic;
-    using CoreTech.Context;
-    using CoreTech.Core.Databinding;
-    using CoreTech.Core.Promises;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.Context;
+    using SelneTia.CyleBex.Core.Databinding;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.DataContracts;
     using Analytics;
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Logging;
     using Faye;
     using PersistentStore;
     using Promises.Impl;
@@ -16,8 +16,8 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
     using UnityEngine.Networking;
     using UnityEngine.UI;
     using Wallet;
-    using CoreTech.Infrastructure;
-    using CoreTech.Infrastructure.Jobs;
+    using SelneTia.CyleBex.Infrastructure;
+    using SelneTia.CyleBex.Infrastructure.Jobs;
 
     /// <summary>
     /// Application-wide state: startup handshake with the backend, server time offset, pause

@@ -129,7 +129,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
         /// <summary>
         /// Downloads the manifest bundle without the cache, then resolves or fails Outcome.
         /// </summary>
-        public void Download(CoreTech.Infrastructure.Networking.Downloader.IDownloader downloaderComponent)
+        public void Download(SelneTia.CyleBex.Infrastructure.Networking.Downloader.IDownloader downloaderComponent)
         {
             _assetBundleDownloader = new AssetBundleDownloader(downloaderComponent, this._downloaderType);
 
