@@ -1,10 +1,13 @@
+using SelneTia.CyleBex.Context;
+
 namespace SelneTia.Framework.Mvp
 {
     /// <summary>
-    /// Marks a model that the model locator hands out through Get; plain models and model
-    /// behaviours found under the locator both carry it.
+    /// A model that the model locator hands out through Get. The locator passes itself and the
+    /// backend context to every model it holds before the models' init runs.
     /// </summary>
     public interface IModel
     {
+        void Initialize(IModelLocator modelLocator, ICoreTechContext coreTechContext);
     }
 }

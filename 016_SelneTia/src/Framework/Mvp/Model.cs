@@ -1,4 +1,5 @@
 using System;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Utilities.DataRouting;
@@ -41,6 +42,36 @@ namespace SelneTia.Framework.Mvp
 			Locator.OnModelsReset += DoReset;
 			}
 
+		/// <summary>
+		/// For models made without a locator: the locator hands itself and the backend context over
+		/// through Initialize(IModelLocator, ICoreTechContext) once every model is added.
+		/// </summary>
+		protected Model()
+			{
+			}
+
+		protected IModelLocator ModelLocator { get; private set; }
+
+		protected ICoreTechContext CoreTechContext { get; private set; }
+
+		public void Initialize(IModelLocator modelLocator, ICoreTechContext coreTechContext)
+			{
+			ModelLocator = modelLocator;
+			CoreTechContext = coreTechContext;
+			// A model built with a locator is already subscribed by its constructor.
+			if (Locator == null)
+				{
+				ModelLocator.OnModelsDestroy += DoDestroy;
+				ModelLocator.OnModelsReset += DoReset;
+				}
+			Initialize();
+			}
+
+		protected TModel Get<TModel>() where TModel : class, IModel
+			{
+			return ModelLocator.Get<TModel>();
+			}
+
 		protected void ThrowError(Error error)
 			{
 			_errorModel.Post(error);
@@ -59,6 +90,10 @@ namespace SelneTia.Framework.Mvp
 		    {
 		    }
 
+		protected virtual void Initialize()
+			{
+			}
+
 		private void DoReset()
 		{
             // The reset subscription is kept, so a reset can repeat, each time disposing the
@@ -73,15 +108,21 @@ namespace SelneTia.Framework.Mvp
 
         private void DoDestroy()
 			{
-			Locator.OnModelsDestroy -= DoDestroy;
-            Locator.OnModelsReset -= DoReset;
+			var locator = Locator ?? ModelLocator;
+			locator.OnModelsDestroy -= DoDestroy;
+            locator.OnModelsReset -= DoReset;
 
 			// Lambdas are invalidated before Destroy runs.
 			_lambdaCollection.Dispose();
 			Destroy();
+			Dispose();
 			}
 
 		protected virtual void Destroy()
+		{
+		}
+
+		protected virtual void Dispose()
 		{
 		}
 

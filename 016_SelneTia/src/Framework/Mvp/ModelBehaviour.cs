@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Utilities.DataRouting;
@@ -68,6 +69,17 @@ namespace SelneTia.Framework.Mvp
             get
             {
                 return Locator.Get<ErrorModel>();
+            }
+        }
+
+        /// <summary>
+        /// The locator that holds this model hands itself over; the first one given is kept.
+        /// </summary>
+        public virtual void Initialize(IModelLocator modelLocator, ICoreTechContext coreTechContext)
+        {
+            if (_locator == null)
+            {
+                _locator = modelLocator;
             }
         }
 

@@ -120,6 +120,11 @@ namespace SelneTia.Framework.Mvp
 
         private void InitModels()
         {
+            // Every model gets the locator and the backend context before any model's init runs.
+            foreach (var model in _allModels.ToArray())
+            {
+                model.Initialize(this, _coreTechContext);
+            }
             if (OnModelsInit != null) { OnModelsInit();}
         }
 

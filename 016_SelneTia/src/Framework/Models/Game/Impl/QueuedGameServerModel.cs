@@ -41,7 +41,7 @@ namespace SelneTia.Framework.Models.Game.Impl
             Reset();
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             // Stopping the timer prevents a held place-bet from being sent after the queue has
             // been dropped.

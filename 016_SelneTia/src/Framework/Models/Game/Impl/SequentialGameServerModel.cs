@@ -217,7 +217,7 @@ namespace Framework.Models.Game.Impl
         /// Listeners are removed before clearing, so pending callers never hear back; the in-flight
         /// promise is not touched.
         /// </summary>
-        protected override void Reset()
+        public override void Reset()
         {
             Log.Debug(this, "GDKEventQ: Reset called, clearing the queue.");
             foreach (var gdkEvent in _gdkGameEventsQueue)

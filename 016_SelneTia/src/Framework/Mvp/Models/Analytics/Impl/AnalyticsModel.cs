@@ -21,7 +21,7 @@ namespace SelneTia.Framework.Mvp.Models.Analytics.Impl
 		/// <summary>
 		/// Resets the model.
 		/// </summary>
-		protected override void Reset()
+		public override void Reset()
 		{
 			base.Reset();
 

@@ -58,7 +58,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
             ModelLocator.OnPause += OnApplicationPause;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             IsRestartEnabled = true;
         }

@@ -55,7 +55,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 		/// Destroying the runtime object also destroys every AudioSource component on it, which is
 		/// why both source lists are cleared first. Mixer mute states in _mixers are kept.
 		/// </summary>
-		protected override void Reset()
+		public override void Reset()
 		{
 			_sources.Clear();
 			_orphans.Clear();

@@ -102,7 +102,7 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 			Subscribe();
 		}
 
-		protected override void Reset()
+		public override void Reset()
 		{
 			base.Reset();
 

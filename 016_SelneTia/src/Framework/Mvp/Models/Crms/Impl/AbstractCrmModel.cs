@@ -61,7 +61,7 @@ namespace SelneTia.Framework.Mvp.Models.Crms.Impl
 		/// Reset drops CRM subscriptions but keeps the init-data subscription, so the next init
 		/// data subscribes again.
 		/// </summary>
-		protected override void Reset()
+		public override void Reset()
 		{
 			TryUnsubscribeFromCrms();
 		}

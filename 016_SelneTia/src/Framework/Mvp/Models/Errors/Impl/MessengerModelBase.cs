@@ -110,7 +110,7 @@ namespace SelneTia.Framework.Mvp.Models.Errors.Impl
         /// <summary>
         /// Clears the queue and raises Cleared, then enables the model again if it was disabled.
         /// </summary>
-        protected override void Reset()
+        public override void Reset()
         {
             Clear();
 

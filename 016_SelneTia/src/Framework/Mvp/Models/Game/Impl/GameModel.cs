@@ -78,7 +78,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             CoreTechContext.Router.Subscribe<IGamesConfiguration>(OnGamesConfigurationData);
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             ResetData();
         }

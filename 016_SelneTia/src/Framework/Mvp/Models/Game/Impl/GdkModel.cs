@@ -46,7 +46,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             // Tears down the game if it is still running or a scene is still marked loaded, so a
             // model reset never leaves a live game or its subscriptions behind.

@@ -80,7 +80,7 @@ namespace SelneTia.Framework.Mvp.Models.Intercom.Impl
 		/// <summary>
 		/// Resets the active session to null
 		/// </summary>
-		protected override void Reset()
+		public override void Reset()
 		{
 			CoreTechContext.Intercom.Reset();
 		}

@@ -76,7 +76,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 			CoreTechContext.Router.Subscribe<IInitData>(OnInitData);
 		}
 
-		protected override void Reset()
+		public override void Reset()
 		{
 			// Pending wins are consumed before the store is rebuilt, so they are not kept into the
 			// new session. The wins subscription is dropped too, and it returns on the next init

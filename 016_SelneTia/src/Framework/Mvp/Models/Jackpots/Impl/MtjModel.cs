@@ -65,7 +65,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
             return win;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             PendingBalanceUpdate = false;
             TotalWinnings = 0;

@@ -27,7 +27,7 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             var userModel = Get<IUserModel>();
             if (userModel.UserExperience.Value != null)

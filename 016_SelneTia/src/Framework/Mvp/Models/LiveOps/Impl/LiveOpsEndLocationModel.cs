@@ -38,7 +38,7 @@ namespace SelneTia.Framework.Mvp.Models.LiveOps.Impl
             EndLocation = null;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             Clear();
         }

@@ -58,7 +58,7 @@ namespace SelneTia.Framework.Mvp.Models.LiveOps.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             base.Reset();
             // Queued items keep their OnTriggered subscription after the clear.

@@ -131,7 +131,7 @@ namespace SelneTia.Framework.Mvp.Models.Loyalty.Impl
             IsPendingLevelUp |= loyaltyProgress.HasLevelledUp;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             ClearPendingLevelUp();
         }
