@@ -4,6 +4,7 @@ using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.Framework.Mvp.Models.Application;
+using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.Messages;
 
 namespace SelneTia.Framework.Mvp
@@ -120,7 +121,12 @@ namespace SelneTia.Framework.Mvp
 
         private void InitModels()
         {
-            // Every model gets the locator and the backend context before any model's init runs.
+            // Every model gets the locator and the backend context before any model's init runs;
+            // with none set yet, the context the bootstrapper stored is used.
+            if (_coreTechContext == null)
+            {
+                _coreTechContext = ApplicationConfigurationStorage.Instance.CoreTechContext;
+            }
             foreach (var model in _allModels.ToArray())
             {
                 model.Initialize(this, _coreTechContext);
