@@ -4,6 +4,7 @@ namespace AssemblyCSharp
 {
 using Elrorex.Gdk;
 using Elrorex.Gdk.Input;
+using GdkTouch = Elrorex.Gdk.GdkTouch;
 
 /// <summary>
 /// Turns the first touch, or else the left mouse button, into one GdkTouch per frame and passes it

@@ -128,6 +128,10 @@ namespace Elrorex.Gdk
         /// </summary>
         protected static IGdkGame Game = new GdkGame();
 
+        public static GdkComponent Instance { get; private set; }
+
+        public static bool IsRunningStatic => Game.IsRunning;
+
         private bool _loggingEnabled;
         /// <summary>
         /// Input state is static as well, so enabling input on one component enables it for every
@@ -143,6 +147,7 @@ namespace Elrorex.Gdk
         /// </summary>
         private void Awake()
         {
+            Instance = this;
             RegisterEventCallbacks();
         }
         

@@ -32,37 +32,37 @@ namespace Elrorex.Gdk
             var id = 0;
 
             // Get input from touch, falling back to the mouse.
-            if (Input.touchCount > 0)
+            if (UnityEngine.Input.touchCount > 0)
             {
                 // Only the first touch is read; extra fingers are ignored.
-                phase = Input.GetTouch(0).phase;
+                phase = UnityEngine.Input.GetTouch(0).phase;
 
                 // Ended and Canceled touches leave position null, so a finger lift yields no
                 // event.
                 if (phase == TouchPhase.Began || phase == TouchPhase.Moved || phase == TouchPhase.Stationary)
                 {
-                    position = Input.GetTouch(0).position;
-                    id = Input.GetTouch(0).fingerId;
+                    position = UnityEngine.Input.GetTouch(0).position;
+                    id = UnityEngine.Input.GetTouch(0).fingerId;
                 }
             }
             else
             {
                 // Mouse id stays 0; the checks run in order, so a press frame reports Began rather
                 // than Moved.
-                if (Input.GetMouseButtonDown(0))
+                if (UnityEngine.Input.GetMouseButtonDown(0))
                 {
                     phase = TouchPhase.Began;
-                    position = Input.mousePosition;
+                    position = UnityEngine.Input.mousePosition;
                 }
-                else if (Input.GetMouseButton(0))
+                else if (UnityEngine.Input.GetMouseButton(0))
                 {
                     phase = TouchPhase.Moved;
-                    position = Input.mousePosition;
+                    position = UnityEngine.Input.mousePosition;
                 }
-                else if (Input.GetMouseButtonUp(0))
+                else if (UnityEngine.Input.GetMouseButtonUp(0))
                 {
                     phase = TouchPhase.Ended;
-                    position = Input.mousePosition;
+                    position = UnityEngine.Input.mousePosition;
                 }
             }
             

@@ -23,9 +23,9 @@ public class GdkRaycastInputHandler : AssemblyCSharp.GdkInputHandler
         }
     }
 
-    protected override GdkTouch GetTouch()
+    protected override Elrorex.Gdk.GdkTouch GetTouch()
     {
-        GdkTouch gdkTouch = base.GetTouch();
+        Elrorex.Gdk.GdkTouch gdkTouch = base.GetTouch();
         if (gdkTouch != null) {
             // The base handler flipped Y to a top-left origin. This flips it back, because
             // ScreenPointToRay expects a bottom-left origin.
@@ -36,7 +36,7 @@ public class GdkRaycastInputHandler : AssemblyCSharp.GdkInputHandler
             // On a miss, the screen-space touch from the base handler is passed on unchanged.
             if (Physics.Raycast(ray, out rayHit)) {
                 Vector2 gameTouchPos = GetTouchPositionInGameCoordinates(rayHit);
-                gdkTouch = new GdkTouch(gdkTouch.Id, gameTouchPos.x, gameTouchPos.y, gdkTouch.Phase);
+                gdkTouch = new Elrorex.Gdk.GdkTouch(gdkTouch.Id, gameTouchPos.x, gameTouchPos.y, gdkTouch.Phase);
             }
         }
 

@@ -1,0 +1,14 @@
+namespace Elrorex.Gdk
+{
+    /// <summary>
+    /// Severity of a GdkError, from none to fatal.
+    /// </summary>
+    public enum ErrorLevel
+    {
+        None,
+        Information,
+        Warning,
+        Error,
+        Fatal
+    }
+}
