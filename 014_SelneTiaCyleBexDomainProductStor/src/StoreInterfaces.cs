@@ -2,7 +2,7 @@ namespace SelneTia.CyleBex.Domain.ProductStore
 {
     using System;
     using System.Collections.Generic;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     public interface IStoreProduct : IProduct
     {

@@ -1,7 +1,7 @@
 namespace SelneTia.CyleBex.Domain.ProductStore
 {
-    using CoreTech.Core.Assertions;
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Assertions;
+    using SelneTia.CyleBex.Core.Logging;
     using DataContracts;
     using Impl;
 

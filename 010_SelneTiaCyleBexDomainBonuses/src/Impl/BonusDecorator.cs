@@ -7,11 +7,11 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
     /// Base wrapper that forwards every base bonus field to the wrapped bonus, so those values stay
     /// in step with it.
     /// </summary>
-    internal abstract class BonusDecorator : IBaseBonus
+    internal abstract class BonusDecorator : IBaseBonus, IBonus
     {
-        protected readonly IBaseBonus InnerBonus;
+        protected readonly IBonus InnerBonus;
 
-        protected BonusDecorator(IBaseBonus bonus)
+        protected BonusDecorator(IBonus bonus)
         {
             InnerBonus = bonus;
         }
@@ -69,6 +69,26 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
         public string NotificationRef
         {
             get { return InnerBonus.NotificationRef; }
+        }
+
+        public IEnumerable<ILeaguesMultiplier> LeaguesMultipliers
+        {
+            get { return InnerBonus.LeaguesMultipliers; }
+        }
+
+        public string LocalisedNotificationText
+        {
+            get { return InnerBonus.LocalisedNotificationText; }
+        }
+
+        public string LocalisedNotificationTitle
+        {
+            get { return InnerBonus.LocalisedNotificationTitle; }
+        }
+
+        public string BannerText
+        {
+            get { return InnerBonus.BannerText; }
         }
     }
 }

@@ -76,7 +76,7 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
         {
             var bonus = GetBonusWithType<TBonus>();
 
-            return bonus != null && bonus.HasExpired;
+            return bonus != null && bonus.ExpirationDate <= DateTime.UtcNow;
         }
 
         /// <summary>

@@ -3,12 +3,12 @@ using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.CyleBex.Domain.Bonuses.Impl
 {
-    internal abstract class ScheduledBonusDecorator : BonusDecorator, IScheduledBonus
+    internal abstract class ScheduledBonusDecorator : BonusDecorator, IScheduledBonus, IBaseScheduledBonus
     {
         /// <summary>
         /// The schedule values are copied once here and are not re-read from the wrapped bonus.
         /// </summary>
-        protected ScheduledBonusDecorator(IBaseScheduledBonus bonus) : base(bonus)
+        protected ScheduledBonusDecorator(IScheduledBonus bonus) : base(bonus)
         {
             TimeLeft = bonus.TimeLeft;
             ExpirationDate = bonus.ExpirationDate;

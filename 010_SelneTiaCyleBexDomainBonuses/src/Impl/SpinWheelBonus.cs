@@ -18,9 +18,12 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
 
             Prizes = bonus.Prizes;
             SelectedPrizeIndex = bonus.SelectedPrizeIndex;
+            PrizesArray = bonus.PrizesArray;
         }
 
         public IEnumerable<long> Prizes { get; private set; }
+
+        public IEnumerable<ISpinWheelBonusPrize> PrizesArray { get; private set; }
 
         public int SelectedPrizeIndex { get; private set; }
 

@@ -34,6 +34,8 @@ namespace SelneTia.CyleBex.Domain.Jackpots.Impl
                                     Value = status.Value,
                                     StartingFund = status.StartingFund,
                                     TemplateId = status.TemplateId,
+                                    IsScalable = status.IsScalable,
+                                    Timestamp = status.Timestamp,
                                     JackpotTierStatuses = Status.JackpotTierStatuses
                                 };
 
@@ -98,6 +100,10 @@ namespace SelneTia.CyleBex.Domain.Jackpots.Impl
             public int TemplateId { get; set; }
 
             public long Value { get; set; }
+
+            public bool IsScalable { get; set; }
+
+            public System.DateTime? Timestamp { get; set; }
         }
 
         /// <summary>

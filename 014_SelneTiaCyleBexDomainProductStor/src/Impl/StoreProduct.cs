@@ -161,6 +161,46 @@ namespace SelneTia.CyleBex.Domain.ProductStore.Impl
             }
         }
 
+        public ProductType Type
+        {
+            get
+            {
+                return _product.Type;
+            }
+        }
+
+        public string StoreProductId
+        {
+            get
+            {
+                return _product.StoreProductId;
+            }
+        }
+
+        public bool IsFreeTrial
+        {
+            get
+            {
+                return _product.IsFreeTrial;
+            }
+        }
+
+        public System.TimeSpan FreeTrialLength
+        {
+            get
+            {
+                return _product.FreeTrialLength;
+            }
+        }
+
+        public IEnumerable<IAward> Awards
+        {
+            get
+            {
+                return _product.Awards;
+            }
+        }
+
         #endregion IProduct
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Assertions;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Core.Utils;
 
 namespace SelneTia.CyleBex.Domains.Bonuses.v2
 {

@@ -38,6 +38,21 @@ namespace SelneTia.CyleBex.Domains.Bonuses.v2.Impl
             get { return _bonus.RecurrenceInterval; }
         }
 
+        public int? TimeLeft
+        {
+            get { return _bonus.TimeLeft; }
+        }
+
+        public DateTime ReceivedAt
+        {
+            get { return _bonus.ReceivedAt; }
+        }
+
+        public DateTime ExpirationDate
+        {
+            get { return _bonus.ExpirationDate; }
+        }
+
         /// <summary>
         /// Replaces only the first vault prize whose Id matches; later prizes with the same Id keep
         /// their old value. Returns false when nothing matches.

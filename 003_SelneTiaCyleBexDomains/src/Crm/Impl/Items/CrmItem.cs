@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Core.Networking;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;

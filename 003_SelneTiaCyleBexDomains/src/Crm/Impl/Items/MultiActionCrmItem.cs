@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domains.Crm.Impl.Actions;
-using SelneTia.CyleBex.Domains.Generics.Actions;
 
 namespace SelneTia.CyleBex.Domains.Crm.Impl.Items
 {
