@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.Core.Policies.Reconnect;
 using SelneTia.CyleBex.Core.Promises;
@@ -54,9 +55,9 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			_ws.OnMessage += HandleOnMessage;
 			_ws.OnClose += HandleOnClose;
 
-			// Sets the library's static logger, so the connection created last receives
-			// WebSocketSharp output from every socket.
-			Logger.ExtLogger = new WebsocketLogAdapter((level, s) => Log(level, s));
+			// Hands this socket's WebSocketSharp output, at every level, to the adapter.
+			_ws.Log.Level = WebSocketSharp.LogLevel.Trace;
+			_ws.Log.Output = new WebsocketLogAdapter((level, s) => Log(level, s)).Output;
 			BackOffStrategy = new ExponentialEscalationStrategy(DefaultBackOffTimeout, DefaultClamp);
 			RetryStrategy = new InfiniteRetriesStrategy();
 			AdditionalPingTimeout = TimeSpan.FromSeconds(5);
@@ -301,7 +302,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 		IPromise OpenConnection()
 		{
-			// Reconnect attempts and Open share this promise, so ConnectAsync runs once per
+			// Reconnect attempts and Open share this promise, so Connect runs once per
 			// pending open.
 			if (_openPromise != null)
 			{
@@ -311,7 +312,9 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			Log(LogLevel.Info, "Service Connecting to {0}", _serverUrl);
 
 			_openPromise = new Promise();
-			_ws.ConnectAsync();
+			// The package's ConnectAsync, SendAsync and CloseAsync rest on delegate BeginInvoke, which
+			// .NET does not support; their blocking forms run on the thread pool instead.
+			Task.Run(() => _ws.Connect());
 			return _openPromise;
 		}
 
@@ -321,7 +324,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 			var promise = new Promise();
 
-			_ws.SendAsync(msg, result =>
+			Task.Run(() => _ws.Send(msg)).ContinueWith(result =>
 			{
 				promise.Dispatch();
 			});
@@ -343,7 +346,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 			_closePromise = new Promise();
 
-			_ws.CloseAsync();
+			Task.Run(() => _ws.Close());
 
 			return _closePromise;
 		}
@@ -367,7 +370,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			// The handlers are removed above before the disposal here.
 			if (_ws != null)
 			{
-				_ws.Dispose();
+				((IDisposable) _ws).Dispose();
 			}
 		}
 

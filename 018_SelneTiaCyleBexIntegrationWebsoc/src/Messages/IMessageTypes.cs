@@ -43,7 +43,11 @@ namespace SelneTia.CyleBex.Integration.Websocket.Messages
         Unknown = 0, 
         Handshake,
         Subscribe,
-        Unsubscribe
+        Unsubscribe,
+        /// <summary>
+        /// The protocols' name for Unknown: a reply read before it is matched to its request.
+        /// </summary>
+        Error = Unknown
     }
     
     public interface IHandshakeResponse : IWebsocketControlMessage
