@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Domain.Loyalty
     public interface ILoyaltyProgress
     {
         int LoyaltyLevelPosition { get; }
-        int LoyaltyPoints { get; }
+        long LoyaltyPoints { get; }
         ILoyaltyLevel LoyaltyLevel { get; }
         bool HasLevelledUp { get; }
         float PercentComplete { get; }

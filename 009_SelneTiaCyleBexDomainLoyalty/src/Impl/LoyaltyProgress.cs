@@ -8,7 +8,7 @@ namespace SelneTia.CyleBex.Domain.Loyalty.Impl
     /// </summary>
     internal class LoyaltyProgress : ILoyaltyProgress
     {
-        public LoyaltyProgress(int loyaltyLevelPosition, int loyaltyPoints, bool hasLevelledUp = false)
+        public LoyaltyProgress(int loyaltyLevelPosition, long loyaltyPoints, bool hasLevelledUp = false)
         {
             LoyaltyLevelPosition = loyaltyLevelPosition;
             LoyaltyPoints = loyaltyPoints;
@@ -16,7 +16,7 @@ namespace SelneTia.CyleBex.Domain.Loyalty.Impl
         }
 
         public int LoyaltyLevelPosition { get; private set; }
-        public int LoyaltyPoints { get; private set; }
+        public long LoyaltyPoints { get; private set; }
         public ILoyaltyLevel LoyaltyLevel { get; private set; }
         public bool HasLevelledUp { get; private set; }
         public float PercentComplete { get; private set; }

@@ -25,7 +25,7 @@ namespace SelneTia.CyleBex.Domain.Loyalty.Impl
         public event EventHandler LoyaltyLevelUpdated;
         public event EventHandler LoyaltyMetaDataUpdated;
 
-        public void UpdateLoyaltyLevel(int loyaltyLevelPosition, int loyaltyPoints)
+        public void UpdateLoyaltyLevel(int loyaltyLevelPosition, long loyaltyPoints)
         {
             // Level-up is only flagged on a later update that raises the position; the first
             // update never counts as one.
@@ -50,7 +50,7 @@ namespace SelneTia.CyleBex.Domain.Loyalty.Impl
             var levels = new List<ILoyaltyLevel>(loyaltyLevel);
             // Ordering by points makes list index equal level position, which LoyaltyProgress
             // relies on.
-            levels.Sort((x, y) => x.PointsToUnlock - y.PointsToUnlock);
+            levels.Sort((x, y) => Math.Sign(x.PointsToUnlock - y.PointsToUnlock));
             _levels = levels;
             // Recomputes the existing progress against the new levels without raising
             // LoyaltyLevelUpdated.

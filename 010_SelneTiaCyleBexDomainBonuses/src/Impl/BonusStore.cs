@@ -111,7 +111,7 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
                 return;
             }
 
-            var vaultInstancesByID = new Dictionary<int, IVaultRewardPrizeValue>();
+            var vaultInstancesByID = new Dictionary<int, DataContracts.Impl.VaultRewardPrizeValue>();
 
             foreach (var bonus in _bonuses.Values)
             {
@@ -122,7 +122,7 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
 
                 foreach (var prize in rewardBonus.Prizes)
                 {
-                    var vaultPrize = prize as IVaultRewardPrizeValue;
+                    var vaultPrize = prize as DataContracts.Impl.VaultRewardPrizeValue;
                     
                     if (vaultPrize != null)
                         vaultInstancesByID[vaultPrize.Id] = vaultPrize;
@@ -131,7 +131,7 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
 
             foreach (var instance in vaultInstances)
             {
-                IVaultRewardPrizeValue vaultPrize;
+                DataContracts.Impl.VaultRewardPrizeValue vaultPrize;
 
                 if (instance == null || !vaultInstancesByID.TryGetValue(instance.Id, out vaultPrize))
                     continue;

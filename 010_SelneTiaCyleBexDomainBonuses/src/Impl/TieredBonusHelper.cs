@@ -58,8 +58,8 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
 
                     foreach (var tier in _innerCollection)
                     {
-                        // Throws if two tiers share the same Number.
-                        rewardsByNumber.Add(tier.Number, tier.Total);
+                        // Throws if two tiers share the same Number, or if a tier has no Total.
+                        rewardsByNumber.Add(tier.Number, tier.Total.Value);
                     }
 
                     _rewards = rewardsByNumber.Values;

@@ -32,9 +32,9 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Items
 
             // Only image special-offer banners with a positive expiration are removed
             // automatically.
-            if (crm != null && crm.Expiration > 0)
+            if (crm != null && Crm.Expiration > 0)
             {
-                Manager.DeferredCall.Execute(TimeSpan.FromSeconds(crm.Expiration), () =>
+                Manager.DeferredCall.Execute(TimeSpan.FromSeconds(Crm.Expiration.Value), () =>
                 {
                     // The check skips removal if the banner already left the client before the
                     // timer fired.

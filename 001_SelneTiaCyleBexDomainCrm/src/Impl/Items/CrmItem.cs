@@ -68,7 +68,7 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Items
             var now = DateTime.UtcNow;
             // Zero or negative expiration falls back to DefaultExpiration, e.g. 300 s after
             // creation.
-            ExpirationTime = now + TimeSpan.FromSeconds(Crm.Expiration > 0 ? Crm.Expiration : DefaultExpiration);
+            ExpirationTime = now + TimeSpan.FromSeconds(Crm.Expiration > 0 ? Crm.Expiration.Value : DefaultExpiration);
             // With no positive delay the item is ready at once.
             ReadyTime = Crm.Delay > 0 ? now + TimeSpan.FromSeconds(Crm.Delay) : now;
 

@@ -27,9 +27,9 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Items
 
             var imageTile = Crm.DeliveryMethod as ICrmImageTileDeliveryMethod;
             // The timer starts when the tile is sent, separately from the item's expiration time.
-            if (imageTile != null && imageTile.Expiration > 0)
+            if (imageTile != null && Crm.Expiration > 0)
             {
-                Manager.DeferredCall.Execute(TimeSpan.FromSeconds(imageTile.Expiration), () =>
+                Manager.DeferredCall.Execute(TimeSpan.FromSeconds(Crm.Expiration.Value), () =>
                 {
                     // Checked at fire time, since the tile may already have been closed.
                     if (IsOnTheClient) Manager.Remove(this);

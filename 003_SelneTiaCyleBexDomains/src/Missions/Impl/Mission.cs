@@ -154,7 +154,7 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl
             // completed is forced to Completed; the count check keeps a mission with no objectives
             // from counting as complete.
             var state = StateFactory.CreateFrom(data.Status);
-            if (state != State.None)
+            if (state != State.Unknown)
             {
                 _lifecycle.RefreshState(state);
             }

@@ -11,7 +11,7 @@ namespace SelneTia.CyleBex.Domains.Tournaments.Extensions
         /// </summary>
         private static IPlayer _user;
 
-        internal static void SetUser(IPlayer user)
+        internal static void SetUser(this IPlayer user)
         {
             _user = user;
         }
