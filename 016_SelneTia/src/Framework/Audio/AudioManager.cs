@@ -3,7 +3,6 @@ using System.Linq;
 using DG.Tweening;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.DataContracts.PersistentStore;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.PersistentStore;

@@ -111,7 +111,7 @@ namespace SelneTia.Framework.Mvp
             return AssetModel.LoadAsset<TAsset>(assetUrls, asyncMode, true);
         }
 
-        protected AudioSource PlayClip(string audioClipName, float fadeDuration = 0.0f, Boolean loop = false, AudioGroups audioGroup = AudioGroups.None, float volume = 1)
+        protected AudioSource PlayClip(string audioClipName, float fadeDuration = 0.0f, Boolean loop = false, AudioGroups audioGroup = AudioGroups.Sounds, float volume = 1)
         {
             return AudioManager.PlayClip(audioClipName, fadeDuration, loop, audioGroup, volume);
         }

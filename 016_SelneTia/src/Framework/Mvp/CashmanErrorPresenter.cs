@@ -1,7 +1,6 @@
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Core.Errors;
 
 namespace SelneTia.Framework.Mvp
 {

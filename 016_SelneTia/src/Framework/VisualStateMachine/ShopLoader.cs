@@ -4,7 +4,6 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Infrastructure.Payments;
-using SelneTia.CyleBex.Infrastructure.Purchasables;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;

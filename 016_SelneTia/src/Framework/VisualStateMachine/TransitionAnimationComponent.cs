@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SelneTia.Framework.SerializedObject.AnimationProperties;
 using UnityEngine;
 
 namespace SelneTia.Framework.VisualStateMachine

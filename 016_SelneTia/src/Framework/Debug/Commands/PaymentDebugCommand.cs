@@ -1,7 +1,6 @@
 namespace SelneTia.Framework.Debug.Commands
 {
     using SelneTia.CyleBex.Core.Logging;
-    using SelneTia.CyleBex.Infrastructure.Json;
     using Mvp.Models;
     using Mvp.Models.PersistentStore;
     using Selderen.CommandHandlerSystem;

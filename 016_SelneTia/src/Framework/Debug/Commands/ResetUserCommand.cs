@@ -2,7 +2,6 @@ namespace SelneTia.Framework.Debug.Commands
 {
     using SelneTia.CyleBex.Infrastructure.Facebook;
     using Mvp.Models;
-    using Mvp.Models.Balance;
     using Mvp.Models.PersistentStore;
     using Mvp.Models.User;
     using Selderen.CommandHandlerSystem;

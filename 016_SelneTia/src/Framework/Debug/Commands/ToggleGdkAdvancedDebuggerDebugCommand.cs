@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Core.Native;
 using SelneTia.Framework.Mvp.Models.Gdk;
 using Selderen.CommandHandlerSystem;
 

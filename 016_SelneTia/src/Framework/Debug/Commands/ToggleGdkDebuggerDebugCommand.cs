@@ -1,5 +1,4 @@
 using Selderen.CommandHandlerSystem;
-using SelneTia.CyleBex.Core.Native;
 using SelneTia.Framework.Mvp.Models.Gdk;
 
 namespace SelneTia.Framework.Debug.Commands

@@ -1,5 +1,4 @@
 using Selderen.CommandHandlerSystem;
-using SelneTia.CyleBex.Core.Native;
 using UnityEngine;
 
 namespace SelneTia.Framework.Debug.Commands

@@ -4,7 +4,6 @@ using Selderen.CommandHandlerSystem;
 using Selderen.Console;
 using SelneTia.CyleBex.Core.Logging;
 using UnityEngine;
-using SelneTia.CyleBex.Runtime.Ioc.Attributes;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,7 +1,6 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.CoreTech;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.CyleBex.Integration.Routing.Impl;

@@ -1,16 +1,6 @@
-using Bonus.UI.Debug;
 using JalraTo.Debug.Commands;
 using SelneTia.Framework.Mvp.Models.ApplicationConfiguration;
-using SelneTia.Framework.Mvp.Models.Logging;
 using SelneTia.Framework.Mvp.Models.Native;
-using SelneTia.Framework.Mvp.Models.Native.Xb1;
-using SelneTia.Framework.Mvp.Models.Network;
-using SelneTia.Framework.Utilities.PromisesUtils;
-using SelneTia.Framework.Utilities.Xb1;
-using SelneTia.UI.Common.Behaviours.ResolutionManagement;
-using SelneTia.UI.Common.Debug.Scripts;
-using SelneTia.UI.Common.Extensions.Unity;
-using SelneTia.UI.Common.Interfaces;
 
 using SelneTia.Framework.Debug;
 using SelneTia.CyleBex.Core.Logging;

@@ -11,7 +11,6 @@ using SelneTia.CyleBex.Integration.Payments.AppStore;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Mvp.Environment;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Views.ToastNotification;
 using SelneTia.Framework.Utilities.DataRouting;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using SelneTia.JalraTo.Core;
 using SelneTia.Framework.Mvp.Presenters;
-using SelneTia.Framework.TinyJs;
 using UnityEngine;
 using Application = UnityEngine.Application;
 

@@ -5,7 +5,6 @@ using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Infrastructure;
-using SelneTia.CyleBex.Rewards.View;
 
 namespace SelneTia.Framework.Utilities.Collectables
 {

@@ -1,7 +1,5 @@
 namespace SelneTia.Framework.VisualStateMachine.Connections
 {
-    using Libraries.State.Machine.Module;
-    using Libraries.State.Machine.Module.State.ConnectionBehaviour;
     using JalraTo.UI;
    
 

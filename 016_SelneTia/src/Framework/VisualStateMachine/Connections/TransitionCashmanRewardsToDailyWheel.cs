@@ -1,6 +1,5 @@
 namespace SelneTia.Framework.VisualStateMachine.Connections
 {
-    using Libraries.State.Machine.Module.State.ConnectionBehaviour;
     using JalraTo.CashmanRewards.Views;
     using JalraTo.Views;
     using UnityEngine;

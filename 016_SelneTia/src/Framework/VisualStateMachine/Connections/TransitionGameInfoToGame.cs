@@ -1,6 +1,5 @@
 namespace SelneTia.Framework.VisualStateMachine.Connections
 {
-    using Application.Views;
     using JalraTo.UI;
     using Utilities.HierarchyTraversal;
     using UnityEngine;

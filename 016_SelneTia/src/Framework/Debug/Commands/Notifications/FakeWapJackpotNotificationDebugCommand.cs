@@ -2,7 +2,6 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
 {
     using SelneTia.CyleBex.DataContracts;
     using SelneTia.CyleBex.Integration.Jackpots.v2;
-    using Facts;
     using Mvp.Models.Jackpots;
     using Selderen.CommandHandlerSystem;
     using Utility.Timer;

@@ -2,7 +2,6 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.Game;
 using Selderen.CommandHandlerSystem;
-using SelneTia.Framework.Mvp.Models.Infrastructure;
 
 namespace SelneTia.Framework.Debugging.Commands.Models
 {

@@ -1,4 +1,3 @@
-using API.Common.DataContracts;
 using UnityEngine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Infrastructure.Facebook;

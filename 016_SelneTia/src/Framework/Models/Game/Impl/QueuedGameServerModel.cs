@@ -10,16 +10,12 @@ using SelneTia.Framework.Utility.Timer;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
 using Elrorex.Gdk.Payload;
 using DataContracts;
-using Models.Game.Impl.Impl.Request.Impl;
-using Models.General.ValueDefinitions.Impl;
-using Models.Jackpots.Impl.Adapter;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework;
 using SelneTia.CyleBex.Infrastructure;
-using NotificationsApi.Listening;
 
 namespace SelneTia.Framework.Models.Game.Impl
 {

@@ -1,6 +1,4 @@
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.Mvp.Models.Applications;
-using SelneTia.Framework.Mvp.Models.Display;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using SelneTia.Framework.Utilities.DataRouting;

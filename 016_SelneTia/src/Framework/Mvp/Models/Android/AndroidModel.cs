@@ -1,6 +1,5 @@
 using System;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.Mvp.Models.Applications;
 using SelneTia.Framework.Mvp.Models.Messages;
 using UnityEngine;
 using SelneTia.Framework.Mvp.Models.Application;

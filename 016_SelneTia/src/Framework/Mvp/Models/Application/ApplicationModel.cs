@@ -1,12 +1,7 @@
 using System;
 using System.Collections;
-using SelneTia.CyleBex.Components.Atlas.Basic.Version;
-using SelneTia.CyleBex.Core.Threading;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Framework.Analytics.NewRelic;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
-using SelneTia.CyleBex.Networking;
-using SelneTia.Framework.Mvp.Models.Applications;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.Native;
 using SelneTia.Framework.Mvp.Models.PersistentStore;
@@ -18,13 +13,10 @@ using SelneTia.Framework.Mvp.Models.ApplicationConfiguration;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Device;
-using SelneTia.Framework.Mvp.Models.Network;
 using SelneTia.CyleBex.Infrastructure.Jobs;
-using SelneTia.CyleBex.Core.Threading.Jobs;
 
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using SelneTia.CyleBex.Core.Serialization;
 using SelneTia.Framework.Mvp.Models.Orientation;
 using SelneTia.Framework.Mvp.Models.Analytics;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SelneTia.Framework.Mvp.Models.Applications;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Utilities.DataRouting;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Integration.Downloader;
-using SelneTia.CyleBex.Integration.System;
-using SelneTia.Framework.Entities;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.Framework.Mvp.Models.Assets.Info;
 using SelneTia.Framework.Mvp.Models.Assets.Mapper;

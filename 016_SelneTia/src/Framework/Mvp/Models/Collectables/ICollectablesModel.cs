@@ -2,7 +2,6 @@ namespace SelneTia.Framework.Mvp.Models.Collectables
 {
     using System;
     using System.Collections.Generic;
-    using JalraTo.DataTransferObjects.Collectables;
     using SelneTia.CyleBex.Collectables.Model;
     using SelneTia.CyleBex.Core.Promises;
     using SelneTia.CyleBex.Domains.Collectables;

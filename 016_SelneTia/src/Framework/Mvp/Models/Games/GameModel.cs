@@ -1,6 +1,5 @@
 using SelneTia.CyleBex.DataContracts;
 using System.Collections.Generic;
-using SelneTia.CyleBex.Core.Promise.Extensions;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
 using System.Linq;
 using SelneTia.CyleBex.Core.Logging;

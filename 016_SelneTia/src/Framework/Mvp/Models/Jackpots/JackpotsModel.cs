@@ -9,7 +9,6 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
 	using SelneTia.CyleBex.Domain.Jackpots.v2;
 	using SelneTia.CyleBex.Integration.Game.v2;
 	using SelneTia.CyleBex.Integration.Jackpots.v2;
-	using SelneTia.CyleBex.Loggers;
 	using SelneTia.Framework.Mvp.Models.Games;
 	using SelneTia.Framework.Mvp.Models.Messages;
 	using SelneTia.Framework.Mvp.Models.User;

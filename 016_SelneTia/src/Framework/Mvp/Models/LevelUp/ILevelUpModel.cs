@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Domain.Level;
 using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.Framework.Mvp.Models.LevelUp

@@ -1,6 +1,5 @@
 using System;
 
-using SelneTia.Framework.Mvp.Models.Notifications.MultiTierNotifications;
 
 namespace SelneTia.Framework.Mvp.Models.Notifications
 {

@@ -1,5 +1,4 @@
 using System;
-using SelneTia.Framework.Mvp.Models.Notifications.MultiTierNotifications;
 
 namespace SelneTia.Framework.Mvp.Models.Notifications
 {

@@ -3,8 +3,6 @@ using SelneTia.JalraTo.Fx;
 using SelneTia.JalraTo.View;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Presenters.Crm;
-using SelneTia.Framework.Mvp.Views.Animations;
-using SelneTia.Framework.TinyJs;
 using UnityEngine.UI;
 
 namespace SelneTia.Framework.Mvp.Views.Crm

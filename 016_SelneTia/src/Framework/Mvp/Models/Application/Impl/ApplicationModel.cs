@@ -3,7 +3,6 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
     using System;
     using System.Collections.Generic;
     using SelneTia.CyleBex.Context;
-    using SelneTia.CyleBex.Core.Databinding;
     using SelneTia.CyleBex.Core.Promises;
     using SelneTia.CyleBex.DataContracts;
     using Analytics;

@@ -1,6 +1,5 @@
 using System;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.CoreExtensions;
 
 namespace SelneTia.Framework.Mvp.Models.Assets.Info
 {

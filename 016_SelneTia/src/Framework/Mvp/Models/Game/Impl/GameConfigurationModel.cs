@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SelneTia.CyleBex;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Base;
 using SelneTia.Framework.Mvp.Models.Game.Service;
 using SelneTia.Framework.Mvp.Models.Locale;
 using SelneTia.Framework.Mvp.Models.Jackpots;

@@ -11,7 +11,6 @@ using SelneTia.Framework.Mvp.Models.Game.Service;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using SelneTia.Framework.Promises.Impl;
-using SelneTia.CyleBex.Core.FloatingPointPerformance;
 using SelneTia.CyleBex.Core.Logging;
 using Elrorex.Gdk;
 using Elrorex.Gdk.Configuration;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SelneTia.CyleBex.CoreContext;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.Framework.Mvp.Models.User;

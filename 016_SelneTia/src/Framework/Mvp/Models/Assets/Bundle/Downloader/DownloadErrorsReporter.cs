@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.CyleBex.Core.Events;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Infrastructure.Network.Requests;
 using UnityEngine;
 
 using SelneTia.CyleBex.Infrastructure.Networking.Downloader;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using SelneTia.CyleBex.Core.Policies.Reconnect;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Infrastructure.Downloader;
 using SelneTia.CyleBex.Infrastructure.Jobs;
 using SelneTia.CyleBex.Infrastructure.Networking.Downloader;
 using SelneTia.CyleBex.Integration.Downloader;

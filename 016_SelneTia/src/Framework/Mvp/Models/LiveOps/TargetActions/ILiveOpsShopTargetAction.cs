@@ -1,0 +1,9 @@
+namespace SelneTia.Framework.Mvp.Models.LiveOps.TargetActions
+{
+    /// <summary>
+    /// Opens the shop.
+    /// </summary>
+    public interface ILiveOpsShopTargetAction : ILiveOpsTargetAction
+    {
+    }
+}
