@@ -39,6 +39,15 @@ namespace SelneTia.Framework.Collections
             return "Type: " + typeof(T) + " Bound by: " + boundCount + " Value: " + Value;
         }
 
+        /// <summary>
+        /// Adds the listener and calls it at once with the current value.
+        /// </summary>
+        public void AddListenerAndCallIt(System.Action<IList<T>> listener)
+        {
+            OnChange += listener;
+            listener(Value);
+        }
+
         public void FlushListeners ()
         {
             OnChange = null;

@@ -29,12 +29,17 @@ namespace SelneTia.Framework.Debug.Commands
         public class FakeFacebookConnectBonus : IFacebookConnectBonus
         {
             /// <summary>
-            /// Implemented explicitly, so Type can only be read through an IBaseBonus reference.
+            /// Implemented explicitly, so Type can only be read through an IBonus reference.
             /// </summary>
-            BonusType IBaseBonus.Type 
+            BonusType IBonus.Type 
             {  
-                get { return BonusType.FacebookConnect; }
+                get { return BonusType.FacebookConnectBonus; }
             }
+
+            public IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+            public string LocalisedNotificationText { get { return string.Empty; } }
+            public string LocalisedNotificationTitle { get { return string.Empty; } }
+            public string BannerText { get { return string.Empty; } }
 
             public string NotificationTitle 
             {

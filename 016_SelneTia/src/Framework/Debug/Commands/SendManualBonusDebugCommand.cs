@@ -22,10 +22,15 @@ namespace SelneTia.Framework.Debug.Commands
     /// </summary>
     class ManualVipWeeklyBonus : IManualVipWeeklyBonus
     {
-        BonusType IBaseBonus.Type
+        BonusType IBonus.Type
         {
-            get { return BonusType.ManualVipWeekly; }
+            get { return BonusType.ManualVipWeeklyBonus; }
         }
+
+        public System.Collections.Generic.IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+        public string LocalisedNotificationText { get { return string.Empty; } }
+        public string LocalisedNotificationTitle { get { return string.Empty; } }
+        public string BannerText { get { return string.Empty; } }
 
         public string NotificationTitle
         {
@@ -68,10 +73,15 @@ namespace SelneTia.Framework.Debug.Commands
     /// </summary>
     class ManualVipDiscretionaryBonus : IManualVipDiscretionaryBonus
     {
-        BonusType IBaseBonus.Type
+        BonusType IBonus.Type
         {
-            get { return BonusType.ManualVipDiscretionary; }
+            get { return BonusType.ManualVipDiscretionaryBonus; }
         }
+
+        public System.Collections.Generic.IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+        public string LocalisedNotificationText { get { return string.Empty; } }
+        public string LocalisedNotificationTitle { get { return string.Empty; } }
+        public string BannerText { get { return string.Empty; } }
 
         public string NotificationTitle
         {
@@ -111,10 +121,15 @@ namespace SelneTia.Framework.Debug.Commands
     /// </summary>
     class ManualOtherBonus : IManualOtherBonus
     {
-        BonusType IBaseBonus.Type
+        BonusType IBonus.Type
         {
-            get { return BonusType.ManualOther; }
+            get { return BonusType.ManualOtherBonus; }
         }
+
+        public System.Collections.Generic.IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+        public string LocalisedNotificationText { get { return string.Empty; } }
+        public string LocalisedNotificationTitle { get { return string.Empty; } }
+        public string BannerText { get { return string.Empty; } }
 
         public string NotificationTitle
         {

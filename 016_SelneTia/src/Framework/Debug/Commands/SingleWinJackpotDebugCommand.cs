@@ -68,6 +68,9 @@ namespace SelneTia.Framework.Debug.Commands
                     return 111;
                 }
             }
+
+            public bool IsScalable { get { return false; } }
+            public System.DateTime? Timestamp { get { return null; } }
         }
 
         /// <summary>
@@ -188,6 +191,13 @@ namespace SelneTia.Framework.Debug.Commands
                     return 1;
                 }
             }
+
+            public long? Multiplier { get { return null; } }
+            public JackpotDisplayType DisplayType { get { return JackpotDisplayType.Normal; } }
+            public string ProfileName { get { return Name; } }
+            public IBadge Badge { get { return null; } }
+            public float? ScalableMultiplier { get { return null; } }
+            public int? AvatarId { get { return null; } }
         }
 
         /// <summary>

@@ -64,6 +64,8 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
         {
             get { return JackpotTemplateType.WAP; }
         }
+
+        public long QualifyingBet { get { return 0; } }
     }
 
     internal class LightningLinkJackpotWinInfo : IJackpotWinInfo
@@ -120,6 +122,13 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
         {
             get { return false; }
         }
+
+        public long? Multiplier { get { return null; } }
+        public JackpotDisplayType DisplayType { get { return JackpotDisplayType.Normal; } }
+        public string ProfileName { get { return Name; } }
+        public IBadge Badge { get { return null; } }
+        public float? ScalableMultiplier { get { return null; } }
+        public int? AvatarId { get { return null; } }
     }
 
 

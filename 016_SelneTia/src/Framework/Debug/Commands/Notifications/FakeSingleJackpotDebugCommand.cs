@@ -63,6 +63,8 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
         {
             get { return JackpotTemplateType.Single; }
         }
+
+        public long QualifyingBet { get { return 0; } }
     }
 
     internal class SingleJackpotWinInfo : IJackpotWinInfo
@@ -119,6 +121,13 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
         {
             get { return false; }
         }
+
+        public long? Multiplier { get { return null; } }
+        public JackpotDisplayType DisplayType { get { return JackpotDisplayType.Normal; } }
+        public string ProfileName { get { return Name; } }
+        public IBadge Badge { get { return null; } }
+        public float? ScalableMultiplier { get { return null; } }
+        public int? AvatarId { get { return null; } }
     }
 
 

@@ -9,7 +9,6 @@ using SelneTia.Framework.Promises.Impl;
 using SelneTia.Framework.Utility.Timer;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
 using Elrorex.Gdk.Payload;
-using DataContracts;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.CyleBex.Core.Promises;

@@ -10,7 +10,6 @@ using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine.Impl;
 using SelneTia.Framework.Utilities;
 
-using ResourceLoader = SelneTia.Framework.Mvp.Models.Assets.Bundle.ResourcesManager;
 using UnityEngine;
 
 namespace SelneTia.Framework.Mvp.Models.Assets

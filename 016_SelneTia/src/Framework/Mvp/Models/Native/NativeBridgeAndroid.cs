@@ -1,3 +1,4 @@
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core;
 using UnityEngine;
 
@@ -6,6 +7,13 @@ namespace SelneTia.Framework.Mvp.Models.Native
     public class NativeBridgeAndroid : NativeBridgeBase, INativeModel
     {
         #region Public API
+
+        /// <summary>
+        /// The bridge reads the device itself; it keeps neither the locator nor the context.
+        /// </summary>
+        public void Initialize(IModelLocator modelLocator, ICoreTechContext coreTechContext)
+        {
+        }
 
         public string Platform
         {

@@ -13,6 +13,7 @@ using SelneTia.CyleBex.Integration.Collectables.Impl;
 using SelneTia.CyleBex.Integration.Routing;
 using UnityEngine;
 using Tuple = SelneTia.CyleBex.Core.Types.Tuple;
+using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 
 namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 {
