@@ -27,14 +27,16 @@ namespace SelneTia.CyleBex.Infrastructure.Jobs
             _counter--;
             // Inside Begin/End the counter cannot reach zero, because Begin holds one count that
             // End releases.
+            // A one-tick wait runs the check from the timer, so it reaches the main thread on a
+            // later frame rather than at once.
             if (_counter == 0 && !_isTransacted)
-                _callback = new SystemDeferredCall(TimeSpan.Zero, () =>
+                _callback = new SystemDeferredCall(TimeSpan.FromTicks(1), () =>
                 {
                     // Re-checked on the deferred call, so an Add in the same tick keeps the batch
                     // open.
                     if(_counter == 0)
                         Dispatch();
-                }, forceAsync: true);
+                });
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using CodeTitans.JSon;
 using SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http;
-using SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http.Impl;
 
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient
 {

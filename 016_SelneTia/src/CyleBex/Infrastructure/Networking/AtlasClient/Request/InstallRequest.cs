@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Infrastructure.Networking.Client;
 
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using SelneTia.CyleBex.Infrastructure.Networking.RestClient.Impl;
+using SelneTia.CyleBex.Infrastructure.Networking.RestClient;
 using SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http;
 using SelneTia.CyleBex.Infrastructure.Rest;
 using SelneTia.CyleBex.Infrastructure.Networking.WebClient;

@@ -7,7 +7,6 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge.Impl
     using Rest;
     using Core.Promises;
     using Framework;
-    using Core.Databinding;
 
     /// <summary>
     /// Untyped request: only success or failure matters, and the response text is ignored.

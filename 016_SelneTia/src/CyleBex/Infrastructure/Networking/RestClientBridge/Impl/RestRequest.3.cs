@@ -7,7 +7,6 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge.Impl
     using Rest;
     using Core.Promises;
     using Framework;
-    using Core.Databinding;
 
     /// <summary>
     /// Typed request whose JSON body is parsed into TConcrete and handed out as TAbstract, so

@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http.Content;
 
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
 {
