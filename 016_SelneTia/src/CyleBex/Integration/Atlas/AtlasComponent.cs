@@ -10,7 +10,6 @@ using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
 using SelneTia.CyleBex.Integration.Atlas.Impl;
 using SelneTia.CyleBex.Integration.NewRelic;
 using SelneTia.CyleBex.Integration.Routing;
-using SelneTia.CyleBex.Launcher.Plugins;
 using UnityEngine;
 
 namespace SelneTia.CyleBex.Integration.Atlas
@@ -22,7 +21,7 @@ namespace SelneTia.CyleBex.Integration.Atlas
     [RequireComponent(typeof(DataRouterComponent))]
     [RequireComponent(typeof(Scheduler))]
     [RequireComponent(typeof(NewRelicComponent))]
-    public class AtlasComponent: MonoBehaviour, IAtlas, IAtlasService
+    public partial class AtlasComponent: MonoBehaviour, IAtlas, IAtlasService
     {
         private IAtlasService _service;
         private static IAtlas _atlas;

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.DataContracts.GDPR;
+using SelneTia.CyleBex.DataContracts.Missions;
+using SelneTia.CyleBex.DataContracts.Tournaments;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
 
 
@@ -59,5 +62,20 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient
         /// Every flag defaults to false, so callers must set the sections they want returned.
         /// </summary>
         IPromise<IGameUpdate> GameUpdateCall(bool globalVault = false, bool user = false, bool bonuses = false, bool jackpots = false, bool gameCategories = false, int? gameId = null, IEnumerable<string> bonusTypes = null);
+        IPromise<IGameUpdate> GameUpdateCall(GameUpdateRequest request);
+        IPromise<IProcessedSpinData> ProcessSpin(ProcessSpinRequest request);
+        IPromise<IAgeValidationData> ValidateAge(int age);
+        IPromise<IGDPRConsentData> CheckGDPRConsent();
+        IPromise<IRewardsCollectedData> CollectRewards(IEnumerable<int> uncollectedRewardIds);
+        IPromise<IUncollectedRewardsData> GetUncollectedRewards(IEnumerable<string> sourceTypes);
+        IPromise<IMissionsData> GetMissions(int? gameId);
+        IPromise<ITournamentUpdate> TournamentUpdateCall(TournamentUpdateRequest request);
+        IPromise<ITournamentWinCollectedData> CollectTournamentWin(int uncollectedTournamentWinId);
+        IPromise<IProgressionMeterCollectedData> CollectProgressionMeter(int uncollectedRewardId);
+        /// <summary>
+        /// An empty option asks for every kind of recurring reward.
+        /// </summary>
+        IPromise<IRecurringRewardsUpdatesData> RecurringRewardsUpdate(string recurringRewardOption, bool includeRewards);
+        IPromise<IGdkRecoveryLogResponse> SendGdkRecoveryLog(byte[] recoveryBlob, IGameConfiguration gameConfiguration);
     }
 }

@@ -13,7 +13,7 @@ using SelneTia.CyleBex.Integration.Routing;
 
 namespace SelneTia.CyleBex.Integration.Atlas.Impl
 {
-    internal class AtlasService : IAtlas, IAtlasService
+    internal partial class AtlasService : IAtlas, IAtlasService
     {
         /// <summary>
         /// Each construction adds handlers to the static HttpConnection events and nothing here
@@ -806,7 +806,7 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
         /// Every failed call ends here. Non-HTTP errors are published as a plain Exception and are
         /// not reported to New Relic.
         /// </summary>
-        private void OnError(Exception error)
+        public void OnError(Exception error)
         {
             Log.Warn(this ,"Atlas Error: {0}", error.Message);
 

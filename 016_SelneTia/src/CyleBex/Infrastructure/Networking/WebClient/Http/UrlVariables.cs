@@ -13,7 +13,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http
     /// </summary>
     public class UrlVariables
     {
-        readonly Dictionary<String,Object> _urlVariables;
+        readonly Dictionary<String,System.Object> _urlVariables;
 
         public UrlVariables()
         {

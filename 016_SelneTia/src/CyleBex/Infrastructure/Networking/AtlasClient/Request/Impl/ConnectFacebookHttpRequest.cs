@@ -47,6 +47,25 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    public ConnectFacebookHttpRequest(string apiToken, string client, string version, ConnectFacebookRequest request)
+      : this(apiToken, client, version)
+    {
+      NetworkUserId = request.NetworkUserId;
+      FirstName = request.FirstName;
+      LastName = request.LastName;
+      Name = request.Name;
+      Email = request.Email;
+      Gender = request.Gender;
+      Locale = request.Locale;
+      Country = request.Country;
+      State = request.State;
+      City = request.City;
+      Birthday = request.Birthday;
+      Photo = request.Photo;
+      Currency = request.Currency;
+      Timezone = request.Timezone;
+    }
+
     #endregion
 
     #region Properties

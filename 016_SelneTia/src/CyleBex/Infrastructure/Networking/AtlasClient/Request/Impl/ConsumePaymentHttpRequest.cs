@@ -31,6 +31,17 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    public ConsumePaymentHttpRequest(string apiToken, string client, string version, ConsumePaymentRequest request)
+      : this(apiToken, client, version)
+    {
+      Provider = request.Provider;
+      ReceiptData = request.ReceiptData;
+      ProductId = request.ProductId;
+      TransactionId = request.TransactionId;
+      PurchasedAt = request.PurchasedAt;
+      ReceiptSignature = request.ReceiptSignature;
+    }
+
     #endregion
 
     #region Properties

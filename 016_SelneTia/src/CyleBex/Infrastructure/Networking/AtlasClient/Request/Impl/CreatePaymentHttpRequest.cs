@@ -42,6 +42,21 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    public CreatePaymentHttpRequest(string apiToken, string client, string version, CreatePaymentRequest request) :
+      this(apiToken, client, version)
+    {
+      Provider = request.Provider;
+      ProductId = request.ProductId;
+      CatalogId = request.CatalogId;
+      Amount = request.Amount;
+      Currency = request.Currency;
+      TransactionId = request.TransactionId;
+      PurchasedAt = request.PurchasedAt;
+      ReceiptData = request.ReceiptData;
+      ReceiptSignature = request.ReceiptSignature;
+      Ref = request.Ref;
+    }
+
     #endregion
 
     #region Properties

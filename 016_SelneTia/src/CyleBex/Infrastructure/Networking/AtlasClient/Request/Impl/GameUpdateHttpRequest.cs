@@ -22,6 +22,16 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
 
     private const string GameCategoriesKey = "game_categories";
 
+    private const string ProgressionMeterKey = "progression_meter";
+
+    private const string LevelsKey = "levels";
+
+    private const string UncollectedRewardsKey = "uncollected_rewards";
+
+    private const string AllocatedItemsKey = "allocated_items";
+
+    private const string PiggyBankKey = "piggy_bank";
+
     #endregion
 
     #region Constructor
@@ -29,6 +39,23 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     public GameUpdateHttpRequest(string apiToken, string client, string version, IDictionary<string, string> optional = null) 
       : base(apiToken, client, version, optional)
     {
+    }
+
+    /// <summary>
+    /// Takes the request's flags; the game id, bonus types and meter flag are left to the caller.
+    /// </summary>
+    public GameUpdateHttpRequest(string apiToken, string client, string version, GameUpdateRequest request)
+      : this(apiToken, client, version)
+    {
+      GlobalVault = request.GlobalVault;
+      User = request.User;
+      Bonuses = request.Bonuses;
+      Jackpots = request.Jackpots;
+      GameCategories = request.GameCategories;
+      Levels = request.Levels;
+      UncollectedRewards = request.UncollectedRewards;
+      AllocatedItems = request.AllocatedItems;
+      PiggyBank = request.PiggyBank;
     }
 
     #endregion
@@ -65,6 +92,36 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
       get { return FormData.Get<string>(GameCategoriesKey) == "true"; }
       set { FormData.Add(GameCategoriesKey, value ? "true" : "false"); }
+    }
+
+    public bool ProgressionMeter
+    {
+      get { return FormData.Get<string>(ProgressionMeterKey) == "true"; }
+      set { FormData.Add(ProgressionMeterKey, value ? "true" : "false"); }
+    }
+
+    public bool Levels
+    {
+      get { return FormData.Get<string>(LevelsKey) == "true"; }
+      set { FormData.Add(LevelsKey, value ? "true" : "false"); }
+    }
+
+    public bool UncollectedRewards
+    {
+      get { return FormData.Get<string>(UncollectedRewardsKey) == "true"; }
+      set { FormData.Add(UncollectedRewardsKey, value ? "true" : "false"); }
+    }
+
+    public bool AllocatedItems
+    {
+      get { return FormData.Get<string>(AllocatedItemsKey) == "true"; }
+      set { FormData.Add(AllocatedItemsKey, value ? "true" : "false"); }
+    }
+
+    public bool PiggyBank
+    {
+      get { return FormData.Get<string>(PiggyBankKey) == "true"; }
+      set { FormData.Add(PiggyBankKey, value ? "true" : "false"); }
     }
 
     /// <summary>

@@ -33,6 +33,27 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    public JackpotsWinHttpRequest(JackpotsWinRequest request)
+      : this(request.ApiToken, request.Client, request.Version)
+    {
+      GameId = request.GameId.GetValueOrDefault();
+      UserId = request.UserId;
+      TierPosition = request.TierPosition;
+      Wager = request.Wager;
+      Token = request.Token;
+      GdkSessionId = request.SessionId;
+      GameSignature = request.GameSignature;
+      // The optional parts of the win are left out when absent.
+      if (request.BonusWin != null)
+      {
+        FormData.Add("gdk_params[bonus_win]", request.BonusWin.Value);
+      }
+      if (request.WinMultiplier != null)
+      {
+        FormData.Add("gdk_params[win_multiplier]", request.WinMultiplier.Value);
+      }
+    }
+
     #endregion
 
     #region Properties

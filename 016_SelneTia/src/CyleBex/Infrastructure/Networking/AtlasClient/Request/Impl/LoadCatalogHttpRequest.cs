@@ -30,6 +30,14 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
       }
     }
 
+    /// <summary>
+    /// Several types are sent as one comma-separated type, e.g. "coins,vip".
+    /// </summary>
+    public LoadCatalogHttpRequest(string apiToken, string client, string version, string location, System.Collections.Generic.IEnumerable<string> types)
+      : this(apiToken, client, version, location, types == null ? null : string.Join(",", types))
+    {
+    }
+
     #endregion
   }
 }

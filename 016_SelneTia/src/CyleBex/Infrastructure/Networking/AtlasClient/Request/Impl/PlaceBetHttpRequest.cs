@@ -16,6 +16,27 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
 
     #endregion
 
+    #region Constructor
+
+    public PlaceBetHttpRequest()
+    {
+    }
+
+    public PlaceBetHttpRequest(PlaceBetRequest request)
+    {
+      UserId = request.UserId;
+      GameId = request.GameId;
+      GdkParams = new GdkParams
+      {
+        Wager = request.Wager,
+        Token = request.Token,
+        SessionId = request.SessionId,
+        GameSignature = request.GameSignature
+      };
+    }
+
+    #endregion
+
     #region Properties
     public string UserId;
 

@@ -25,6 +25,23 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    /// <summary>
+    /// A spin from the game: its game id names the slot machine, its JSON payload is the GDM
+    /// string and its wager, when not zero, the bet. Like the bet requests it carries no token,
+    /// client or version.
+    /// </summary>
+    public ProcessSpinHttpRequest(ProcessSpinRequest request) : 
+      this(null, null, null)
+    {
+      SlotMachineId = request.GameId == null ? null : request.GameId.Value.ToString();
+      GdmString = request.JsonPayload;
+      UserId = request.UserId;
+      if (request.Wager != 0)
+      {
+        Bet = request.Wager.ToString();
+      }
+    }
+
     #endregion
 
     #region Properties

@@ -68,6 +68,28 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
     {
     }
 
+    public SaveDeviceInfoHttpRequest(string apiToken, string client, string version, SaveDeviceInfoRequest request)
+      : this(apiToken, client, version)
+    {
+      Version = request.Version;
+      DeviceOs = request.DeviceOs;
+      DeviceHighLevel = request.DeviceHighLevel;
+      DeviceId = request.DeviceId;
+      SecondDeviceId = request.SecondDeviceId;
+      ScreenSize = request.ScreenSize;
+      FbAttributionId = request.FbAttributionId;
+      Board = request.Board;
+      Brand = request.Brand;
+      CpuAbi = request.CpuAbi;
+      Device = request.Device;
+      Manufacturer = request.Manufacturer;
+      Model = request.Model;
+      Product = request.Product;
+      TelephonyId = request.TelephonyId;
+      AndroidId = request.AndroidId;
+      MacAddress = request.MacAddress;
+    }
+
     #endregion
 
     #region Properties

@@ -6,9 +6,16 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
   {
     #region Constructor
 
-    public SendMobilePayloadHttpRequest(string apiToken, string client, string version, IDictionary<string, string> payload) : 
+    /// <summary>
+    /// A name, when given, tells what sent the payload (e.g. "deeplink") under the name key.
+    /// </summary>
+    public SendMobilePayloadHttpRequest(string apiToken, string client, string version, IDictionary<string, string> payload, string name = null) : 
       base(apiToken, client, version)
     {
+      if (name != null)
+      {
+        FormData.Add("name", name);
+      }
       if (payload != null)
       {
         foreach (var pair in payload)

@@ -17,6 +17,28 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
 
     #endregion
 
+    #region Constructor
+
+    public SettleBetHttpRequest()
+    {
+    }
+
+    public SettleBetHttpRequest(SettleBetRequest request)
+    {
+      UserId = request.UserId;
+      GameId = request.GameId;
+      GdkParams = new GdkParams
+      {
+        Wager = request.Wager,
+        Token = request.Token,
+        SessionId = request.SessionId,
+        GameSignature = request.GameSignature,
+        Win = request.Win
+      };
+    }
+
+    #endregion
+
     #region Properties
     public string UserId;
 
