@@ -7,6 +7,7 @@ using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.DataContracts.Tournaments;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
+using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 
 namespace SelneTia.CyleBex.Integration.Atlas
 {

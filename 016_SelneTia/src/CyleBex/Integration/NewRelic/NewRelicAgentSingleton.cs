@@ -2,7 +2,6 @@ using SelneTia.CyleBex.Integration.NewRelic.Impl;
 
 namespace SelneTia.CyleBex.Integration.NewRelic
 {
-    using ITimer = Integration.NewRelic.ITimer;
 
     public class NewRelicAgentSingleton
     {

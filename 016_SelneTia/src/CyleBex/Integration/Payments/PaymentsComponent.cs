@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Core.Events;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.CyleBex.Infrastructure;

@@ -5,6 +5,7 @@ using SelneTia.CyleBex.DataContracts.GDPR;
 using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.DataContracts.Tournaments;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
+using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 
 
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient

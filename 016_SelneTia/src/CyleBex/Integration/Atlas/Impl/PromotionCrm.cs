@@ -1,5 +1,4 @@
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Core.Serialization;
 using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.CyleBex.Integration.Atlas.Impl

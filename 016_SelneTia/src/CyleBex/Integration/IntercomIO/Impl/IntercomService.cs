@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domains.Journal;
 using SelneTia.CyleBex.Integration.Notifications;
 using SelneTia.CyleBex.Integration.Routing;
 

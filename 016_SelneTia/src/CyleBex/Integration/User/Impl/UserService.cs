@@ -5,7 +5,6 @@ using SelneTia.CyleBex.Infrastructure.Device;
 using SelneTia.CyleBex.Infrastructure.Facebook;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request;
-using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Response;
 using SelneTia.CyleBex.Integration.Routing;
 
 namespace SelneTia.CyleBex.Integration.User.Impl

@@ -2,7 +2,6 @@ namespace SelneTia.CyleBex.Integration.WebView.Impl
 {
     using SelneTia.CyleBex.Core.Promises;
     using SelneTia.CyleBex.Core.Types;
-    using SelneTia.CyleBex.Infrastructure.Serialization.Impl;
     using SelneTia.CyleBex.Integration.Analytics;
     using SelneTia.CyleBex.Integration.Session;
     using SelneTia.CyleBex.Integration.User;

@@ -5,9 +5,9 @@ namespace SelneTia.CyleBex.Integration.Zendesk.Impl
     using Facebook;
     using Infrastructure;
     using Infrastructure.Zendesk;
-    using CoreTech.Core.Logging;
-    using CoreTech.DataContracts;
-    using CoreTech.Integration.Routing;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Integration.Routing;
 
     internal class ZendeskService : IZendeskService
     {

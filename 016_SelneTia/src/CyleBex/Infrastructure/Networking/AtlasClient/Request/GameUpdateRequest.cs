@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Types;
 
-namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
+namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
 {
     /// <summary>
     /// Flags selecting which parts of game state to request; GameId stays null when no game is
