@@ -12,6 +12,7 @@ namespace SelneTia.Framework.Mvp
     using UnityEngine;
     using Utilities.Lambda;
     using VisualStateMachine;
+    using ApplicationFlowModel = Models.ApplicationFlowModel;
 
     /// <summary>
     /// Base for presenters: resolves models through one shared locator, sends state machine

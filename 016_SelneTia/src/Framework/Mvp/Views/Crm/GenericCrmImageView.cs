@@ -33,6 +33,16 @@ namespace SelneTia.Framework.Mvp.Views.Crm
             Presenter.ShowCloseButton.AddListenerAndCallIt(SetShowCloseButton);
         }
 
+        /// <summary>
+        /// The close button dismisses and a click on the image goes to the presenter; OnDisable
+        /// removes both again.
+        /// </summary>
+        protected virtual void OnEnable()
+        {
+            CloseButton.onClick.AddListener(Presenter.Dismiss);
+            ImageButton.onClick.AddListener(Presenter.Clicked);
+        }
+
         protected virtual void OnDisable()
         {
             Presenter.Image.OnChange -= SetImage;

@@ -23,7 +23,7 @@ namespace SelneTia.Framework.Mvp.Models.PersistentStore.Impl
 
         private IPersistentStore _persistentStore;
 
-        protected IPersistentStore PersistentStore
+        public IPersistentStore PersistentStore
         {
             get
             {

@@ -42,7 +42,7 @@ namespace SelneTia.Framework.Mvp.Models.Wallet.Impl
             CoreTechContext.Router.Subscribe<IPlayer>(OnPlayerData);
         }
 
-        protected override void Reset ()
+        public override void Reset ()
         {
             ResumptionHasBeenAttemptedRecently = false;
         }
