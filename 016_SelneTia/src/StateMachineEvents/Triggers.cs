@@ -127,6 +127,47 @@ namespace StateMachineEvents
         BackToPaymentBuyProduct,
         BackToAllocatingItem,
         BackToRestartToPreloader,
-        BackToGameDownloadWarning
+        BackToGameDownloadWarning,
+
+        /// <summary>
+        /// Added after the older list, so the numbers above stay as they were.
+        /// </summary>
+        ToInitialLoader,
+        ToPermissions,
+        NativeDialogue,
+        ToGDPR,
+        ToHomeScreen,
+        ToPlayScreen,
+        ToIframeGame,
+        To3DGameLoader,
+        ToUnlockedUnavailableGame,
+        AdsReward,
+        PiggyBank,
+        Missions,
+        MissionsPortrait,
+        Exit,
+        ExitMission,
+        CashmanRewardsToCollectCoinPrizePopup,
+        ToCollectables,
+        ExitCollectables,
+        RestartCollectables,
+        ReloadGameFromCollectables,
+        BackToCollectablesEntry,
+        ToCollectablesScreen,
+        ToCollectablesAlbum,
+        ToCollectablesAlbumCompleteReward,
+        ToCollectablesSet,
+        ToCollectablesSetPreloader,
+        ToCollectablesSetCompleteReward,
+        ToCollectablesNewSetAlbum,
+        OpenCollectableAlbum,
+        ToCollectablesBoxInventory,
+        ToCollectablesOpenBox,
+        OpenBoxLandscape,
+        OpenBoxPortrait,
+        ToCollectablesDuplicatesTrade,
+        ToCollectablesDuplicatesTradeResult,
+        ToCollectablesInfo,
+        ToCollectablesTutorial
     }
 }

@@ -54,6 +54,16 @@ namespace UnityEngine
         {
         }
 
+        private Color[] _pixels;
+
+        /// <summary>
+        /// The colours are kept; nothing draws them.
+        /// </summary>
+        public void SetPixels(Color[] colors)
+        {
+            _pixels = colors;
+        }
+
         /// <summary>
         /// Takes the size of a PNG or JPEG image; its pixels are not decoded, as nothing draws them.
         /// Other data is not an image, and the texture keeps its size.

@@ -2,9 +2,10 @@ namespace SelneTia.JalraTo.Audio
 {
     using System;
     using System.Collections.Generic;
-    using CoreTech.Core.Async;
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Async;
+    using SelneTia.CyleBex.Core.Logging;
     using DG.Tweening;
+    using Framework.Audio;
     using Framework.Mvp;
     using Framework.Mvp.Models.PersistentStore;
     using Mvp.Models.Assets;

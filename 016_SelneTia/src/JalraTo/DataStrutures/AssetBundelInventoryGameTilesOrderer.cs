@@ -1,7 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

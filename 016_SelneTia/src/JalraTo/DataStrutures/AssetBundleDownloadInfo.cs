@@ -39,7 +39,7 @@ namespace SelneTia.JalraTo.DataStrutures
 		//this is to lower the priority order by a fixed ammount, this is so that when we want to prioritize assets on ondemand we can do so without overwriting the logic
 		private PriorityOrderEnum _priorityOrder;
 
-		private IAssetBundle _bundle;
+		private Mvp.Models.Assets.Bundle.IAssetBundle _bundle;
 
 		/// <summary>
 		/// The platform flags default to true, so a bundle built with only a name is disabled on
@@ -113,12 +113,12 @@ namespace SelneTia.JalraTo.DataStrutures
 			{
 				switch(ApplicationConfigurationStorage.Instance.CoreTechContext.App.Platform)
 				{
-					case CoreTech.Infrastructure.Platform.IPad:
-					case CoreTech.Infrastructure.Platform.IPhone:
+					case SelneTia.CyleBex.Infrastructure.Platform.IPad:
+					case SelneTia.CyleBex.Infrastructure.Platform.IPhone:
 						return this.DisablediOS;
-					case CoreTech.Infrastructure.Platform.Android:
+					case SelneTia.CyleBex.Infrastructure.Platform.Android:
 						return this.DisabledAndroid;
-					case CoreTech.Infrastructure.Platform.Amazon:
+					case SelneTia.CyleBex.Infrastructure.Platform.Amazon:
 						return this.DisabledAmazon;
 					default:
 						// Any platform other than iPad, iPhone, Android and Amazon treats every

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using System.Collections;
 
 namespace SelneTia.JalraTo.Lobby

@@ -4,6 +4,7 @@ using UnityEngine;
 using SelneTia.JalraTo.Utility;
 using System.Linq;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.Framework.Utilities.HierarchyTraversal;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.SerializedObject;

@@ -5,16 +5,10 @@ using SelneTia.JalraTo.Mvp.Models.Wallet;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.Bonuses;
 using StateMachineEvents;
 
 namespace SelneTia.JalraTo.Presenters
 {
-    public interface ICoinRewardBonusPresenter
-    {
-        void OnCollectButton();
-    }
-
     /// <summary>
     /// Base for bonus screens that award coins: caches the prize, starts collection on entry and
     /// returns to play or home afterwards.

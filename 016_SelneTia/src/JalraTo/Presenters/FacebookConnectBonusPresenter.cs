@@ -4,6 +4,7 @@ using SelneTia.JalraTo.Carousel;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.SerializedObject;

@@ -4,13 +4,6 @@ namespace SelneTia.JalraTo.Views
     using System.Linq;
     using UnityEngine;
 
-    [System.Serializable]
-    public class ComponentLink
-    {
-        public int TagID;
-        public Transform Reference;
-    }
-    
     /// <summary>
     /// Maps integer tags to transforms set in the inspector; the first link with a matching tag
     /// wins, so a duplicate tag is never reached.

@@ -6,20 +6,20 @@ using UnityEngine;
 namespace SelneTia.JalraTo.Views
 {
 	/// <summary>
-	/// Tags are matched by exact, case-sensitive string comparison.
+	/// Tags are matched by exact, case-sensitive string comparison; newer links are found by the
+	/// integer TagID instead.
 	/// </summary>
 	[Serializable]
 	public class ComponentLink
 	{
         public string Tag;
+        public int TagID;
         
 		public Component Reference;
 	}
 
-	public class ComponentsReference : MonoBehaviour 
+	public class ComponentsReference : AbstractComponentsReference<ComponentLink>
 	{
-		public List<ComponentLink> Links  = new List<ComponentLink>();
-
 		public T Get<T>(string tag) where T : Component
 		{
             // Only the first link with a matching tag is used, so duplicate tags after it are

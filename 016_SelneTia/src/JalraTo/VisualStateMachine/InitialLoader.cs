@@ -7,17 +7,14 @@ namespace SelneTia.JalraTo.VisualStateMachine
     using System.Collections;
     using Assets;
     using Mvp.Models.Game;
-    using CoreTech.Infrastructure.Networking;
-    using CoreTech.Infrastructure.Networking.ServerEndpoints;
-    using CoreTech.Infrastructure.Networking.Reachability;
-    using CoreTech.Infrastructure.Networking.Reachability.Impl;
-    using CoreTech.UnityApiRx;
+    using SelneTia.CyleBex.Infrastructure.Networking;
+    using SelneTia.CyleBex.Infrastructure.Networking.Reachability;
+    using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
     using Framework.Mvp.Models.Errors;
     using Framework;
     using Framework.Utilities;
     using UnityEngine;
-    using Mvp.Models.Player;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     public class InitialLoader : PresenterBehaviour, IEnterStateHandler
     {

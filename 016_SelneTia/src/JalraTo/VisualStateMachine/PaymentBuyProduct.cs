@@ -14,11 +14,11 @@ namespace SelneTia.JalraTo.VisualStateMachine
     /// </summary>
     public class PaymentBuyProduct : PresenterBehaviour,
         StateMachine.IInitializeStateHandler<IStoreProduct>,
-        StateMachine.IInitializeStateHandler<Core.Tuple<IProduct, ICatalog, String>>,
+        StateMachine.IInitializeStateHandler<JalraTo.Core.Tuple<IProduct, ICatalog, String>>,
         IEnterStateHandler
     {
         private IStoreProduct _payloadFromShop;
-        private Core.Tuple<IProduct, ICatalog, String> _payloadFromCrm;
+        private JalraTo.Core.Tuple<IProduct, ICatalog, String> _payloadFromCrm;
         
 		private ICashmanWalletModel WalletModel
 		{
@@ -30,7 +30,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
             _payloadFromShop = payload;
         }
 
-        public void OnInitializeState(Core.Tuple<IProduct, ICatalog, String> payload)
+        public void OnInitializeState(JalraTo.Core.Tuple<IProduct, ICatalog, String> payload)
         {
             _payloadFromCrm = payload;
         }

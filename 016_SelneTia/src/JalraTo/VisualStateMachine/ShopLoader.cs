@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.Core.Promises;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.Framework.Mvp.Models.Analytics;
@@ -20,17 +19,17 @@ namespace SelneTia.JalraTo.VisualStateMachine
     /// State that opens the shop: either buys a product handed in at initialization or initializes
     /// the wallet and routes to the shop or to payment resumption.
     /// </summary>
-    public class ShopLoader : PresenterBehaviour, IInitializeStateHandler<Core.Tuple<IProduct, ICatalog, string>>, IEnterStateHandler
+    public class ShopLoader : PresenterBehaviour, IInitializeStateHandler<JalraTo.Core.Tuple<IProduct, ICatalog, string>>, IEnterStateHandler
     {
         private ICashmanWalletModel WalletModel { get { return Locator.Get<ICashmanWalletModel>(); } }
         private ICashmanGameModel GameModel { get { return Locator.Get<ICashmanGameModel>(); } }
-        private Core.Tuple<IProduct, ICatalog, string> _payloadFromCrm;
+        private JalraTo.Core.Tuple<IProduct, ICatalog, string> _payloadFromCrm;
 
         /// <summary>
         /// The payload is kept until entry; when it is non-null, entering the state skips opening
         /// the shop and goes straight to buying that product.
         /// </summary>
-        public void OnInitializeState(Core.Tuple<IProduct, ICatalog, string> payload)
+        public void OnInitializeState(JalraTo.Core.Tuple<IProduct, ICatalog, string> payload)
         {
             _payloadFromCrm = payload;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.FSM.SerializedObjects;
 using SelneTia.JalraTo.SerializedObject;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.StateMachine.Impl;
@@ -56,7 +55,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
         /// The trigger is sent by its ToString name, so an enum value Open fires the transition
         /// named "Open".
         /// </summary>
-        public string Trigger<TTrigger>(TTrigger eventName, object payload) where TTrigger : struct, IConvertible
+        public string Trigger<TTrigger>(TTrigger eventName, object payload = null) where TTrigger : struct, IConvertible
         {
             return StateMachine.Trigger(eventName.ToString(), payload);
         }

@@ -1,6 +1,7 @@
 using SelneTia.JalraTo.Audio;
 using SelneTia.JalraTo.Mvp.Views;
 using System;
+using AudioGroups = SelneTia.Framework.Audio.AudioGroups;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Core.Audio

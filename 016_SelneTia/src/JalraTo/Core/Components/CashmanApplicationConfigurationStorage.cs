@@ -4,8 +4,6 @@ using SelneTia.JalraTo.Core.Extensions;
 using SelneTia.JalraTo.Mvp.Models.Assets.Downloader;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.JalraTo.Mvp.Models.Assets;
-using SelneTia.CyleBex.Core.Builders.Rest;
-using SelneTia.CyleBex.Core.Parsers;
 using SelneTia.CyleBex.Context;
 
 namespace SelneTia.JalraTo.Core.Components

@@ -5,6 +5,7 @@ using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp;
+using AudioGroups = SelneTia.Framework.Audio.AudioGroups;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Core.SerializedCommands

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Mvp.Controllers.Views.Behaviours;
 using SelneTia.JalraTo.Mvp.Models.Crms;
 using UnityEngine;
 

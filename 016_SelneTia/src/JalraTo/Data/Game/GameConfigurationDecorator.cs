@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.JalraTo.DataStrutures;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.Aggregation;
 
-using SelneTia.CyleBex.DataContracts.Display;
-using SelneTia.CyleBex.DataContracts.Game;
-using SelneTia.CyleBex.DataContracts.Object;
-using SelneTia.CyleBex.DataContracts.TargetActions;
-using SelneTia.CyleBex.DataContracts.Utility;
 
 namespace SelneTia.JalraTo.Data.Game
 {

@@ -1,10 +1,5 @@
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.Display;
-using SelneTia.CyleBex.DataContracts.Game;
-using SelneTia.CyleBex.DataContracts.Object;
-using SelneTia.CyleBex.DataContracts.TargetActions;
-using SelneTia.CyleBex.DataContracts.Utility;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 
 namespace SelneTia.JalraTo.Data.Game

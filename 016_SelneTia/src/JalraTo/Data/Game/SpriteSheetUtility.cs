@@ -1,7 +1,7 @@
 using System.Linq;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.JalraTo.DataStrutures;
-using SelneTia.CyleBex.DataContracts.Game;
+using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.JalraTo.Data.Game
 {

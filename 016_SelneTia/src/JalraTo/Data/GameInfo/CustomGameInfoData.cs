@@ -1,7 +1,6 @@
 using SelneTia.Framework.Utilities;
 using SelneTia.CyleBex.DataContracts;
 
-using SelneTia.CyleBex.DataContracts.Aggregation;
 
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -2,7 +2,6 @@ using SelneTia.JalraTo.Mvp.Jackpots;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Assets;
-using SelneTia.Framework.Mvp.Models.Cabinets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using System;

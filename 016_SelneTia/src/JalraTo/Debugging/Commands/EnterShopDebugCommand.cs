@@ -1,7 +1,5 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
-using SelneTia.JalraTo.Mvp.StateMachine.Events;
-using SelneTia.StateMachine;
 
 namespace SelneTia.JalraTo.Debugging.Commands
 {

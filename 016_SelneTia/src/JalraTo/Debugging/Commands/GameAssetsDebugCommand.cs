@@ -2,7 +2,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
 {
     using JalraTo.Mvp.Models.Game;
 
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Logging;
 
     using Framework.Debugging;
     using Framework.Mvp.Models.Application.Impl;

@@ -1,6 +1,5 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
-using SelneTia.JalraTo.Mvp.StateMachine.Events;
 
 namespace SelneTia.JalraTo.Debugging.Commands
 {

@@ -1,7 +1,6 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
 using SelneTia.JalraTo.Mvp.Models.Audio;
-using SelneTia.JalraTo.Mvp.StateMachine.Events;
 
 namespace SelneTia.JalraTo.Debugging.Commands
 {

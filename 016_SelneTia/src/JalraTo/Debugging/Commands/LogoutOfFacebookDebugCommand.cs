@@ -1,7 +1,7 @@
 namespace SelneTia.JalraTo.Debugging.Commands
 {
-    using CoreTech.Core.Logging;
-    using CoreTech.Infrastructure.Facebook;
+    using SelneTia.CyleBex.Core.Logging;
+    using SelneTia.CyleBex.Infrastructure.Facebook;
 
     using Framework.Debugging;
 

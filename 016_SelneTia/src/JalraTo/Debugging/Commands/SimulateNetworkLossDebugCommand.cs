@@ -1,6 +1,4 @@
 using Selderen.CommandHandlerSystem;
-using SelneTia.JalraTo.StateMachines;
-using SelneTia.Framework.StateMachines;
 
 namespace SelneTia.JalraTo.Debugging.Commands
 {

@@ -4,7 +4,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
     using System.Collections;
     using System.Collections.Generic;
 
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     using Framework.Debugging;
     using Framework.Utilities;

@@ -1,7 +1,6 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
 using SelneTia.JalraTo.Mvp.Presenters;
-using SelneTia.JalraTo.Mvp.StateMachine.Events;
 using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.JalraTo.Debugging.Commands

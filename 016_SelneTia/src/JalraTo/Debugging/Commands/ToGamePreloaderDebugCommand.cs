@@ -1,7 +1,6 @@
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.StateMachine.Events;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.CyleBex.DataContracts;
 

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using SelneTia.JalraTo.View.GameShowCase;
 using SelneTia.JalraTo.Utilities.HierarchyTraversal;
 using System;

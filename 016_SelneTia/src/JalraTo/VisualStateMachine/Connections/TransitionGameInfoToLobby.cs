@@ -1,15 +1,10 @@
 using SelneTia.JalraTo.Carousel;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.UserGame;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using SelneTia.JalraTo.Views;
 using SelneTia.JalraTo.View.GameShowCase;
-using SelneTia.JalraTo.Mvp.Models.UserGame.Impl;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Localization;
-using SelneTia.CyleBex.Localization.Impl;
 using UnityEngine;
 using SelneTia.JalraTo.VisualStateMachine;
 

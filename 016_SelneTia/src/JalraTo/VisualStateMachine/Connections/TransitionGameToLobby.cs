@@ -1,10 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.UserGame;
-using SelneTia.JalraTo.Mvp.Models.UserGame.Impl;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.JalraTo.Utilities.HierarchyTraversal;
-using SelneTia.JalraTo.Utilities.HierarchyTransform;
 using SelneTia.Framework.Utilities;
 using UnityEngine;
 

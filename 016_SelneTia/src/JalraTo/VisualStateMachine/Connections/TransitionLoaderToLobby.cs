@@ -1,7 +1,6 @@
 using System;
 using SelneTia.JalraTo.Carousel;
 using SelneTia.JalraTo.View.GameShowCase;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.JalraTo.Views;
 using SelneTia.CyleBex.Core.Logging;

@@ -1,6 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Render;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
+using static SelneTia.JalraTo.SerializedObject.TagSettings;
 using UnityEngine;
 using SelneTia.CyleBex.Core.Logging;
 

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace SelneTia.JalraTo.Core.Extensions.CSharp
 {
-    static class ActionAndFuncExtensions
+    public static class ActionAndFuncExtensions
     {
         /// <summary>
         /// Skips a null callback and any callback already in the invocation list, so the same

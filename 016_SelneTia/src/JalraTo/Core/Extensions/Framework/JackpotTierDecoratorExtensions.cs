@@ -1,6 +1,5 @@
 using System;
 using SelneTia.Framework.Mvp.Models.Jackpots;
-using SelneTia.Slots.Core;
 
 namespace SelneTia.JalraTo.Core.Extensions.Framework
 {

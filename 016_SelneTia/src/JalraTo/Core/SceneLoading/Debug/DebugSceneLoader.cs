@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.Core.SceneLoading.Debug
         public static bool IsFailLoadLobby { get; set; }
         public static bool IsFailLoadGame { get; set; }
 
-        public override CoreTech.Core.Promises.IPromise LoadScene(string scenePath, bool additive = true, bool asyncronous = true)
+        public override SelneTia.CyleBex.Core.Promises.IPromise LoadScene(string scenePath, bool additive = true, bool asyncronous = true)
         {
             bool FailLoad = false;
             // Only these two exact paths can be forced to fail; any other path loads normally.

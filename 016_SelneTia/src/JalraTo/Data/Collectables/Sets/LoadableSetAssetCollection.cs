@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Data.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Selderen.CommandHandlerSystem;
 using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.Cashman.Hypologistics;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.JalraTo;
 using SelneTia.Framework.Debug;
@@ -83,6 +82,8 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         public long MultipliedValue { get { return 100000; } }
 
         public RewardPrizeType Type { get { return RewardPrizeType.Vault; } }
+
+        public bool ShowWinPopup { get; private set; }
 
         #endregion
     }

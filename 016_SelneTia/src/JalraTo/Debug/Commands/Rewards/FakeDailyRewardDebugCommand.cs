@@ -73,7 +73,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
 
             #region IBaseBonus implementation
 
-            BonusType IBaseBonus.Type { get { return BonusType.Daily; } }
+            public BonusType Type { get { return BonusType.Daily; } }
             public int RecurrenceInterval { get { return 0; } }
 
             #endregion
@@ -106,6 +106,10 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public string TypeString { get { return string.Empty; } }
             public string NotificationTitle { get { return string.Empty; } }
             public string NotificationRef { get { return string.Empty; } }
+            public IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+            public string LocalisedNotificationText { get { return string.Empty; } }
+            public string LocalisedNotificationTitle { get { return string.Empty; } }
+            public string BannerText { get { return string.Empty; } }
 
             #endregion
         }
@@ -118,6 +122,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public long Value { get { return 500; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 2000; } }
             public RewardPrizeType Type { get { return RewardPrizeType.Common; } }
+            public bool ShowWinPopup { get; private set; }
         }
 
         /// <summary>
@@ -128,6 +133,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public long Value { get { return 100000; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 200000; } }
             public RewardPrizeType Type { get { return RewardPrizeType.Vault; } }
+            public bool ShowWinPopup { get; private set; }
             public int Id { get { throw new NotImplementedException(); } }
             public long IncrementPerMinuteMin { get { return 10; } }
             public long MaxBalance { get { return 2000000; } }

@@ -50,7 +50,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
 
             #region IBaseBonus implementation
 
-            BonusType IBaseBonus.Type { get { return BonusType.Turbo; } }
+            public BonusType Type { get { return BonusType.Turbo; } }
             public int RecurrenceInterval { get { return 0; } }
 
             #endregion
@@ -81,6 +81,10 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public string TypeString { get { return string.Empty; } }
             public string NotificationTitle { get { return string.Empty; } }
             public string NotificationRef { get { return string.Empty; } }
+            public IEnumerable<ILeaguesMultiplier> LeaguesMultipliers { get { return null; } }
+            public string LocalisedNotificationText { get { return string.Empty; } }
+            public string LocalisedNotificationTitle { get { return string.Empty; } }
+            public string BannerText { get { return string.Empty; } }
 
             #endregion
         }
@@ -90,6 +94,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public long Value { get { return 1000; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 1000; } }
             public RewardPrizeType Type { get { return RewardPrizeType.Common; } }
+            public bool ShowWinPopup { get; private set; }
         }
 
         /// <summary>
@@ -101,6 +106,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
             public long Value { get { return 1000000; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 1000000; } }
             public RewardPrizeType Type { get { return RewardPrizeType.Vault; } }
+            public bool ShowWinPopup { get; private set; }
             public int Id { get { throw new NotImplementedException(); } }
             public long IncrementPerMinuteMin { get { return 10; } }
             public long MaxBalance { get { return 2000000; } }

@@ -3,8 +3,8 @@ namespace SelneTia.JalraTo.Debugging.Commands.Collectables
     using System;
     using System.Linq;
 
-    using CoreTech.Domains.Collectables;
-    using CoreTech.Integration.Collectables;
+    using SelneTia.CyleBex.Domains.Collectables;
+    using SelneTia.CyleBex.Integration.Collectables;
 
     using Framework.Debugging;
     using Framework.Mvp.Models.Application.Impl;

@@ -5,9 +5,9 @@ namespace SelneTia.JalraTo.Debugging.Commands.Crm
 
     using CodeTitans.JSon;
 
-    using CoreTech.Core.Promises;
-    using CoreTech.DataContracts;
-    using CoreTech.Integration.Routing;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Integration.Routing;
 
     using Framework.Debugging;
     using Framework.Utilities;

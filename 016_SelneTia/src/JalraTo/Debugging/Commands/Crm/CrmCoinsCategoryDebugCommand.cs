@@ -1,6 +1,6 @@
 namespace SelneTia.JalraTo.Debugging.Commands.Crm
 {
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
     using Selderen.CommandHandlerSystem;
 
     public class CrmCoinsCategoryDebugCommand : BaseCrmDebugCommand

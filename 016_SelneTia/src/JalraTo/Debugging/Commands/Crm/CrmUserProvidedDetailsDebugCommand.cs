@@ -1,7 +1,7 @@
 namespace SelneTia.JalraTo.Debugging.Commands.Crm
 {
-    using CoreTech.Core.Promises;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.DataContracts;
     using Selderen.CommandHandlerSystem;
 
     public class CrmUserProvidedDetailsDebugCommand : BaseCrmDebugCommand

@@ -1,4 +1,3 @@
-using Stores.Integration;
 using SelneTia.CyleBex.Core.Logging;
 using Facebook.Unity;
 using Selderen.CommandHandlerSystem;

@@ -4,7 +4,6 @@ using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Debugging;
 using Selderen.CommandHandlerSystem;
-using SelneTia.JalraTo.Mvp.Models.Notifications.Messages;
 using SelneTia.Framework.Mvp.Views;
 using SelneTia.Framework.Utility.Timer;
 using SelneTia.JalraTo.Utilities;

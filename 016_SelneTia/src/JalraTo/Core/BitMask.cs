@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Core
+{
+	/// <summary>
+	/// A set of enum values kept as one serialised int, one bit per value in the order the enum
+	/// declares them, so it can be ticked in the inspector.
+	/// </summary>
+	[Serializable]
+	public class BitMask<T> where T : struct, IConvertible
+	{
+		[SerializeField]
+		private int _mask;
+
+		public BitMask()
+		{
+		}
+
+		public bool IsActive(T value)
+		{
+			return (_mask & (1 << value.ToInt32(null))) != 0;
+		}
+	}
+}

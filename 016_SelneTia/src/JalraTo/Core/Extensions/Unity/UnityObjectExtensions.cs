@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SelneTia.JalraTo.Core.Extensions.Unity
+{
+    /// <summary>
+    /// Helpers on engine objects.
+    /// </summary>
+    public static class UnityObjectExtensions
+    {
+    }
+}
