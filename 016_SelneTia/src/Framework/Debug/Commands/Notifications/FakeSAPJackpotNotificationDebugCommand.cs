@@ -1,8 +1,7 @@
 namespace SelneTia.Framework.Debug.Commands.Notifications
 {
-    using CoreTech.DataContracts;
-    using CoreTech.Integration.Jackpots.v2;
-    using Facts;
+    using SelneTia.CyleBex.DataContracts;
+    using SelneTia.CyleBex.Integration.Jackpots.v2;
     using Mvp.Models.Jackpots;
     using Selderen.CommandHandlerSystem;
     using Utility.Timer;

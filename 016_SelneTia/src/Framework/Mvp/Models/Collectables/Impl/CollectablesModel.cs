@@ -9,9 +9,6 @@ using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Integration.Collectables;
-using SelneTia.CyleBex.Integration.Collectables.Collectable_Items.Configurations;
-using SelneTia.CyleBex.Integration.Collectables.Collectable_Items.Trading;
-using SelneTia.CyleBex.Integration.Collectables.Configurations;
 using SelneTia.CyleBex.Integration.Collectables.Impl;
 using SelneTia.CyleBex.Integration.Routing;
 using UnityEngine;
@@ -102,7 +99,7 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 			Subscribe();
 		}
 
-		protected override void Reset()
+		public override void Reset()
 		{
 			base.Reset();
 

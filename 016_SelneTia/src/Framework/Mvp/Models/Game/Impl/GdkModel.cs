@@ -11,7 +11,6 @@ using SelneTia.Framework.Mvp.Models.Game.Service;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using SelneTia.Framework.Promises.Impl;
-using SelneTia.CyleBex.Core.FloatingPointPerformance;
 using SelneTia.CyleBex.Core.Logging;
 using Elrorex.Gdk;
 using Elrorex.Gdk.Configuration;
@@ -46,7 +45,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             // Tears down the game if it is still running or a scene is still marked loaded, so a
             // model reset never leaves a live game or its subscriptions behind.
