@@ -3,15 +3,15 @@ namespace SelneTia.JalraTo.Mvp.Models
     using System;
     using JalraTo.Mvp.Models.CashmanAbTest;
     using JalraTo.Mvp.Models.Native;
-    using CoreTech.Core.Promises;
-    using CoreTech.Infrastructure.Logging;
+    using CyleBex.Core.Promises;
+    using CyleBex.Infrastructure.Logging;
     using Framework.Mvp;
     using Framework.Mvp.Models.Application.Impl;
     using Framework.Mvp.Models.PersistentStore;
     using UnityEngine;
     using Assets;
     using CashmanEventLogger;
-    using CoreTech.Infrastructure.Jobs;
+    using CyleBex.Infrastructure.Jobs;
     using Selderen.Console;
 
     /// <summary>

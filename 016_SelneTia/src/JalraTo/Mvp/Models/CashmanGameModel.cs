@@ -4,7 +4,6 @@ using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.LevelUp;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.TimedEvents;
 using SelneTia.Framework.Utilities.DataRouting;
 
 namespace SelneTia.JalraTo.Mvp.Models

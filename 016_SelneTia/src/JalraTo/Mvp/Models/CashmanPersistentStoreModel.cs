@@ -1,6 +1,3 @@
-using SelneTia.CyleBex.Domains.Analytics;
-using SelneTia.CyleBex.Integration.EventLogging;
-using SelneTia.Framework.Infrastructure.IoC;
 using SelneTia.Framework.Mvp.Models.PersistentStore.Impl;
 using System.Collections.Generic;
 using System.Linq;

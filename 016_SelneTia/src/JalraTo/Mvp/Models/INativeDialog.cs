@@ -1,6 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Models
 {
-    using CoreTech.Core.Promises;
+    using CyleBex.Core.Promises;
     using global::SelneTia.Framework.Mvp;
 
     /// <summary>

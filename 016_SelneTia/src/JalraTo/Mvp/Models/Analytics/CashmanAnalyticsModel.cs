@@ -6,7 +6,7 @@ using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Permissions;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
-using SelneTia.CyleBex.Integration.Util;
+using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 using SelneTia.Framework.Mvp.Models.Analytics.Impl;
 using SelneTia.Framework.Mvp.Models.Wallet;
 

@@ -3,6 +3,7 @@ using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
+using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Analytics;
 

@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using JalraTo.Utilities;
-using DataContracts;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Core.Promises.Async;
-using SelneTia.CyleBex.Core.Promises.Async.Impl.Concurrent;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Integration.Downloader;
 using SelneTia.CyleBex.Infrastructure.Networking.Downloader;
@@ -21,7 +17,6 @@ using SelneTia.JalraTo.Mvp.Models.CashmanAbTest;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Utilities;
-using SelneTia.Framework.Platform;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
 using UnityEngine;
@@ -30,6 +25,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.U2D;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.Framework.Promises.Impl;
+using IAssetBundle = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.IAssetBundle;
+using AssetBundleResourceManager = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.AssetBundleResourceManager;
+using DeviceInfo = SelneTia.JalraTo.Utilities.DeviceInfo;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets
 {
@@ -723,7 +721,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
 
             // Each load is added with weight 1, so the group's progress advances evenly per asset.
             // The urls are enumerated twice, once here and once for the name.
-            var group = new AssetLoadGroup<T>();
+            var group = new Bundle.AssetLoadGroup<T>();
             foreach(var assetLoad in assetUrls)
             {
                 group.Add(LoadAsset<T>(assetLoad, asyncMode, useCache, tag), 1d, assetLoad);

@@ -1,21 +1,12 @@
-using SelneTia.JalraTo.AssetManagement.Exceptions;
-using SelneTia.JalraTo.Core.Localization;
-using SelneTia.JalraTo.Core.UI;
-using SelneTia.JalraTo.Core.Util.ResourceDispensers;
-using SelneTia.JalraTo.Domain.ActiveUser;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.JalraTo.SerializedObject;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.StateMachine.Impl;
-using SelneTia.Core.HTTP;
-using SelneTia.Core.UI;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.Framework.Commands;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.AssetManagement;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using System;
@@ -24,6 +15,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using AssetBundleConfigInfo = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.AssetBundleConfigInfo;
+using PresenterBehaviour = SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets
 {

@@ -4,7 +4,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
     using System.Collections.Generic;
     using System.Linq;
     using Analytics;
-    using CoreTech.DataContracts;
+    using CyleBex.DataContracts;
     using Game;
 
     /// <summary>

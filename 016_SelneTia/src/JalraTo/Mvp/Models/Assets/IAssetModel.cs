@@ -7,6 +7,7 @@ using SelneTia.JalraTo.DataStrutures;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using IAssetBundle = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.IAssetBundle;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets
 {

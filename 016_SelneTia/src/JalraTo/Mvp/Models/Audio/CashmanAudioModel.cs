@@ -1,7 +1,7 @@
 using DG.Tweening;
 using SelneTia.JalraTo.Audio;
-using SelneTia.JalraTo.Releases;
 using SelneTia.CyleBex.Core.Logging;
+using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp.Models.Audio;
 using System;
 using System.Collections.Generic;

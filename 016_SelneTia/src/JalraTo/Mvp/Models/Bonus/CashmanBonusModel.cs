@@ -2,9 +2,9 @@ using SelneTia.CyleBex.Core.Promises;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Integration.Routing;
-using SelneTia.Framework.Integration.CoreTech.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Bonus.Impl;
+using BonusModel = SelneTia.Framework.Mvp.Models.Bonus.Impl.BonusModel;
 using System;
 
 namespace JalraTo.Mvp.Models.Bonus

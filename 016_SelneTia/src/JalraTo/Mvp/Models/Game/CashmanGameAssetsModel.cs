@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using SelneTia.JalraTo.Mvp.Models.Backend;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Networking;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.Mvp.Models.GameConfiguration;
-using SelneTia.Framework.Mvp.Models.GameConfiguration.Data;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Models.Game {

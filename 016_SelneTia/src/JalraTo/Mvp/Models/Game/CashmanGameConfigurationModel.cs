@@ -3,7 +3,6 @@ using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Game.Impl;
-using SelneTia.Framework.Mvp.Models.GameConfiguration.Data;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Models.Game {

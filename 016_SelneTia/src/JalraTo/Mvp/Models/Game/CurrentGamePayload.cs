@@ -1,10 +1,7 @@
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Game.Impl;
-using SelneTia.Framework.Mvp.Models.GameConfiguration.Data;
-using SelneTia.Framework.StateMachineCore;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.JalraTo.Networking;
 
 namespace SelneTia.JalraTo.Mvp.Models.Game {
     /// <summary>

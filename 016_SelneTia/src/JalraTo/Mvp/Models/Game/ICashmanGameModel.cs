@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Integration.Slot.Protocol.Messages;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Missions;
 using SelneTia.Framework.Mvp;

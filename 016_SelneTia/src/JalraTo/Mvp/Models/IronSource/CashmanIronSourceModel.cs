@@ -8,7 +8,6 @@ namespace SelneTia.JalraTo.Mvp.Models.IronSource
     using SelneTia.CyleBex.Core.Logging;
     using SelneTia.CyleBex.Core.Promises;
     using SelneTia.CyleBex.DataContracts;
-    using SelneTia.CyleBex.Indicative;
     using SelneTia.CyleBex.Integration.IronSource;
     using SelneTia.Framework.Mvp;
 

@@ -9,6 +9,7 @@ using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.CyleBex.DataContracts;
+using LevelUpModel = SelneTia.Framework.Mvp.Models.LevelUp.Impl.LevelUpModel;
 
 namespace JalraTo.Mvp.Models.LevelUp
 {

@@ -1,9 +1,9 @@
 using UnityEngine;
 using SelneTia.Framework.Mvp.Models.Locale.Impl;
 using SelneTia.Framework.Mvp.Models.Locale;
-using SelneTia.Unity.Promises;
 using SelneTia.CyleBex.Core.Promises;
 using System;
+using LocaleModel = SelneTia.Framework.Mvp.Models.Locale.Impl.LocaleModel;
 
 namespace SelneTia.JalraTo.Mvp.Models.Locale
 {

@@ -1,18 +1,9 @@
-using Core.Patterns.Pool.Impl;
-using SelneTia.JalraTo.Config;
-using SelneTia.JalraTo.Mvp.Models.Account;
 using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.CyleBex.Integration.Reachability;
-using SelneTia.CyleBex.Integration.SceneManagement.Impl;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Errors.Impl;
-using SelneTia.Framework.Time;
-using SelneTia.UICommon.Mvp.Views.Windows.Errors;
-using Core.Language;
-using SelneTia.JalraTo.Utils.ObjectPool;
-using SelneTia.JalraTo.Mvp.Controllers.Navigation;
 
 namespace SelneTia.JalraTo.Mvp.Models.Message
 {

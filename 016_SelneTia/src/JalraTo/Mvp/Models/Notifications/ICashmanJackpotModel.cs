@@ -3,6 +3,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Integration.Jackpots.v2;
 using SelneTia.Framework.Mvp.Models.Notifications;
+using INotification = SelneTia.Framework.Mvp.Models.Notifications.INotification;
 
 namespace SelneTia.JalraTo.Mvp.Models.Notifications
 {

@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Core.Observables;
 using System;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Infrastructure.Device.Impl;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.Permissions;
 
 namespace SelneTia.JalraTo.Mvp.Models.Permissions
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using SelneTia.Cashman.CashmanRewards.Models.FakeRewards;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domains.AssetBundles;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Jobs;
 using SelneTia.CyleBex.Integration.Bonuses.v2;

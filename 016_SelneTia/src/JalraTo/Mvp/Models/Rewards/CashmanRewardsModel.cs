@@ -1,6 +1,5 @@
 using SelneTia.Framework.Mvp;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domains.AssetBundles;
 using SelneTia.CyleBex.Integration.Bonuses.v2;
 using UnityEngine;
 using System;

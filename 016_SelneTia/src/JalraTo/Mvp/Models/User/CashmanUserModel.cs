@@ -2,7 +2,6 @@ namespace SelneTia.JalraTo.Mvp.Models.User
 {
     using System.Linq;
     using SelneTia.JalraTo.Mvp.Models.User;
-    using SelneTia.CyleBex.Core.Messaging;
     using SelneTia.CyleBex.DataContracts;
     using SelneTia.Framework.Mvp.Models.Level;
     using SelneTia.Framework.Mvp.Models.User.Impl;

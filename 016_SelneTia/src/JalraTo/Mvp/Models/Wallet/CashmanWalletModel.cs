@@ -1,6 +1,5 @@
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Purchasables;
-using SelneTia.CyleBex.Domains.UsersData;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.Framework.Mvp.Environment;

@@ -1,5 +1,4 @@
 using System.Linq;
-using SelneTia.JalraTo.Mvp.Data.Notifications.Impl;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Notifications.Impl;
 using SelneTia.CyleBex.Collectables.Model;

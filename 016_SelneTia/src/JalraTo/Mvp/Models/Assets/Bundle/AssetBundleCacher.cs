@@ -1,4 +1,3 @@
-using SelneTia.CyleBex.Core.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DataContracts;
 using SelneTia.JalraTo.Core.Extensions;
 using SelneTia.JalraTo.DataStrutures;
 using SelneTia.JalraTo.Mvp.Models.Assets.Info;

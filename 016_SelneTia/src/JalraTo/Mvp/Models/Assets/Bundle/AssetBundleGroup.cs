@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Mvp.AssetManagement;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 {

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using UnityEngine;
-using SelneTia.JalraTo.AB;
 using UnityEngine.U2D;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
 using CodeTitans.JSon;
-using Core.DataStructures.PriortyQueue;
 using UnityEngine;
 
 using SelneTia.CyleBex.Core.Logging;

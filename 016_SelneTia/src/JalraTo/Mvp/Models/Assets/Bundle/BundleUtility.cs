@@ -1,12 +1,7 @@
 using SelneTia.JalraTo.Assets;
-using SelneTia.JalraTo.Configs.Bootstrapping;
 using SelneTia.JalraTo.DataStrutures;
-using SelneTia.JalraTo.DataWrappers.Bootstrap;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
-using SelneTia.JalraTo.Mvp.Models.TvGlass;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Infrastructure.Platform.Device;
-using SelneTia.Framework.Configs;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle

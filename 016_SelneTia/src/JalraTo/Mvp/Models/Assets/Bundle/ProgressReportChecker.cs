@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SelneTia.CyleBex.Core.Debugging;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Utilities.CoroutineScheduler;
 using SelneTia.Framework.Utilities;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.CyleBex.Core.Debugging;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using SelneTia.JalraTo.Mvp.Models.Purchasing;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Info
 {

@@ -1,6 +1,5 @@
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Info
 {
-	    using Diadem.Interface.Rules;
 
 	    /// <summary>
 	    /// Immutable retry settings; all values are fixed at construction.

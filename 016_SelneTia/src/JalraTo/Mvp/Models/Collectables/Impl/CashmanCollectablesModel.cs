@@ -12,7 +12,6 @@ using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Core.Serialization;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
@@ -116,7 +115,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
         {
             get
             {
-                return _time ?? (_time = CoreTechSingleton.GetOrAddSingletonObject<ITime>(() => new CoreTech.Core.Types.Time()));
+                return _time ?? (_time = CoreTechSingleton.GetOrAddSingletonObject<ITime>(() => new SelneTia.CyleBex.Core.Types.Time()));
             }
         }
 

@@ -9,8 +9,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Jackpots;
 using SelneTia.CyleBex.Domains.Jackpots.v2;
 using SelneTia.CyleBex.Integration.Jackpots.v2;
-using SelneTia.JalraTo.Networking;
-using Entry=SelneTia.CyleBex.Domains.Jackpots.Entry;
+using JackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.JackpotsModel;
 
 namespace SelneTia.JalraTo.Mvp.Models.Jackpots.Impl {
     /// <summary>

@@ -1,7 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
 using SelneTia.JalraTo.Mvp.Models.Android;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.Game.Config;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Game;
 using UnityEngine;

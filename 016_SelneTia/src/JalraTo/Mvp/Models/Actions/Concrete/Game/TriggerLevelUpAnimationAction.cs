@@ -1,7 +1,6 @@
 using JalraTo.Mvp.Models.LevelUp;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.ResourceLoading;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Game;

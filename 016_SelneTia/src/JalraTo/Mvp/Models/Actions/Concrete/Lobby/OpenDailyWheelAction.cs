@@ -1,7 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
-using SelneTia.JalraTo.Mvp.Models.Tutorial;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 

@@ -1,7 +1,6 @@
 using System;
 using SelneTia.JalraTo.Mvp.Models.Android;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.LevelUp;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Errors;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader;
-using SelneTia.JalraTo.Mvp.Models.ViewModels.Assets;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Infrastructure.Networking.Downloader;
 

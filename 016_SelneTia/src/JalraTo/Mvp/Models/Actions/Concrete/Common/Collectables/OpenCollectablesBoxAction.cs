@@ -23,13 +23,13 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Collectables
         /// This field is set directly by the first constructor. With the second constructor it is
         /// looked up from _boxTierId at run time.
         /// </summary>
-        private CoreTech.Domains.Collectables.IBoxTier _boxTier;
+        private SelneTia.CyleBex.Domains.Collectables.IBoxTier _boxTier;
         private readonly CollectablesOpenBoxLocationType _location;
         
         private IBaseScreenPresenter _baseScreenPresenter;
         private IModelLocator _locator;
         
-        public OpenCollectablesBoxAction(CoreTech.Domains.Collectables.IAlbum album, CoreTech.Domains.Collectables.IBoxTier boxTier, CollectablesOpenBoxLocationType location, int priority, Action onBoxTransitionComplete = null)
+        public OpenCollectablesBoxAction(SelneTia.CyleBex.Domains.Collectables.IAlbum album, SelneTia.CyleBex.Domains.Collectables.IBoxTier boxTier, CollectablesOpenBoxLocationType location, int priority, Action onBoxTransitionComplete = null)
         {
             _location = location;
             _onBoxTransitionComplete = onBoxTransitionComplete;
@@ -62,7 +62,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Collectables
             get { return _locator.Get<ICashmanCollectablesModel>(); }
         }
 
-        private CoreTech.Domains.Collectables.IAlbum CurrentAlbum
+        private SelneTia.CyleBex.Domains.Collectables.IAlbum CurrentAlbum
         {
             get { return CollectablesModel.CurrentAlbum.Value; }
         }

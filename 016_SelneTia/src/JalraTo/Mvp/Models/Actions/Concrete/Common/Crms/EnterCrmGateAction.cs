@@ -1,8 +1,6 @@
 using System;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Mvp.Data.Crms;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
-using SelneTia.JalraTo.Mvp.Models.ActionsQueues.Models;
 using SelneTia.JalraTo.Mvp.Models.Crms;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Crms.Data;

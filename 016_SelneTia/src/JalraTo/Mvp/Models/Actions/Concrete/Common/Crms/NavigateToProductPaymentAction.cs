@@ -1,9 +1,6 @@
 using System.Linq;
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.Mvp.Data.Tracking;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
-using SelneTia.JalraTo.Mvp.Models.ActionsQueues.Models;
-using SelneTia.JalraTo.Mvp.Models.Shop;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Crms.Data;

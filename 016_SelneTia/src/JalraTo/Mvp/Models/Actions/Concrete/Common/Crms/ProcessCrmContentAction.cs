@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Mvp.Models.Crms.FlowFactories;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Crms.Data;

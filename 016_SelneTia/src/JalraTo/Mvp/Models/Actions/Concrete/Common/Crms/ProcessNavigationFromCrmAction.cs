@@ -1,4 +1,3 @@
-using JalraTo.Mvp.Models.InitDataLoader;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp;
 using SelneTia.JalraTo.Mvp.Models;
