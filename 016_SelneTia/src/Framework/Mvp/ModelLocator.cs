@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.Framework.Mvp.Models.Application;
@@ -14,6 +15,7 @@ namespace SelneTia.Framework.Mvp
     public abstract class ModelLocator : UnityEngine.MonoBehaviour, IModelLocator
     {
         private bool _modelsCreated;
+        private ICoreTechContext _coreTechContext;
 
         public event Action OnModelsInit;
         public event Action OnModelsReset;
@@ -83,6 +85,16 @@ namespace SelneTia.Framework.Mvp
             return GetComponentInChildren<TComponent>();
         }
 
+        public ICoreTechContext GetCoreTechContext()
+        {
+            return _coreTechContext;
+        }
+
+        public void SetCoreTechContext(ICoreTechContext coreTechContext)
+        {
+            _coreTechContext = coreTechContext;
+        }
+
         private void CreateAndInitModels()
         {
             CreateModels();
@@ -108,6 +120,11 @@ namespace SelneTia.Framework.Mvp
 
         private void InitModels()
         {
+            // Every model gets the locator and the backend context before any model's init runs.
+            foreach (var model in _allModels.ToArray())
+            {
+                model.Initialize(this, _coreTechContext);
+            }
             if (OnModelsInit != null) { OnModelsInit();}
         }
 
