@@ -175,7 +175,7 @@ namespace SelneTia.JalraTo.Mvp.Models
         /// Returns every flow flag to its off state, clears the lobby-ready report and
         /// payment-resumption flag, then restarts the lobby transition before the base reset runs.
         /// </summary>
-        protected override void Reset()
+        public override void Reset()
         {
             this.DisableShopFlow();
             this.DisableLoadingFlow();

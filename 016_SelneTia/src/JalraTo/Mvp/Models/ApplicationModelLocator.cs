@@ -48,6 +48,59 @@ namespace SelneTia.JalraTo.Mvp.Models
             // it in its constructor.
             IErrorModel errorModel = new ErrorModel(this, dataRouter);
             AddModel(errorModel);
+
+            // The Cashman models the presenters ask for. They are added before the older models
+            // below, so where both implement the same interface the lookup finds these first.
+            AddModel(new Message.CashmanErrorModel());
+            AddModel(new Application.CashmanApplicationModel());
+            AddModel(new ApplicationFlowModel());
+            AddModel(new CashmanPersistentStoreModel());
+            AddModel(new Analytics.CashmanAnalyticsModel());
+            AddModel(new CashmanEventLogger.CashmanEventLoggerModel());
+            AddModel(new CashmanAbTest.CashmanAbTestModel());
+            AddModel(new SelneTia.JalraTo.Data.DeviceInformation.CustomDeviceSpecificationModel());
+            AddModel(new Assets.AssetModel());
+            AddModel(new CashmanNativeModel());
+            AddModel(new CashmanNativeDialogModel());
+            AddModel(new Android.AndroidModel());
+            AddModel(new User.CashmanUserModel());
+            AddModel(new Wallet.CashmanWalletModel(environmentFlags));
+            AddModel(new global::JalraTo.Mvp.Models.Bonus.CashmanBonusModel());
+            AddModel(new Rewards.CashmanRewardsModel());
+            AddModel(new CashmanFacebookModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Faye.Impl.FayeModel());
+            AddModel(new Locale.CashmanLocaleModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Level.Impl.LevelModel());
+            AddModel(new global::JalraTo.Mvp.Models.LevelUp.CashmanLevelUpModel());
+            AddModel(new Game.CashmanGameModel());
+            AddModel(new Game.CashmanGameConfigurationModel());
+            AddModel(new Game.CashmanGameAssetsModel());
+            AddModel(new global::JalraTo.Mvp.Models.GDK.CashmanGdkModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Game.Impl.GameServerModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Game.Service.Impl.DownloadAssetService());
+            AddModel(new SelneTia.Framework.Mvp.Models.Game.Service.Impl.UnzipAssetService());
+            AddModel(new SelneTia.Framework.Mvp.Models.Game.Service.Impl.RecoveryAssetService());
+            AddModel(new SelneTia.Framework.Mvp.Models.Game.Service.Impl.DeleteAssetService());
+            AddModel(new Jackpots.Impl.CashmanJackpotsModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.LiveOps.Impl.LiveOpsModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.LiveOps.Impl.LiveOpsEndLocationModel());
+            AddModel(new Crms.CashmanCrmModel());
+            AddModel(new Crms.CashmanCrmBannerModel());
+            AddModel(new Collectables.Impl.CashmanCollectablesModel());
+            AddModel(new SelneTia.Cashman.Models.Missions.CashmanMissionsModel());
+            AddModel(new SelneTia.Cashman.Models.PiggyBank.CashmanPiggyBankModel());
+            AddModel(new Notifications.CashmanNotificationsModel());
+            AddModel(new Actions.ActionsModel());
+            AddModel(new GDPR.GDPRModel());
+            AddModel(new Permissions.CashmanPermissionsModel());
+            AddModel(new IronSource.CashmanIronSourceModel());
+            AddModel(new CashmanCameraAnimation.CashmanCameraAnimationModel());
+            AddModel(new Audio.CashmanAudioModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Loyalty.Impl.LoyaltyModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Intercom.Impl.IntercomModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.Zendesk.Impl.ZendeskModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.NewRelic.Impl.NewRelicModel());
+            AddModel(new SelneTia.Framework.Mvp.Models.ImageDownloader.Impl.DownloadImageModel());
             
             // The models are added in this order. Any model that looks up another through the
             // locator while it is being constructed can only find models added above it.

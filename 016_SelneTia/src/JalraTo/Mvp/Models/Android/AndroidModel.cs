@@ -95,7 +95,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Android
         /// <summary>
         /// A reset drops every key subscriber; screens must subscribe again after it.
         /// </summary>
-        protected override void Reset()
+        public override void Reset()
         {
             Log.Debug(this, "Reset > stack:{0}", UnityEngine.StackTraceUtility.ExtractStackTrace());
 

@@ -43,7 +43,7 @@ namespace SelneTia.JalraTo.Mvp.Models.CashmanAbTest
 			CoreTechContext.Router.Subscribe<IInitData>(OnInitData);
 		}
 
-		protected override void Reset()
+		public override void Reset()
 		{
 			ResetAbTestShopCoinDesign();
 			ResetAbTestEventLogger();

@@ -42,7 +42,7 @@ namespace JalraTo.Mvp.Models.LevelUp
 
 		public CumulativeLevelUpReward CurrentLevelUpReward { get; private set; }
 
-		protected override void Reset() {
+		public override void Reset() {
 			base.Reset();
 			ExitGame();
 

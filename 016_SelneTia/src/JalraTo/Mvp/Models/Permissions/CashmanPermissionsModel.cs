@@ -278,7 +278,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Permissions
         /// Returns to the idle state, disabled, so a later EnsureAllPermissionsGranted starts
         /// without the "promise already exists" error.
         /// </summary>
-        protected override void Reset()
+        public override void Reset()
         {
             Enabled = false;
             _outcome = null;

@@ -468,9 +468,9 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 
         public IPromise<AssetBundlesMetafileManager> InitializeMetafileManager()
         {
-            // Download is started only when the manager is idle and its outcome is not in the
+            // Download is started only when the manager is idle and its outcome is still in the
             // INITIAL state. Otherwise the current outcome is returned as it is.
-            if (!AssetBundlesMetafileManager.IsBusy && AssetBundlesMetafileManager.Outcome.State != BasePromise.PromiseState.INITIAL)
+            if (!AssetBundlesMetafileManager.IsBusy && AssetBundlesMetafileManager.Outcome.State == BasePromise.PromiseState.INITIAL)
 		    {
 			    AssetBundlesMetafileManager.Download();
 		    }

@@ -254,7 +254,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             // Album handlers are detached first, while the current album and AlbumsMap still
             // reference the albums they were attached to.
