@@ -168,7 +168,12 @@ namespace SelneTia.CyleBex.DataContracts {
         Default, 
         HighRollerRoom, 
         Jackpots, 
-        Featured
+        Featured,
+        // The lobby's names for the categories the server sends as "lobby" and "high_roller".
+        Lobby = Default,
+        HighRoller = HighRollerRoom,
+        HighLimit = HighRollerRoom,
+        HighLimitRoom = HighRollerRoom
     }
     public enum GameDisplayMode {
         Unknown, 

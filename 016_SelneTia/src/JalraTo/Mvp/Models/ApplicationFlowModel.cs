@@ -140,34 +140,34 @@ namespace SelneTia.JalraTo.Mvp.Models
         /// </summary>
         private void SetUnityLogSettings(bool productionSettings = false)
         {
-            Debug.unityLogger.logEnabled = true;
+            UnityEngine.Debug.unityLogger.logEnabled = true;
             if (!productionSettings)
             {
-                Application.SetStackTraceLogType(LogType.Log, StackTraceLogType.ScriptOnly);
-                Application.SetStackTraceLogType(LogType.Warning, StackTraceLogType.ScriptOnly);
-                Application.SetStackTraceLogType(LogType.Error, StackTraceLogType.ScriptOnly);
-                Application.SetStackTraceLogType(LogType.Exception, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Log, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Warning, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Error, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Exception, StackTraceLogType.ScriptOnly);
                 Scheduler.VerboseLog = true;
             }
             else
             {
                 // Filters by a raw log type value, so only messages passing that level reach the
                 // Unity logger in production.
-                Debug.unityLogger.filterLogType = (LogType)7;
+                UnityEngine.Debug.unityLogger.filterLogType = (LogType)7;
 
                 // In production, plain logs and warnings carry no stack trace, while errors and
                 // exceptions keep script-only traces for diagnosis.
-                Application.SetStackTraceLogType(LogType.Log, StackTraceLogType.None);
-                Application.SetStackTraceLogType(LogType.Warning, StackTraceLogType.None);
-                Application.SetStackTraceLogType(LogType.Error, StackTraceLogType.ScriptOnly);
-                Application.SetStackTraceLogType(LogType.Exception, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Log, StackTraceLogType.None);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Warning, StackTraceLogType.None);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Error, StackTraceLogType.ScriptOnly);
+                UnityEngine.Application.SetStackTraceLogType(LogType.Exception, StackTraceLogType.ScriptOnly);
                 Scheduler.VerboseLog = false;
             }
         }
 
         private void OnCallbackExceptionBasePromise(Exception ex)
         {
-            Debug.LogException(ex);
+            UnityEngine.Debug.LogException(ex);
             EventLogger.RecordExceptionEvent(LoadingEvent.BasePromiseException, ex);
         }
 

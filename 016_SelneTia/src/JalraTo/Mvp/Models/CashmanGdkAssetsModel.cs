@@ -46,11 +46,11 @@ namespace SelneTia.JalraTo.Mvp.Models
 			// match them.
 			string currentPlatform = string.Empty;
 
-			if (Application.platform == RuntimePlatform.Android)
+			if (UnityEngine.Application.platform == RuntimePlatform.Android)
 			{
 				currentPlatform = "Android";
 			}
-			else if (Application.platform == RuntimePlatform.IPhonePlayer)
+			else if (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				currentPlatform = "IOS";
 			}
@@ -80,6 +80,28 @@ namespace SelneTia.JalraTo.Mvp.Models
 
 			filename = info.LocalFileName;
 			return true;
+		}
+
+		/// <summary>
+		/// A package bundled under the streaming folder is copied from there when tryIfEmbedded
+		/// is set; any other package is downloaded from its CDN url.
+		/// </summary>
+		protected override IPromise DownloadAsset(IGameZipAsset asset, bool tryIfEmbedded = true)
+		{
+			IPromise outcome = new Promise();
+			string filename;
+
+			if (tryIfEmbedded && IsAssetInStreamingFolder(asset, out filename))
+			{
+				string url = Path.Combine(Path.Combine(UnityEngine.Application.streamingAssetsPath, GetCurrentPlatformFolder()), filename);
+				DownloadAssetFromStreamingFolder(url, asset, outcome);
+			}
+			else
+			{
+				DownloadAssetFromCDN(asset.DownloadUrl, asset, outcome);
+			}
+
+			return outcome;
 		}
 
 		private EmbeddedGDKInfoDatabase.GDKAssetInfoData GetAssetInfoFromStreamingFolder(IGameZipAsset asset)

@@ -648,7 +648,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
                 // MaintainAssetCacheIntegrity removes it.
                 if (resultObj == null)
                 {
-                    Debug.LogErrorFormat("An asset has been deleted/unloaded but not removed from cache with type: {0} > url: {1}", typeof(T), assetUrl);
+                    UnityEngine.Debug.LogErrorFormat("An asset has been deleted/unloaded but not removed from cache with type: {0} > url: {1}", typeof(T), assetUrl);
                 }
 
                 resourcePromise = new Promise<T>();

@@ -186,7 +186,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         {
             string platformName = null;
 
-            platformName = GetPlatformForAssetBundles(Application.platform);
+            platformName = GetPlatformForAssetBundles(UnityEngine.Application.platform);
 
             return platformName;
         }

@@ -82,7 +82,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         }
         public void Remove(IDownloadGameTile downloadGameTile)
         {
-            Debug.LogWarning("***>> Remove byIDownloadGameTile " + downloadGameTile.BundleName);
+            UnityEngine.Debug.LogWarning("***>> Remove byIDownloadGameTile " + downloadGameTile.BundleName);
             if (ReferenceEquals(null, downloadGameTile))
             {
                 throw new ArgumentException("DownloadTileAnalytics - Argument downloadGameTile cannot be null", "downloadGameTile");
@@ -103,7 +103,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         /// </summary>
         public void Remove(string bundleName)
         {
-            Debug.LogWarning("***>> Remove " + bundleName);
+            UnityEngine.Debug.LogWarning("***>> Remove " + bundleName);
 
             var predicate = new DownloadGameTilePredicate(bundleName);
             int result = _items.RemoveAll(predicate.CheckBundleName);

@@ -72,7 +72,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
 		{
 			// The path is relative to Application.dataPath, which is only writable in the editor
 			// on most platforms.
-			var path = Path.Combine(Application.dataPath, filePath);
+			var path = Path.Combine(UnityEngine.Application.dataPath, filePath);
 			File.WriteAllText(path, ToString());
 		}
 
@@ -85,7 +85,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
 
 			if (textAsset == null)
 			{
-				filePath = Path.Combine(Application.streamingAssetsPath, filePath + ".json");
+				filePath = Path.Combine(UnityEngine.Application.streamingAssetsPath, filePath + ".json");
 
 				// On platforms where streaming assets are a URL, the file is read with WWW and
 				// busy-waited on the calling thread until done.

@@ -204,7 +204,7 @@ namespace SelneTia.JalraTo.Mvp.Models.CashmanCameraAnimation
             
             var incomingCategory =  category.Name;
             
-            Debug.LogWarning("OnGameCategoryChanged " + incomingCategory);
+            UnityEngine.Debug.LogWarning("OnGameCategoryChanged " + incomingCategory);
            
             //just ignore anyting else than Lobby or HL
             if (!IsSupportedCategory(incomingCategory) || _currentCategory == incomingCategory) {

@@ -220,7 +220,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Crms
 
             if (VerifyIsCurrentCrm(crm, out promise))
             {
-                Debug.Log("close crm");
+                UnityEngine.Debug.Log("close crm");
                 // Listeners run before crm.Closed is called.
                 OnCrmClosed.Call(crm);
                 crm.Closed(CrmAction.Target);

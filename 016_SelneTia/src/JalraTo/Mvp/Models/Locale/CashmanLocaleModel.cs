@@ -19,7 +19,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Locale
 
 		public CashmanLocaleModel()
 		{
-			_fileNameLocalePlatform = FileNameLocale + (Application.platform == RuntimePlatform.IPhonePlayer ? "-iOS" : "-Android");
+			_fileNameLocalePlatform = FileNameLocale + (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer ? "-iOS" : "-Android");
 		}
 
 		public string LanguageCode {

@@ -51,7 +51,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
                 return true;
             }
 
-            Debug.LogError("Cache already present " + bundle.Name + " NameNoVariant " + bundle.NameNoVariant);
+            UnityEngine.Debug.LogError("Cache already present " + bundle.Name + " NameNoVariant " + bundle.NameNoVariant);
 
             return false;
         }

@@ -235,7 +235,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 		/// </summary>
 		public void DisposeRequest()
 	    {
-            Debug.Log(">>DisposeRequest bundle " + Name);
+            UnityEngine.Debug.Log(">>DisposeRequest bundle " + Name);
 			if (_assetBundleDownloader != null)
 				_assetBundleDownloader.DisposeRequest();
 

@@ -663,7 +663,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
             // still continues below with that cached entry.
             if (assetBundleRequested != null && assetBundleRequested.Outcome.State == BasePromise.PromiseState.FAILED)
             {
-                Debug.LogWarning("Bundle promise cached is broken "+ abundleNameNoVariant);
+                UnityEngine.Debug.LogWarning("Bundle promise cached is broken "+ abundleNameNoVariant);
                 Exception fail = new Exception(String.Format("Failed AssetBundle promise already in cache. Logic error has occured. This should have been removed by now. AssetBundle.Name = {0}", abundleNameNoVariant));
                 assetBundlePromise.ReportFail(fail);
             }
@@ -1085,7 +1085,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
             var downloadInfo = BundleInventory.GetItem(bundleNameWithNoVariant);
             if (downloadInfo == null)
             {
-                Debug.LogError("Cannot find download info for noVariantName: " + bundleNameWithNoVariant);
+                UnityEngine.Debug.LogError("Cannot find download info for noVariantName: " + bundleNameWithNoVariant);
                 return -1;
             }
             return downloadInfo.GetDownloadPriority();

@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 
         private static bool IsAnEnterpriseBuild
         {
-            get { return ContainTheiOSEnterpiseKey(Application.identifier); }
+            get { return ContainTheiOSEnterpiseKey(UnityEngine.Application.identifier); }
         }
 
         public static bool IsAppSlicingEnabled

@@ -26,7 +26,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Game
             var levelUpModel = Locator.Get<global::JalraTo.Mvp.Models.LevelUp.ICashmanLevelUpModel>();
             var actionsModel = Locator.Get<ActionsModel>();
 
-            Debug.Log("LevelUp StopWaitingForLobbyAction.Execute CurrentReward " +
+            UnityEngine.Debug.Log("LevelUp StopWaitingForLobbyAction.Execute CurrentReward " +
                       levelUpModel.CurrentLevelUpReward);
 
             if (gdkModel.IsPlaying)

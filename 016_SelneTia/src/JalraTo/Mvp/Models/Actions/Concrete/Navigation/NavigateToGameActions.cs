@@ -51,7 +51,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation
                     var isAlreadyPlaying = gameModel.IsCurrentGameWithServerIndex(_game.GameId);
                     if (isAlreadyPlaying)
                     {
-                        Debug.Log("Tried to navigate to game that is currently being played. Abandoning");
+                        UnityEngine.Debug.Log("Tried to navigate to game that is currently being played. Abandoning");
                         // Returns with no actions added, so nothing navigates away from the game
                         // already running.
                         return;

@@ -65,7 +65,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             if (exception != null)
             {
-                Debug.Log("load bundle error: " + exception.Message);
+                UnityEngine.Debug.Log("load bundle error: " + exception.Message);
                 promise.ReportFail(exception);
             }
             else

@@ -71,7 +71,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Crms
                 else if (targetAction.Is<ILiveOpsUrlTargetAction>())
                 {
                     var urlTargetAction = targetAction as ILiveOpsUrlTargetAction;
-                    Application.OpenURL(urlTargetAction.Url);
+                    UnityEngine.Application.OpenURL(urlTargetAction.Url);
                 }
             }
         }
