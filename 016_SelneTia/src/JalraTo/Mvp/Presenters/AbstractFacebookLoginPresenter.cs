@@ -1,6 +1,5 @@
 using JalraTo.Mvp.Models.Bonus;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Core.Extensions.Unity;
 using SelneTia.JalraTo.Mvp;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.User;
@@ -14,8 +13,6 @@ using System;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using UnityEngine;
-using SelneTia.JalraTo.Core.Extensions.Promises;
-using SelneTia.Framework.Mvp.Models.Dailies;
 
 namespace JalraTo.Mvp.Presenters
 {

@@ -13,7 +13,6 @@ using SelneTia.JalraTo.Mvp.Models.User;
 using SelneTia.JalraTo.Mvp.Models.Wallet;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
-using SelneTia.Framework.Dynamic;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Faye;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using SelneTia.JalraTo.Information;
 using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
-using SelneTia.JalraTo.Mvp.Models.Opening;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;

@@ -4,14 +4,12 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.AB;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Presenters;
 using SelneTia.Framework.SerializedObject;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
-	using Infrastructure;
 
 	/// <summary>
 	/// Lobby startup chain: each step starts only after the previous promise resolves, so Facebook

@@ -9,7 +9,6 @@ using SelneTia.CyleBex.Core.Promises;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
-	using Infrastructure;
 
 	/// <summary>
 	/// Startup when returning from a game skips the Facebook steps and jackpot loading and ends in

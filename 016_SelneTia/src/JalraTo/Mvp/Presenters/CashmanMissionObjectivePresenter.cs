@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using SelneTia.Cashman.Models.Audio;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.JalraTo.Core.Extensions;
 using SelneTia.JalraTo.Core.Extensions.CSharp;

@@ -1,14 +1,12 @@
 using System;
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.DataContracts;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Gdk;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.StateMachine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Utilities;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

@@ -1,14 +1,13 @@
 using System;
 using System.Collections;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Gdk;
 using SelneTia.Framework.StateMachine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Logic.BetLogic;
-using SelneTia.CyleBex.Threading;
 using UnityEngine;
 
 using SelneTia.Framework.Mvp.Models.Assets;

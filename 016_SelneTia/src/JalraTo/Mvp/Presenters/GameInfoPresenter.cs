@@ -7,14 +7,12 @@ using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Locale;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.StateMachine;
-using SelneTia.JalraTo.Infrastructure.Gdk;
 using SelneTia.JalraTo.Mvp.Components;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Presenters.GameInfo;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.ConsoleCommands;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

@@ -10,12 +10,12 @@ using Elrorex.Gdk;
 using System.Collections.Generic;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using System;
 using System.Collections;
 using SelneTia.Framework.Mvp.Models.Gdk.Exceptions;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.StateMachine;
-using SelneTia.Data.Common.Models.Games.Enums;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

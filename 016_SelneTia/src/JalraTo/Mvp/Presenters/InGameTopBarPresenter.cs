@@ -1,6 +1,4 @@
 using SelneTia.JalraTo.Mvp.Presenters;
-using SelneTia.JalraTo.Mvp.Views.InGame;
-using SelneTia.JalraTo.Mvp.Views.MiniGameBanner;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;

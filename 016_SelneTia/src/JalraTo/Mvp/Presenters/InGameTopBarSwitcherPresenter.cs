@@ -1,7 +1,5 @@
-using SelneTia.JalraTo.Core.Extensions.Unity;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets;
-using SelneTia.JalraTo.Mvp.Models.Cameras;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;

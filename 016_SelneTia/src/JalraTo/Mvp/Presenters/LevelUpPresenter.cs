@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.JalraTo.Presenters;
-using SelneTia.CyleBex.Core.Extensions;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.Framework.Mvp;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Information;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;

@@ -4,11 +4,8 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.Framework.Mvp.Models.FeatureFlags;
 using SelneTia.Framework.Mvp.Models.Loyalty;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.Shop;
-using SelneTia.Framework.Mvp.Models.UpSales;
 using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

@@ -1,11 +1,11 @@
 using System;
 using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.CyleBex.Infrastructure.Payments;
-using SelneTia.CyleBex.Infrastructure.Purchasables;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;

@@ -1,13 +1,9 @@
 using System;
 using SelneTia.JalraTo.Audio;
 using SelneTia.JalraTo.Mvp.Models.Assets;
-using SelneTia.JalraTo.Mvp.Models.PiggyBank;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Core.Extensions;
-using SelneTia.JalraTo.Mvp.Models.UIFramework;
-using SelneTia.JalraTo.Services;
 using SelneTia.JalraTo.StateMachine;
-using SelneTia.JalraTo.Utilities.Signals;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -19,7 +15,6 @@ using SelneTia.JalraTo.Fx;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.JalraTo.Carousel.Generic;
-using SelneTia.JalraTo.Utilities.Constants;
 using SelneTia.Framework.Utilities;
 using SelneTia.CyleBex.Core.Promises;
 

@@ -1,15 +1,10 @@
 using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Views;
-using SelneTia.JalraTo.Utilities.Patterns;
-using SelneTia.Framework.Analytics.Log;
-using SelneTia.Framework.Mvp.Models.Analytics.Event.Pig;
 using System;
 using System.Linq;
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.Core.Collections;
 using SelneTia.JalraTo.Core.Components.Payments;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Core.Logging;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Locale;
@@ -27,7 +22,6 @@ using SelneTia.Framework.Promises;
 using SelneTia.Framework.Promises.Impl;
 using UnityEngine;
 using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
-using SelneTia.Framework.Mvp.Models.Analytics.Event.Asset;
 
 
 namespace SelneTia.JalraTo.Mvp.Presenters

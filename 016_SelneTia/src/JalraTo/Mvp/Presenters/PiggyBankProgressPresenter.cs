@@ -1,8 +1,5 @@
 using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Views;
-using SelneTia.JalraTo.Utilities.Patterns;
-using SelneTia.Framework.Analytics.Log;
-using SelneTia.Framework.Mvp.Models.Analytics.Event.Pig;
 using System;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.Wallet;
@@ -13,10 +10,8 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.Framework.Mvp.Models.Analytics;
 using SelneTia.Framework.Mvp.Models.Errors;
-using SelneTia.Framework.Mvp.Models.PIG;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
-using SelneTia.Framework.Mvp.Models.Analytics.Event.Asset;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

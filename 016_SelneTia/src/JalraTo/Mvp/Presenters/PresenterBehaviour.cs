@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Information;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Models.Application;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
-using SelneTia.JalraTo.Mvp.Models.ClientStateManagement;
 using SelneTia.JalraTo.Mvp.Models.Message;
-using SelneTia.JalraTo.Policies;
 using SelneTia.JalraTo.StateMachine;
-using SelneTia.JalraTo.Utilities.Lambda;
+using SelneTia.Framework.Utilities.Lambda;
 using SelneTia.JalraTo.VisualStateMachine;
 using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Promises;
@@ -100,7 +97,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 					// it.
 					if (_locator == null)
 					{
-						CoreTech.Core.Logging.Log.Error(this, "You must define a " + typeof(IModelLocator).Name);
+						SelneTia.CyleBex.Core.Logging.Log.Error(this, "You must define a " + typeof(IModelLocator).Name);
 					}
 
 					// The context is attached the first time it is looked up, so model getters

@@ -1,6 +1,5 @@
 using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Presenters;
-using SelneTia.CyleBex.Core.Extensions;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;

@@ -3,8 +3,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
     using System;
     using System.Collections.Generic;
     using Core.Extensions.CSharp;
-    using CoreTech.Core.Logging;
-    using Utils;
+    using SelneTia.CyleBex.Core.Logging;
 
     /// <summary>
     /// Shorthand for scrollers whose source items and init data share one type.

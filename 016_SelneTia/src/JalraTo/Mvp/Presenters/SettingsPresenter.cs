@@ -4,13 +4,11 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Application;
-using SelneTia.Framework.Mvp.Models.Applovin;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Facebook;
 using SelneTia.Framework.Mvp.Models.Native;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.Mvp.Models.Zendesk;
-using SelneTia.Framework.Mvp.ViewModels;
 using SelneTia.Framework.StateMachine;
 using UnityEngine;
 

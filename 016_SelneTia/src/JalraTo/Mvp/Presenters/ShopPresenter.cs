@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Utilities;
-using SelneTia.CyleBex.Core.Extensions;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
@@ -11,7 +10,6 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.User;
-using SelneTia.Framework.Mvp.ViewAttributes;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.VisualStateMachine;
 

@@ -1,6 +1,5 @@
 using System;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Utility.Dispatching;
 using SelneTia.Framework.Utility.Timer;
 using SelneTia.Framework.Mvp.Models.Facebook;
 using SelneTia.Framework.Mvp.Models.Messages;

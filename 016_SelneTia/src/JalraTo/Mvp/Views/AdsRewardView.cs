@@ -1,7 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Views
 {
     using Presenters;
-    using Framework.Views;
     using UnityEngine;
     using TMPro;
     using UnityEngine.UI;

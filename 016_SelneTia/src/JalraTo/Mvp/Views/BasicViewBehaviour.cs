@@ -8,11 +8,12 @@ using SelneTia.JalraTo.Mvp.Models.Application;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.JalraTo.Mvp.Models.Locale;
-using SelneTia.JalraTo.Utilities.Lambda;
+using SelneTia.Framework.Utilities.Lambda;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Locale;
+using SelneTia.Framework.Audio;
 using SelneTia.Framework.Utilities;
 using UnityEngine;
 

@@ -5,9 +5,7 @@ namespace SelneTia.JalraTo.Mvp.Views {
     using System.Linq;
     using Animations;
     using Core.Extensions.CSharp;
-    using DataContracts;
     using DG.Tweening;
-    using HighFive;
     using JetBrains.Annotations;
     using Localization;
     using Missions;

@@ -6,7 +6,6 @@ using SelneTia.JalraTo.Core.SerializedCommands.Animation;
 using SelneTia.JalraTo.Fx;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Assets;
-using SelneTia.JalraTo.Mvp.Models.Infrastructure.Meta;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.UI;

@@ -1,7 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Views
 {
 	using Framework.Mvp;
-	using Models.Configs;
 	using Presenters;
 	using UnityEngine;
 

@@ -86,7 +86,7 @@ namespace SelneTia.JalraTo.Mvp.Views
         private int _numberOfRewardsGenerated;
         private PopupDismissedAction _popupDismissedAction;
 
-        private CoreTech.DataContracts.IGameConfiguration _selectedGameConfiguration;
+        private SelneTia.CyleBex.DataContracts.IGameConfiguration _selectedGameConfiguration;
         private GameTileFactory _gameTileFactory = new GameTileFactory();
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace SelneTia.JalraTo.Mvp.Views
             _animator.SetTrigger(CloseTrigger);
         }
 
-        private void OnPlayGame(CoreTech.DataContracts.IGameConfiguration gameConfiguration)
+        private void OnPlayGame(SelneTia.CyleBex.DataContracts.IGameConfiguration gameConfiguration)
         {
             DisableAllButtons();
 
@@ -445,7 +445,7 @@ namespace SelneTia.JalraTo.Mvp.Views
             }
         }
 
-        private void SetupGenericGameTile(GameObject tile, CoreTech.DataContracts.IGameConfiguration gameConfiguration)
+        private void SetupGenericGameTile(GameObject tile, SelneTia.CyleBex.DataContracts.IGameConfiguration gameConfiguration)
         {
             var components = tile.GetComponent<ComponentsReference>();
 

@@ -9,7 +9,7 @@ using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;
 using SelneTia.JalraTo.Utilities;
-using Purchasing.Datacontracts;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 
 namespace SelneTia.JalraTo.Mvp.Views
 {

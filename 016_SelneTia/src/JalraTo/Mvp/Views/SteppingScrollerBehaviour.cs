@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using SelneTia.JalraTo.Core.Extensions;
 using SelneTia.JalraTo.Core.Util;
-using SelneTia.JalraTo.DataModels;
-using SelneTia.JalraTo.Models;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.UI.Scroller;
 using SelneTia.JalraTo.Utilities;

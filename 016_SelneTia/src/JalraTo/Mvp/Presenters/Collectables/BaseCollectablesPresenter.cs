@@ -4,7 +4,6 @@ using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
-using SelneTia.JalraTo.Mvp.Services.Assets;
 using SelneTia.Framework.Mvp.Models.Errors;
 using UnityEngine;
 

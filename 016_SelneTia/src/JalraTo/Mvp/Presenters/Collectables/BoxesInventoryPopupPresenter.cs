@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Data.Analytics;
-using SelneTia.JalraTo.Data.Analytics.Dictionaries.Albums;
-using SelneTia.JalraTo.Data.Analytics.Dictionaries.Box;
-using SelneTia.JalraTo.Data.Analytics.EventEnums.Board.Collectables;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Data.Collectables.Payloads.Impl;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Collectables.Impl;
-using SelneTia.JalraTo.Mvp.StateMachine;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.Domains.Collectables;
 

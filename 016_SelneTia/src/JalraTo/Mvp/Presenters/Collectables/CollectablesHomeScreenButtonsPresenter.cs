@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Mvp.Models.Collectables;
-using SelneTia.JalraTo.Mvp.Models.LiveOps;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
 using SelneTia.JalraTo.Mvp.Models.Notifications.Impl;
 using SelneTia.JalraTo.Mvp.Views.Collectables;

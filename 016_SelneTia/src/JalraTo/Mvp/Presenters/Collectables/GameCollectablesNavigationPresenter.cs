@@ -17,7 +17,6 @@ using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.Framework.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Notifications;
-using SelneTia.Framework.Mvp.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
 {
@@ -77,7 +76,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
             get { return GameModel.CurrentGame; }
         }
 
-        private CoreTech.DataContracts.IGameConfiguration CurrentGame
+        private SelneTia.CyleBex.DataContracts.IGameConfiguration CurrentGame
         {
             get { return CurrentGameTile.Game; }
         }

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using SelneTia.JalraTo.Collectables.Assets;
-using SelneTia.JalraTo.Collectables.Sets;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Data.Collectables.Sets;
 using SelneTia.JalraTo.Mvp.Models.Analytics;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
-using SelneTia.JalraTo.Mvp.Models.UserInterface.Popups;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes;
 using SelneTia.JalraTo.Mvp.Views.Collectables;
 using SelneTia.JalraTo.Mvp.Views.Collectables.Boxes;
-using SelneTia.JalraTo.Mvp.Views.Collectables.DisplayContainers;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Domains.Collectables;
 

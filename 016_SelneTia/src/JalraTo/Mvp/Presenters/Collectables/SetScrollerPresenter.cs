@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SelneTia.JalraTo.Core.UI.Scrolling.Scope;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Data.Collectables.Payloads.Impl;
 using SelneTia.JalraTo.Mvp.Models.Collectables;

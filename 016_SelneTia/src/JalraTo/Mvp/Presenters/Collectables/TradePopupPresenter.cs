@@ -11,7 +11,6 @@ using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Collectables.Impl;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes;
 using SelneTia.JalraTo.StateMachine;
-using JalraTo.Utilities;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;

@@ -60,15 +60,15 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
 
             // A tier is null when the reward list has no linked Id for that reward type or the Id
             // matches no tier in the album.
-            IBoxTier tierWon = GetBoxTierForRewardType(CoreTech.DataContracts.RewardType.Box);
-            IBoxTier tierUpgrade = GetBoxTierForRewardType(CoreTech.DataContracts.RewardType.BoxTierProgress);
+            IBoxTier tierWon = GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType.Box);
+            IBoxTier tierUpgrade = GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType.BoxTierProgress);
             // Stays 0 when the rewards contain no coins.
             long coinRewardValue = 0;
             _tradeResultResponse.Rewarded.Select(uncollectedReward => uncollectedReward.Item).GetCoinRewardValue(out coinRewardValue);
             return new TradeResult(_album, tierWon, tierUpgrade, coinRewardValue);
         }
 
-        private IBoxTier GetBoxTierForRewardType(CoreTech.DataContracts.RewardType rewardType) {
+        private IBoxTier GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType rewardType) {
             int tierId;
             if (_tradeResultResponse.Rewarded.GetRewardLinkedId<int>(rewardType, out tierId)) {
                 return _album.BoxTiers.FirstOrDefault(boxTier => boxTier.Id == tierId);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalraTo.Utilities;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.IronSource;
 using SelneTia.JalraTo.StateMachine;

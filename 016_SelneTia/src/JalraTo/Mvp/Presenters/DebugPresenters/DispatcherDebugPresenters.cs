@@ -1,7 +1,6 @@
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.StateMachine;
-using SelneTia.Infrastructure.Core.StateMachines;
 using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.DebugPresenters

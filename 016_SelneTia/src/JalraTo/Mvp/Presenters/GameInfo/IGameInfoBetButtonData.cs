@@ -1,5 +1,4 @@
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Integration.Slot.Protocol.Messages.SlotClient;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.GameInfo
 {

@@ -51,6 +51,6 @@ namespace SelneTia.JalraTo.Mvp.Presenters.GameInfo
     /// </summary>
     public interface IGameInfoGameSizeWarning
     {
-        bool CheckGameDownloadWarning(CoreTech.DataContracts.IGameConfiguration selectedGame);
+        bool CheckGameDownloadWarning(SelneTia.CyleBex.DataContracts.IGameConfiguration selectedGame);
     }
 }

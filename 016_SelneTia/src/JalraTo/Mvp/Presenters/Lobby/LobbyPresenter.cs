@@ -5,19 +5,13 @@ using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Lobby;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
-using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Wallet;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.CashmanCameraAnimation;
-using SelneTia.JalraTo.Mvp.Models.Elements;
-using SelneTia.JalraTo.Mvp.Models.Facebook;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.Promotions;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
-using SelneTia.JalraTo.Mvp.Models.XP;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Game.Data;
-using JalraTo.Mvp.Models.Game;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Lobby
 {

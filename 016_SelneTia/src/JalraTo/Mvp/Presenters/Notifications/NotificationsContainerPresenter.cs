@@ -5,7 +5,6 @@ using SelneTia.JalraTo.Mvp.Views.Jackpots;
 using SelneTia.JalraTo.Mvp.Views.Notifications.Factory;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Games;
 using SelneTia.CyleBex.Integration.Downloader;
 using SelneTia.CyleBex.Integration.Jackpots.v2;
 using SelneTia.Framework.Mvp;
@@ -15,7 +14,6 @@ using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Locale;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.Wager;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Notifications

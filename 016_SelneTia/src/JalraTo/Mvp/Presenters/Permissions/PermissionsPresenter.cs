@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Core.Promises;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.Framework.Mvp.Models.Analytics;

@@ -1,6 +1,7 @@
 using System.Collections;
 using Elrorex.Gdk;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;

@@ -1,12 +1,8 @@
 using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.JalraTo.Information;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
-using SelneTia.JalraTo.Mvp.Models.Device;
 using SelneTia.JalraTo.Mvp.Models.Message;
-using SelneTia.JalraTo.Mvp.Models.PopupAction;
-using SelneTia.JalraTo.Mvp.Models.Preferences;
 using SelneTia.JalraTo.Mvp.Models.Wallet;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.DataContracts;

@@ -1,7 +1,7 @@
 namespace SelneTia.JalraTo.Mvp.Presenters.Rewards
 {
     using Mvp.Models.Game;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     public class RewardsPresenter : PresenterBehaviour
     {

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Orbito;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
-using SelneTia.JalraTo.Mvp.Utility;
 using SelneTia.JalraTo.Mvp.Views.Collectables.AlbumSets;
 using SelneTia.CyleBex.Domains.Collectables;
 using TMPro;

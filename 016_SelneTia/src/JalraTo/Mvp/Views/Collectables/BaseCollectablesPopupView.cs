@@ -1,4 +1,3 @@
-using Orbito;
 using SelneTia.JalraTo.Mvp.Localization;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
 using SelneTia.JalraTo.Mvp.Views.Collectables.AlbumSets;

@@ -1,7 +1,5 @@
 using DG.Tweening;
-using SelneTia.JalraTo.Data.Constants;
 using SelneTia.JalraTo.Mvp.Localization;
-using SelneTia.JalraTo.Mvp.Models.Persistence;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
 using SelneTia.JalraTo.UI;
@@ -11,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using JalraTo.Utilities;
 
 namespace SelneTia.JalraTo.Mvp.Views.Collectables {
 	/// <summary>

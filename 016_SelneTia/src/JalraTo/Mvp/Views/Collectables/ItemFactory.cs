@@ -4,10 +4,10 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
     using System.Collections.Generic;
     using System.Linq;
     using AssetData;
-    using CoreTech.Collectables.Model;
-    using CoreTech.Core;
-    using CoreTech.Core.Promises;
-    using CoreTech.Domains.Collectables;
+    using SelneTia.CyleBex.Collectables.Model;
+    using SelneTia.CyleBex.Core;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.Domains.Collectables;
     using Data.Assets;
     using Data.Collectables.Items;
     using Data.Collectables.Sets;

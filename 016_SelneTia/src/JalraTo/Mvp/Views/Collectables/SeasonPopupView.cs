@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Mvp.Extensions;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Popups;
 using SelneTia.JalraTo.Mvp.Views.Collectables;

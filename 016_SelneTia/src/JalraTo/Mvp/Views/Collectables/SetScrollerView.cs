@@ -1,23 +1,12 @@
 using System;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
-using SelneTia.JalraTo.Models;
-using SelneTia.JalraTo.Mvp.Core;
 using SelneTia.JalraTo.Mvp.Models;
-using SelneTia.JalraTo.Mvp.Models.Signals.Service;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
-using SelneTia.JalraTo.Mvp.Services.Signals;
 using SelneTia.JalraTo.Presenters;
 using SelneTia.JalraTo.UI;
 using SelneTia.JalraTo.Views;
-using SelneTia.CyleBex.Analytics;
-using SelneTia.CyleBex.Analytics.Device;
-using SelneTia.CyleBex.Core.Util;
 using SelneTia.CyleBex.Domains.Collectables;
-using SelneTia.CyleBex.Localization;
-using SelneTia.CyleBex.Services.Sounds;
-using SelneTia.CyleBex.Services.Sounds.Sources;
-using TweenApi;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using SelneTia.JalraTo.Audio;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Data.Collectables.Sets;
-using SelneTia.JalraTo.Mvp.Extensions;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables;
 using SelneTia.JalraTo.Mvp.Views.Collectables.Items;

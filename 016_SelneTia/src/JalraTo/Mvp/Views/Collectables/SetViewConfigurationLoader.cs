@@ -1,6 +1,5 @@
 using SelneTia.JalraTo.Collectables;
 using SelneTia.JalraTo.Collectables.Assets;
-using SelneTia.JalraTo.Core.Promises.Extensions;
 using SelneTia.JalraTo.Data.Collectables.Sets;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.CyleBex.Core;

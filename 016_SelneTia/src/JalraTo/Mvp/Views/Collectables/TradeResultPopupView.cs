@@ -6,14 +6,10 @@ using SelneTia.JalraTo.Mvp.Presenters.Collectables;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes;
 using SelneTia.JalraTo.Mvp.Views.Collectables.Animations;
 using SelneTia.JalraTo.Utilities;
-using SelneTia.CyleBex.Core.Attributes;
-using SelneTia.CyleBex.Core.Localization;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.Framework.Mvp.Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using SelneTia.JalraTo.Mvp.Utility.Extensions;
 
 using TradeResultAnimationTriggers =
  SelneTia.JalraTo.Mvp.Views.Collectables.Animations.TradeResultAnimationTriggers;

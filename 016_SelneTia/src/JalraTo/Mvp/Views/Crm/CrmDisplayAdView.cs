@@ -1,7 +1,5 @@
-using SelneTia.JalraTo.Mvp.Crm;
 using UnityEngine;
 using SelneTia.JalraTo.Mvp.Presenters.Crms;
-using SelneTia.JalraTo.Mvp.Utility.Extensions;
 
 namespace SelneTia.JalraTo.Mvp.Views.Crm
 {

@@ -1,14 +1,7 @@
-using SelneTia.JalraTo.Commands;
-using SelneTia.JalraTo.Core.AppPlatform;
-using SelneTia.JalraTo.DataContracts;
-using SelneTia.JalraTo.Mvp.Commands.Catalog;
-using SelneTia.JalraTo.Mvp.Crm;
 using SelneTia.JalraTo.Mvp.Presenters.Crms;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using SelneTia.Framework.Mvp.Models.AppSession;
-using SelneTia.JalraTo.Mvp.Utility.Extensions;
 
 namespace SelneTia.JalraTo.Mvp.Views.Crm
 {

@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Mvp.Presenters.Crms;
-using SelneTia.JalraTo.Mvp.Utility.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Jackpots;
-using SelneTia.Framework.Mvp.Models.Options;
 using SelneTia.Framework.Utility;
 using SelneTia.JalraTo.Render;
 using UnityEngine;

@@ -1,7 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 {
     using Carousel;
-    using CoreTech.Core.Extensions.Framework;
     using JackpotHandler;
     using Presenters.Jackpots;
     using UnityEngine;

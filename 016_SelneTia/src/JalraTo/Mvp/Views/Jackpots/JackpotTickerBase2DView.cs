@@ -60,7 +60,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
             }
         }
 
-        public bool HasJackpotOfType(CoreTech.DataContracts.JackpotTemplateType type)
+        public bool HasJackpotOfType(SelneTia.CyleBex.DataContracts.JackpotTemplateType type)
         {
             return Presenter.HasJackpotOfType(type);
         }

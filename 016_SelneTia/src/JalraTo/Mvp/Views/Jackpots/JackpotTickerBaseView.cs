@@ -1,5 +1,4 @@
 using System;
-using SelneTia.JalraTo.Data.Configuration.Schema;
 using SelneTia.JalraTo.Mvp.Jackpots;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Presenters.Jackpots;

@@ -64,7 +64,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 			ScheduleNotification(_notificationsFactory.CreateJackpotDisabledNotification());
 		}
 
-		private void OnShowJackpotWinNotification(CoreTech.Integration.Jackpots.v2.IWinInfoNotification winInfoNotification)
+		private void OnShowJackpotWinNotification(SelneTia.CyleBex.Integration.Jackpots.v2.IWinInfoNotification winInfoNotification)
 		{
 			ScheduleNotification(
 				_notificationsFactory.CreateJackpotNotification(
@@ -72,7 +72,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 					Presenter.IsHighRollerGame(winInfoNotification.WinInfo.GameId), Presenter.GetGame(winInfoNotification.WinInfo.GameId)));
 		}
 
-		private void OnBonusNotification(CoreTech.DataContracts.IRewardBonusWinInfo bonusNotificationInfo)
+		private void OnBonusNotification(SelneTia.CyleBex.DataContracts.IRewardBonusWinInfo bonusNotificationInfo)
 		{
 			ScheduleNotification(_notificationsFactory.CreateBonusNotification(bonusNotificationInfo));
 		}
@@ -81,7 +81,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 		/// Listeners on the promise are removed on both success and failure, so a settled promise
 		/// keeps no callbacks from this view.
 		/// </summary>
-		private void ScheduleNotification(CoreTech.Core.Promises.IPromise<Notification> promise)
+		private void ScheduleNotification(SelneTia.CyleBex.Core.Promises.IPromise<Notification> promise)
 		{
 			promise
 				.Then(Lambda<Notification>(notification =>
@@ -95,7 +95,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 				}));
 		}
 
-		private void RemovePendingNotification(CoreTech.Core.Promises.IPromise<Notification> promise)
+		private void RemovePendingNotification(SelneTia.CyleBex.Core.Promises.IPromise<Notification> promise)
 		{
 			promise.RemoveAllListeners();
 		}

@@ -1,9 +1,7 @@
 using System;
-using SelneTia.JalraTo.Utilities.Enumerables;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using SelneTia.JalraTo.Extensions.UnityUI;
 using SelneTia.Framework.Mvp.Views;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Core.Extensions;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngineInternal;
 
 namespace SelneTia.JalraTo.Mvp.Views.Rewards
 {

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Data.Analytics;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.CyleBex.Domains.Collectables;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Collectables.Assets;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
-using SelneTia.JalraTo.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.StateMachine;

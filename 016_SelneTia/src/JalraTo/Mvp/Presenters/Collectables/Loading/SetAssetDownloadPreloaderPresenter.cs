@@ -14,9 +14,6 @@ using SelneTia.JalraTo.Mvp.Views.Collectables;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Core.Promises.Extensions;
-using SelneTia.CyleBex.DataContracts.Analytics;
-using SelneTia.CyleBex.DataContracts.Lobby;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Mvp.Common;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.User;
@@ -6,7 +5,6 @@ using SelneTia.JalraTo.StateMachine;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.Lobby;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using UnityEngine;
 

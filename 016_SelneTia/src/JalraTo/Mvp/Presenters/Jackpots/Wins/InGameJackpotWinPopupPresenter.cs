@@ -8,7 +8,6 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Game;
-using SelneTia.Framework.Mvp.Models.Sounds;
 using SelneTia.Framework.Mvp.Models.Wallet;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Jackpots.Wins

@@ -1,6 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Presenters.Rewards.RewardStatus
 {
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
 
     /// <summary>
     /// Hands out the model's bindable bonus properties directly, so views see model changes without

@@ -1,10 +1,7 @@
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Mvp.Models.Tooltips;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Sets;
 using SelneTia.JalraTo.UI;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.Main;
-using SelneTia.CyleBex.Localization.Extensions;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Domains.Collectables;
 using System.Linq;

@@ -1,3 +1,4 @@
+using SelneTia.JalraTo.Mvp.Views.Animations;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Views.Collectables.Animations

@@ -1,3 +1,5 @@
+using SelneTia.JalraTo.Mvp.Views.Animations;
+
 namespace SelneTia.JalraTo.Mvp.Views.Collectables.Animations
 {
 	/// <summary>

@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Audio;
-using SelneTia.JalraTo.Data.Audio.Assets;
 using SelneTia.JalraTo.Data.Collectables.Sets;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Items;

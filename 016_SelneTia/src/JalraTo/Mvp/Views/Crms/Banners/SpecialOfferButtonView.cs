@@ -2,7 +2,6 @@
 
 using System.Collections;
 using SelneTia.JalraTo.Core.Util.Timer;
-using SelneTia.JalraTo.Mvp.Models.Crms.Data.Magicorn3;
 using SelneTia.JalraTo.Mvp.Presenters.Crms.Banners;
 using SelneTia.JalraTo.Render;
 using SelneTia.JalraTo.UI;

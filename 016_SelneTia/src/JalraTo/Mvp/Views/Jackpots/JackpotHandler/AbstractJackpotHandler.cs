@@ -3,7 +3,6 @@ using System.Linq;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.JalraTo.Core.Extensions.Framework;
 using SelneTia.JalraTo.UI;
-using SelneTia.JalraTo.Util.Attributes;
 using SelneTia.JalraTo.Views;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Views;
-using SelneTia.Framework.Views;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets;
-using SelneTia.JalraTo.Mvp.Models.Cashman;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Jackpots;
 using SelneTia.JalraTo.Mvp.Models.Locale;

@@ -36,7 +36,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.ComponentViews
             _logo.gameObject.SetActive(false);
         }
 
-        public void LoadGameLogo(CoreTech.DataContracts.IGameConfiguration game)
+        public void LoadGameLogo(SelneTia.CyleBex.DataContracts.IGameConfiguration game)
         {
             if (_logo == null)
             {
