@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 	/// Lobby startup chain: each step starts only after the previous promise resolves, so Facebook
 	/// sign-in precedes all downloads and jackpots load last.
 	/// </summary>
-	public class CashmanApplicationPreloaderPresenter : ApplicationPreloaderPresenter
+	public class CashmanApplicationPreloaderPresenter : Framework.Mvp.Presenters.ApplicationPreloaderPresenter
 	{
 		private PromiseChain _chain;
 
@@ -57,7 +57,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 		{
 			IPromise outcome = new Promise();
 
-			var cabinetConfigurator = new Views.CabinetConfiguratorLoader();
+			var cabinetConfigurator = new JalraTo.Views.CabinetConfiguratorLoader();
 
 			cabinetConfigurator.Load(AssetModel)
 				.Then(obj => {

@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 	/// Startup when returning from a game skips the Facebook steps and jackpot loading and ends in
 	/// the lobby instead of OnLoadingComplete.
 	/// </summary>
-	public class CashmanApplicationPreloaderPresenterFromGame : ApplicationPreloaderPresenterFromGame
+	public class CashmanApplicationPreloaderPresenterFromGame : Framework.Mvp.Presenters.ApplicationPreloaderPresenterFromGame
 	{
 		private PromiseChain _chain;
 
@@ -49,7 +49,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 		{
 			IPromise outcome = new Promise();
 
-			var cabinetConfigurator = new Views.CabinetConfiguratorLoader();
+			var cabinetConfigurator = new JalraTo.Views.CabinetConfiguratorLoader();
 
 			cabinetConfigurator.Load(AssetModel)
 				.Then(obj => {

@@ -19,6 +19,8 @@ using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Domains.Missions;
+using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
+using RewardType = SelneTia.CyleBex.DataContracts.RewardType;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

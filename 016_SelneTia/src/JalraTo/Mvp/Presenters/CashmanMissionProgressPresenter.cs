@@ -10,6 +10,7 @@ using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Domains.Missions;
+using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
 using SelneTia.Framework.Utilities;
 using System;
 using System.Collections;

@@ -30,6 +30,16 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         }
 
         #region RewardPresenter implementation
+        public override void CollectBonus()
+        {
+            CollectRewardsAndExit();
+        }
+
+        protected override void NextState()
+        {
+            this.Back<StateMachineEvents.Triggers>();
+        }
+
         /// <summary>
         /// Rewards are shown in this order: coins, then unlocked bet, then unlocked games (main
         /// games before high-roller games).

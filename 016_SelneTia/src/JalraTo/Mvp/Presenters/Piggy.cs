@@ -8,7 +8,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Animation = JalraTo.Modules.Animation.Animation;
 using SelneTia.JalraTo.Core.SerializedCommands.Animation;
 using Type = System.Type;
 using SelneTia.JalraTo.Fx;

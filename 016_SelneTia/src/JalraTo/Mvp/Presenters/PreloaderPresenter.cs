@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         #region UnityMethods
 
-        private void Awake()
+        protected virtual void Awake()
         {
             // The loading flow stays enabled for exactly the lifetime of this object; OnDestroy
             // turns it off again.

@@ -11,7 +11,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
     /// <summary>
     /// Reward base that adds access to the user model; subclasses can override where it comes from.
     /// </summary>
-    public class RewardPresenter : BonusPresenter
+    public abstract class RewardPresenter : BonusPresenter
     {
         protected virtual UserModel UserModel => Locator.Get<UserModel>();
     }

@@ -83,6 +83,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 Sandbox = upsalePurchase.Sandbox;
                 TransactionId = upsalePurchase.TransactionId;
                 TransactionWas = upsalePurchase.TransactionWas;
+                Awards = upsalePurchase.Awards;
             }
 
             #region Implementation of IPaymentTransaction
@@ -102,6 +103,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             public string TransactionId { get; private set; }
 
             public bool TransactionWas { get; private set; }
+
+            public IEnumerable<IAward> Awards { get; private set; }
 
             #endregion
         }

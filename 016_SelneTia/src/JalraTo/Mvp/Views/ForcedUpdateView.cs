@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Mvp.Views
 {
-    public class ForcedUpdateView : ViewBehaviour<ForcedUpdatePresenter>
+    public class ForcedUpdateView : Framework.Mvp.ViewBehaviour<ForcedUpdatePresenter>
     {
         public Text message;
 

@@ -8,6 +8,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.Crm;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;
+using RewardType = SelneTia.JalraTo.Mvp.Views.Rewards.RewardType;
 
 namespace SelneTia.JalraTo.Mvp.Views
 {
@@ -16,7 +17,7 @@ namespace SelneTia.JalraTo.Mvp.Views
     /// rewards, Play.
     /// </summary>
     [RequireComponent(typeof(LevelUpPresenter))]
-    public class LevelUpView : ViewBehaviour<LevelUpPresenter>
+    public class LevelUpView : Framework.Mvp.ViewBehaviour<LevelUpPresenter>
     {
         public Button CollectButton;
         public Button PlayButton;

@@ -1,4 +1,4 @@
-using SelneTia.JalraTo.View.Lobby;
+using SelneTia.JalraTo.Mvp.Presenters.Lobby;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;

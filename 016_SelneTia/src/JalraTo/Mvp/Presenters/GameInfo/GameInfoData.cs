@@ -8,6 +8,15 @@ namespace SelneTia.JalraTo.Mvp.Presenters.GameInfo
     /// </summary>
     public class GameInfoBetButtonData
     {
+        /// <summary>
+        /// Which group a bet button is listed in: the regular bets or the jackpot bets.
+        /// </summary>
+        public enum ButtonTypeEnum
+        {
+            Regular,
+            Jackpot
+        }
+
         public readonly ICoinDenomination CoinDenomination;
         public readonly string Text;
         public readonly long TotalBetAmount;

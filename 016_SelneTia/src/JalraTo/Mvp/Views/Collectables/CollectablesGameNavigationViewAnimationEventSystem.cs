@@ -1,6 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Views.Collectables
 {
-    using Animations;
+    using SelneTia.JalraTo.Mvp.Views.Animations;
 
     /// <summary>
     /// Concrete, non-generic types for the animation event system and its callback.

@@ -1,6 +1,6 @@
 namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 {
-    using Carousel;
+    using SelneTia.JalraTo.Carousel;
     using JackpotHandler;
     using Presenters.Jackpots;
     using UnityEngine;

@@ -24,11 +24,8 @@ using SelneTia.JalraTo.SerializedObject;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;
-using View = SelneTia.Cashman.Views.StateMachine.View;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Integration.Collectables.Impl;
-using Screen = SelneTia.Cashman.Views.StateMachine.Screen;
-using TagSettings = SelneTia.JalraTo.Mvp.Models.Assets.AssetUtility.TagSettings;
 using Tag = SelneTia.JalraTo.SerializedObject.TagSettings.Tag;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
@@ -520,7 +517,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
         {
             // Hiding the "Default" layer on the lobby 3D camera keeps it from drawing over the
             // loader. The camera is remembered so the same one can be restored.
-            var lobby3DObject = GameObject.FindGameObjectWithTag(TagSettings.GetTagByName(Tag.Camera3D));
+            var lobby3DObject = GameObject.FindGameObjectWithTag(SelneTia.JalraTo.Mvp.Models.Assets.AssetUtility.TagSettings.GetTagByName(Tag.Camera3D));
             if (lobby3DObject != null)
             {
                 _lobby3DCamera = lobby3DObject.GetComponent<Camera>();

@@ -9,6 +9,7 @@ using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Wallet;
+using IWalletModel = SelneTia.Framework.Mvp.Models.Wallet.IWalletModel;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Jackpots.Wins
 {

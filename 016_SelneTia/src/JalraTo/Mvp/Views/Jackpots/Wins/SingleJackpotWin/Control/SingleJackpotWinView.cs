@@ -12,7 +12,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots.Wins.SingleJackpotWin.Control
     using UnityEngine;
     using UnityEngine.UI;
 
-    public class SingleJackpotWinView : ViewBehaviour<SingleJackpotWinPresenter>, IEnterStateHandler, IExitStateHandler
+    public class SingleJackpotWinView : Views.ViewBehaviour<SingleJackpotWinPresenter>, IEnterStateHandler, IExitStateHandler
     {
         public Transform CoinTarget;
         public Button Collectbutton;
