@@ -1,9 +1,9 @@
 using UnityEngine;
 using SelneTia.Framework.Mvp.Models.Locale.Impl;
 using SelneTia.Framework.Mvp.Models.Locale;
-using SelneTia.Unity.Promises;
 using SelneTia.CyleBex.Core.Promises;
 using System;
+using LocaleModel = SelneTia.Framework.Mvp.Models.Locale.Impl.LocaleModel;
 
 namespace SelneTia.JalraTo.Mvp.Models.Locale
 {
@@ -19,7 +19,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Locale
 
 		public CashmanLocaleModel()
 		{
-			_fileNameLocalePlatform = FileNameLocale + (Application.platform == RuntimePlatform.IPhonePlayer ? "-iOS" : "-Android");
+			_fileNameLocalePlatform = FileNameLocale + (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer ? "-iOS" : "-Android");
 		}
 
 		public string LanguageCode {
