@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Core.Extensions.Collections.IList;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using SelneTia.JalraTo.Carousel.Generic;
 
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Core.Assets;
-using SelneTia.Framework.Mvp.Models.SerializableData;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.SerializedObject;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using SelneTia.JalraTo.Carousel.Generic;
 using SelneTia.JalraTo.Data;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.Mvp.Models.SerializableData;
 
 
 namespace SelneTia.JalraTo.Carousel

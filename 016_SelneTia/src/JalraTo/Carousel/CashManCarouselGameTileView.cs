@@ -1,7 +1,6 @@
 using System;
 using SelneTia.JalraTo.Carousel.Generic;
 using SelneTia.JalraTo.Data;
-using SelneTia.JalraTo.Mvp.Carousel;
 using SelneTia.JalraTo.Mvp.Views.Jackpots;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;

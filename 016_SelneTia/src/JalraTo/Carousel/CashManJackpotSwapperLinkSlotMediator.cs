@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.Carousel
         /// Only MightyShuffle is handled; every other trigger type is ignored here and is not
         /// passed to the base class.
         /// </summary>
-        public override void ActivateTrigger(CarouselMediatorTriggerType id)
+        public virtual void ActivateTrigger(CarouselMediatorTriggerType id)
         {
             switch (id)
             {

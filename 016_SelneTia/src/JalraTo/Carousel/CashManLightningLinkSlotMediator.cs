@@ -1,7 +1,6 @@
 using SelneTia.JalraTo.Carousel.Audio;
 using SelneTia.JalraTo.Render;
 using SelneTia.JalraTo.Views;
-using SelneTia.Framework.Ioc;
 using UnityEngine;
 using UnityEngine.UI;
 

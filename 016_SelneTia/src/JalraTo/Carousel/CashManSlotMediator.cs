@@ -3,7 +3,6 @@ using SelneTia.JalraTo.Carousel.Audio;
 using SelneTia.JalraTo.Carousel.Audio.Generic;
 using SelneTia.JalraTo.Carousel.Generic;
 using SelneTia.JalraTo.Data;
-using SelneTia.Framework.Ioc;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

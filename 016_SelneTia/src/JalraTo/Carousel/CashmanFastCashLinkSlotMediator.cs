@@ -1,7 +1,6 @@
 using UnityEngine;
 using SelneTia.JalraTo.UI;
 using SelneTia.JalraTo.Views;
-using SelneTia.JalraTo.ChoiceBonus;
 using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Core.Components.UI;
 using SelneTia.JalraTo.Carousel.Audio;

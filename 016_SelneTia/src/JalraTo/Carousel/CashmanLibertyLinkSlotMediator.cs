@@ -5,7 +5,6 @@ using SelneTia.JalraTo.Core.Audio;
 using SelneTia.JalraTo.Core.Components.UI;
 using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Views;
-using SelneTia.JalraTo.Views.Mediators;
 using TMPro;
 using UnityEngine;
 

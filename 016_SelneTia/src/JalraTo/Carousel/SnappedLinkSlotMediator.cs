@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelneTia.JalraTo.Carousel.Audio;
 using SelneTia.JalraTo.Core.Components.UI;
-using SelneTia.JalraTo.Loading;
 using SelneTia.JalraTo.Render;
 using SelneTia.JalraTo.Views;
 using UnityEngine;

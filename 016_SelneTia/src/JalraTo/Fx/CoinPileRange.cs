@@ -1,13 +1,7 @@
 using System;
 using SelneTia.JalraTo;
-using SelneTia.Framework.Events;
-using SelneTia.Framework.Events.Views;
-using SelneTia.Framework.Structure;
 using SelneTia.Framework.Utility;
-using SelneTia.Framework.View.Controls.Layout;
-using SelneTia.Cashman.CashmanAudio.Models;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Utility;
 using UnityEngine;
 using UnityEngine.Audio;
 #if NGUI

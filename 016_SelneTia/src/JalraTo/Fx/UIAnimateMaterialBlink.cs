@@ -1,4 +1,3 @@
-using SelneTia.Framework.Arch.Views;
 using UnityEngine;
 using UnityEngine.UI;
 using SelneTia.JalraTo.Utilities;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Mvp.View.InGame;
 using System.Linq;
 using SelneTia.JalraTo.SerializedObject.TagSettings;
 using UnityEngine;

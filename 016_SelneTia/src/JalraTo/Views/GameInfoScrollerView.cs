@@ -4,7 +4,6 @@ using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.Framework.Mvp;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.JalraTo.Views.GameInfo;
-using SelneTia.CyleBex.Extensions;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.Audio;

@@ -5,22 +5,19 @@ namespace SelneTia.JalraTo.Views
 	using Mvp.Presenters;
 	using Mvp.Presenters.GameInfo;
 	using Framework.Utility.Timer;
-	using CoreTech.Core.Collections;
 	using Framework.Audio;
 	using Framework.Mvp.Models.Games;
 	using Framework.Mvp.Views.GameInfo;
-	using Gdk;
-	using Mvp.Models.Gdk;
 	using Framework.Mvp.Models.Gdk;
 	using GameInfo;
 	using System.Linq;
-	using CoreTech.Core.Logging;
-	using CoreTech.Core.Promises;
+	using SelneTia.CyleBex.Core.Logging;
+	using SelneTia.CyleBex.Core.Promises;
 	using Render;
 	using System;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using CoreTech.DataContracts;
+	using SelneTia.CyleBex.DataContracts;
 
 	/// <summary>
 	/// Popup for one machine: logo, description, bet buttons and a cabinet drawn through a

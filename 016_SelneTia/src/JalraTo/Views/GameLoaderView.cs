@@ -2,13 +2,11 @@ namespace SelneTia.JalraTo.Views
 {
 	using Framework.Audio;
 	using Framework.Mvp;
-	using Mvp.Establish;
 	using Mvp.Localization;
 	using Mvp.Presenters;
 	using Mvp.Views;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using CoreTech.Core.Collections;
 
 	public class GameLoaderView : PreloaderView<GameLoaderPresenter>
 	{

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using SelneTia.JalraTo.Models.Slots.Data;
 using SelneTia.CyleBex.Core;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;
-using SelneTia.CyleBex.Integration.Utils.Loggers;
 using UnityEngine.U2D;
 
 namespace SelneTia.JalraTo.Views

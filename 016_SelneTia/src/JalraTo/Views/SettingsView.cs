@@ -1,6 +1,5 @@
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.CyleBex.Util;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.StateMachine;

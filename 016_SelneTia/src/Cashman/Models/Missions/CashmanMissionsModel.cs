@@ -7,7 +7,6 @@ namespace SelneTia.Cashman.Models.Missions
 	using SelneTia.JalraTo.Core.Extensions.Unity;
 	using System.Collections.Generic;
 	using System.Linq;
-	using SelneTia.UserManagement.Utilities;
 	using SelneTia.JalraTo.Core.Extensions;
 	using SelneTia.CyleBex.Core.Logging;
 	using System;
@@ -17,6 +16,7 @@ namespace SelneTia.Cashman.Models.Missions
 	using SelneTia.CyleBex.DataContracts.Missions;
 	using SelneTia.Framework.Mvp;
 	using SelneTia.CyleBex.Core.Promises;
+	using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
 	
 	/// <summary>
 	/// Mission state for the UI: the nearest-ending active mission, the soonest upcoming one, and

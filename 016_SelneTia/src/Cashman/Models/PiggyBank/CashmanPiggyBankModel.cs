@@ -1,5 +1,4 @@
 using System;
-using SelneTia.Cashman.Data.Extensions;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
 using SelneTia.JalraTo.Mvp.Views;
@@ -7,7 +6,6 @@ using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.CyleBex.Integration.Routing;
-using SelneTia.Framework.Infrastructure.IoC;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.JalraTo.Core.DataStructures.Objects;

@@ -1,6 +1,5 @@
 using System;
 using SelneTia.JalraTo.Carousel.Audio.Generic;
-using SelneTia.Framework.EditorScriptableObject;
 using UnityEngine;
 
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ControlType = SelneTia.JalraTo.Carousel.Generic.TouchComponent.ControlType;
 
 namespace SelneTia.JalraTo.Carousel.Generic
 {

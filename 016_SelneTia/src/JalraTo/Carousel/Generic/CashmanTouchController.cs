@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using ControlType = SelneTia.JalraTo.Carousel.Generic.TouchComponent.ControlType;
 
 namespace SelneTia.JalraTo.Carousel.Generic
 {

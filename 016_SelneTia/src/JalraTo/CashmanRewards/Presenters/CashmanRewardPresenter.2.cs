@@ -4,7 +4,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
     using System.Linq;
     using Cashman.CashmanRewards.Models;
     using Core.Extensions.CSharp;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
     using Framework.Mvp.Models.Errors;
     using Mvp.Models.Rewards;
     using Mvp.Models.Wallet;

@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SelneTia.JalraTo.VaultCollect.Models;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.Core.Utilities;
-using SelneTia.JalraTo.Machine.Models.Machines;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Payloads;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters

@@ -4,14 +4,8 @@ using System.Linq;
 using UnityEngine;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.JalraTo.Core.Model.Accounting;
-using SelneTia.JalraTo.Core.Models.Jackpots;
 using SelneTia.Framework.StateMachine;
 using SelneTia.JalraTo.Core;
-using SelneTia.Framework.Mvp.Models.Accounting;
-using SelneTia.JalraTo.Machine.Models.Machines;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
 using SelneTia.Cashman.CashmanRewards.Models;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters

@@ -1,18 +1,12 @@
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.SceneLoading.EventPayloads;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.Framework.Mvp.Models.Machine;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Integration.Bonuses;
 using DG.Tweening;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
-using SelneTia.JalraTo.Core.Model.Accounting;
-using SelneTia.JalraTo.Machine.Models.Machines;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

@@ -1,9 +1,6 @@
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
-using SelneTia.JalraTo.Core.Model.Accounting;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

@@ -1,8 +1,6 @@
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

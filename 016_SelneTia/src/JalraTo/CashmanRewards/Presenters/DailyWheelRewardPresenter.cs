@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.Cashman.CashmanRewards.Stores;
 using SelneTia.JalraTo.Mvp.Components;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.Core.Promises;

@@ -1,6 +1,5 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.Cashman.CashmanRewards.Stores;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;

@@ -3,7 +3,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     using System;
     using Cashman.CashmanRewards.Models;
     using Components;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.DataContracts;
     using Framework.Audio;
     using Framework.Mvp;
     using Framework.Utilities.HierarchyTraversal;

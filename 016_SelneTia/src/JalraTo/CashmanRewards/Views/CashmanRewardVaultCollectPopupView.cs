@@ -5,7 +5,6 @@ using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Core.Extensions;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
 using SelneTia.JalraTo.Fx;
-using SelneTia.JalraTo.Mvp.Utility;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;

@@ -1,6 +1,5 @@
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
-using SelneTia.JalraTo.mFad.Extensions;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Utility.Timer;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
-using SelneTia.JalraTo.Mvp.Services;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;

@@ -1,6 +1,4 @@
 using SelneTia.JalraTo.CashmanRewards.Presenters;
-using SelneTia.JalraTo.mFad.Extensions;
-using SelneTia.JalraTo.Mvp.PresenterExtension;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp;

@@ -3,7 +3,6 @@ using DG.Tweening;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
 using SelneTia.JalraTo.Fx;
-using SelneTia.JalraTo.Mvp.Utility;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;

@@ -8,7 +8,6 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     using Framework.StateMachine;
     using Framework.Utility.Timer;
     using Mvp.Components;
-    using Mvp.Services.Translation;
     using Presenters;
     using UnityEngine;
     using UnityEngine.UI;

@@ -10,7 +10,6 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
-using SelneTia.Framework.Mvp.Models.UI;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine;

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.CashmanRewards.Screens;
 using SelneTia.CyleBex.DataContracts;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters.Jackpots

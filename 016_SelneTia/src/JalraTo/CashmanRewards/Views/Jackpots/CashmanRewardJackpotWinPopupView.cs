@@ -1,10 +1,7 @@
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.UI;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.JalraTo.CashmanRewards.Models;
-using SelneTia.JalraTo.CashmanRewards.Models.Jackpots;
 using SelneTia.JalraTo.CashmanRewards.Presenters.Jackpots;
-using SelneTia.JalraTo.Core.Animations.EventResolver;
 using SelneTia.JalraTo.Mvp.Presenters.Rewards.Jackpots;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.JalraTo.StateMachine;

@@ -31,7 +31,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Jackpots
             {
                 switch (Presenter.JackpotDisplayType.Value)
                 {
-                    case CoreTech.DataContracts.JackpotDisplayType.MysteryGift:
+                    case SelneTia.CyleBex.DataContracts.JackpotDisplayType.MysteryGift:
                         return new [] {_mysteryGiftPrefabPath};
                 }
                 
@@ -47,7 +47,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Jackpots
             Presenter.JackpotDisplayType.OnChange += OnJackpotValueSet;
         }
 
-        private void OnJackpotValueSet(CoreTech.DataContracts.JackpotDisplayType jackpotDisplayType)
+        private void OnJackpotValueSet(SelneTia.CyleBex.DataContracts.JackpotDisplayType jackpotDisplayType)
         {
             // Unsubscribes before loading so later changes to the display type can't load the sub
             // views a second time.

@@ -3,7 +3,6 @@ using SelneTia.JalraTo.Mvp.Views.Crm;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Crms;
-using SelneTia.JalraTo.Mvp.Utility.Extensions;
 
 namespace SelneTia.JalraTos.Mvp.Views.Crm
 {

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using SelneTia.JalraTo.CashmanRewards.Views.DailyWheel;
 using SelneTia.JalraTo.CashmanRewards.Views.RewardMultiplier.Components;
-using SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Bars;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.CashmanRewards.Views.RewardMultiplier.Behaviours

@@ -1,9 +1,7 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.Framework.Audio;
-using SelneTia.Framework.Browser.Interop;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Platform.Context.Json;
 using SelneTia.Framework.Utilities.HierarchyTraversal;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;

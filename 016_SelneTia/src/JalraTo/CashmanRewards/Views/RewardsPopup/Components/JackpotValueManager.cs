@@ -1,7 +1,6 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Platform.Context.Json;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;
 using UnityEngine.UI;
