@@ -10,11 +10,6 @@ using StateMachineEvents;
 
 namespace SelneTia.JalraTo.Presenters
 {
-    public interface ICoinRewardBonusPresenter
-    {
-        void OnCollectButton();
-    }
-
     /// <summary>
     /// Base for bonus screens that award coins: caches the prize, starts collection on entry and
     /// returns to play or home afterwards.

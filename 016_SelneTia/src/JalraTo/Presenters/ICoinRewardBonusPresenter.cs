@@ -1,5 +1,3 @@
-using SelneTia.JalraTo.Bindings;
-
 namespace SelneTia.JalraTo.Presenters
 {
     /// <summary>
