@@ -188,7 +188,27 @@ namespace UnityEngine.Networking
 
         private static bool IsLocal(string address)
         {
-            return address.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || Path.IsPathRooted(address);
+            return address.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || address.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase) || Path.IsPathRooted(address);
+        }
+
+        // The file a local address names. An Android package address, jar:file://PACKAGE!/ENTRY,
+        // reads the entry from the package unpacked in a folder; the player's own package
+        // (Application.dataPath) keeps its assets/ entries in Application.streamingAssetsPath.
+        private static string LocalPath(string address)
+        {
+            if (address.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
+            {
+                string inner = address.Substring("jar:".Length);
+                int separator = inner.IndexOf("!/", StringComparison.Ordinal);
+                string package = new Uri(separator < 0 ? inner : inner.Substring(0, separator)).LocalPath;
+                string entry = separator < 0 ? string.Empty : inner.Substring(separator + 2);
+                if (Path.GetFullPath(package).TrimEnd('/', '\\') == Path.GetFullPath(Application.dataPath).TrimEnd('/', '\\') && entry.StartsWith("assets/", StringComparison.Ordinal))
+                {
+                    return Path.Combine(Application.streamingAssetsPath, entry.Substring("assets/".Length));
+                }
+                return Path.Combine(package, entry);
+            }
+            return address.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(address).LocalPath : address;
         }
 
         private async Task<Response> Run(string address, HttpRequestMessage message, CancellationToken token)
@@ -199,8 +219,7 @@ namespace UnityEngine.Networking
             {
                 if (message == null)
                 {
-                    string path = address.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(address).LocalPath : address;
-                    response.Body = await File.ReadAllBytesAsync(path, token);
+                    response.Body = await File.ReadAllBytesAsync(LocalPath(address), token);
                     response.Code = 200;
                     return response;
                 }

@@ -1,0 +1,114 @@
+// Stands in for the Unity player: sets the paths a built player has, registers the build's scenes, loads scene 0 and runs frames, passing typed lines to the debug console.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using Selderen.Console;
+using UnityEngine;
+using UnityEngine.Core;
+using UnityEngine.SceneManagement;
+
+namespace StandIn.Player
+{
+    /// <summary>
+    /// The player of one start: project is the folder holding 016_SelneTia (its StreamingAssets and
+    /// Resources are the build's), home a folder of the player's own (persistent data, cache, and
+    /// the package that Application.dataPath names). Lines typed while it runs go to the debug
+    /// console at the start of the next frame.
+    /// </summary>
+    public class Player
+    {
+        public const float FrameSeconds = 1f / 30f;
+
+        private readonly ConcurrentQueue<string> _typed = new ConcurrentQueue<string>();
+
+        public Player(string project, string home)
+        {
+            string build = Path.Combine(project, "016_SelneTia");
+            Application.dataPath = Path.Combine(home, "Data");
+            Application.streamingAssetsPath = Path.Combine(build, "StreamingAssets");
+            Application.persistentDataPath = Path.Combine(home, "Persistent");
+            Application.temporaryCachePath = Path.Combine(home, "Cache");
+            Engine.ResourcesFolder = Path.Combine(build, "Resources");
+            Application.platform = RuntimePlatform.Android;
+            Application.productName = "SelneTia";
+            Application.version = "1.0.0";
+            Directory.CreateDirectory(Application.dataPath);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Directory.CreateDirectory(Application.temporaryCachePath);
+        }
+
+        /// <summary>
+        /// The folder holding 016_SelneTia, found above the given folder.
+        /// </summary>
+        public static string FindProject(string start)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            {
+                if (Directory.Exists(Path.Combine(dir.FullName, "016_SelneTia")))
+                {
+                    return dir.FullName;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Registers the scenes and loads scene 0; it is built at the start of the first frame.
+        /// </summary>
+        public void Start()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+        }
+
+        /// <summary>
+        /// A line for the debug console, from any thread.
+        /// </summary>
+        public void Type(string line)
+        {
+            _typed.Enqueue(line);
+        }
+
+        /// <summary>
+        /// One frame: the lines typed since the last one go to the console, then the engine runs.
+        /// </summary>
+        public void Frame()
+        {
+            string line;
+            while (_typed.TryDequeue(out line))
+            {
+                Submit(line);
+            }
+            Engine.Frame(FrameSeconds);
+        }
+
+        /// <summary>
+        /// Frames until the condition holds or the seconds of game time have passed; whether it held.
+        /// </summary>
+        public bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (float elapsed = 0f; elapsed < seconds; elapsed += FrameSeconds)
+            {
+                Frame();
+                if (condition())
+                {
+                    return true;
+                }
+            }
+            return condition();
+        }
+
+        // The console is the program's (made from the bootstrapper's prefab when config.json
+        // enables it); it answers in the log.
+        private static void Submit(string line)
+        {
+            DebugConsole console = DebugConsole.Instance;
+            if (console == null)
+            {
+                UnityEngine.Debug.LogWarning("No debug console is open (config.json: debugConsoleEnabled); the line is dropped: " + line);
+                return;
+            }
+            console.Submit(line);
+        }
+    }
+}

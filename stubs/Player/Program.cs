@@ -1,0 +1,94 @@
+// Stands in for the Unity player executable: starts the build at scene 0 and runs it frame by frame in real time, reading debug-console lines from standard input; the log goes to the console.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine.Core;
+
+namespace StandIn.Player
+{
+    /// <summary>
+    /// Usage: Player [--home DIR] [--fresh] [--seconds N]. The home folder (default: a folder in
+    /// the system's temporary folder) keeps the player's prefs, such as the API token, from one
+    /// start to the next; --fresh empties it first, as a new install. Runs until Ctrl+C, the end of
+    /// --seconds, or the program quitting.
+    /// </summary>
+    public static class Program
+    {
+        private static volatile bool _stop;
+
+        public static int Main(string[] args)
+        {
+            string home = Path.Combine(Path.GetTempPath(), "selnetia-player");
+            bool fresh = false;
+            float seconds = float.PositiveInfinity;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--home" && i + 1 < args.Length)
+                {
+                    home = Path.GetFullPath(args[++i]);
+                }
+                else if (args[i] == "--fresh")
+                {
+                    fresh = true;
+                }
+                else if (args[i] == "--seconds" && i + 1 < args.Length && float.TryParse(args[i + 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                {
+                    i++;
+                }
+                else
+                {
+                    Console.Error.WriteLine("unknown argument: " + args[i]);
+                    Console.Error.WriteLine("usage: Player [--home DIR] [--fresh] [--seconds N]");
+                    return 2;
+                }
+            }
+
+            string project = Player.FindProject(Directory.GetCurrentDirectory()) ?? Player.FindProject(AppContext.BaseDirectory);
+            if (project == null)
+            {
+                Console.Error.WriteLine("016_SelneTia not found above the current folder: run the Player from the project");
+                return 1;
+            }
+            if (fresh && Directory.Exists(home))
+            {
+                Directory.Delete(home, true);
+            }
+
+            Player player = new Player(project, home);
+            Console.WriteLine("Player: project {0}, home {1}; type debug-console commands, Ctrl+C to quit", project, home);
+
+            Console.CancelKeyPress += (sender, e) =>
+            {
+                e.Cancel = true;
+                _stop = true;
+            };
+            Thread input = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    player.Type(line);
+                }
+            });
+            input.IsBackground = true;
+            input.Start();
+
+            player.Start();
+            Stopwatch clock = Stopwatch.StartNew();
+            long frames = 0;
+            while (!_stop && !Engine.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+            {
+                player.Frame();
+                frames++;
+                double due = frames * Player.FrameSeconds - clock.Elapsed.TotalSeconds;
+                if (due > 0)
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(due));
+                }
+            }
+            Engine.Quit();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,108 @@
+// Stands in for the Unity scenes of the player build: scene 0 (the bootstrap scene) and scene 1 (the main scene), with the objects, scripts and serialized fields their files would hold.
+using UnityEngine;
+using UnityEngine.Core;
+using UnityEngine.EventSystems;
+
+namespace StandIn.Player
+{
+    /// <summary>
+    /// The build's scene list. Scene 0 holds the bootstrapper, which loads scene 1 additively once
+    /// CoreTech is up; scene 1 holds the state machine with the model locator under it, the
+    /// CoreTech components and the scene models under the locator, the UI layers and the debug
+    /// command register. Only objects: what they do is the program's.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string BootstrapScene = "Bootstrap";
+        public const string MainScene = "Main";
+
+        // The scripts of the scenes, by class, as the scene files name them.
+        private const string Bootstrapper = "SelneTia.JalraTo.Core.CashmanApplicationBootstrapper";
+        private const string DebugConsole = "Selderen.Console.DebugConsole";
+        private const string StateMachine = "SelneTia.JalraTo.VisualStateMachine.VisualStateMachineBehaviour";
+        private const string StateMachineCore = "SelneTia.JalraTo.VisualStateMachine.Core";
+        private const string Dispatcher = "SelneTia.JalraTo.VisualStateMachine.Dispatcher";
+        private const string Locator = "SelneTia.JalraTo.Mvp.Models.ApplicationModelLocator";
+        private const string ConfigurationModel = "SelneTia.Framework.Mvp.Models.Application.Impl.ApplicationConfigurationModel";
+        private const string CommandRegister = "SelneTia.Framework.Debugging.DebugCommandRegister";
+
+        // Read by the models through the locator's GetCoreTechComponent (GetComponentInChildren).
+        private static readonly string[] CoreTechComponents =
+        {
+            "SelneTia.CyleBex.Integration.Routing.DataRouterComponent",
+            "SelneTia.CyleBex.Integration.Atlas.AtlasComponent",
+            "SelneTia.CyleBex.Integration.NewRelic.NewRelicComponent",
+            "SelneTia.CyleBex.Integration.Bonuses.BonusComponent",
+            "SelneTia.CyleBex.Integration.Facebook.FacebookComponent",
+            "SelneTia.CyleBex.Integration.Faye.FayeComponent",
+            "SelneTia.CyleBex.Integration.Jackpots.v2.JackpotsComponent",
+            "SelneTia.CyleBex.Integration.Game.v2.GameUpdateComponent",
+            "SelneTia.CyleBex.Integration.Payments.PaymentsComponent",
+            "SelneTia.CyleBex.Integration.Zendesk.ZendeskComponent",
+            "SelneTia.CyleBex.Integration.Downloader.DownloaderComponent",
+            "SelneTia.CyleBex.Integration.FileManagement.FileManagerComponent",
+            "Elrorex.Gdk.GdkComponent",
+            "SelneTia.CyleBex.Integration.Device.AndroidDeviceUtils"
+        };
+
+        /// <summary>
+        /// Registers the scenes in build order: index 0, then index 1.
+        /// </summary>
+        public static void Register()
+        {
+            Engine.AddScene(BootstrapScene, BuildBootstrap);
+            Engine.AddScene(MainScene, BuildMain);
+        }
+
+        public static void BuildBootstrap()
+        {
+            GameObject bootstrapper = SceneFile.Root("ApplicationBootstrapper");
+            Component script = SceneFile.Script(bootstrapper, Bootstrapper);
+            SceneFile.Field(script, "DebugConsolePrefab", DebugConsolePrefab());
+        }
+
+        // The console prefab: the console on its root, and a first child that takes the console's
+        // command scripts.
+        private static GameObject DebugConsolePrefab()
+        {
+            GameObject prefab = Engine.CreateAsset("DebugConsole");
+            SceneFile.Script(prefab, DebugConsole);
+            SceneFile.Child(prefab, "Commands");
+            return prefab;
+        }
+
+        public static void BuildMain()
+        {
+            GameObject eventSystem = SceneFile.Root("EventSystem");
+            eventSystem.AddComponent<EventSystem>();
+
+            GameObject canvas = SceneFile.Root("Canvas");
+            canvas.AddComponent<RectTransform>();
+            Canvas canvasComponent = canvas.AddComponent<Canvas>();
+            RectTransform screenLayer = SceneFile.RectChild(canvas, "ScreenLayer");
+            RectTransform popupLayer = SceneFile.RectChild(canvas, "PopupLayer");
+            RectTransform messageLayer = SceneFile.RectChild(canvas, "MessageLayer");
+
+            GameObject stateMachine = SceneFile.Root("VisualStateMachine");
+            SceneFile.Script(stateMachine, StateMachine);
+            Component core = SceneFile.Script(stateMachine, StateMachineCore);
+            SceneFile.Field(core, "ScreenLayer", screenLayer);
+            SceneFile.Field(core, "PopupLayer", popupLayer);
+            SceneFile.Field(core, "MessageLayer", messageLayer);
+            SceneFile.Script(stateMachine, Dispatcher);
+
+            GameObject locator = SceneFile.Child(stateMachine, "ApplicationModelLocator");
+            SceneFile.Script(locator, Locator);
+            Component configuration = SceneFile.Script(locator, ConfigurationModel);
+            SceneFile.Field(configuration, "_canvas", canvasComponent);
+            GameObject coreTech = SceneFile.Child(locator, "CoreTech");
+            foreach (string component in CoreTechComponents)
+            {
+                SceneFile.Script(coreTech, component);
+            }
+
+            GameObject commands = SceneFile.Root("DebugCommandRegister");
+            SceneFile.Script(commands, CommandRegister);
+        }
+    }
+}
