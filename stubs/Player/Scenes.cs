@@ -52,6 +52,15 @@ namespace StandIn.Player
         {
             Engine.AddScene(BootstrapScene, BuildBootstrap);
             Engine.AddScene(MainScene, BuildMain);
+            RegisterPrefabs();
+        }
+
+        // The prefabs the build keeps in Resources folders (the settings assets beside them are
+        // files in 016_SelneTia/Resources).
+        private static void RegisterPrefabs()
+        {
+            // ApplicationSettings.StateAssetContainer: each state's objects go under a copy of it.
+            SceneFile.Prefab("Prefabs/EmptyStateAssetsContainer").AddComponent<RectTransform>();
         }
 
         public static void BuildBootstrap()
