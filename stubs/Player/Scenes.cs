@@ -84,6 +84,7 @@ namespace StandIn.Player
         {
             GameObject eventSystem = SceneFile.Root("EventSystem");
             eventSystem.AddComponent<EventSystem>();
+            eventSystem.AddComponent<StandaloneInputModule>();
 
             GameObject canvas = SceneFile.Root("Canvas");
             canvas.AddComponent<RectTransform>();
