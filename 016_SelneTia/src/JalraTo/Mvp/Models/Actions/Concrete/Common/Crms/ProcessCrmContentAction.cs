@@ -1,5 +1,4 @@
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Mvp.Models.Crms.FlowFactories;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Crms.Data;
@@ -72,7 +71,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Crms
                 else if (targetAction.Is<ILiveOpsUrlTargetAction>())
                 {
                     var urlTargetAction = targetAction as ILiveOpsUrlTargetAction;
-                    Application.OpenURL(urlTargetAction.Url);
+                    UnityEngine.Application.OpenURL(urlTargetAction.Url);
                 }
             }
         }
