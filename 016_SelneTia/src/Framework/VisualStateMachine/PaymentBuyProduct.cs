@@ -15,10 +15,10 @@ namespace SelneTia.Framework.VisualStateMachine
     /// Entry point for a purchase started either from the shop product list or from a catalog
     /// payload. Both paths check for pending resumption first.
     /// </summary>
-    public class PaymentBuyProduct : PresenterBehaviour, IInitializeStateHandler<IStoreProduct>, IInitializeStateHandler<Tuple<string, ICatalogData>>
+    public class PaymentBuyProduct : PresenterBehaviour, IInitializeStateHandler<IStoreProduct>, IInitializeStateHandler<JalraTo.Core.Tuple<string, ICatalogData>>
     {
         private IStoreProduct _payloadFromShop;
-        private Tuple<string, ICatalogData> _payloadFromCrm;
+        private JalraTo.Core.Tuple<string, ICatalogData> _payloadFromCrm;
 
 		private WalletModel WalletModel
 		{
@@ -43,7 +43,7 @@ namespace SelneTia.Framework.VisualStateMachine
             ProcessBuyProduct(PaymentProcessingFromShop);
         }
 
-        public void OnInitializeState(Tuple<string, ICatalogData> payload)
+        public void OnInitializeState(JalraTo.Core.Tuple<string, ICatalogData> payload)
         {
             _payloadFromCrm = payload;
             ProcessBuyProduct(PaymentProcessingViewFromCrm);

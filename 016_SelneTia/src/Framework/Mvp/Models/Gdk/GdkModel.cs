@@ -16,8 +16,7 @@ using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.Utilities.DataRouting;
 using UnityEngine;
-using Event = Elrorex.Gdk.Event;
-using Model = SelneTia.Framework.Mvp.Models.Model;
+using Model = SelneTia.Framework.Mvp.Model;
 using Exception = System.Exception;
 using Promise = SelneTia.CyleBex.Core.Promises.Promise;
 

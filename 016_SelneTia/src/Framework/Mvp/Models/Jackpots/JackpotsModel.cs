@@ -15,12 +15,11 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
 	using SelneTia.Framework.Utilities;
 	using SelneTia.Framework.Utilities.DataRouting;
 	using UnityEngine;
-	using LogManager = SelneTia.CyleBex.Loggers.LogManager;
 
 	/// <summary>
 	/// Links the jackpot game store to server updates, bet qualification and notices.
 	/// </summary>
-	public class JackpotsModel : Model, IJackpotsModel
+	public class JackpotsModel : Model
 	{
 		public const float JackpotsLoadDisplayLatency = 5f;
 

@@ -52,5 +52,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
     {
         public ICatalog Catalog { get; set; }
         public ICatalog UpsaleCatalog { get; set; }
+        public System.Collections.Generic.IEnumerable<ICatalog> Catalogs { get { return new[] { Catalog }; } }
+        public IError Error { get { return null; } }
     }
 }

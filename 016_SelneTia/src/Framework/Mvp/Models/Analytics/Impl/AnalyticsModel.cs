@@ -6,7 +6,7 @@ namespace SelneTia.Framework.Mvp.Models.Analytics.Impl
 	/// Every public Log method builds a default balance-stamped event, sets its action and optional
 	/// item fields, and sends it right away.
 	/// </summary>
-	public class AnalyticsModel : AbstractAnalyticsModel, IAnalyticsModel, IModel
+	public class AnalyticsModel : AbstractAnalyticsModel, IModel
 	{
 		public AnalyticsModel()
 		{

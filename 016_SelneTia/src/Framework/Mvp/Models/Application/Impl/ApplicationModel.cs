@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
     /// Application-wide state: startup handshake with the backend, server time offset, pause
     /// logging, input lock, location history and restart gating.
     /// </summary>
-    public class ApplicationModel : Model, IApplicationModel
+    public class ApplicationModel : Model
     {
         public static readonly string ApiTokenKey = "ApiToken";
 

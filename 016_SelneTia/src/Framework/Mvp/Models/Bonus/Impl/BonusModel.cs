@@ -10,7 +10,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus.Impl
     /// Thin facade over CoreTechContext.Bonuses; it holds no state of its own, so every query reads
     /// the bonus store directly.
     /// </summary>
-    public class BonusModel : Model, IBonusModel
+    public class BonusModel : Model
     {
         public bool IsBonusReady<TBonus>() where TBonus : class, IScheduledBonus
         {

@@ -10,7 +10,7 @@ namespace SelneTia.Framework.Mvp.Models.Facebook.Impl
     /// Wraps CoreTechContext.Facebook for the MVP layer and keeps the signed-in user and their
     /// picture in bindable properties.
     /// </summary>
-    public class FacebookModel : Model, IFacebookModel
+    public class FacebookModel : Model
     {
         public FacebookModel()
         {

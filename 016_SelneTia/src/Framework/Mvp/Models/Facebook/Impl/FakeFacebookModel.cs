@@ -7,7 +7,7 @@ using SelneTia.CyleBex.Infrastructure.Facebook;
 
 namespace SelneTia.Framework.Mvp.Models.Facebook.Impl
 {
-    public class FakeFacebookModel : Model, IFacebookModel
+    public class FakeFacebookModel : Model
     {
         /// <summary>
         /// Neither constant is read by the code here.

@@ -8,7 +8,7 @@ using SelneTia.Framework.Mvp.Models.User;
 
 namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
 {
-    public class LevelUpModel : Model, ILevelUpModel
+    public class LevelUpModel : Model
     {
         private readonly MutableBindableProperty<bool> _isFirstUnlockedGameInCategory
             = new MutableBindableProperty<bool>(false);

@@ -10,7 +10,7 @@ namespace SelneTia.Framework.Mvp.Models.Locale.Impl
     /// <summary>
     /// Key to text table loaded from a text asset of key=value lines.
     /// </summary>
-    public class LocaleModel : Model, ILocaleModel
+    public class LocaleModel : Model
     {
         protected Dictionary<string, string> _locale = new Dictionary<string, string>();
 

@@ -6,7 +6,7 @@ namespace SelneTia.Framework.Mvp.Models.User.Impl
     /// <summary>
     /// Tracks the player's experience and platform account id from routed player updates.
     /// </summary>
-    public class UserModel : Model, IUserModel
+    public class UserModel : Model
     {
         /// <summary>
         /// Each field keeps its own last applied version, so a message lacking one field does not
