@@ -18,13 +18,13 @@ namespace SelneTia.Framework.Mvp.Models.ApplicationConfiguration
 
         public string NewRelicToken
         {
-            get { return ApplicationConfigurationStorage.Instance.NewRelicToken;  }
+            get { return Application.Impl.ApplicationConfigurationStorage.Instance.NewRelicToken;  }
         }
 
 		public string AtlasHost
 		{
 
-			get{ return ApplicationConfigurationStorage.Instance.AtlasHost; }
+			get{ return Application.Impl.ApplicationConfigurationStorage.Instance.AtlasHost; }
 		}
 
 		public bool DebugConsoleEnabled
