@@ -31,6 +31,9 @@ namespace SelneTia.CyleBex.Core.Promises
         public static event Action<Exception> OnCallbackException;
 
         private readonly List<Listener> _listeners = new List<Listener>();
+        // Sockets and timers settle promises on their own threads: the state change and the adding
+        // of a listener are taken under this lock, so no listener is lost between the two.
+        private readonly object _sync = new object();
         private Exception _exception;
 
         protected BasePromise()
@@ -52,13 +55,16 @@ namespace SelneTia.CyleBex.Core.Promises
 
         public void ReportFail(Exception exception)
         {
-            if (State != PromiseState.Pending)
+            lock (_sync)
             {
-                return;
-            }
+                if (State != PromiseState.Pending)
+                {
+                    return;
+                }
 
-            _exception = exception;
-            State = PromiseState.Rejected;
+                _exception = exception;
+                State = PromiseState.Rejected;
+            }
             NotifySettled();
         }
 
@@ -119,7 +125,15 @@ namespace SelneTia.CyleBex.Core.Promises
         /// </summary>
         protected void SetResolved()
         {
-            State = PromiseState.Resolved;
+            lock (_sync)
+            {
+                if (State != PromiseState.Pending)
+                {
+                    return;
+                }
+
+                State = PromiseState.Resolved;
+            }
             NotifySettled();
         }
 
@@ -145,14 +159,15 @@ namespace SelneTia.CyleBex.Core.Promises
 
         private void Add(Listener listener)
         {
-            if (State == PromiseState.Pending)
+            lock (_sync)
             {
-                _listeners.Add(listener);
+                if (State == PromiseState.Pending)
+                {
+                    _listeners.Add(listener);
+                    return;
+                }
             }
-            else
-            {
-                Notify(listener);
-            }
+            Notify(listener);
         }
 
         private void NotifySettled()

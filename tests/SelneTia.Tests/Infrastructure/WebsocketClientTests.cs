@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.WebSockets;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
 using System.Threading;
 using CodeTitans.JSon;
@@ -12,8 +14,6 @@ using SelneTia.CyleBex.Core.Async.Impl;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Integration.LiveOps.Websocket;
 using SelneTia.CyleBex.Integration.Websocket;
-using WebSocketSharp;
-using WebSocketSharp.Server;
 using Xunit;
 
 namespace SelneTia.Tests.Infrastructure
@@ -25,7 +25,7 @@ namespace SelneTia.Tests.Infrastructure
     public class WebsocketClientTests : IDisposable
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly WebSocketServer _server;
+        private readonly PushServer _server;
         private readonly MainThread _mainThread = new MainThread();
         private readonly BlockingCollection<string> _fromClient = new BlockingCollection<string>();
         private readonly IWebsocketClient _client;
@@ -36,9 +36,7 @@ namespace SelneTia.Tests.Infrastructure
             probe.Start();
             var port = ((IPEndPoint) probe.LocalEndpoint).Port;
             probe.Stop();
-            _server = new WebSocketServer(IPAddress.Loopback, port);
-            _server.AddWebSocketService<PushService>("/push", () => new PushService(_fromClient));
-            _server.Start();
+            _server = new PushServer("http://127.0.0.1:" + port + "/push/", _fromClient);
 
             BaseDeferredCall.Initialise(_mainThread);
             _client = new LiveOpsWebsocketFactory(new DeferredCallFactory(), _mainThread).Create();
@@ -48,7 +46,7 @@ namespace SelneTia.Tests.Infrastructure
         public void Dispose()
         {
             _client.Dispose();
-            _server.Stop();
+            _server.Dispose();
             _mainThread.Dispose();
         }
 
@@ -67,8 +65,8 @@ namespace SelneTia.Tests.Infrastructure
             Assert.Equal(1, Take(alpha));
             Assert.Equal(2, Take(beta));
 
-            _server.WebSocketServices["/push"].Sessions.Broadcast("hello");
-            _server.WebSocketServices["/push"].Sessions.Broadcast("#7");
+            _server.Broadcast("hello");
+            _server.Broadcast("#7");
             Assert.Equal("#7", Take(_fromClient));
 
             Settle(_client.UnsubscribeFrom("alpha"));
@@ -99,7 +97,7 @@ namespace SelneTia.Tests.Infrastructure
         private void Publish(string channel, int n)
         {
             var text = "{\"event\":\"#publish\",\"data\":{\"channel\":\"" + channel + "\",\"data\":{\"n\":" + n + "}}}";
-            _server.WebSocketServices["/push"].Sessions.Broadcast(text);
+            _server.Broadcast(text);
         }
 
         private static T Take<T>(BlockingCollection<T> items)
@@ -122,39 +120,113 @@ namespace SelneTia.Tests.Infrastructure
         }
 
         /// <summary>
-        /// Answers the client's control requests by cid: subscribing to "denied" is refused and to
-        /// "silent" never answered. Text that is not JSON (pongs) is handed to the test.
+        /// A push server on 127.0.0.1 that answers the client's control requests by cid: subscribing
+        /// to "denied" is refused and to "silent" never answered. Text that is not JSON (pongs) is
+        /// handed to the test. (WebSocketSharp's own server loses a frame that arrives right after
+        /// its handshake, which this client sends, so the server side uses System.Net.)
         /// </summary>
-        private class PushService : WebSocketBehavior
+        private class PushServer : IDisposable
         {
+            private readonly HttpListener _listener = new HttpListener();
             private readonly BlockingCollection<string> _fromClient;
+            private readonly List<WebSocket> _sockets = new List<WebSocket>();
 
-            public PushService(BlockingCollection<string> fromClient)
+            public PushServer(string prefix, BlockingCollection<string> fromClient)
             {
                 _fromClient = fromClient;
+                _listener.Prefixes.Add(prefix);
+                _listener.Start();
+                new Thread(Accept) { IsBackground = true }.Start();
             }
 
-            protected override void OnMessage(MessageEventArgs e)
+            public void Broadcast(string text)
             {
-                if (!e.Data.StartsWith("{"))
+                lock (_sockets)
                 {
-                    _fromClient.Add(e.Data);
+                    foreach (var socket in _sockets)
+                    {
+                        Send(socket, text);
+                    }
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Close();
+            }
+
+            private void Accept()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = _listener.GetContext();
+                        var socket = context.AcceptWebSocketAsync(null).Result.WebSocket;
+                        lock (_sockets)
+                        {
+                            _sockets.Add(socket);
+                        }
+                        new Thread(() => Receive(socket)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception)
+                {
+                    // The listener was closed.
+                }
+            }
+
+            private void Receive(WebSocket socket)
+            {
+                var buffer = new byte[65536];
+                try
+                {
+                    while (socket.State == WebSocketState.Open)
+                    {
+                        var result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
+                        if (result.MessageType == WebSocketMessageType.Close)
+                        {
+                            return;
+                        }
+                        Answer(socket, Encoding.UTF8.GetString(buffer, 0, result.Count));
+                    }
+                }
+                catch (Exception)
+                {
+                    // The client went away.
+                }
+            }
+
+            private void Answer(WebSocket socket, string text)
+            {
+                if (!text.StartsWith("{"))
+                {
+                    _fromClient.Add(text);
                     return;
                 }
-                var request = JsonDocument.Parse(e.Data).RootElement;
+                var request = JsonDocument.Parse(text).RootElement;
                 var cid = request.GetProperty("cid").GetInt32();
                 var channel = request.TryGetProperty("data", out var data) ? data.GetString() : null;
                 if (request.GetProperty("event").GetString() == "#handshake")
                 {
-                    Send("{\"rid\":" + cid + ",\"data\":{\"id\":\"client-1\",\"pingTimeout\":60000}}");
+                    Send(socket, "{\"rid\":" + cid + ",\"data\":{\"id\":\"client-1\",\"pingTimeout\":60000}}");
                 }
                 else if (channel == "denied")
                 {
-                    Send("{\"rid\":" + cid + ",\"error\":{\"message\":\"not allowed\",\"name\":\"Forbidden\"}}");
+                    Send(socket, "{\"rid\":" + cid + ",\"error\":{\"message\":\"not allowed\",\"name\":\"Forbidden\"}}");
                 }
                 else if (channel != "silent")
                 {
-                    Send("{\"rid\":" + cid + "}");
+                    Send(socket, "{\"rid\":" + cid + "}");
+                }
+            }
+
+            private static void Send(WebSocket socket, string text)
+            {
+                lock (socket)
+                {
+                    socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true,
+                        CancellationToken.None).Wait();
                 }
             }
         }
