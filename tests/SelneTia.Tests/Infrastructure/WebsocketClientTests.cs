@@ -186,6 +186,10 @@ namespace SelneTia.Tests.Infrastructure
                         var result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
                         if (result.MessageType == WebSocketMessageType.Close)
                         {
+                            lock (socket)
+                            {
+                                socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).Wait();
+                            }
                             return;
                         }
                         Answer(socket, Encoding.UTF8.GetString(buffer, 0, result.Count));
