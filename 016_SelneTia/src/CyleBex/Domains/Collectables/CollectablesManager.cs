@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Async;
-using SelneTia.CyleBex.Core.Collections;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;

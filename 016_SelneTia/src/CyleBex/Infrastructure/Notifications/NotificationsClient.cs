@@ -17,6 +17,7 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
     /// </summary>
     private readonly INotificationsBridge NotificationsManager = Plugins.Notifications.Impl.NotificationsBridge.Instance;
     private INotificationData _data;
+    private const string DefaultChannelId = "1";
 
     public NotificationsClient(NotificationSettings settings)
     {
@@ -135,6 +136,26 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
     public void CancelAllNotifications()
     {
       this.NotificationsManager.CancelAllLocalNotifications();
+    }
+
+    /// <summary>
+    /// Goes on the default channel, "1", which the platform uses when no other is set. The bridge
+    /// has no repeating notifications, so intervalSeconds is not passed on.
+    /// </summary>
+    public int ScheduleNotification(
+      string title,
+      string text,
+      IDictionary<string, string> data = null,
+      string profile = null,
+      int secondsDelay = 0,
+      int intervalSeconds = 0)
+    {
+      return this.ScheduleNotification(DefaultChannelId, title, text, data, profile, secondsDelay);
+    }
+
+    public void HideNotification(int notificationId)
+    {
+      this.NotificationsManager.HideNotification(notificationId);
     }
 
     protected virtual void OnSendRegistrationId(string providerName, string registrationId)

@@ -4,6 +4,7 @@ namespace SelneTia.CyleBex.Integration.Collectables
     using System.Collections.Generic;
     using Domains.Collectables;
     using DataContracts;
+    using ISeason = Domains.Collectables.ISeason;
 
     /// <summary>
     /// Read-only view of collectables across the season, with rewards gathered from every album and

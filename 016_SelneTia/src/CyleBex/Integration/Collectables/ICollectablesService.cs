@@ -6,6 +6,7 @@ namespace SelneTia.CyleBex.Integration.Collectables
     using SelneTia.CyleBex.Collectables.Model;
     using SelneTia.CyleBex.DataContracts;
     using SelneTia.CyleBex.Domains.Collectables;
+    using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 
     // Should throw exeptions if particular data is missing (e.g. validate player's progress in the season and set being requested etc)
     public interface ICollectablesService : IEnumerable<IAlbum>, IRewardable

@@ -40,6 +40,8 @@ namespace SelneTia.CyleBex.Integration.Notifications
                     new NotificationsService(
                         GetComponent<AtlasComponent>().Service,
                         GetComponent<DataRouterComponent>().Service,
+                        Infrastructure.Notifications.Service.Instance,
+                        new Core.Types.Time(),
                         true)));
             }
         }

@@ -3,11 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using SelneTia.CyleBex.Domains.Collectables.Collections;
 using SelneTia.CyleBex.Collectables.Model;
-using SelneTia.CyleBex.Collections;
 using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Core.Utilities.Api;
 
 #pragma warning disable 67
 

@@ -1,6 +1,5 @@
 using System;
 using CodeTitans.JSon;
-using SelneTia.CyleBex.Base.Exceptions;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Domains.Collectables;
 

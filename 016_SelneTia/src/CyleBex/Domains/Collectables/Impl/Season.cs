@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SelneTia.CyleBex.Base.Exceptions;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.Core.Types;

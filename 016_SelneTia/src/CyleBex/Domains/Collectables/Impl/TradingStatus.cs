@@ -31,7 +31,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
             get { return _nextTradeTime; }
         }
 
-        public void Update(ITradingStatus data)
+        public void Update(SelneTia.CyleBex.Collectables.Model.ITradingStatus data)
         {
             bool hasChanged = false;
             if (_duplicateBalance != data.DuplicateBalance)

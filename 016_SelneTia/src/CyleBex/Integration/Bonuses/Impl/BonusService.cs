@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.Bonuses;
-using SelneTia.CyleBex.Domain.Bonuses.Providers;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Notifications;

@@ -16,6 +16,7 @@ using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.CyleBex.Infrastructure.Rest;
+using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 
 namespace SelneTia.CyleBex.Integration.Collectables.Impl
 {

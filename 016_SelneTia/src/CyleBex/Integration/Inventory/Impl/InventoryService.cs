@@ -4,22 +4,17 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains;
-using SelneTia.CyleBex.Domains.Players;
-using SelneTia.CyleBex.Domains.Garage;
 using SelneTia.CyleBex.Domains.Inventory;
 using SelneTia.CyleBex.Domains.Rewards;
 using SelneTia.CyleBex.Integration.Analytics;
 using SelneTia.CyleBex.Integration.Analytics.Impl;
-using SelneTia.CyleBex.Integration.Async;
-using SelneTia.CyleBex.Integration.Crews;
-using SelneTia.CyleBex.Integration.Garage;
-using SelneTia.CyleBex.Integration.Players;
 using SelneTia.CyleBex.Integration.Rewards;
 using SelneTia.CyleBex.Integration.Routing;
-using SelneTia.CyleBex.Infrastructure.Serialization;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
 using SelneTia.CyleBex.Infrastructure.Networking;
 using SelneTia.CyleBex.Integration.Atlas;
+using IDripPackage = SelneTia.CyleBex.Domains.Inventory.IDripPackage;
+using ISubscription = SelneTia.CyleBex.Domains.Inventory.ISubscription;
 
 namespace SelneTia.CyleBex.Integration.Inventory.Impl
 {

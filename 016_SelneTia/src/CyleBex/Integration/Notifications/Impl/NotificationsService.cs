@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
-using CoreNotificationsService = SelneTia.CyleBex.Infrastructure.Notifications.Service;
 using SelneTia.CyleBex.Infrastructure.Notifications;
 using SelneTia.CyleBex.Core.Logging;
+using SelneTia.CyleBex.Core.Types;
 
 namespace SelneTia.CyleBex.Integration.Notifications.Impl
 {
@@ -18,19 +18,24 @@ namespace SelneTia.CyleBex.Integration.Notifications.Impl
         private const string PushTokenKey = "push_token";
         private readonly IAtlasService _atlas;
         private readonly IDataRouterService _router;
+        private readonly INotifications _notifications;
         private bool _isInitialized;
         private IDictionary<string, string> _payload;
 
-        public NotificationsService(IAtlasService atlas, IDataRouterService router, bool enableOnInstall = false)
+        /// <summary>
+        /// The notifications come from the client given; the time is the shared clock.
+        /// </summary>
+        public NotificationsService(IAtlasService atlas, IDataRouterService router, INotifications notifications, ITime time, bool enableOnInstall = false)
         {
             _atlas = atlas;
             _router = router;
+            _notifications = notifications;
             _router.Subscribe<IInitData>(OnInitData);
 
-            CoreNotificationsService.Instance.Registered += OnPushTokenReady;
+            _notifications.Registered += OnPushTokenReady;
             // A tap that arrives before init data is held in _payload. Only the latest one is
             // kept, and each later tap overwrites it.
-            CoreNotificationsService.Instance.NotificationClicked += data =>
+            _notifications.NotificationClicked += data =>
             {
                 if (_isInitialized)
                 {
@@ -42,44 +47,44 @@ namespace SelneTia.CyleBex.Integration.Notifications.Impl
                 }
             };
             
-            Log.Debug(this, "PushNotifications are {0}abled", CoreNotificationsService.Instance.Enabled ? "en" : "dis");
+            Log.Debug(this, "PushNotifications are {0}abled", _notifications.Enabled ? "en" : "dis");
             if (enableOnInstall)
             {
                 // With enableOnInstall, notifications are switched on when install data is routed.
                 _router.Subscribe<IInstallData>(data =>
                 {
-                    CoreNotificationsService.Instance.Enabled = true;
+                    _notifications.Enabled = true;
                 });
             }
         }
         
         public event Action<string, string> Registered
         {
-            add { CoreNotificationsService.Instance.Registered += value; }
-            remove { CoreNotificationsService.Instance.Registered -= value; }
+            add { _notifications.Registered += value; }
+            remove { _notifications.Registered -= value; }
         }
 
         public event Action<INotificationData> NotificationClicked
         {
-            add { CoreNotificationsService.Instance.NotificationClicked += value; }
-            remove { CoreNotificationsService.Instance.NotificationClicked -= value; }
+            add { _notifications.NotificationClicked += value; }
+            remove { _notifications.NotificationClicked -= value; }
         }
 
         public bool Enabled
         {
-            get { return CoreNotificationsService.Instance.Enabled; }
-            set { CoreNotificationsService.Instance.Enabled = value; }
+            get { return _notifications.Enabled; }
+            set { _notifications.Enabled = value; }
         }
 
         /// <summary>
         /// A null registration id is normalised to an empty string, so the push token field is
         /// never null.
         /// </summary>
-        public string RegistrationId { get {return string.IsNullOrEmpty(CoreNotificationsService.Instance.RegistrationId) 
+        public string RegistrationId { get {return string.IsNullOrEmpty(_notifications.RegistrationId) 
                     ? string.Empty 
-                    : CoreNotificationsService.Instance.RegistrationId; }}
+                    : _notifications.RegistrationId; }}
         
-        public int Badge { get { return CoreNotificationsService.Instance.Badge; } set { CoreNotificationsService.Instance.Badge = value; } }
+        public int Badge { get { return _notifications.Badge; } set { _notifications.Badge = value; } }
 
         public bool TryScheduleNotification(out int id, string title, string text, IDictionary<string, string> data = null, 
             string profile = null,
@@ -93,29 +98,29 @@ namespace SelneTia.CyleBex.Integration.Notifications.Impl
                 return false;
             }
 
-            id = CoreNotificationsService.Instance.ScheduleNotification(title, text, data, profile, secondsDelay, intervalSeconds);
+            id = _notifications.ScheduleNotification(title, text, data, profile, secondsDelay, intervalSeconds);
             Log.Info(this, "Scheduling local notification with id {0}", id);
             return true;
         }
 
         public void CancelNotification(int notificationId)
         {
-            CoreNotificationsService.Instance.CancelNotification(notificationId);
+            _notifications.CancelNotification(notificationId);
         }
 
         public void HideNotification(int notificationId)
         {
-            CoreNotificationsService.Instance.HideNotification(notificationId);
+            _notifications.HideNotification(notificationId);
         }
 
         public void CancelAllNotifications()
         {
-            CoreNotificationsService.Instance.CancelAllNotifications();
+            _notifications.CancelAllNotifications();
         }
 
         public void HideAllNotifications()
         {
-            CoreNotificationsService.Instance.HideAllNotifications();
+            _notifications.HideAllNotifications();
         }
 
         #region Push Token

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Core.UnityExtensions;
 using UnityEngine;
 
 namespace SelneTia.CyleBex.Plugins.Notifications.Impl

@@ -19,6 +19,7 @@ namespace SelneTia.CyleBex.Integration.Missions.v2.Impl
 	using System;
 	using System.Linq;
 	using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
+	using IQuest = SelneTia.CyleBex.Domains.Missions.IQuest;
     
     /// <summary>
     /// Keeps the missions model in step with the server: router pushes feed the model, periodic
