@@ -27,7 +27,7 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook
         string FacebookToken { get; }
         IPromise<IFacebookUser> Me { get; }
 
-        void Initialize(IFacebookApiConfiguration config);
+        void Initialize(IFacebookApiConfiguration config, string appId = null);
         IPromise Login();
         IPromise<string> GetAppLink();
         IEnumerable<string> GetPermissions();

@@ -43,5 +43,10 @@ namespace SelneTia.CyleBex.Integration.Downloader
         {
             return Service.Download(url, output, progressUpdateInterval);
         }
+
+        public IPromise<IDownload> Download(IDownload download)
+        {
+            return Service.Download(download);
+        }
     }
 }

@@ -20,5 +20,10 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
         /// Same as the other overload, with progress reported at the given interval.
         /// </summary>
         IPromise<IDownload> Download(string url, DownloadHandler handler, TimeSpan progressUpdateInterval);
+
+        /// <summary>
+        /// Queues a download made by the caller.
+        /// </summary>
+        IPromise<IDownload> Download(IDownload download);
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Facebook;
 using SelneTia.CyleBex.Infrastructure.Facebook.Impl;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
@@ -26,6 +27,8 @@ namespace SelneTia.CyleBex.Integration.Facebook.Impl
         private IAtlasService _atlas;
         private INewRelicService _newRelic;
         private IFacebookClient _client;
+        private IAnalyticsEventService _analytics;
+        private IApplicationContext _appContext;
 
         private IPromise<bool> _loginPromise;
         private bool _reqCancel;
@@ -34,6 +37,17 @@ namespace SelneTia.CyleBex.Integration.Facebook.Impl
         /// since the login began.
         /// </summary>
         private string _signInWorkAround = PlayerPrefs.GetString("ActivateTimestamp");
+
+        /// <summary>
+        /// The context's form: login results go to the analytics service given, and a Facebook
+        /// logout the application context still requires is done once the client is initialised.
+        /// </summary>
+        public FacebookService(IDataRouterService router, IAtlasService atlas, INewRelicService newRelic, IAnalyticsEventService analytics, IApplicationContext appContext)
+            : this(router, atlas, newRelic)
+        {
+            _analytics = analytics;
+            _appContext = appContext;
+        }
 
         public FacebookService(IDataRouterService router, IAtlasService atlas, INewRelicService newRelic)
         {
@@ -141,13 +155,26 @@ namespace SelneTia.CyleBex.Integration.Facebook.Impl
         private void Initialize(IFacebookApiConfiguration config)
         {
             Client.Initialize(config);
+            if (_appContext != null && _appContext.IsFacebookLogoutRequired)
+            {
+                Client.Logout();
+                _appContext.IsFacebookLogoutRequired = false;
+            }
         }
 
         private void SucceedLogin(IFacebookConnectedData result)
         {
+            // The service given is used; a service built without one posts through the shared client.
+            if (_analytics != null)
+            {
+                _analytics.SendAnalyticsEvent("fb_connect_merge_complete", "accounts_merged", result.AccountsMerged.ToString());
+            }
+            else
+            {
             AnalyticsEventService.SendAnalyticsEvent("fb_connect_merge_complete", "accounts_merged",
                                                                                   result.AccountsMerged.ToString(), null,
                                                                                   null, null);
+            }
             // Ignores a result after the promise settled, so a later session reset does not
             // dispatch twice.
             if(_loginPromise != null && _loginPromise.State == BasePromise.PromiseState.Pending)
