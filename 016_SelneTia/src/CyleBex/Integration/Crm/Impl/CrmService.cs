@@ -15,7 +15,7 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
     /// Facade over a CrmManager that only exists once a configuration with a Crm section has
     /// arrived. Until then every setter and call is dropped and every getter reports false.
     /// </summary>
-    internal class CrmService : ICrmManager
+    internal partial class CrmService : ICrmManager, ICrmService
     {
         /// <summary>
         /// Null until the first usable configuration. It is assigned once and never replaced.
@@ -43,6 +43,13 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
             // intervals need a new service.
             if (config.Crm == null || _manager != null)
                 return;
+
+            // A service built on a model configures that model instead.
+            if (_model != null)
+            {
+                ConfigureModel(config);
+                return;
+            }
 
             _manager = new CrmManager(new CrmConfiguration
             {
@@ -106,6 +113,8 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
         {
             if (_manager != null)
                 _manager.Add(crm, topPriority);
+            if (_model != null && _model.IsConfigured)
+                _model.Add(crm, topPriority);
         }
 
         private void AddCrm(ICrm crm)
@@ -195,7 +204,7 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
         /// <summary>
         /// Adapts the static deferred-call helper to the interface the manager expects.
         /// </summary>
-        private class DeferredCall : ICrmDeferredCall
+        private class DeferredCall : ICrmDeferredCall, Domains.Crm.ICrmDeferredCall
         {
             public void Execute(TimeSpan time, Action action)
             {
@@ -203,7 +212,7 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
             }
         }
 
-        private class ActionLogger : ICrmActionLogger
+        private partial class ActionLogger : ICrmActionLogger, Domains.Crm.ICrmActionLogger
         {
             private readonly IAtlasService _atlas;
 
@@ -218,11 +227,14 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
             /// </summary>
             public Core.Promises.IPromise LogEvent(string eventType, string offerId = null)
             {
+                // The analytics service of the context, when one was given, sends it.
+                if (_analytics != null)
+                    return _analytics.SendAnalyticsEvent(eventType, "offer_id", offerId);
                 return AnalyticsEventService.SendAnalyticsEvent(eventType, "offer_id", offerId);
             }
         }
 
-        private class AssetDownloader : ICrmAssetsDownloader
+        private partial class AssetDownloader : ICrmAssetsDownloader, Domains.Crm.ICrmAssetsDownloader
         {
             private readonly IDownloader _downloader;
 
