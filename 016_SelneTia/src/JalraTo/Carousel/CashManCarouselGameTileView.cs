@@ -186,8 +186,8 @@ namespace SelneTia.JalraTo.Carousel
             var hasJackpot = JackpotTickerView != null && JackpotTickerView.HasJackpot();
             var hasLightningLink = JackpotTickerView != null && JackpotTickerView.HasLightningLink();
             var shouldUseBorderFlat = !hasJackpot;
-            var shouldUseBorderRed = hasJackpot && category == GameCategory.Jackpot;
-            var shouldUseBorderPink = hasJackpot && category == GameCategory.Slot;
+            var shouldUseBorderRed = hasJackpot && category == GameCategory.Jackpots;
+            var shouldUseBorderPink = hasJackpot && category == GameCategory.Default;
 
             BorderFlat.SetActive(shouldUseBorderFlat);
             BorderRed.SetActive(shouldUseBorderRed);
@@ -393,7 +393,7 @@ namespace SelneTia.JalraTo.Carousel
 
             switch (GameTile.Game.Status)
             {
-                case GameStatus.Active:
+                case GameStatus.Enabled:
                     SetActiveStatus();
                     break;
                 case GameStatus.Locked:
@@ -409,7 +409,7 @@ namespace SelneTia.JalraTo.Carousel
                     }
                     break;
                 // Maintenance and unknown statuses both fall back to the access-denied button.
-                case GameStatus.Maintenance:
+                case GameStatus.Disabled:
                     SetUnknowStatus();
                     break;
                 default:

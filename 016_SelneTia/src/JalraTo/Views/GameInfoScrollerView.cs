@@ -130,7 +130,7 @@ namespace SelneTia.JalraTo.Views
 
         private GameObject GetGameInfoPrefab(GameCategory category)
         {
-            if (category == GameCategory.CashmanHiRoller)
+            if (category == GameCategory.HighRollerRoom)
             {
                 return _viewGameInfoPrefabHiroller;
             }

@@ -102,22 +102,22 @@ namespace SelneTia.JalraTo.Carousel.Generic
 		}
 
 		/// <summary>
-		/// Footprint in grid cells. Sizes One, Two and Four are 1 wide and Three is 2 wide. An
+		/// Footprint in grid cells. Sizes Small, Tall and Wide are 1 wide and Huge is 2 wide. An
 		/// unknown size gives 0.
 		/// </summary>
 		public int Width
 		{
 			get
 			{
-				if (TileSize == TileSize.One)
+				if (TileSize == TileSize.Small)
 				{
 					return 1;
 				}
-				else if (TileSize == TileSize.Two || TileSize == TileSize.Four)
+				else if (TileSize == TileSize.Tall || TileSize == TileSize.Wide)
 				{
 					return 1;
 				}
-				else if (TileSize == TileSize.Three)
+				else if (TileSize == TileSize.Huge)
 				{
 					return 2;
 				}
@@ -129,15 +129,15 @@ namespace SelneTia.JalraTo.Carousel.Generic
 		{
 			get
 			{
-				if (TileSize == TileSize.One)
+				if (TileSize == TileSize.Small)
 				{
 					return 1;
 				}
-				else if (TileSize == TileSize.Two || TileSize == TileSize.Four)
+				else if (TileSize == TileSize.Tall || TileSize == TileSize.Wide)
 				{
 					return 2;
 				}
-				else if (TileSize == TileSize.Three)
+				else if (TileSize == TileSize.Huge)
 				{
 					return 2;
 				}

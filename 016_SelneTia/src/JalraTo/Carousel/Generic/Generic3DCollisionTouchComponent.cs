@@ -67,7 +67,7 @@ namespace SelneTia.JalraTo.Carousel.Generic
             set { _onHit = value; }
         }
         
-        protected override void InputDown(int fingerIndex, Vector2 fingerPos, int typera)
+        protected override void TouchDown(int fingerIndex, Vector2 fingerPos, int typera)
         {
             // fingerPos is in viewport space from 0 to 1, which matches the normalized controller
             // output. Z is 0, so the ray starts on the camera's position plane.
@@ -79,11 +79,11 @@ namespace SelneTia.JalraTo.Carousel.Generic
             }
         }
 
-        protected override void InputUp(int fingerIndex, Vector2 fingerPos, float time)
+        protected override void TouchUp(int fingerIndex, Vector2 fingerPos, float time)
         {
         }
 
-        protected override void InputMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)
+        protected override void TouchMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)
         {
         }
     }

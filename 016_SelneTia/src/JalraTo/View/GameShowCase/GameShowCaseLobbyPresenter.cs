@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.View.GameShowCase
 
         public override GameCategory GetCategory()
         {
-            return GameCategory.Lobby;
+            return GameCategory.Default;
         }
     }
 }

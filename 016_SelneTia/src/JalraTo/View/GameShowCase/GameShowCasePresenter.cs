@@ -108,7 +108,7 @@ namespace SelneTia.JalraTo.View.GameShowCase
 
         public virtual GameCategory GetCategory()
         {
-            return GameCategory.Slots;
+            return GameCategory.Default;
         }
         /// <summary>
         /// Found lazily from the 3D camera's tagged object and added there if absent; stays null,

@@ -540,7 +540,7 @@ namespace SelneTia.JalraTo.View.Lobby
 						return GameModel.GetCurrentCategory().Name;
 					}
 				}
-				return GameCategory.None;
+				return GameCategory.Unknown;
 			}
 		}
     }

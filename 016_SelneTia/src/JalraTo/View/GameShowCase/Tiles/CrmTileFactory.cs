@@ -39,8 +39,8 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
 
         private string GetDefaultGraphicsName(ICrmTile tile)
         {
-            // The size enum name is lowercased and appended, so a TileSize of OneTall gives
-            // "wildwings_tile_onetall".
+            // The size enum name is lowercased and appended, so a TileSize of Tall gives
+            // "wildwings_tile_tall".
             return "wildwings_tile_" + TileSize.GetName(typeof (TileSize), tile.TileSize).ToLower();
         }
 

@@ -49,22 +49,21 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
 
         private string GetPrefabName(IGameTile tile)
         {
-            // A lowercased spritesheet name "Wolf" on a OneSmall tile gives "tile_wolf_1x1".
+            // A lowercased spritesheet name "Wolf" on a Small tile gives "tile_wolf_1x1".
             return string.Format("{0}_{1}_{2}", TilesNamePrefix, tile.Game.SpritesheetName.ToLower(), GetTileSizeSuffix(tile));
         }
 
         private string GetTileSizeSuffix(IGameTile tile)
         {
-            // OneSmall maps to 1x1, the two tall sizes to 1x2, and One to 2x2. Any unlisted size
-            // falls back to 1x2.
+            // Small maps to 1x1, Tall to 1x2 and Huge to 2x2. Any unlisted size falls back to
+            // 1x2.
             switch (tile.TileSize)
             {
-                case TileSize.OneSmall:
+                case TileSize.Small:
                     return TileSmallSuffix;
-                case TileSize.OneTall:
-                case TileSize.OneTalllgish:
+                case TileSize.Tall:
                    return TileTallSuffix;
-                case TileSize.One:
+                case TileSize.Huge:
                     return TileHugeSuffix;
                 default:
                     return TileTallSuffix;
