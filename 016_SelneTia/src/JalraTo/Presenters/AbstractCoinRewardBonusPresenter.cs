@@ -5,7 +5,6 @@ using SelneTia.JalraTo.Mvp.Models.Wallet;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.DataContracts.Bonuses;
 using StateMachineEvents;
 
 namespace SelneTia.JalraTo.Presenters

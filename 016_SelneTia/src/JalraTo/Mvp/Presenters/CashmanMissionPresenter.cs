@@ -12,15 +12,15 @@ using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Message;
-using SelneTia.JalraTo.Mvp.Models.Popups;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.CoreTechAssetBundle.API;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Domains.Missions;
+using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
+using RewardType = SelneTia.CyleBex.DataContracts.RewardType;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -1,14 +1,9 @@
-using ModestTree;
 using SelneTia.JalraTo.Collectables.Assets;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
-using SelneTia.JalraTo.Core.Extensions.Unity.Vector;
 using SelneTia.JalraTo.DataStrutures;
-using SelneTia.JalraTo.Evaluation;
-using SelneTia.JalraTo.Mvp.Models.Assets.AssetUtility;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Navigation;
 using SelneTia.JalraTo.Mvp.Views.Collectables;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using System;
@@ -25,18 +20,12 @@ using SelneTia.Framework.Utilities;
 using System.Linq;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.JalraTo.Mvp.Models.Analytics;
-using SelneTia.JalraTo.Mvp.Models.Core.Reauth;
-using SelneTia.JalraTo.Mvp.Views.Version;
 using SelneTia.JalraTo.SerializedObject;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;
-using SelneTia.JalraTo.Application;
-using View = SelneTia.Cashman.Views.StateMachine.View;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Integration.Collectables.Impl;
-using Screen = SelneTia.Cashman.Views.StateMachine.Screen;
-using TagSettings = SelneTia.JalraTo.Mvp.Models.Assets.AssetUtility.TagSettings;
 using Tag = SelneTia.JalraTo.SerializedObject.TagSettings.Tag;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
@@ -528,7 +517,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
         {
             // Hiding the "Default" layer on the lobby 3D camera keeps it from drawing over the
             // loader. The camera is remembered so the same one can be restored.
-            var lobby3DObject = GameObject.FindGameObjectWithTag(TagSettings.GetTagByName(Tag.Camera3D));
+            var lobby3DObject = GameObject.FindGameObjectWithTag(SelneTia.JalraTo.Mvp.Models.Assets.AssetUtility.TagSettings.GetTagByName(Tag.Camera3D));
             if (lobby3DObject != null)
             {
                 _lobby3DCamera = lobby3DObject.GetComponent<Camera>();

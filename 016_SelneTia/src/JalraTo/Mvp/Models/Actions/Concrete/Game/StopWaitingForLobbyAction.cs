@@ -1,7 +1,6 @@
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
 using SelneTia.JalraTo.Mvp.Models.Android;
 using SelneTia.JalraTo.Mvp.Models.Game;
-using SelneTia.JalraTo.Mvp.Models.Game.Config;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Game;
 using UnityEngine;
@@ -27,7 +26,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Game
             var levelUpModel = Locator.Get<global::JalraTo.Mvp.Models.LevelUp.ICashmanLevelUpModel>();
             var actionsModel = Locator.Get<ActionsModel>();
 
-            Debug.Log("LevelUp StopWaitingForLobbyAction.Execute CurrentReward " +
+            UnityEngine.Debug.Log("LevelUp StopWaitingForLobbyAction.Execute CurrentReward " +
                       levelUpModel.CurrentLevelUpReward);
 
             if (gdkModel.IsPlaying)
