@@ -134,7 +134,7 @@ namespace SelneTia.Cashman.Models.Missions
 			MissionsApi.StopUpdating();
 		}
 		
-		protected override void Reset ()
+		public override void Reset ()
 		{
 			CleanCache();
 		}

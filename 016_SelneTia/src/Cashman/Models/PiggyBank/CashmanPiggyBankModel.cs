@@ -83,7 +83,7 @@ namespace SelneTia.Cashman.Models.PiggyBank
             UserModel.UserExperience.OnChange += OnPlayerExperienceUpdate;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             UpdatePiggyBank(null);
         }

@@ -70,6 +70,15 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
             }
         }
 
+        /// <summary>
+        /// A game's own lobby bundle, named from its lowercased spritesheet: "Wolf" gives
+        /// "gametiles_wolf". Its texture bundles are that bundle's dependencies.
+        /// </summary>
+        public static string GetGameBundleName(IGameConfiguration game)
+        {
+            return string.Format("{0}_{1}", TilesBundleName, game.SpritesheetName.ToLower());
+        }
+
         public bool Creates(ITileConfiguration tile)
         {
             return tile as IGameTile != null;
