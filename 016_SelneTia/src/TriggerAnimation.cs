@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using UnityEngine;
 
 public class TriggerAnimation : MonoBehaviour

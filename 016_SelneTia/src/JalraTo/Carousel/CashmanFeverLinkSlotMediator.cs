@@ -1,3 +1,4 @@
+using Libraries.UIExtensions;
 using UnityEngine;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Core.Util;

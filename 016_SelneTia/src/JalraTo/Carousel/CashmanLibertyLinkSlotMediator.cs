@@ -6,6 +6,7 @@ using SelneTia.JalraTo.Core.Components.UI;
 using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Views;
 using TMPro;
+using Libraries.UIExtensions;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Carousel

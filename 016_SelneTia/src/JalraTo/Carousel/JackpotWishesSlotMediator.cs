@@ -4,6 +4,7 @@ using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Views;
 using System.Collections.Generic;
 using TMPro;
+using Libraries.UIExtensions;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Carousel

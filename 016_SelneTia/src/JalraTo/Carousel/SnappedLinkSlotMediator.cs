@@ -3,6 +3,7 @@ using SelneTia.JalraTo.Carousel.Audio;
 using SelneTia.JalraTo.Core.Components.UI;
 using SelneTia.JalraTo.Render;
 using SelneTia.JalraTo.Views;
+using Libraries.UIExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 

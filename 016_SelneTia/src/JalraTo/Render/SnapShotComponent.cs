@@ -6,6 +6,7 @@ namespace SelneTia.JalraTo.Render
     using System;
     using System.Collections;
     using Utilities;
+    using Utilities.CoroutineScheduler;
     using UnityEngine;
     using UnityEngine.UI;
 

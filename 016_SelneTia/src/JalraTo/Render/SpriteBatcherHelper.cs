@@ -2,6 +2,7 @@ namespace SelneTia.JalraTo.Render
 {
     using System.Collections;
     using Utilities;
+    using Utilities.CoroutineScheduler;
     using UnityEngine;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

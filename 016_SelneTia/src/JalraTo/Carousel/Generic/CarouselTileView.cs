@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.JalraTo.View.GameShowCase;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;

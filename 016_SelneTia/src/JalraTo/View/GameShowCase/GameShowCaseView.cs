@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.JalraTo.View.GameShowCase.Tiles;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
