@@ -32,7 +32,7 @@ namespace SelneTia.JalraTo.Carousel
         {
             get
             {
-                if (RectTransform != null) return RectTransform.position;
+                if (Transform != null) return Transform.position;
                 return Vector3.zero;
             }
         }
@@ -138,11 +138,12 @@ namespace SelneTia.JalraTo.Carousel
         }
 
         /// <summary>
-        /// Runs after regular updates so the seams follow the tiles' final positions for the frame.
+        /// The showcase calls it after placing the tiles, so the seams follow the tiles' final positions
+        /// for the frame.
         /// </summary>
-        public override void LateUpdate()
+        public override void Update()
         {
-            if (RectTransform != null && Visible)
+            if (Transform != null && Visible)
                 for (var i = 0; i < _slots.Count - 1; i++)
                     SnapBackGroundToPosition(i);
         }

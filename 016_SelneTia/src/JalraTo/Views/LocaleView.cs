@@ -7,11 +7,21 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Views
 {
+    /// <summary>
+    /// One translated text: its key and the field it goes to. The TextMeshPro and UI Text kinds
+    /// override SetText for their own field and set the type tag LocaleEntryDatabase sorts by.
+    /// </summary>
     [Serializable]
-    public class LocaleEntry
+    public class LocaleEntry : ILocaleEntry
     {
         public TranslationKeys Key;
         public Text TextField;
+        public LocaleEntryType type = LocaleEntryType.Text;
+
+        public virtual void SetText(string text)
+        {
+            TextField.text = text;
+        }
     }
 
     public class LocaleView : SelneTia.Framework.Mvp.BasicViewBehaviour

@@ -125,8 +125,20 @@ namespace SelneTia.JalraTo.Carousel.Generic
 			}
 			set
 			{
-				CorouselRenderableDelegate.Visible = value;
+				SetVisible(value);
 			}
+		}
+
+		/// <summary>
+		/// The visibility last set; subclasses read it before calling the base to tell a change
+		/// from a repeat.
+		/// </summary>
+		protected bool _isVisible;
+
+		public virtual void SetVisible(bool value)
+		{
+			_isVisible = value;
+			CorouselRenderableDelegate.Visible = value;
 		}
 
 		public void Deinitialize()
