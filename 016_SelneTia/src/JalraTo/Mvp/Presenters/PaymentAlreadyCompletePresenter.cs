@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
@@ -17,6 +16,8 @@ using System.Linq;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+    using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Shown when resumption found receipts that had already been awarded. The tuple carries the
     /// resume result and the server balance gained during resume.

@@ -1,5 +1,4 @@
 using System;
-using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.Framework.Mvp;
@@ -10,6 +9,8 @@ using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+	using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Shows coins gained by a purchase or a resumption. Each payload shape computes PurchasedCoins
     /// differently.

@@ -1,5 +1,4 @@
 using System;
-using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Promises;
@@ -19,6 +18,8 @@ using System.Linq;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+	using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Runs either a new purchase or a resumption. Which one depends on whether an initialize
     /// payload arrived before entering the state.
