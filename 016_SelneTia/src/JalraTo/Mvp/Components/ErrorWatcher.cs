@@ -6,7 +6,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.ApplicationConfiguration;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.Messages.Error;
+using static SelneTia.Framework.Mvp.Models.Messages.Error;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Components

@@ -1,4 +1,3 @@
-using SelneTia.JalraTo.Mvp.Templates.SlotMachine;
 using SelneTia.JalraTo.Mvp.Views;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Mvp.Models.Errors;
-using SelneTia.JalraTo.Mvp.Services.ErrorHandlers;
 using SelneTia.Framework.Mvp.Models.Errors;
 
 namespace SelneTia.JalraTo.Mvp.Components.ErrorHandlers

@@ -4,7 +4,6 @@ using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
-using SelneTia.JalraTo.Mvp.Models.Errors;
 using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.Framework.Mvp.Models.Errors;
 

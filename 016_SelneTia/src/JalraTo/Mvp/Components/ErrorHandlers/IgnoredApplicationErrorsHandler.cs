@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
-using SelneTia.JalraTo.Mvp.Services.ErrorHandlers;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Components.ErrorHandlers

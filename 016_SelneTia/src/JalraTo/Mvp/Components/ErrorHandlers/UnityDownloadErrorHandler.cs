@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Errors;
 
