@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
@@ -30,7 +31,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
     /// <summary>
     /// Shared collect and display flow for one reward type. Subclasses supply the reward model.
     /// </summary>
-    public abstract class CashmanRewardPresenter<TBonus> : PresenterBehaviour where TBonus : class, IRewardBonus, IBaseScheduledBonus, IBaseBonus
+    public abstract class CashmanRewardPresenter<TBonus> : PresenterBehaviour where TBonus : class, IRewardBonus
     {
         /// <summary>
         /// Once the vault result is cached, LastWinWasVault and LastCoinReward use the cached

@@ -7,6 +7,7 @@ using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.StateMachine;
 using SelneTia.JalraTo.Core;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

@@ -1,4 +1,5 @@
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.Mvp;

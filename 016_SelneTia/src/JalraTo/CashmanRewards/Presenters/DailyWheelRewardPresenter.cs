@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Components;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.Core.Promises;

@@ -1,4 +1,5 @@
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.Wallet;
 using SelneTia.JalraTo.StateMachine;

@@ -1,5 +1,6 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;

@@ -5,6 +5,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     using Framework.StateMachine;
     using Framework.Utility.Timer;
     using Cashman.CashmanRewards.Models;
+    using SelneTia.JalraTo.Mvp.Models.Rewards;
     using Presenters;
     using RewardsPopup;
     using UnityEngine;

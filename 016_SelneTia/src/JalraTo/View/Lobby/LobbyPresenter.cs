@@ -2,6 +2,7 @@ using System;
 using CodeTitans.JSon;
 using DG.Tweening;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Views;
 using SelneTia.CyleBex.Core.Logging;

@@ -2,6 +2,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Components
 {
     using System;
     using Cashman.CashmanRewards.Models;
+    using SelneTia.JalraTo.Mvp.Models.Rewards;
     using Framework.Mvp;
     using Mvp.Localization;
     using UnityEngine;

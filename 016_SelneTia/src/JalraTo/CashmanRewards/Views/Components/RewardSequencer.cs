@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.DataContracts;

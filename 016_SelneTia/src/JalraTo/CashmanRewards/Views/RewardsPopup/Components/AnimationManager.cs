@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
 using SelneTia.JalraTo.Fx;
 using SelneTia.Framework.Mvp;

@@ -1,5 +1,6 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Utilities.HierarchyTraversal;
