@@ -85,7 +85,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Carousel.Tiles.Filters
 
         public bool HasToBePreloaded(ITileConfiguration tile)
         {
-            // Only game tiles whose game is Scheduled with the Secret substatus are preloaded.
+            // Only game tiles whose game is scheduled (coming soon) with the Secret substatus are preloaded.
             return tile is IGameTile && IsSecretTile(tile as IGameTile);
         }
 
@@ -94,7 +94,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Carousel.Tiles.Filters
             // Assumes the game model returns a configuration for every game on a tile; a null here
             // would throw.
             var gameConfig = _gameModel.GetGameTileConfiguration(gameTile.Game);
-            return gameConfig.Status == GameStatus.Scheduled && gameConfig.Substatus == GameSubstatus.Secret;
+            return gameConfig.Status == GameStatus.ComingSoon && gameConfig.Substatus == GameSubstatus.Secret;
         }
     }
 
