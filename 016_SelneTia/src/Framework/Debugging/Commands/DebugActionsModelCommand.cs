@@ -27,7 +27,7 @@ namespace Framework.Debugging.Commands
             PrintQueue(rootQueue, 0, outputBuilder);
 
             // The whole tree goes out as a single log entry so nested lines stay together.
-            Debug.Log(outputBuilder.ToString());
+            UnityEngine.Debug.Log(outputBuilder.ToString());
         }
 
         private void DrawStatus(ActionsModel actionsModel)
@@ -36,13 +36,13 @@ namespace Framework.Debugging.Commands
 
             if (modelStatus.Locked)
             {
-                Debug.Log(string.Format("Actions Model is locked by {0} flags: {1}", 
+                UnityEngine.Debug.Log(string.Format("Actions Model is locked by {0} flags: {1}", 
                     modelStatus.FlagsLockingQueue.Count,
                     string.Join(", ", modelStatus.FlagsLockingQueue.ToArray())));
             }
             else
             {
-                Debug.Log("Actions Model is idle");
+                UnityEngine.Debug.Log("Actions Model is idle");
             }
         }
 
@@ -53,7 +53,7 @@ namespace Framework.Debugging.Commands
             // Nothing is logged when no priorities are suppressed.
             if (supressions.Count() > 0)
             {
-               Debug.Log("Surpressed priorities: " + string.Join(", ", supressions.ToArray()));
+               UnityEngine.Debug.Log("Surpressed priorities: " + string.Join(", ", supressions.ToArray()));
             }
         }
 

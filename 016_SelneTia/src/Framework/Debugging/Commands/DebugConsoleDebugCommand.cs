@@ -85,10 +85,10 @@ namespace SelneTia.Framework.Debugging.Commands
 		[CommandHandler(Group = "Settings", Description = "Toggles logs being recorded")]
 		public void ToggleLogging()
 		{
-			// Flips Unity's logger for the whole app, which also silences later Debug.Log output
+			// Flips Unity's logger for the whole app, which also silences later UnityEngine.Debug.Log output
 			// such as DocumentCommands.
-			Debug.unityLogger.logEnabled = !Debug.unityLogger.logEnabled;
-			Log.Info(Name, "UnityEngine.Debug.unityLogger.logEnabled: {0}", Debug.unityLogger.logEnabled);
+			UnityEngine.Debug.unityLogger.logEnabled = !UnityEngine.Debug.unityLogger.logEnabled;
+			Log.Info(Name, "UnityEngine.Debug.unityLogger.logEnabled: {0}", UnityEngine.Debug.unityLogger.logEnabled);
 		}
 
 		/// <summary>
@@ -124,7 +124,7 @@ namespace SelneTia.Framework.Debugging.Commands
 				}
 			}
 
-			Debug.Log(output);
+			UnityEngine.Debug.Log(output);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace SelneTia.Framework.Utilities.CoroutineScheduler
 
         public void StopCoroutines(bool safeWait = false, Action callback = null)
         {
-            Debug.Log(">> StopAllCoroutines on groupName " + gameObject.name);
+            UnityEngine.Debug.Log(">> StopAllCoroutines on groupName " + gameObject.name);
             StopAllCoroutines();
 
             if (safeWait)

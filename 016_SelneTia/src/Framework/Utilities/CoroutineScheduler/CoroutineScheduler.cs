@@ -154,7 +154,7 @@ namespace SelneTia.Framework.Utilities.CoroutineScheduler
 
         private void KillCoroutineGroup(CoroutineGroupType groupName = CoroutineGroupType.DefaultGroup, bool safeWait = false, System.Action callback = null)
         {
-            Debug.Log(">> KillCoroutineGroup " + groupName);
+            UnityEngine.Debug.Log(">> KillCoroutineGroup " + groupName);
             // Stopping a group that does not exist yet creates an empty GameObject for it.
             var group = GetGroup(groupName);
 

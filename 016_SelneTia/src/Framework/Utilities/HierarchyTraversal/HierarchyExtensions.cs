@@ -40,7 +40,7 @@ namespace SelneTia.Framework.Utilities.HierarchyTraversal
 			
 			if (debug && result == null)
 			{
-				Debug.Log("Search could not find " + name + " in target " + target.name);
+				UnityEngine.Debug.Log("Search could not find " + name + " in target " + target.name);
 			}
 			
 			return result;

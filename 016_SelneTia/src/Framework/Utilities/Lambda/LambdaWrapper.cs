@@ -53,7 +53,7 @@ namespace SelneTia.Framework.Utilities.Lambda
             }
             else
             {
-                Debug.Log("We caught one<T>!!!");
+                UnityEngine.Debug.Log("We caught one<T>!!!");
             }
 
             // Invoked fires after every call, even a skipped one, so the collection drops the
@@ -123,7 +123,7 @@ namespace SelneTia.Framework.Utilities.Lambda
             }
             else
             {
-                Debug.Log("We caught one!!!");
+                UnityEngine.Debug.Log("We caught one!!!");
             }
 
             if (Invoked != null)

@@ -374,7 +374,7 @@ namespace SelneTia.Framework.Mvp.Models.Application
 			// Without an override, the folder is "v" plus the app version, e.g. root "cdn",
 			// version 1.2 gives "cdn/v1.2/".
 			if(string.IsNullOrEmpty(overrideAssetBundle))
-				overrideAssetBundle = "v" + Application.version;
+				overrideAssetBundle = "v" + UnityEngine.Application.version;
 			
 			var result = root + "/" + overrideAssetBundle + "/";
 			
@@ -521,7 +521,7 @@ namespace SelneTia.Framework.Mvp.Models.Application
 		protected virtual IEnumerator WaitToExit(float delay)
 		{
 			yield return new WaitForSeconds(delay);
-			Application.Quit();
+			UnityEngine.Application.Quit();
 		}
 
 		#region locations

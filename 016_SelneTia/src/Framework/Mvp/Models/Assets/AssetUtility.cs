@@ -213,7 +213,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets
         /// </summary>
         public static String GetPlatformName()
         {
-            return GetPlatformForAssetBundles(Application.platform);
+            return GetPlatformForAssetBundles(UnityEngine.Application.platform);
         }
 
         private static String GetPlatformForAssetBundles(RuntimePlatform platform)

@@ -20,7 +20,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets
             {
                 // The ".json" extension is added only for the StreamingAssets fallback. Resources
                 // paths are given without an extension.
-                filePath = Path.Combine(Application.streamingAssetsPath, filePath + ".json");
+                filePath = Path.Combine(UnityEngine.Application.streamingAssetsPath, filePath + ".json");
                 // On Android, StreamingAssets sits inside the package and has a URL scheme, so
                 // File cannot read it and WWW is used.
                 if (filePath.Contains("://"))
@@ -81,9 +81,9 @@ namespace SelneTia.Framework.Mvp.Models.Assets
         public void SaveToFile(string filePath)
         {
 			string fileString = JsonUtility.ToJson(this, true);
-            // The path is relative to Application.dataPath, which is the project's Assets folder
+            // The path is relative to UnityEngine.Application.dataPath, which is the project's Assets folder
             // in the editor.
-            string fullPath = Path.Combine(Application.dataPath, filePath);
+            string fullPath = Path.Combine(UnityEngine.Application.dataPath, filePath);
             File.WriteAllText(fullPath, fileString);
             Log.Debug(this, string.Format("JSON saved to: {0}", fullPath));
         }

@@ -91,7 +91,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 
         private void CreatePath(string path)
         {
-            string tempPath = Path.Combine(Application.persistentDataPath, path);
+            string tempPath = Path.Combine(UnityEngine.Application.persistentDataPath, path);
 
             if (!Directory.Exists(tempPath))
             {
@@ -281,7 +281,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 
         protected string GetZipUrl(string name)
         {
-            return Path.Combine(Application.persistentDataPath, Path.Combine(ZipFileLocation, name + ZipExtension));
+            return Path.Combine(UnityEngine.Application.persistentDataPath, Path.Combine(ZipFileLocation, name + ZipExtension));
         }
 
         protected string GetRawUrl(GdkAssetType type, string name)
@@ -293,11 +293,11 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
         {
             if (GdkAssetType.Game == type)
             {
-                return Path.Combine(Application.persistentDataPath, GameFileLocation);
+                return Path.Combine(UnityEngine.Application.persistentDataPath, GameFileLocation);
             }
             else
             {
-                return Path.Combine(Application.persistentDataPath, ProviderFileLocation);
+                return Path.Combine(UnityEngine.Application.persistentDataPath, ProviderFileLocation);
             }
         }		
 
@@ -364,18 +364,18 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
             {
  		           if(null == game)
 		                {
-		                    Debug.LogWarning("Game argument cannot be null");
+		                    UnityEngine.Debug.LogWarning("Game argument cannot be null");
 				            return;
 				        }
 
                 AttemptForceDeleteOfAsset(GetGameZipAsset(game))
                     .Then(Lambda(()=>
                     {
-                        Debug.Log(string.Format("DeleteGameZip for {0} succss!", game.InternalName));
+                        UnityEngine.Debug.Log(string.Format("DeleteGameZip for {0} succss!", game.InternalName));
                     }))
                     .Fail((ex)=>
                     {
-                        Debug.Log(string.Format("DeleteGameZip for {0} failed! Exception: {1}", game.InternalName, ex.Message));
+                        UnityEngine.Debug.Log(string.Format("DeleteGameZip for {0} failed! Exception: {1}", game.InternalName, ex.Message));
                     });
             }
         }
@@ -571,7 +571,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 		{
 			get 
 			{
-				var path = Path.Combine(Application.persistentDataPath,RecoveryFileLocation);
+				var path = Path.Combine(UnityEngine.Application.persistentDataPath,RecoveryFileLocation);
 
 				return path;
 			}

@@ -7,7 +7,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 
     /// <summary>
     /// Exposes build settings, taken from the bundled config file when one parsed, otherwise from
-    /// the inspector fields and Application.version.
+    /// the inspector fields and UnityEngine.Application.version.
     /// </summary>
     public class ApplicationConfigurationModel : MonoBehaviour, IApplicationConfigurationModel
     {
@@ -96,7 +96,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
             BuildNumberEnabled = false;
             AtlasHost = _atlasHost;
             Environment = _environment;
-            VersionNumber = Application.version;
+            VersionNumber = UnityEngine.Application.version;
             // BuildNumberEnabled was just set to false, so this always takes the second branch:
             // version 1.4.7 becomes 1.4.0. A version with no '.' makes LastIndexOf return -1 and
             // Substring throw.

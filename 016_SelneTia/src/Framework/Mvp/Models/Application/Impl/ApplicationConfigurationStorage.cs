@@ -69,8 +69,8 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 
         private void LoadConfiguration()
         {
-            // Note: Application.streamingAssetsPath, on android will return a path in the apk. Thus we need read via WWW
-            var filePath = "jar:file://" + Path.Combine(Application.dataPath + "!/assets/", ApplicationConfigurationFileName);
+            // Note: UnityEngine.Application.streamingAssetsPath, on android will return a path in the apk. Thus we need read via WWW
+            var filePath = "jar:file://" + Path.Combine(UnityEngine.Application.dataPath + "!/assets/", ApplicationConfigurationFileName);
             string rawData;
 
             if (filePath.Contains("://"))
@@ -119,7 +119,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
             AtlasHost = GetValue("atlasHost", value);
             AppsFlyer = GetValue("appsFlyer", value);
             Environment = GetEnvironmentType(GetValue("environment", value));
-            ApplicationVersion = Application.version;
+            ApplicationVersion = UnityEngine.Application.version;
             // With the build number off the last version part is zeroed: 2.3.15 becomes 2.3.0. A
             // version without '.' throws here.
             AtlasVersion = BuildNumberEnabled

@@ -214,9 +214,9 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
             yield return new WaitForSeconds(DelayBeforeQuitingApplication);
 
             // The app is never quit on iOS; only input is disabled and the close is logged.
-            if (Application.platform != RuntimePlatform.IPhonePlayer)
+            if (UnityEngine.Application.platform != RuntimePlatform.IPhonePlayer)
             {
-                Application.Quit();
+                UnityEngine.Application.Quit();
             }
         }
 

@@ -93,7 +93,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Mapper
 
         public string AbsoluteJsonPath
         {
-            get { return Path.Combine(Application.streamingAssetsPath, jsonFilename + jsonFileExtension); }
+            get { return Path.Combine(UnityEngine.Application.streamingAssetsPath, jsonFilename + jsonFileExtension); }
         }
 
         public string ProjectPath

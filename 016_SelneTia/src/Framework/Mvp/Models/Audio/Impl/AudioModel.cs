@@ -196,11 +196,11 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 			{
 				if (component != null && component.Clip != null)
 				{
-					Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be paused as it is null", this, component.Clip.name);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be paused as it is null", this, component.Clip.name);
 				}
 				else
 				{
-					Debug.LogWarningFormat("{0} AudioSource (null) cannot be paused as it is null", this);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource (null) cannot be paused as it is null", this);
 				}
 				return null;
 			}
@@ -216,11 +216,11 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 			{
 				if (component != null && component.Clip != null)
 				{
-					Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be stopped as it is null", this, component.Clip.name);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be stopped as it is null", this, component.Clip.name);
 				}
 				else
 				{
-					Debug.LogWarningFormat("{0} AudioSource (null) cannot be stopped as it is null", this);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource (null) cannot be stopped as it is null", this);
 				}
 				return null;
 			}
@@ -236,11 +236,11 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 			{
 				if (component != null && component.Clip != null)
 				{
-					Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be faded as it is null", this, component.Clip.name);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be faded as it is null", this, component.Clip.name);
 				}
 				else
 				{
-					Debug.LogWarningFormat("{0} AudioSource (null) cannot be faded as it is null", this);
+					UnityEngine.Debug.LogWarningFormat("{0} AudioSource (null) cannot be faded as it is null", this);
 				}
 				return null;				
 			}
@@ -260,7 +260,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 		{
 			if (existingSource == null)
 			{
-				Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fadded as it is null", this, component.Clip.name);
+				UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fadded as it is null", this, component.Clip.name);
 				return null;				
 			}
 
@@ -305,7 +305,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 
 			if (existingSource == null)
 			{
-				Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be paused as it is null", this, component.Clip.name);
+				UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be paused as it is null", this, component.Clip.name);
 				return null;
 			}
 
@@ -320,7 +320,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 
 			if (existingSource == null)
 			{
-				Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fade out as it is null", this, component.Clip.name);
+				UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fade out as it is null", this, component.Clip.name);
 				return null;
 			}
 
@@ -337,7 +337,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 
 			if (existingSource == null)
 			{
-				Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fade out as it is null", this, component.Clip.name);
+				UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be fade out as it is null", this, component.Clip.name);
 				return null;
 			}
 
@@ -356,7 +356,7 @@ namespace SelneTia.Framework.Mvp.Models.Audio.Impl
 
 			if (existingSource == null)
 			{
-				Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be stopped as it is null", this, component.Clip.name);
+				UnityEngine.Debug.LogWarningFormat("{0} AudioSource ({1}) cannot be stopped as it is null", this, component.Clip.name);
 				return null;
 			}
 

@@ -374,8 +374,8 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 			if (Season != null)
 			{
 				var time = new Time();
-				Debug.LogFormat("CoreTechTime: {0}", time.Now.ToLongDateString() + " " + time.Now.ToShortTimeString());
-				Debug.LogFormat("Season: {0} > start: {1} > end: {2} > state: {3}", Season.Id,
+				UnityEngine.Debug.LogFormat("CoreTechTime: {0}", time.Now.ToLongDateString() + " " + time.Now.ToShortTimeString());
+				UnityEngine.Debug.LogFormat("Season: {0} > start: {1} > end: {2} > state: {3}", Season.Id,
 					Season.Lifecycle.StartTime.ToLongDateString() + " " + Season.Lifecycle.StartTime.ToShortTimeString(),
 					Season.Lifecycle.EndTime.ToLongDateString() + " " + Season.Lifecycle.EndTime.ToShortTimeString(),
 					Season.Lifecycle.State);
@@ -383,17 +383,17 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 
 			foreach (var album in AlbumsMap.Values)
 			{
-				Debug.Log(album);
+				UnityEngine.Debug.Log(album);
 			}
 
 			foreach (var set in SetsMap.Values)
 			{
-				Debug.Log(set);
+				UnityEngine.Debug.Log(set);
 			}
 
 			foreach (var item in ItemsMap.Values)
 			{
-				Debug.Log(item);
+				UnityEngine.Debug.Log(item);
 			}
 		}
 

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace SelneTia.Framework.Mvp.Models.Game.Adapters
 {
     /// <summary>
-    /// Maps game and provider packages to paths under Application.persistentDataPath.
+    /// Maps game and provider packages to paths under UnityEngine.Application.persistentDataPath.
     /// </summary>
     public class ZipAdapter
     {
@@ -63,7 +63,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Adapters
             // For a game named "slots" this gives persistentDataPath/packages/slots.zip.
             return
                 Combine(
-                    Application.persistentDataPath,
+                    UnityEngine.Application.persistentDataPath,
                     Combine(ZipFileLocation,
                         name + ZipExtension));
         }
@@ -78,12 +78,12 @@ namespace SelneTia.Framework.Mvp.Models.Game.Adapters
             // Every type other than Game goes to the provider folder.
             if (type == GameAssetType.Game)
             {
-                return Combine(Application.persistentDataPath, GameFileLocation);
+                return Combine(UnityEngine.Application.persistentDataPath, GameFileLocation);
             }
             else
             {
                 // Provider
-                return Combine(Application.persistentDataPath, ProviderFileLocation);
+                return Combine(UnityEngine.Application.persistentDataPath, ProviderFileLocation);
             }
         }
 

@@ -15,7 +15,7 @@ namespace SelneTia.Framework.Mvp.Models.NewRelic.Impl
 
         public void Startup(string newRelicToken)
         {
-            CoreTechContext.NewRelic.Initialize(newRelicToken, Application.version, Application.productName, true);
+            CoreTechContext.NewRelic.Initialize(newRelicToken, UnityEngine.Application.version, UnityEngine.Application.productName, true);
         }
 
         public void StartInteraction(NewRelicInteraction interactionName)

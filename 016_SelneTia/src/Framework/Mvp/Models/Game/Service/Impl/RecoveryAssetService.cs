@@ -21,7 +21,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Service.Impl
 
         public string RecoveryLocation
         {
-            get { return Path.Combine(Application.persistentDataPath, RecoveryFileLocation); }
+            get { return Path.Combine(UnityEngine.Application.persistentDataPath, RecoveryFileLocation); }
         }
 
         public void ClearRecoveryData(IGameConfiguration gameConfiguration, string gamePersistentDataFile)
