@@ -18,11 +18,19 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
 
         bool IsValid { get; }
 
+        bool HasTiers { get; }
+
+        bool IsLinked { get; }
+
+        bool IsScalable { get; }
+
         void ChangeTiers();
 
-        void UpdateTiers(ICollection<IJackpotTierDecorator> tiers);
-
         bool HasJackpotsOfType(JackpotTemplateType type);
+
+        bool HasJackpotLinksOfType(LinkType type);
+
+        bool HasJackpotDisplaysOfType(JackpotDisplayType type);
 
         bool HasLightningLink();
 
@@ -34,10 +42,18 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
         /// </summary>
         IJackpotTierDecorator GetSingleTierJackpot(long totalBet = long.MaxValue);
 
-        ICollection<IJackpotTierDecorator> GetInGameProgressiveTiers(long totalBet = long.MaxValue);
+        IEnumerable<IJackpotTierDecorator> GetInGameProgressiveTiers(long totalBet = long.MaxValue);
 
-        ICollection<IJackpotTierDecorator> GetMultiLevelProgressiveTiers(long totalBet = long.MaxValue);
+        IEnumerable<IJackpotTierDecorator> GetMultiLevelProgressiveTiers(long totalBet = long.MaxValue);
 
-        ICollection<IJackpotTierDecorator> GetAllTiers(long totalBet = long.MaxValue);
+        IList<IJackpotTierDecorator> GetAllTiers(long totalBet = long.MaxValue);
+
+        int GetQualifyingTiersCount(long totalBet = long.MaxValue);
+
+        long GetScalableMultiplier(long lineBet);
+
+        long GetHighestScalableMultiplier();
+
+        bool DoesTierWithNameQualify(string tierName, long betlevel);
     }
 }

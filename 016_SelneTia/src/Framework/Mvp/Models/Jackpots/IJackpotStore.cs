@@ -20,7 +20,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
         /// </summary>
         void Initialize(IJackpotsService api);
 
-        bool TryGetJackpotGame(IGameConfiguration game, out Impl.IJackpotGameDecorator jackpot);
+        bool TryGetJackpotGame(IGameConfiguration game, out IJackpotGameDecorator jackpot);
 
         void Dispose();
     }

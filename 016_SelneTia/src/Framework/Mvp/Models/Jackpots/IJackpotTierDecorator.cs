@@ -1,10 +1,12 @@
-using SelneTia.CyleBex.Domain.Jackpots.v2;
+using System.Collections.Generic;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Domains.Jackpots.v2;
 
 namespace SelneTia.Framework.Mvp.Models.Jackpots
 {
     public interface IJackpotTierDecorator
     {
-		IJackpotGameTier Tier { get; set; }
+		ITier Tier { get; set; }
 		long TickerValue { get; set; }
         string TickerName { get; set; }
 		long IntervalStartValue { get; set; }
@@ -14,5 +16,15 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
 		/// </summary>
 		long TopupTickerValue { get; }
         bool HasValidStatus { get; }
+        bool IsTickable { get; }
+        int Position { get; }
+        string Name { get; }
+        string Hash { get; }
+        long CurrentValue { get; }
+        bool IsScalable { get; }
+        IEnumerable<IRequirement> Requirements { get; }
+        bool DoesQualify(long totalBet);
+        long GetScalingFactorForBet(long lineBet, int gameId);
+        long GetHighestScalingFactor();
     }
 }

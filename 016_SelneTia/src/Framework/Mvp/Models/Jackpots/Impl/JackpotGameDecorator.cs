@@ -77,6 +77,14 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 			return result;
 		}
 
+		/// <summary>
+		/// A Lightning Link game is one whose tiers are linked as Lightning Link.
+		/// </summary>
+		public bool HasLightningLink()
+		{
+			return HasJackpotLinksOfType(LinkType.LightningLink);
+		}
+
 		public bool IsLinked
 		{
 			get

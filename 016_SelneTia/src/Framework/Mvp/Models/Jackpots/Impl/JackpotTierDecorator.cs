@@ -11,6 +11,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
         public JackpotTierDecorator(ITier tier, int jackpotInitialAmountPercents = 0)
         {
             Tier = tier;
+            TickerName = Tier.Name;
             // Loyalty and VIP point tiers are not counted up; they show the current value
             // directly.
             IsTickable = Tier.Type != JackpotTemplateType.Loyalty && Tier.Type != JackpotTemplateType.VipPoints;
@@ -32,6 +33,12 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
         public long IntervalStartValue { get; set; }
         public long IntervalRange { get; set; }
         public bool IsTickable { get; private set; }
+        public string TickerName { get; set; }
+
+        public bool HasValidStatus
+        {
+            get { return Tier.HasValidStatus; }
+        }
 
         public int Position
         {
