@@ -24,7 +24,9 @@ namespace SelneTia.CyleBex.DataContracts
 				{ CatalogType.Upsale, "upsale" },
 				{ CatalogType.Vip, "vip" },
 				{ CatalogType.Subscription, "subscription" },
-				{ CatalogType.DripPackage, "drip_package" }
+				{ CatalogType.DripPackage, "drip_package" },
+				{ CatalogType.PRODUCT, "product" },
+				{ CatalogType.Cashman, "cashman" }
 			};
 
 		#endregion

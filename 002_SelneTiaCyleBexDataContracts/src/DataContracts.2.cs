@@ -79,7 +79,9 @@ namespace SelneTia.CyleBex.DataContracts {
         Upsale, 
         Vip,
         Subscription,
-        DripPackage
+        DripPackage,
+        PRODUCT,
+        Cashman
     }
     public enum CrmDeliveryType {
         Unknown, 

@@ -10,6 +10,17 @@ namespace SelneTia.CyleBex.DataContracts
         Multi,
         Sap,
         Wap,
-        Fixed
+        Fixed,
+
+        /// <summary>
+        /// Later names for the win types the reader gives: the domain managers file single and
+        /// multi-tier wins under SingleTier or MultiTier (MultiLevelProgressive in 012), and 012
+        /// serves its in-game wins from InGame (sap) and LightningLink (wap).
+        /// </summary>
+        SingleTier = Single,
+        MultiTier = Multi,
+        MultiLevelProgressive = Multi,
+        InGame = Sap,
+        LightningLink = Wap
     }
 }

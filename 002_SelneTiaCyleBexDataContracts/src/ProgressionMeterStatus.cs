@@ -18,6 +18,17 @@ namespace SelneTia.CyleBex.DataContracts
         /// <summary>
         /// The progression meter is complete.
         /// </summary>
-        Complete
+        Complete,
+
+        /// <summary>
+        /// No meter was held before: the status a meter is compared with when it first arrives.
+        /// </summary>
+        Empty,
+
+        /// <summary>
+        /// The names the domain manager gives the two server states above.
+        /// </summary>
+        Active = InProgress,
+        Completed = Complete
     }
 }

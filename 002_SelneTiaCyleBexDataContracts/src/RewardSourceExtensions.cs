@@ -49,6 +49,33 @@ namespace SelneTia.CyleBex.DataContracts
                 case RewardSourceType.CollectableTrade:
                     return "collectable_trade";
 
+                case RewardSourceType.Album:
+                    return "album";
+
+                case RewardSourceType.Set:
+                    return "set";
+
+                case RewardSourceType.AlbumCompleted:
+                    return "album_completed";
+
+                case RewardSourceType.SetCompleted:
+                    return "set_completed";
+
+                case RewardSourceType.albumCompletion:
+                    return "album_completion";
+
+                case RewardSourceType.setCompletion:
+                    return "set_completion";
+
+                case RewardSourceType.activeAlbumCompletion:
+                    return "active_album_completion";
+
+                case RewardSourceType.activeSetCompletion:
+                    return "active_set_completion";
+
+                case RewardSourceType.activeArtistAlbumCompletion:
+                    return "active_artist_album_completion";
+
                 // Any value not listed above, including enum members added later, yields null, so
                 // callers must handle a null name.
                 default:

@@ -41,6 +41,24 @@ namespace SelneTia.CyleBex.DataContracts
                     return RewardSourceType.IntraGroupTournamentReward;
                 case "collectable_trade" :
                     return RewardSourceType.CollectableTrade;
+                case "album" :
+                    return RewardSourceType.Album;
+                case "set" :
+                    return RewardSourceType.Set;
+                case "album_completed" :
+                    return RewardSourceType.AlbumCompleted;
+                case "set_completed" :
+                    return RewardSourceType.SetCompleted;
+                case "album_completion" :
+                    return RewardSourceType.albumCompletion;
+                case "set_completion" :
+                    return RewardSourceType.setCompletion;
+                case "active_album_completion" :
+                    return RewardSourceType.activeAlbumCompletion;
+                case "active_set_completion" :
+                    return RewardSourceType.activeSetCompletion;
+                case "active_artist_album_completion" :
+                    return RewardSourceType.activeArtistAlbumCompletion;
                 default :
                     return RewardSourceType.Unknown;
             }

@@ -21,6 +21,23 @@ namespace SelneTia.CyleBex.DataContracts
         /// <summary>
         /// Append new sources at the end to keep the values stable.
         /// </summary>
-        CollectableTrade
+        CollectableTrade,
+        Album,
+        Set,
+        AlbumCompleted,
+        SetCompleted,
+        albumCompletion,
+        setCompletion,
+        activeAlbumCompletion,
+        activeSetCompletion,
+        activeArtistAlbumCompletion,
+
+        /// <summary>
+        /// The names the missions manager gives the mission, objective and quest sources: the
+        /// rewards for completing them.
+        /// </summary>
+        MissionComplete = Mission,
+        ObjectiveComplete = Objective,
+        QuestComplete = Quest
     }
 }

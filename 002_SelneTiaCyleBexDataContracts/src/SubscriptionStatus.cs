@@ -7,6 +7,10 @@ namespace SelneTia.CyleBex.DataContracts
         /// </summary>
         NOTHING,
         ACTIVE,
-        CANCELLED
+        CANCELLED,
+        /// <summary>
+        /// What the inventory reports while no subscription was received: no status.
+        /// </summary>
+        Inactive = NOTHING
     }
 }

@@ -151,6 +151,10 @@ namespace SelneTia.CyleBex.DataContracts.Impl
                     return CatalogType.Subscription;
                 case "drip_package":
                     return CatalogType.DripPackage;
+                case "product":
+                    return CatalogType.PRODUCT;
+                case "cashman":
+                    return CatalogType.Cashman;
                 default:
                     Logger.Warn?.Invoke(typeof(CatalogType).Name, string.Format("Unsupported catalog type {0}", type));
                     return CatalogType.Unknown;
