@@ -8,7 +8,20 @@ namespace SelneTia.CyleBex.Domains.Crm
     public enum CrmAction
     {
         Primary,
-        Secondary
+        Secondary,
+        Open,
+        Click,
+        System,
+        Unknown,
+
+        /// <summary>
+        /// The names the models give the item's own show, click and close, which take the main
+        /// flow; every other action is only logged.
+        /// </summary>
+        ACTION_PRIMARY = Primary,
+        Target = Primary,
+        None = Primary,
+        User = Primary
     }
 
     /// <summary>
