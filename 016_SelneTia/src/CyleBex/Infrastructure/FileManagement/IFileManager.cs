@@ -8,6 +8,11 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement
     /// </summary>
     public interface IFileManager
     {
+        /// <summary>
+        /// Bytes taken by all files under the manager's base folder.
+        /// </summary>
+        long AppDiskUsage { get; }
+
         bool Exists(string path);
         bool IsDirectory(string path);
         bool IsFile(string path);
@@ -21,6 +26,10 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement
         Stream Write(string path);
 
         byte[] Read(string path);
+        /// <summary>
+        /// overwrite replaces a file at the destination; createFolders makes its folders first.
+        /// </summary>
+        void Copy(string source, string destination, bool overwrite = false, bool createFolders = false);
         IPromise<byte[]> ReadAsync(string path);
 
         IPromise Extract(string archive, string location);

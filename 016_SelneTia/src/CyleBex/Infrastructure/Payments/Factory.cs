@@ -15,11 +15,11 @@ namespace SelneTia.CyleBex.Infrastructure.Payments
         /// Must be called exactly once before AppStore is used. A second call throws, and the
         /// property stays null until the first call.
         /// </summary>
-        public static void CreateAppStore(IReceiptVerifier verifier)
+        public static void CreateAppStore(IReceiptVerifier verifier, IAppStoreLogger logger = null)
         {
             if (AppStore == null)
             {
-                AppStore = new AppStore(verifier);
+                AppStore = new AppStore(verifier, logger);
             }
             else
             {

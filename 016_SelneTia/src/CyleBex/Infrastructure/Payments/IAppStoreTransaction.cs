@@ -10,5 +10,9 @@ namespace SelneTia.CyleBex.Infrastructure.Payments
         string TransactionId { get; }
         string Receipt { get; }
         string ReceiptSignature { get; }
+        /// <summary>
+        /// The store that issued the receipt.
+        /// </summary>
+        ReceiptProvider ReceiptProvider { get; }
     }
 }

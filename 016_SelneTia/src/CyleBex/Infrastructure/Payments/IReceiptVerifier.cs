@@ -9,7 +9,7 @@ namespace SelneTia.CyleBex.Infrastructure.Payments
     /// </summary>
     public interface IReceiptVerifier
     {
-        IPromise<IPaymentTransaction> VerifyTransaction(IAppStoreTransaction transaction);
-        IPromise<IEnumerable<IPaymentTransaction>> VerifyResumedTransaction(IAppStoreTransaction transaction);
+        IPromise<IPaymentTransaction> VerifyTransaction(IAppStoreTransaction transaction, IProductMetadata metadata = null);
+        IPromise<IEnumerable<IPaymentTransaction>> VerifyResumedTransaction(IAppStoreTransaction transaction, IProductMetadata metadata = null);
     }
 }

@@ -105,6 +105,16 @@ namespace SelneTia.CyleBex.Integration.FileManagement
             return Service.Read(path);
         }
 
+        public long AppDiskUsage
+        {
+            get { return Service.AppDiskUsage; }
+        }
+
+        public void Copy(string source, string destination, bool overwrite = false, bool createFolders = false)
+        {
+            Service.Copy(source, destination, overwrite, createFolders);
+        }
+
         /// <summary>
         ///   <para>Read all bytes of a file at path.</para>
         /// </summary>

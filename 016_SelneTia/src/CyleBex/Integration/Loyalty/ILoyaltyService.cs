@@ -1,4 +1,4 @@
-using SelneTia.CyleBex.Domain.Loyalty;
+using SelneTia.CyleBex.Domains.Loyalty;
 
 namespace SelneTia.CyleBex.Integration.Loyalty
 {

@@ -1,6 +1,6 @@
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Loyalty;
+using SelneTia.CyleBex.Domains.Loyalty;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Integration.Loyalty.Impl;
 using SelneTia.CyleBex.Integration.Routing;

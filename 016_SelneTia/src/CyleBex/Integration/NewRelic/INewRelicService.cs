@@ -6,17 +6,27 @@ namespace SelneTia.CyleBex.Integration.NewRelic
     /// Crash and network reporting; the Record and Notice calls rely on Initialize having run
     /// first, see IsInitialised.
     /// </summary>
-    public interface INewRelicService
+    public interface INewRelicService : INewRelicEvents, INewRelicInteractions
     {
         NewRelicAgent Agent { get; }
         bool IsInitialised { get; }
 
-        void RecordExceptionEvent(string condition, string trace, string contextLog = null);
-        void RecordFacebookEvent(string name, string result, string error);
+        new void RecordExceptionEvent(string condition, string trace, string contextLog = null, string channel = null);
+        new void RecordFacebookEvent(string name, string result, string error);
         /// <summary>
         /// appName is optional and may be left null.
         /// </summary>
-        void Initialize(string appToken, string version, string appName = null);
+        void Initialize(string appToken, string version, string appName = null, bool httpResponseBodyCapture = false);
+
+        /// <summary>
+        /// Starts the agent with the token at that log level; events recorded earlier wait for it.
+        /// </summary>
+        void Startup(string appToken, NewRelicAgent.AgentLogLevel logLevel);
+
+        /// <summary>
+        /// Hands the events recorded since the last flush to the agent.
+        /// </summary>
+        void Flush();
         /// <summary>
         /// statusCode is a long here but an int in NoticeNetworkRequest.
         /// </summary>

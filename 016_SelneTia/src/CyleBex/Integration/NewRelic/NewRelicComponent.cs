@@ -12,7 +12,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic
     /// Scene-facing wrapper that creates the shared NewRelicService on first use and forwards every
     /// call to it.
     /// </summary>
-    public class NewRelicComponent : MonoBehaviour, INewRelicService
+    public partial class NewRelicComponent : MonoBehaviour, INewRelicService
     {
         private INewRelicService _service;
         public INewRelicService Service
@@ -39,9 +39,9 @@ namespace SelneTia.CyleBex.Integration.NewRelic
         public NewRelicAgent Agent { get { return Service.Agent; } }
         public bool IsInitialised { get { return Service.IsInitialised; } }
 
-        public void RecordExceptionEvent(string condition, string trace, string contextLog = null)
+        public void RecordExceptionEvent(string condition, string trace, string contextLog = null, string channel = null)
         {
-            Service.RecordExceptionEvent(condition, trace, contextLog);
+            Service.RecordExceptionEvent(condition, trace, contextLog, channel);
         }
 
         public void RecordFacebookEvent(string eventName, string result, string error)
@@ -49,7 +49,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic
             Service.RecordFacebookEvent(eventName, result, error);
         }
 
-        public void Initialize(string appToken, string version, string appName = null)
+        public void Initialize(string appToken, string version, string appName = null, bool httpResponseBodyCapture = false)
         {
             // Guards against a second Initialize, which would add another log handler and report
             // every error twice.
@@ -60,7 +60,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic
                 Log.Info(this, "Application name for New Relic events is not set. Consider setting for better filtering");
             }
 
-            Service.Initialize(appToken, version, appName);
+            Service.Initialize(appToken, version, appName, httpResponseBodyCapture);
             // The log hook is only added for the concrete service, not for another
             // INewRelicService held in the singleton slot.
             var newRelicService = Service as NewRelicService;

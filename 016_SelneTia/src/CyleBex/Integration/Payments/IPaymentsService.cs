@@ -1,7 +1,8 @@
 using System;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.ProductStore;
+using System.Collections.Generic;
+using SelneTia.CyleBex.Domains.Purchasables;
 using SelneTia.CyleBex.Infrastructure.Payments;
 
 namespace SelneTia.CyleBex.Integration.Payments
@@ -13,6 +14,14 @@ namespace SelneTia.CyleBex.Integration.Payments
     public interface IPaymentsService
     {
         event Action<IAppStoreTransaction> PaymentReadyForDelivery;
+        /// <summary>
+        /// A verified purchase: product id and offer id (null without one).
+        /// </summary>
+        event Action<string, string> Purchased;
+        /// <summary>
+        /// A purchase of an earlier run delivered now: product id.
+        /// </summary>
+        event Action<string> PurchaseRecovered;
 
         IStoreReader StoreReader { get; }
         bool IsDebugScriptable { get; }
@@ -26,11 +35,16 @@ namespace SelneTia.CyleBex.Integration.Payments
         IPromise Initialize();
 
         IPromise ReloadCatalog(string location = null, string type = null);
-        IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null);
+        /// <summary>
+        /// The catalogs of those types are replaced by the server's.
+        /// </summary>
+        IPromise ReloadCatalogs(string location, IEnumerable<CatalogType> types);
+        IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null, IEnumerable<CatalogType> catalogTypes = null);
 
         IPromise<IPaymentTransaction> Purchase(IStoreProduct product);
         IPromise<IPaymentTransaction> Purchase(string productId, ICatalogData catalog, string offerId = null);
         IPromise<IPaymentTransaction> Purchase(string productId);
+        IPromise<IPaymentTransaction> Purchase(IProduct product, ICatalog generalCatalog, ICatalog upsaleCatalog = null, string offerId = null);
 
         /// <summary>
         /// Completes purchases left pending earlier; check IsResumptionRequired first.

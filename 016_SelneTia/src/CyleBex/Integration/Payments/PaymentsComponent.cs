@@ -1,5 +1,6 @@
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.ProductStore;
+using System.Collections.Generic;
+using SelneTia.CyleBex.Domains.Purchasables;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.CyleBex.Integration.Atlas;
@@ -124,10 +125,32 @@ namespace SelneTia.CyleBex.Integration.Payments
         /// Loads product data and pending transactions that need to resumed.
         /// </summary>
         /// <returns>Promise for async completion.</returns>
-	    public IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null)
+	    public IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null, IEnumerable<CatalogType> catalogTypes = null)
 	    {
-            return Service.LoadCatalog(catalog, specialProductId);
+            return Service.LoadCatalog(catalog, specialProductId, catalogTypes);
 	    }
+
+	    public IPromise ReloadCatalogs(string location, IEnumerable<CatalogType> types)
+	    {
+            return Service.ReloadCatalogs(location, types);
+	    }
+
+		public IPromise<IPaymentTransaction> Purchase(IProduct product, ICatalog generalCatalog, ICatalog upsaleCatalog = null, string offerId = null)
+		{
+            return Service.Purchase(product, generalCatalog, upsaleCatalog, offerId);
+		}
+
+        public event Action<string, string> Purchased
+        {
+            add { Service.Purchased += value; }
+            remove { Service.Purchased -= value; }
+        }
+
+        public event Action<string> PurchaseRecovered
+        {
+            add { Service.PurchaseRecovered += value; }
+            remove { Service.PurchaseRecovered -= value; }
+        }
 
         /// <summary>
         /// Initiate a purchase of <paramref name="product"/>.

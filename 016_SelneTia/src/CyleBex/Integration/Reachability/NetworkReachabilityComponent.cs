@@ -52,7 +52,7 @@ namespace SelneTia.CyleBex.Integration.Reachability
         /// </summary>
         public INetworkReachability Service =>
             _service ?? (_service = CoreTechSingleton.GetOrAddSingletonObject(() =>
-            new NetworkReachability(GetComponent<DataRouterComponent>().Service)));
+            new Impl.NetworkReachability(GetComponent<DataRouterComponent>().Service)));
 
         #endregion
 

@@ -7,7 +7,7 @@ namespace SelneTia.CyleBex.Integration.Zendesk
     /// </summary>
     public interface IZendeskService
     {
-        ZendeskHelpdesk Zendesk { get; }
+        IHelpCenter Zendesk { get; }
 
         void OnApplicationPause(bool pauseStatus);
         void ShowHelpCenter();

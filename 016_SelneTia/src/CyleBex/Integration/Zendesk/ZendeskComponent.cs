@@ -33,7 +33,7 @@ namespace SelneTia.CyleBex.Integration.Zendesk
             }
         }
 
-        public ZendeskHelpdesk Zendesk
+        public IHelpCenter Zendesk
         {
             get { return Service.Zendesk; }
             set

@@ -26,6 +26,23 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement.Impl
             _basePath = basePath;
         }
 
+        public long AppDiskUsage
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_basePath) || !Directory.Exists(_basePath))
+                {
+                    return 0;
+                }
+                long total = 0;
+                foreach (var file in new DirectoryInfo(_basePath).GetFiles("*", SearchOption.AllDirectories))
+                {
+                    total += file.Length;
+                }
+                return total;
+            }
+        }
+
         public bool Exists(string path)
         {
             return IsFile(path) || IsDirectory(path);
@@ -89,6 +106,12 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement.Impl
         public Stream Write(string path)
         {
             return new FileStream(PrepareFolder(path), FileMode.OpenOrCreate, FileAccess.ReadWrite);
+        }
+
+        public void Copy(string source, string destination, bool overwrite = false, bool createFolders = false)
+        {
+            var target = createFolders ? PrepareFolder(destination) : FullPath(destination);
+            File.Copy(FullPath(source), target, overwrite);
         }
 
         public byte[] Read(string path)

@@ -3,6 +3,7 @@ using SelneTia.CyleBex.Infrastructure.Deeplinking;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SelneTia.CyleBex.Integration.DeepLinking.Impl {
 
@@ -17,6 +18,14 @@ namespace SelneTia.CyleBex.Integration.DeepLinking.Impl {
 
         private IDataRouterService _router;
         private IAtlasService _atlas;
+        private readonly ICollection<string> _exclusions = new HashSet<string>();
+
+        /// <summary>
+        /// Names of link parameters that are neither published nor sent.
+        /// </summary>
+        public ICollection<string> Exclusions {
+            get { return _exclusions; }
+        }
 
         public DeepLinkingService(IDataRouterService router, IAtlasService atlas) {
             _router = router;
@@ -27,9 +36,10 @@ namespace SelneTia.CyleBex.Integration.DeepLinking.Impl {
         }
 
         private void PostDeepLink() {
-            // The parameter dictionary is passed on as is, so router subscribers and the atlas
-            // payload share the same dictionary.
-            var msg = new DeepLink { Parameters = Infrastructure.Deeplinking.DeepLinking.DeepLink };
+            // The parameters less the excluded ones go on in one dictionary, so router subscribers
+            // and the atlas payload share it.
+            var msg = new DeepLink { Parameters = Infrastructure.Deeplinking.DeepLinking.DeepLink
+                .Where(pair => !_exclusions.Contains(pair.Key)).ToDictionary(pair => pair.Key, pair => pair.Value) };
             _router.Publish<DeepLink>(msg);
             _atlas.SendDeeplinkMobilePayload(msg.Parameters);
         }

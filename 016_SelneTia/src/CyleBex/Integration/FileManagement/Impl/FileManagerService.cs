@@ -78,6 +78,16 @@ namespace SelneTia.CyleBex.Integration.FileManagement.Impl
             return _fileManager.Write(path);
         }
 
+        public long AppDiskUsage
+        {
+            get { return _fileManager.AppDiskUsage; }
+        }
+
+        public void Copy(string source, string destination, bool overwrite = false, bool createFolders = false)
+        {
+            _fileManager.Copy(source, destination, overwrite, createFolders);
+        }
+
         /// <summary>
         ///   <para>Read all bytes of a file at path.</para>
         /// </summary>

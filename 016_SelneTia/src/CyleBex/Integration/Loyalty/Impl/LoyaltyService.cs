@@ -1,5 +1,8 @@
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Loyalty;
+using SelneTia.CyleBex.Domains.Loyalty;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using SelneTia.CyleBex.Integration.Atlas;
+using SelneTia.CyleBex.Integration.User;
 using SelneTia.CyleBex.Integration.Routing;
 
 namespace SelneTia.CyleBex.Integration.Loyalty.Impl
@@ -19,11 +22,53 @@ namespace SelneTia.CyleBex.Integration.Loyalty.Impl
             router.Subscribe<IInitData>(OnInitData);
         }
 
+        private const string LevelPositionKey = "level_position_";
+        private const string PointsKey = "points_";
+        private IPersistentStore _store;
+
+        /// <summary>
+        /// The context's service runs on the model it is given and keeps each player's last level
+        /// in the store, so the first player data of a session is compared with the level the
+        /// player had before. Loyalty makes no server calls, so atlas may be null.
+        /// </summary>
+        public LoyaltyService(LoyaltyManager model, IAtlasService atlas, IDataRouterService router, IPersistentStore store, IUserService user)
+            : this(router)
+        {
+            _loyaltyManager = model;
+            _store = store;
+            user.UserChanged += RestoreLevel;
+        }
+
+        private void RestoreLevel(IPlayer player)
+        {
+            long position;
+            long points;
+            if (player == null || _store == null
+                || !_store.Numbers.TryGetValue(LevelPositionKey + player.GameAccountId, out position)
+                || !_store.Numbers.TryGetValue(PointsKey + player.GameAccountId, out points))
+            {
+                return;
+            }
+            _loyaltyManager.UpdateLoyaltyLevel((int) position, points);
+        }
+
+        private void SaveLevel(IPlayer player)
+        {
+            if (_store == null || string.IsNullOrEmpty(player.GameAccountId))
+            {
+                return;
+            }
+            _store.Numbers[LevelPositionKey + player.GameAccountId] = player.LoyaltyLevelPosition;
+            _store.Numbers[PointsKey + player.GameAccountId] = player.LoyaltyPoints;
+            _store.Commit();
+        }
+
         public ILoyaltyStoreReader LoyaltyStoreReader { get { return _loyaltyManager.LoyaltyStoreReader; } }
 
         public void OnPlayerData(IPlayer playerData)
         {
             _loyaltyManager.UpdateLoyaltyLevel(playerData);
+            SaveLevel(playerData);
         }
 
         public void OnInitData(IInitData initData)

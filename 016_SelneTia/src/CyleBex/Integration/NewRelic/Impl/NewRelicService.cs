@@ -12,7 +12,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
     /// Sends exception and social-login events to New Relic with the current user's ids and recent
     /// buffered log lines, and times network calls once Initialize has run.
     /// </summary>
-    internal class NewRelicService : INewRelicService
+    internal partial class NewRelicService : INewRelicService
     {
         private const string ExceptionKey = "Exception";
         private const string FacebookEventKey = "FacebookEvent";
@@ -26,6 +26,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
         private const string GameAccountIdKey = "account_id";
         private const string ContextLogKey = "context_log";
         private const string MD5HashKey = "md5_hash";
+        private const string ChannelKey = "channel";
         /// <summary>
         /// Budget shared by the variable text fields of one event, so the context log gets only
         /// what the trace or result and error leave free.
@@ -55,7 +56,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
         public bool IsInitialised { get; private set; }
         public IPlayer CurrentUser { get; private set; }
 
-        public void RecordExceptionEvent(string condition, string trace, string contextLog = null)
+        public void RecordExceptionEvent(string condition, string trace, string contextLog = null, string channel = null)
         {
             // A caller-supplied context log is sent unchanged and never truncated; only the
             // buffered log is cut to fit.
@@ -75,7 +76,8 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
                 { PlatformAccountIdKey, CurrentUser == null ? string.Empty : CurrentUser.PlatformAccountId},
                 { GameAccountIdKey, CurrentUser == null ? string.Empty : CurrentUser.GameAccountId},
                 { ContextLogKey, contextLog ?? string.Empty},
-                { MD5HashKey, CreateMD5Hash(trace) }
+                { MD5HashKey, CreateMD5Hash(trace) },
+                { ChannelKey, channel ?? string.Empty }
             });
         }
 
@@ -106,9 +108,16 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
             });
         }
 
-        public void Initialize(string appToken, string version, string appName = null)
+        public void Initialize(string appToken, string version, string appName = null, bool httpResponseBodyCapture = false)
         {
             _applicationName = appName;
+            // The context's service sets up the agent it was given instead.
+            if (_agent != null)
+            {
+                Configure(_agent, appToken, version, httpResponseBodyCapture);
+                return;
+            }
+            Agent.httpResponseBodyCapture = httpResponseBodyCapture;
             // Setting Agent properties only configures it; whether they take effect depends on
             // when the agent starts.
             Agent.crashReporting = true;

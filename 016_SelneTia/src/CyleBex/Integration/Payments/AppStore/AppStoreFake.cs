@@ -160,6 +160,10 @@ namespace SelneTia.CyleBex.Integration.Payments.AppStore
             public bool TransactionWas { get { return true; } }
             public string MultiplierId { get { return "1337"; } }
             public float AmountInCents { get { return 1337; } }
+            /// <summary>
+            /// A stub purchase awards nothing.
+            /// </summary>
+            public IEnumerable<IAward> Awards { get { return new IAward[0]; } }
             #endregion
         }
 

@@ -5,12 +5,49 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.ProgressionMeter;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl;
 using SelneTia.CyleBex.Integration.Atlas;
+using SelneTia.CyleBex.Integration.Routing;
 
 namespace SelneTia.CyleBex.Integration.ProgressionMeter.Impl
 {
     class ProgressionMeterService : BaseService<IMeterWriter>, IProgressionMeterService
     {
         readonly IAtlasService _atlas;
+
+        /// <summary>
+        /// Feeds the meter from init data, game updates and reward pushes. Once init data has
+        /// come, game updates are asked to carry the meter.
+        /// </summary>
+        public ProgressionMeterService(IMeterWriter model, IAtlasService atlas, IDataRouterService router)
+            : base(model, atlas, router)
+        {
+            _atlas = atlas;
+            router.Subscribe<IInitData>(OnInitData);
+            router.Subscribe<IGameUpdate>(OnGameUpdate);
+            router.Subscribe<IProgressionMeterRewardPush>(OnProgressionMeterUpdated);
+        }
+
+        void OnInitData(IInitData data)
+        {
+            OnGameUpdate(data.ProgressMeter, data.ProgressMeterRewards);
+            SubscribeToRealTime();
+        }
+
+        void OnGameUpdate(IGameUpdate data)
+        {
+            OnGameUpdate(data.ProgressMeter, data.ProgressMeterRewards);
+        }
+
+        /// <summary>
+        /// A reply without a meter leaves the meter as it is.
+        /// </summary>
+        void OnGameUpdate(IProgressionMeter meter, IEnumerable<IProgressionMeterReward> rewards)
+        {
+            if (meter != null)
+            {
+                Model.Update(meter);
+            }
+            UpdateRewards(rewards);
+        }
 
         /// <summary>
         /// A null list is ignored; each reward is applied to the model one at a time.

@@ -1,4 +1,5 @@
 using System;
+using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Networking.Reachability;
 using SelneTia.CyleBex.Integration.Routing;
@@ -54,6 +55,32 @@ namespace SelneTia.CyleBex.Integration.Reachability.Impl
                 // A configuration without a ping URL keeps the current NetworkConnectivity URL.
                 if (data.PingUrl != null)
                     NetworkConnectivity.Url = data.PingUrl;
+            });
+        }
+
+        /// <summary>
+        /// Seconds between the checks a service with a deferred call factory runs by itself.
+        /// </summary>
+        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(1);
+
+        private IDeferredCallFactory _deferredCallFactory;
+
+        /// <summary>
+        /// This service updates itself: the factory's deferred calls run Update once a second, on
+        /// the main thread.
+        /// </summary>
+        public NetworkReachability(IDataRouterService router, IDeferredCallFactory deferredCallFactory) : this(router)
+        {
+            _deferredCallFactory = deferredCallFactory;
+            SchedulePoll();
+        }
+
+        private void SchedulePoll()
+        {
+            _deferredCallFactory.Execute(PollInterval, () =>
+            {
+                Update();
+                SchedulePoll();
             });
         }
 

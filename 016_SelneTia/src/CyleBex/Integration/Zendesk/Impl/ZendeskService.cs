@@ -5,6 +5,7 @@ namespace SelneTia.CyleBex.Integration.Zendesk.Impl
     using Facebook;
     using Infrastructure;
     using Infrastructure.Zendesk;
+    using Infrastructure.Zendesk.Impl;
     using SelneTia.CyleBex.Core.Logging;
     using SelneTia.CyleBex.DataContracts;
     using SelneTia.CyleBex.Integration.Routing;
@@ -35,28 +36,44 @@ namespace SelneTia.CyleBex.Integration.Zendesk.Impl
         private readonly IFacebookService _facebook;
         private ICollection<string> _helpCollection;
         private Hashtable _zendeskFields;
+        private readonly string _platformName;
+        private readonly string _version;
+        private bool _isInitialized;
+
+        /// <summary>
+        /// The context's form: the device type and app version reported are the ones given. The
+        /// help center is set by the caller.
+        /// </summary>
+        public ZendeskService(IDataRouterService router, IFacebookService facebook, Platform platform, string version)
+            : this(router, facebook)
+        {
+            _platformName = platform.AsString();
+            _version = version;
+        }
 
         public ZendeskService(IDataRouterService router, IFacebookService facebook)
         {
             _facebook = facebook;
-            // The help desk object is a shared singleton, so every service instance drives the
+            // The help center object is a shared singleton, so every service instance drives the
             // same one.
-            Zendesk = CoreTechSingleton.GetOrAddSingletonObject(() => new ZendeskHelpdesk());
+            Zendesk = CoreTechSingleton.GetMonoBehaviourSingletonObject<HelpCenter>(true);
             router.Subscribe<IInitData>(
                 data =>
                 {
                     // Start-up data may arrive more than once. Only the first arrival registers
-                    // the guest, for example as "Guest 12345". Later arrivals just refresh the
-                    // fields.
-                    if (!Zendesk.IsInitialized)
+                    // the guest, for example as "Guest 12345", and that needs the help center
+                    // settings of the init data. Later arrivals just refresh the fields.
+                    if (!_isInitialized && data.ZendeskMobileApi != null)
                     {
+                        _isInitialized = true;
                         _zendeskFields = new Hashtable();
                         Log.Debug(this, "Initializing with Zendesk user {0}", data.User.GameAccountId);
-                        Zendesk.Initialize(
-                            CoreTechSingleton.SingletonGameObject,
-                            string.Format("{0} {1}", GuestUser, data.User.GameAccountId),
-                            string.Empty,
-                            string.Empty);
+                        Zendesk.Initialize(data.ZendeskMobileApi.Url, data.ZendeskMobileApi.ApplicationId, data.ZendeskMobileApi.ClientId);
+                        Zendesk.UpdateUserDetails(string.Format("{0} {1}", GuestUser, data.User.GameAccountId), string.Empty);
+                    }
+                    if (!_isInitialized)
+                    {
+                        return;
                     }
 
                     // This callback may run after the fields below are set. It resends the whole
@@ -65,23 +82,22 @@ namespace SelneTia.CyleBex.Integration.Zendesk.Impl
                     {
                         _zendeskFields[(long) ZendeskField.CustomerNameKey] = me.FirstName + " " + me.LastName;
                         _zendeskFields[(long) ZendeskField.CountryCodeKey] = me.Locale;
-                        Zendesk.SetCustomFields(_zendeskFields);
+                        Zendesk.CustomFields = _zendeskFields;
                         Log.Debug(this, "Update Zendesk User {0}", _zendeskFields[(long) ZendeskField.CustomerNameKey]);
                         // The user name is the same "first last" string stored above. A missing
                         // e-mail is sent as an empty string.
-                        Zendesk.AuthenticateUser(
+                        Zendesk.UpdateUserDetails(
                             _zendeskFields[(long) ZendeskField.CustomerNameKey] as string,
-                            me.EMail ?? string.Empty,
-                            string.Empty);
+                            me.EMail ?? string.Empty);
                     });
 
                     _zendeskFields[(long) ZendeskField.PlatformAccountIdKey] = data.User.PlatformAccountId;
                     _zendeskFields[(long) ZendeskField.GameAccountIdKey] = data.User.GameAccountId;
                     _zendeskFields[(long) ZendeskField.DeviceOsKey] = UnityEngine.SystemInfo.operatingSystem;
-                    _zendeskFields[(long) ZendeskField.DeviceTypeKey] = PlatformAssistant.PlatformName;
+                    _zendeskFields[(long) ZendeskField.DeviceTypeKey] = _platformName ?? PlatformAssistant.PlatformName;
                     _zendeskFields[(long) ZendeskField.AppVersionKey] =
-                        SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Atlas.Version;
-                    Zendesk.SetCustomFields(_zendeskFields);
+                        _version ?? SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Atlas.Version;
+                    Zendesk.CustomFields = _zendeskFields;
 
                     // Without this section, the filters and tags from an earlier arrival stay in
                     // effect.
@@ -92,32 +108,33 @@ namespace SelneTia.CyleBex.Integration.Zendesk.Impl
                         // tags gives an empty array.
                         var filterCollection = new string[data.ZendeskMobileApi.TicketTags.Count];
                         data.ZendeskMobileApi.TicketTags.CopyTo(filterCollection, 0);
-                        Zendesk.SetContactConfiguration(filterCollection, string.Empty, string.Empty);
+                        Zendesk.SetContactConfig(filterCollection, string.Empty, string.Empty);
                     }
                 });
         }
 
 
-        public ZendeskHelpdesk Zendesk { get; set; }
+        public IHelpCenter Zendesk { get; set; }
 
+        /// <summary>
+        /// The help center keeps no state across a pause, so there is nothing to pass on.
+        /// </summary>
         public void OnApplicationPause(bool pauseStatus)
         {
-            if (Zendesk.IsInitialized)
-            {
-                Zendesk.OnApplicationPause(pauseStatus);
-            }
         }
 
         public void ShowHelpCenter()
         {
-            // With no article filters received, the numeric overload is used instead.
+            // With no article filters received, every article is listed.
             if (_helpCollection == null)
             {
-                Zendesk.ShowHelpCenter(0);
+                Zendesk.Show();
             }
             else
             {
-                Zendesk.ShowHelpCenter(_helpCollection);
+                var filters = new string[_helpCollection.Count];
+                _helpCollection.CopyTo(filters, 0);
+                Zendesk.Show(filters);
             }
         }
     }

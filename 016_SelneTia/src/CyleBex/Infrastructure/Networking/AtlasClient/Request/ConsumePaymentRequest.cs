@@ -17,5 +17,11 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
         public string TransactionId { get; set; }
         public string PurchasedAt { get; set; }
         public string ReceiptSignature { get; set; }
+        /// <summary>
+        /// Currency of the price, and the catalog and offer the product was bought from.
+        /// </summary>
+        public string CurrencyCode { get; set; }
+        public string OfferId { get; set; }
+        public string CatalogId { get; set; }
     }
 }

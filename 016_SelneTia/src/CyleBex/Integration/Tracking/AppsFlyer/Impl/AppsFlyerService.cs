@@ -25,7 +25,9 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
 
         private IPaymentsService _payments;
 
-        private Infrastructure.Tracking.AppsFlyerTracker _tracker;
+        private Infrastructure.Tracking.IAppsFlyerTrackerInternal _tracker;
+
+        private Infrastructure.Tracking.IAppsFlyerTrackerFactory _trackerFactory = new Infrastructure.Tracking.AppsFlyerTrackerFactory();
 
         #endregion
 
@@ -63,6 +65,29 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
             // Tracking starts only when init data arrives, since the keys and user id come from
             // it.
             _router.Subscribe<IInitData>(StartTracking);
+        }
+
+        /// <summary>
+        /// The context's form: trackers come from the factory given, the push token of the
+        /// notifications service is handed to the tracker, and the user service's player is the
+        /// tracked user.
+        /// </summary>
+        public AppsFlyerService(IDataRouterService router, IPaymentsService payments, Atlas.IAtlasService atlas,
+                                Notifications.INotificationsService notifications, Infrastructure.Tracking.IAppsFlyerTrackerFactory trackerFactory,
+                                User.IUserService user)
+            : this(router, payments)
+        {
+            _trackerFactory = trackerFactory;
+            notifications.Registered += (provider, registrationId) =>
+            {
+                if (_tracker != null && !string.IsNullOrEmpty(registrationId))
+                    _tracker.UpdatePushDeviceToken(System.Text.Encoding.UTF8.GetBytes(registrationId));
+            };
+            user.UserChanged += player =>
+            {
+                if (_tracker != null && player != null)
+                    _tracker.UserId = player.PlatformAccountId;
+            };
         }
 
         #endregion
@@ -176,7 +201,7 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
             if (_isInitialized)
                 return;
             _isInitialized = true;
-            _tracker = new Infrastructure.Tracking.AppsFlyerTracker(appsFlyerSettings.DeveloperKey, appsFlyerSettings.AppId, fcmProjectNumber, true);
+            _tracker = _trackerFactory.Create(appsFlyerSettings.DeveloperKey, appsFlyerSettings.AppId, fcmProjectNumber, true);
             // Initial user id from init data; replaced whenever an IPlayer message is published.
             _tracker.UserId = data.User.PlatformAccountId;
             _tracker.EventReportingEnabled = appsFlyerSettings.EventReportingEnabled;
@@ -208,7 +233,7 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
                 Log.Info(this, "Track payment");
                 // Purchases whose product cannot be found in the store are logged and not
                 // reported, rather than sent with a missing price.
-                var product = _payments.StoreReader.GetProductWithStoreId(payment.Product.ProductId);
+                var product = _payments.StoreReader.GetProductWithStoreAndCatalogId(payment.Product.ProductId);
                 if (product != null)
                     _tracker.TrackPayment(product.Price.Currency, product.Price.Amount.ToString(), 1);
                 else
@@ -229,7 +254,7 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
             _isInitialized = true;
             // Unlike StartTracking, no user id is known here; it is set once an IPlayer message is
             // published.
-            _tracker = new Infrastructure.Tracking.AppsFlyerTracker("APPSFLYER_DEV_KEY", appId, fcmProjectNumber, true);
+            _tracker = _trackerFactory.Create("APPSFLYER_DEV_KEY", appId, fcmProjectNumber, true);
             _tracker.UserId = null;
             // Reporting starts on and can be turned off by a later configuration message.
             _tracker.EventReportingEnabled = true;
@@ -256,7 +281,7 @@ namespace SelneTia.CyleBex.Integration.Tracking.AppsFlyer.Impl
             _payments.PaymentReadyForDelivery += payment =>
             {
                 Log.Info(this, "Track payment");
-                var product = _payments.StoreReader.GetProductWithStoreId(payment.Product.ProductId);
+                var product = _payments.StoreReader.GetProductWithStoreAndCatalogId(payment.Product.ProductId);
                 if (product != null)
                     _tracker.TrackPayment(product.Price.Currency, product.Price.Amount.ToString(), 1);
                 else

@@ -40,6 +40,10 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
       TransactionId = request.TransactionId;
       PurchasedAt = request.PurchasedAt;
       ReceiptSignature = request.ReceiptSignature;
+      // The same keys as a created payment; absent values are left out of the form.
+      FormData.Add("currency", request.CurrencyCode);
+      FormData.Add("offer_id", request.OfferId);
+      FormData.Add("catalog_id", request.CatalogId);
     }
 
     #endregion
