@@ -95,6 +95,8 @@ using SelneTia.CyleBex.Integration.User;
 using SelneTia.CyleBex.Integration.User.Impl;
 using SelneTia.CyleBex.Plugins.Notifications;
 using SelneTia.IronSource.Plugin;
+using Logger = SelneTia.CyleBex.DataContracts.Logger;
+using AnalyticsEventService = SelneTia.CyleBex.Integration.Analytics.Impl.AnalyticsEventService;
 
 namespace SelneTia.CyleBex.Context {
     /// <summary>
@@ -235,7 +237,9 @@ namespace SelneTia.CyleBex.Context {
                 NewRelic,
                 applicationContext,
                 User,
-                NewRelicAgentSingleton.CreateTimer) { Version = version };
+                NewRelicAgentSingleton.CreateTimer);
+            // The version is shared by every Atlas request, so it is set through the service.
+            Atlas.Version = version;
 
             var appInfo = new ApplicationInfoUtilsFactory();
 

@@ -71,7 +71,7 @@ namespace SelneTia.CyleBex.Context
 			// Each matching offer item is handed to the extension to wait for a purchase. Removing
 			// an item cancels that wait for the web page type.
 			_crmService.Subscribe<TDeliveryMethod, TTarget> ((crmItem) => _consumerExtension.WaitForConsumption (crmItem));
-			_crmService.SubscribeToRemoving<TDeliveryMethod, TTarget> ((crmItem) => _consumerExtension.CancelWaiting (CrmDeliveryType.WebPage));
+			_crmService.SubscribeToRemoving<TDeliveryMethod, TTarget> ((crmItem) => _consumerExtension.CancelWaiting (CrmDeliveryType.IframePopup));
 		}
 
 		static void ConsumeSpecialOffer()
@@ -80,7 +80,7 @@ namespace SelneTia.CyleBex.Context
 			// false.
 			if (AutoRemoveSpecialOffer)
 			{
-				_consumerExtension.ConsumeOffer (CrmDeliveryType.WebPage);
+				_consumerExtension.ConsumeOffer (CrmDeliveryType.IframePopup);
 			}
 		}
 	}

@@ -15,6 +15,7 @@ using SelneTia.CyleBex.Integration.Payments.Impl;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.CyleBex.Integration.Analytics;
+using Factory = SelneTia.CyleBex.Infrastructure.Payments.Factory;
 
 
 namespace SelneTia.CyleBex.Context

@@ -91,6 +91,17 @@ namespace SelneTia.CyleBex.Integration.Faye
             Service.StopFaye();
         }
 
+        public event Action Reconnected
+        {
+            add { Service.Reconnected += value; }
+            remove { Service.Reconnected -= value; }
+        }
+
+        public void RegisterEventParser<TType>(string eventName, Func<CodeTitans.JSon.IJSonObject, TType> parse) where TType : class
+        {
+            Service.RegisterEventParser(eventName, parse);
+        }
+
         /// <summary>
         /// Reading Service in Awake creates FayeService early, so it catches the Faye configuration
         /// and reachability changes.

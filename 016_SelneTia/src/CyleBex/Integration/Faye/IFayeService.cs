@@ -17,10 +17,19 @@ namespace SelneTia.CyleBex.Integration.Faye
         event Action Disconnected;
         event Action Connected;
         event Action ConnectionFailed;
+        /// <summary>
+        /// A connection came back after it was lost.
+        /// </summary>
+        event Action Reconnected;
         IEscalationStrategy TimeoutStrategy { get; set; }
         IRetryStrategy RetryStrategy { get; set; }
 
         void StartFaye();
         void StopFaye();
+
+        /// <summary>
+        /// Pushes with that event name are read by parse and published on the router.
+        /// </summary>
+        void RegisterEventParser<TType>(string eventName, Func<CodeTitans.JSon.IJSonObject, TType> parse) where TType : class;
     }
 }

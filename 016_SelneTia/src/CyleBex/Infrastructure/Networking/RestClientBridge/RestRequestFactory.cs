@@ -36,7 +36,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge
             where TAbstract : class
             where TError : class, IJSonReadable, new()
         {
-            return new RestRequestEnumerable<TConcrete, TAbstract, TError>(_factory, url);
+            return new RestRequestEnumerable<TConcrete, TAbstract, TError>(_factory, url, ApiExceptionFactory.Create<TError>);
         }
 
         public IHttpRequest<TConcrete, TAbstract> Create<TConcrete, TAbstract>(
@@ -53,7 +53,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge
             where TAbstract : class
             where TError : class, IJSonReadable, new()
         {
-            return new RestRequest<TConcrete, TAbstract,TError>(_factory, url);
+            return new RestRequest<TConcrete, TAbstract,TError>(_factory, url, ApiExceptionFactory.Create<TError>);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge
 
         public IHttpRequest Create<TError>(string url) where TError : class, IJSonReadable, new()
         {
-            return new RestRequest<TError>(_factory, url);
+            return new RestRequest<TError>(_factory, url, ApiExceptionFactory.Create<TError>);
         }
     }
 }

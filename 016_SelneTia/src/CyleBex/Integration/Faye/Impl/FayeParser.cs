@@ -11,9 +11,23 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
     /// </summary>
     internal class FayeParser<TType> : FayeParser where TType : class
     {
+        private readonly System.Func<IJSonObject, TType> _parse;
+
+        public FayeParser()
+        {
+        }
+
+        /// <summary>
+        /// The push is read by the function given instead of the data-contract factory.
+        /// </summary>
+        public FayeParser(System.Func<IJSonObject, TType> parse)
+        {
+            _parse = parse;
+        }
+
         public override void HandleMessageRouting(IDataRouterService router, IJSonObject json)
         {
-            var data = Factory<TType>.Parse(json);
+            var data = _parse != null ? _parse(json) : Factory<TType>.Parse(json);
             Scheduler.Instance.SubmitAction(() => router.Publish(data));
         }
     }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using CodeTitans.JSon;
 using CodeTitans.Bayeux;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
@@ -9,6 +11,7 @@ using SelneTia.CyleBex.Infrastructure.Reconnect;
 using SelneTia.CyleBex.Integration.Analytics;
 using SelneTia.CyleBex.Integration.Reachability;
 using SelneTia.CyleBex.Integration.Routing;
+using SelneTia.CyleBex.Integration.User;
 
 namespace SelneTia.CyleBex.Integration.Faye.Impl
 {
@@ -46,13 +49,32 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
         /// </summary>
         private static int _subscribeCount;
 
+        /// <summary>
+        /// Set by the context's form: its work for the main thread waits in this queue, which the
+        /// owner drains each frame, and its status events go to the analytics service given.
+        /// </summary>
+        private readonly Queue<Action> _actions;
+        private readonly IAnalyticsEventService _analytics;
+        private bool _wasDisconnected;
+
+        /// <summary>
+        /// The context's form. It does not follow reachability: a failed connection reports the
+        /// network down, and the client's own retries reconnect.
+        /// </summary>
+        public FayeService(IDataRouterService router, IAnalyticsEventService analytics, IUserService user)
+            : this(router, (INetworkReachability) null)
+        {
+            _actions = new Queue<Action>();
+            _analytics = analytics;
+        }
+
         public FayeService(IDataRouterService router, INetworkReachability reachability)
         {
             _reachability = reachability;
             _dispatcher = CreateDispatcher(router);
             // Going offline stops the client and going online starts it again, even if StartFaye
             // was never called.
-            _reachability.ReachabilityChanged += online =>
+            if (_reachability != null) _reachability.ReachabilityChanged += online =>
             {
                 if (online)
                 {
@@ -86,6 +108,51 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
         public event Action Disconnected;
         public event Action Connected;
         public event Action ConnectionFailed;
+        public event Action Reconnected;
+
+        public bool IsActionQueueEmpty()
+        {
+            lock (_actions)
+            {
+                return _actions.Count == 0;
+            }
+        }
+
+        /// <summary>
+        /// Null when the queue is empty.
+        /// </summary>
+        public Action GetNextAction()
+        {
+            lock (_actions)
+            {
+                return _actions.Count == 0 ? null : _actions.Dequeue();
+            }
+        }
+
+        /// <summary>
+        /// Pushes with that event name are read by parse and published on the router.
+        /// </summary>
+        public void RegisterEventParser<TType>(string eventName, Func<IJSonObject, TType> parse) where TType : class
+        {
+            _dispatcher.RegisterParser(eventName, new FayeParser<TType>(parse));
+        }
+
+        /// <summary>
+        /// Client callbacks come from the client's thread: the main thread's share goes to the
+        /// action queue when there is one, or else to the scheduler.
+        /// </summary>
+        private void Submit(Action action)
+        {
+            if (_actions == null)
+            {
+                Scheduler.Instance.SubmitAction(action);
+                return;
+            }
+            lock (_actions)
+            {
+                _actions.Enqueue(action);
+            }
+        }
 
         private IFayeClient Client { get; set; }
 
@@ -250,7 +317,7 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
             // fires the event.
             if (--_subscribeCount == 0 && subscribedHandler != null)
             {
-                Scheduler.Instance.SubmitAction(subscribedHandler);
+                Submit(subscribedHandler);
             }
         }
 
@@ -265,46 +332,58 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
             var connectedHandle = Connected;
             if (connectedHandle != null)
             {
-                Scheduler.Instance.SubmitAction(connectedHandle);
+                Submit(connectedHandle);
             }
+            // A connection after a lost one is a reconnection.
+            var reconnectedHandle = Reconnected;
+            if (_wasDisconnected && reconnectedHandle != null)
+            {
+                Submit(reconnectedHandle);
+            }
+            _wasDisconnected = false;
         }
 
         private void OnDisconnected(object sender, EventArgs args)
         {
+            _wasDisconnected = true;
             ScheduleInGameEvent("faye_disconnected", args as BayeuxConnectionEventArgs);
             var disconnectedHandle = Disconnected;
             if (disconnectedHandle != null)
             {
-                Scheduler.Instance.SubmitAction(disconnectedHandle);
+                Submit(disconnectedHandle);
             }
         }
 
         private void OnConnectionFailed(object sender, EventArgs args)
         {
+            _wasDisconnected = true;
             ScheduleInGameEvent("faye_failed", args as BayeuxConnectionEventArgs);
             var connectionFailedHandle = ConnectionFailed;
             if (connectionFailedHandle != null)
             {
-                Scheduler.Instance.SubmitAction(connectionFailedHandle);
+                Submit(connectionFailedHandle);
             }
         }
 
-        private static void ScheduleInGameEvent(string logName, string message)
+        private void ScheduleInGameEvent(string logName, string message)
         {
-            Scheduler.Instance.SubmitAction(() =>
+            Submit(() =>
                 {
                     Log.Info("FAYE", "{0}. {1}", logName, message);
-                    AnalyticsEventService.SendAnalyticsEvent(logName, "faye_status", message, null, null, null);
+                    if (_analytics != null)
+                        _analytics.SendAnalyticsEvent(logName, "faye_status", message);
+                    else
+                        AnalyticsEventService.SendAnalyticsEvent(logName, "faye_status", message, null, null, null);
                 });
         }
 
-        private static void ScheduleInGameEvent(string logName, BayeuxConnectionEventArgs args)
+        private void ScheduleInGameEvent(string logName, BayeuxConnectionEventArgs args)
         {
             var message = args != null ? string.Format("{0} : {1}", args.StatusCode, args.StatusDescription) : string.Empty;
             ScheduleInGameEvent(logName, message);
         }
 
-        private static void ScheduleInGameEvent(string logName, JsonEventArg args)
+        private void ScheduleInGameEvent(string logName, JsonEventArg args)
         {
             // A null payload is logged as "Empty JSON" rather than throwing.
             var json = args.Value;
