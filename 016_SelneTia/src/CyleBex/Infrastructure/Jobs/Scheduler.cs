@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using SelneTia.CyleBex.Core.Async;
+using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;
 
@@ -25,6 +26,12 @@ namespace SelneTia.CyleBex.Infrastructure.Jobs
         private readonly Queue<Action> _actions = new Queue<Action>();
 
         public event Action<float> GameClock;
+
+        /// <summary>
+        /// When set, every coroutine submitted is logged. Actions are not: log targets hand their
+        /// lines on through actions.
+        /// </summary>
+        public static bool VerboseLog { get; set; }
 
         /// <summary>
         /// The first caller's thread is taken as the main thread. A holder destroyed with its scene
@@ -53,6 +60,10 @@ namespace SelneTia.CyleBex.Infrastructure.Jobs
         /// </summary>
         public void SubmitCoroutine(IEnumerator coroutine)
         {
+            if (VerboseLog)
+            {
+                Log.Debug(this, "Coroutine submitted: {0}", coroutine);
+            }
             if (IsMainThread)
             {
                 StartCoroutine(coroutine);
