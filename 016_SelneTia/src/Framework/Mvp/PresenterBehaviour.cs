@@ -3,7 +3,7 @@ namespace SelneTia.Framework.Mvp
     using System;
     using System.Collections.Generic;
     using JalraTo.Mvp.Models;
-    using CoreTech.Core.Promises;
+    using SelneTia.CyleBex.Core.Promises;
     using Models;
     using Models.Analytics;
     using Models.Application;
@@ -12,6 +12,7 @@ namespace SelneTia.Framework.Mvp
     using UnityEngine;
     using Utilities.Lambda;
     using VisualStateMachine;
+    using ApplicationFlowModel = Models.ApplicationFlowModel;
 
     /// <summary>
     /// Base for presenters: resolves models through one shared locator, sends state machine

@@ -4,20 +4,18 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.AB;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Presenters;
 using SelneTia.Framework.SerializedObject;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
-	using Infrastructure;
 
 	/// <summary>
 	/// Lobby startup chain: each step starts only after the previous promise resolves, so Facebook
 	/// sign-in precedes all downloads and jackpots load last.
 	/// </summary>
-	public class CashmanApplicationPreloaderPresenter : ApplicationPreloaderPresenter
+	public class CashmanApplicationPreloaderPresenter : Framework.Mvp.Presenters.ApplicationPreloaderPresenter
 	{
 		private PromiseChain _chain;
 
@@ -59,7 +57,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 		{
 			IPromise outcome = new Promise();
 
-			var cabinetConfigurator = new Views.CabinetConfiguratorLoader();
+			var cabinetConfigurator = new JalraTo.Views.CabinetConfiguratorLoader();
 
 			cabinetConfigurator.Load(AssetModel)
 				.Then(obj => {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.JalraTo.Presenters;
-using SelneTia.CyleBex.Core.Extensions;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.Framework.Mvp;
@@ -31,6 +30,16 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         }
 
         #region RewardPresenter implementation
+        public override void CollectBonus()
+        {
+            CollectRewardsAndExit();
+        }
+
+        protected override void NextState()
+        {
+            this.Back<StateMachineEvents.Triggers>();
+        }
+
         /// <summary>
         /// Rewards are shown in this order: coins, then unlocked bet, then unlocked games (main
         /// games before high-roller games).

@@ -1,11 +1,10 @@
 using System;
-using SelneTia.JalraTo.Core;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.CyleBex.Infrastructure.Payments;
-using SelneTia.CyleBex.Infrastructure.Purchasables;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;
@@ -19,6 +18,8 @@ using System.Linq;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+	using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Runs either a new purchase or a resumption. Which one depends on whether an initialize
     /// payload arrived before entering the state.

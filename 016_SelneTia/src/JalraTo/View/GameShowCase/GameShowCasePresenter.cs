@@ -10,7 +10,6 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
-using SelneTia.Framework.Mvp.Models.UI;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine;
@@ -109,7 +108,7 @@ namespace SelneTia.JalraTo.View.GameShowCase
 
         public virtual GameCategory GetCategory()
         {
-            return GameCategory.Slots;
+            return GameCategory.Default;
         }
         /// <summary>
         /// Found lazily from the 3D camera's tagged object and added there if absent; stays null,

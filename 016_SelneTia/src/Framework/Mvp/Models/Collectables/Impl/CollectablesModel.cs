@@ -9,13 +9,11 @@ using SelneTia.CyleBex.Core.Types;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.CyleBex.Integration.Collectables;
-using SelneTia.CyleBex.Integration.Collectables.Collectable_Items.Configurations;
-using SelneTia.CyleBex.Integration.Collectables.Collectable_Items.Trading;
-using SelneTia.CyleBex.Integration.Collectables.Configurations;
 using SelneTia.CyleBex.Integration.Collectables.Impl;
 using SelneTia.CyleBex.Integration.Routing;
 using UnityEngine;
 using Tuple = SelneTia.CyleBex.Core.Types.Tuple;
+using ISeason = SelneTia.CyleBex.Domains.Collectables.ISeason;
 
 namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 {
@@ -102,7 +100,7 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 			Subscribe();
 		}
 
-		protected override void Reset()
+		public override void Reset()
 		{
 			base.Reset();
 

@@ -1,7 +1,6 @@
 using SelneTia.CyleBex.Core;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Crm;
-using SelneTia.Framework.Mvp.Models.Crms.Factories;
 using SelneTia.Framework.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.LiveOps.Factories;
 
@@ -61,7 +60,7 @@ namespace SelneTia.Framework.Mvp.Models.Crms.Impl
 		/// Reset drops CRM subscriptions but keeps the init-data subscription, so the next init
 		/// data subscribes again.
 		/// </summary>
-		protected override void Reset()
+		public override void Reset()
 		{
 			TryUnsubscribeFromCrms();
 		}

@@ -8,7 +8,7 @@ using SelneTia.Framework.Mvp.Models.User;
 
 namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
 {
-    public class LevelUpModel : Model, ILevelUpModel
+    public class LevelUpModel : Model
     {
         private readonly MutableBindableProperty<bool> _isFirstUnlockedGameInCategory
             = new MutableBindableProperty<bool>(false);
@@ -27,7 +27,7 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
             }
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             var userModel = Get<IUserModel>();
             if (userModel.UserExperience.Value != null)

@@ -1,9 +1,8 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Audio;
-using SelneTia.Framework.Browser.Interop;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Platform.Context.Json;
 using SelneTia.Framework.Utilities.HierarchyTraversal;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;
