@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.Framework.Mvp.Models.Application;
+using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.Messages;
 
 namespace SelneTia.Framework.Mvp
@@ -14,6 +16,7 @@ namespace SelneTia.Framework.Mvp
     public abstract class ModelLocator : UnityEngine.MonoBehaviour, IModelLocator
     {
         private bool _modelsCreated;
+        private ICoreTechContext _coreTechContext;
 
         public event Action OnModelsInit;
         public event Action OnModelsReset;
@@ -83,6 +86,16 @@ namespace SelneTia.Framework.Mvp
             return GetComponentInChildren<TComponent>();
         }
 
+        public ICoreTechContext GetCoreTechContext()
+        {
+            return _coreTechContext;
+        }
+
+        public void SetCoreTechContext(ICoreTechContext coreTechContext)
+        {
+            _coreTechContext = coreTechContext;
+        }
+
         private void CreateAndInitModels()
         {
             CreateModels();
@@ -108,6 +121,16 @@ namespace SelneTia.Framework.Mvp
 
         private void InitModels()
         {
+            // Every model gets the locator and the backend context before any model's init runs;
+            // with none set yet, the context the bootstrapper stored is used.
+            if (_coreTechContext == null)
+            {
+                _coreTechContext = ApplicationConfigurationStorage.Instance.CoreTechContext;
+            }
+            foreach (var model in _allModels.ToArray())
+            {
+                model.Initialize(this, _coreTechContext);
+            }
             if (OnModelsInit != null) { OnModelsInit();}
         }
 
