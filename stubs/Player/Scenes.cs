@@ -55,12 +55,35 @@ namespace StandIn.Player
             RegisterPrefabs();
         }
 
+        // The views of the prefab-backed states (Resources/Vsm/StateMachineData: each state's
+        // Assets), each with its presenter on the root.
+        private static readonly string[,] StateViews =
+        {
+            { "ui/View_InitialLoader", "SelneTia.JalraTo.Mvp.Presenters.CashmanInitialLoader" },
+            { "ui/View_Permissions", "SelneTia.JalraTo.Mvp.Presenters.Permissions.PermissionsPresenter" },
+            { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter" },
+            { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.CashmanApplicationPreloaderPresenter" },
+            { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter" },
+            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter" },
+            { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter" },
+            { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter" },
+            { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter" },
+            { "ui/View_Lobby", "SelneTia.JalraTo.Mvp.Presenters.Lobby.LobbyPresenter" },
+            { "ui/View_RestartToPreloader", "SelneTia.JalraTo.VisualStateMachine.RestartToPreloader" }
+        };
+
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
         // files in 016_SelneTia/Resources).
         private static void RegisterPrefabs()
         {
             // ApplicationSettings.StateAssetContainer: each state's objects go under a copy of it.
             SceneFile.Prefab("Prefabs/EmptyStateAssetsContainer").AddComponent<RectTransform>();
+            for (int i = 0; i < StateViews.GetLength(0); i++)
+            {
+                GameObject view = SceneFile.Prefab(StateViews[i, 0]);
+                view.AddComponent<RectTransform>();
+                SceneFile.Script(view, StateViews[i, 1]);
+            }
         }
 
         public static void BuildBootstrap()
