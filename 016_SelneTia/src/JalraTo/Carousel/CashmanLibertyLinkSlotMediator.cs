@@ -5,8 +5,8 @@ using SelneTia.JalraTo.Core.Audio;
 using SelneTia.JalraTo.Core.Components.UI;
 using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Views;
-using SelneTia.JalraTo.Views.Mediators;
 using TMPro;
+using Libraries.UIExtensions;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Carousel

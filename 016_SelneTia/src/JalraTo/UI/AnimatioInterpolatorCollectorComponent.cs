@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Mvp.View.InGame;
 using System.Linq;
-using SelneTia.JalraTo.SerializedObject.TagSettings;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using SelneTia.JalraTo.Core;
 using SelneTia.Framework.Mvp.Presenters;
-using SelneTia.Framework.TinyJs;
 using UnityEngine;
 using Application = UnityEngine.Application;
 
@@ -28,7 +27,7 @@ namespace SelneTia.Framework.Mvp.Watchers
         /// </summary>
         protected virtual void OnLocationChanged(string current, string previous)
         {
-            CoreTech.Integration.Analytics.AnalyticsEventService.Location = current;
+            SelneTia.CyleBex.Integration.Analytics.AnalyticsEventService.Location = current;
             AnalyticsModel.LogTransition(previous, current);
         }
     }

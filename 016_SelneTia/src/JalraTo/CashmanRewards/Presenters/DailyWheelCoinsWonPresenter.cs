@@ -1,8 +1,7 @@
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

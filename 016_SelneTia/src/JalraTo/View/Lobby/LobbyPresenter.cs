@@ -2,6 +2,7 @@ using System;
 using CodeTitans.JSon;
 using DG.Tweening;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Views;
 using SelneTia.CyleBex.Core.Logging;
@@ -540,7 +541,7 @@ namespace SelneTia.JalraTo.View.Lobby
 						return GameModel.GetCurrentCategory().Name;
 					}
 				}
-				return GameCategory.None;
+				return GameCategory.Unknown;
 			}
 		}
     }

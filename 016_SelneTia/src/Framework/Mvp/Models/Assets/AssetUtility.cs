@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Integration.Downloader;
-using SelneTia.CyleBex.Integration.System;
-using SelneTia.Framework.Entities;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.Framework.Mvp.Models.Assets.Info;
 using SelneTia.Framework.Mvp.Models.Assets.Mapper;
@@ -12,7 +10,6 @@ using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine.Impl;
 using SelneTia.Framework.Utilities;
 
-using ResourceLoader = SelneTia.Framework.Mvp.Models.Assets.Bundle.ResourcesManager;
 using UnityEngine;
 
 namespace SelneTia.Framework.Mvp.Models.Assets

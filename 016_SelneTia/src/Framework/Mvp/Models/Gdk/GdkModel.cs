@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using Elrorex.Gdk;
-using Elrorex.Gdk.Audio;
 using Elrorex.Gdk.Canvas;
 using Elrorex.Gdk.Configuration;
-using Elrorex.Gdk.LogicalState;
 using Elrorex.Gdk.Payload;
 using JetBrains.Annotations;
 using SelneTia.CyleBex.Core.Logging;
@@ -13,15 +11,12 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Analytics;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Games;
-using SelneTia.Framework.Mvp.Models.Gdk.Configurations;
-using SelneTia.Framework.Mvp.Models.Gdk.Jackpots;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.Utilities.DataRouting;
 using UnityEngine;
-using Event = Elrorex.Gdk.Event;
-using Model = SelneTia.Framework.Mvp.Models.Model;
+using Model = SelneTia.Framework.Mvp.Model;
 using Exception = System.Exception;
 using Promise = SelneTia.CyleBex.Core.Promises.Promise;
 

@@ -9,19 +9,17 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
 	using SelneTia.CyleBex.Domain.Jackpots.v2;
 	using SelneTia.CyleBex.Integration.Game.v2;
 	using SelneTia.CyleBex.Integration.Jackpots.v2;
-	using SelneTia.CyleBex.Loggers;
 	using SelneTia.Framework.Mvp.Models.Games;
 	using SelneTia.Framework.Mvp.Models.Messages;
 	using SelneTia.Framework.Mvp.Models.User;
 	using SelneTia.Framework.Utilities;
 	using SelneTia.Framework.Utilities.DataRouting;
 	using UnityEngine;
-	using LogManager = SelneTia.CyleBex.Loggers.LogManager;
 
 	/// <summary>
 	/// Links the jackpot game store to server updates, bet qualification and notices.
 	/// </summary>
-	public class JackpotsModel : Model, IJackpotsModel
+	public class JackpotsModel : Model
 	{
 		public const float JackpotsLoadDisplayLatency = 5f;
 

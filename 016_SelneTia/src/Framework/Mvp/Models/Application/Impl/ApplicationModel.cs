@@ -2,12 +2,11 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 {
     using System;
     using System.Collections.Generic;
-    using CoreTech.Context;
-    using CoreTech.Core.Databinding;
-    using CoreTech.Core.Promises;
-    using CoreTech.DataContracts;
+    using SelneTia.CyleBex.Context;
+    using SelneTia.CyleBex.Core.Promises;
+    using SelneTia.CyleBex.DataContracts;
     using Analytics;
-    using CoreTech.Core.Logging;
+    using SelneTia.CyleBex.Core.Logging;
     using Faye;
     using PersistentStore;
     using Promises.Impl;
@@ -16,14 +15,14 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
     using UnityEngine.Networking;
     using UnityEngine.UI;
     using Wallet;
-    using CoreTech.Infrastructure;
-    using CoreTech.Infrastructure.Jobs;
+    using SelneTia.CyleBex.Infrastructure;
+    using SelneTia.CyleBex.Infrastructure.Jobs;
 
     /// <summary>
     /// Application-wide state: startup handshake with the backend, server time offset, pause
     /// logging, input lock, location history and restart gating.
     /// </summary>
-    public class ApplicationModel : Model, IApplicationModel
+    public class ApplicationModel : Model
     {
         public static readonly string ApiTokenKey = "ApiToken";
 
@@ -58,7 +57,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
             ModelLocator.OnPause += OnApplicationPause;
         }
 
-        protected override void Reset()
+        public override void Reset()
         {
             IsRestartEnabled = true;
         }
