@@ -21,6 +21,14 @@ namespace CodeTitans.JSon
 		}
 
 		/// <summary>
+		/// Reads the whole text the reader gives.
+		/// </summary>
+		public JSonReader(System.IO.TextReader reader)
+			: this(reader.ReadToEnd())
+		{
+		}
+
+		/// <summary>
 		/// Parses the text given to the constructor.
 		/// </summary>
 		public IJSonObject ReadAsJSonObject()

@@ -27,7 +27,7 @@ namespace SelneTia.CyleBex.Context
 	internal class PaymentsFactory
 	{
 		private static INewRelicService _newRelic;
-		private static IPaymentsService _payments;
+		private static PaymentsService _payments;
 		private static IAnalyticsEventService _analytics;
 		private static TransactionReporter _reporter;
 		private const string AbTestName = "unity_iap_experiment";

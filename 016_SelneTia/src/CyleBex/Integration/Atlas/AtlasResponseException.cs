@@ -25,7 +25,7 @@ namespace SelneTia.CyleBex.Integration.Atlas
         {
             // Codes that are not in AtlasError become Unknown, while ErrorMessage keeps the
             // message as it was passed.
-            this.Error = Enum.IsDefined(typeof(AtlasError), code) ? (AtlasError)code : AtlasError.Unknown;
+            this.Error = Enum.IsDefined(typeof(AtlasError), code) ? (AtlasError)code : AtlasError.UnknownError;
             this.ErrorMessage = message;
         }
     }

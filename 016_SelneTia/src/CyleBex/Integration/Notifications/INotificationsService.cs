@@ -28,6 +28,18 @@ namespace SelneTia.CyleBex.Integration.Notifications
             int intervalSeconds = 0);
 
         /// <summary>
+        /// The localised title and text, when given, are shown instead of the plain ones.
+        /// </summary>
+        bool TryScheduleNotification(out int id,
+            string title,
+            string text,
+            IDictionary<string, string> data,
+            string profile,
+            int secondsDelay,
+            string localisedTitle,
+            string localisedText);
+
+        /// <summary>
         /// Cancel acts on a scheduled notification, Hide on one already shown.
         /// </summary>
         void CancelNotification(int notificationId);

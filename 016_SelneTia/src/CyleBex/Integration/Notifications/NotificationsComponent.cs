@@ -69,6 +69,12 @@ namespace SelneTia.CyleBex.Integration.Notifications
             return Service.TryScheduleNotification(out id, title, text, data, profile, secondsDelay, intervalSeconds);
         }
 
+        public bool TryScheduleNotification(out int id, string title, string text, IDictionary<string, string> data,
+            string profile, int secondsDelay, string localisedTitle, string localisedText)
+        {
+            return Service.TryScheduleNotification(out id, title, text, data, profile, secondsDelay, localisedTitle, localisedText);
+        }
+
         public void CancelNotification(int notificationId)
         {
             Service.CancelNotification(notificationId);

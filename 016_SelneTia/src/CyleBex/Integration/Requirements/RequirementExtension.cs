@@ -16,19 +16,19 @@ namespace SelneTia.CyleBex.Integration.Requirements
             int comparisonResult = requirement.Target.CompareTo(value);
             switch (requirement.RelationalOperator)
             {
-                case RelationalOperator.GreaterThanEqualTo:
+                case RelationalOperator.GreaterThanOrEquals:
                     return comparisonResult > 0 || comparisonResult == 0;
-                case RelationalOperator.LessThanEqualTo:
+                case RelationalOperator.LessThanOrEquals:
                     return comparisonResult < 0 || comparisonResult == 0;
                 case RelationalOperator.GreaterThan:
                     return comparisonResult > 0;
                 case RelationalOperator.LessThan:
                     return comparisonResult < 0;
-                case RelationalOperator.Equal:
+                case RelationalOperator.IsEquals:
                     return comparisonResult == 0;
-                case RelationalOperator.NotEqual:
+                case RelationalOperator.IsNotEquals:
                     return comparisonResult != 0;
-                case RelationalOperator.InRange:
+                case RelationalOperator.Between:
                     // Inclusive range Target <= value <= SecondTarget; with 1 and 5, values 1 and
                     // 5 both pass.
                     return comparisonResult <= 0 && requirement.SecondTarget.CompareTo(value) >= 0;
@@ -50,7 +50,7 @@ namespace SelneTia.CyleBex.Integration.Requirements
             
             switch (requirement.RelationalOperator)
             {
-                case RelationalOperator.InRange:
+                case RelationalOperator.Between:
                     if (requirement.SecondTarget.CompareTo(requirement.Target) < 0)
                     {
                         throw new ArgumentException($"requirement.SecondTarget is invalid: {requirement.SecondTarget}; First target: {requirement.Target}");

@@ -100,7 +100,7 @@ namespace SelneTia.CyleBex.Integration.Routing
             UseGenericMethods<IFacebookConnectedData>();
             UseGenericMethods<IMobilePayloadSentData>();
             UseGenericMethods<IPlayer>();
-            UseGenericMethods<Atlas.IPromotionCrm>();
+            UseGenericMethods<Integration.Atlas.IPromotionCrm>();
             UseGenericMethods<IPlatformAccountDeactivatedData>();
             UseGenericMethods<ICrmActionLoggedData>();
             UseGenericMethods<IPromotionTriggeredData>();
@@ -130,7 +130,6 @@ namespace SelneTia.CyleBex.Integration.Routing
             UseGenericMethods<IEnumerable<INotification>>();
             UseGenericMethods<ITutorialConfiguration>();
             UseGenericMethods<IEnumerable<ICommonAsset>>();
-            UseGenericMethods<IEnumerable<ILobbyAsset>>();
             UseGenericMethods<IFeedbackFormConfig>();
             UseGenericMethods<ICrm>();
             UseGenericMethods<IGlobalVault>();

@@ -72,7 +72,7 @@ namespace SelneTia.CyleBex.Infrastructure.Payments.Impl
             var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (var productId in productIds)
             {
-                builder.AddProduct(productId, ProductType.Consumable);
+                builder.AddProduct(productId, UnityEngine.Purchasing.ProductType.Consumable);
             }
             UnityPurchasing.Initialize(this, builder);
             return _initialization;

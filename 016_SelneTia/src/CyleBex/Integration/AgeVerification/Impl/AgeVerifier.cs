@@ -227,8 +227,7 @@ namespace SelneTia.CyleBex.Integration.AgeVerification.Impl
                     {
                         this.BlockedExpired();
                     }
-                },
-                executeImmediatelyIfCalled:false 
+                }
             );
         }
 

@@ -157,7 +157,6 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
                 Publish(data.Notifications);
                 Publish(data.Tutorial);
                 Publish(data.CommonAssets);
-                Publish(data.LobbyAssets);
                 Publish(data.FeedbackForm);
             }
 

@@ -43,7 +43,7 @@ namespace SelneTia.CyleBex.Integration.Device.Impl {
             // Reading each property here triggers its first JNI lookup, so a missing Java class
             // throws inside this handler.
             _atlas.SaveDeviceInfo(new Infrastructure.Networking.AtlasClient.Request.SaveDeviceInfoRequest() {
-                Version = CoreTech.Integration.Atlas.AtlasComponent.Version,
+                Version = SelneTia.CyleBex.Integration.Atlas.AtlasComponent.Version,
                 DeviceId = DeviceId,
                 SecondDeviceId = SecondDeviceId,
                 DeviceHighLevel = SystemInfo.deviceModel,

@@ -58,7 +58,7 @@ namespace SelneTia.CyleBex.Integration.Device.Impl
             };
 
             // Stays subscribed after a failed save, so the next init data tries again.
-            _atlas.SaveDeviceInfo(request).Then((response) => _router.Unsubscribe<IInitData>(OnInitData));
+            _atlas.SaveDeviceInfo(request).Then(() => _router.Unsubscribe<IInitData>(OnInitData));
         }
 
         IDictionary<string, string> IDeviceInfoDaemon.DeviceData => _deviceDataAccessor().ToDictionary();

@@ -103,6 +103,15 @@ namespace SelneTia.CyleBex.Integration.Notifications.Impl
             return true;
         }
 
+        public bool TryScheduleNotification(out int id, string title, string text, IDictionary<string, string> data,
+            string profile, int secondsDelay, string localisedTitle, string localisedText)
+        {
+            return TryScheduleNotification(out id,
+                string.IsNullOrEmpty(localisedTitle) ? title : localisedTitle,
+                string.IsNullOrEmpty(localisedText) ? text : localisedText,
+                data, profile, secondsDelay);
+        }
+
         public void CancelNotification(int notificationId)
         {
             _notifications.CancelNotification(notificationId);

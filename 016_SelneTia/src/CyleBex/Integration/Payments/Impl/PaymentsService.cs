@@ -13,6 +13,7 @@ using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.CyleBex.Integration.Analytics;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
+using Factory = SelneTia.CyleBex.Infrastructure.Payments.Factory;
 
 namespace SelneTia.CyleBex.Integration.Payments.Impl
 {
@@ -42,7 +43,7 @@ namespace SelneTia.CyleBex.Integration.Payments.Impl
         /// </summary>
         public PaymentsService(IAtlasService atlas, IDataRouterService router, bool isDebugScriptable)
             : this(new Store(), atlas, router, null, CreateSharedAppStore, null,
-                   new ReceiptVerifier(atlas, PlatformAssistant.PlatformId, new DeferredCallFactory()), null, isDebugScriptable)
+                   new ReceiptVerifier(atlas, new ApplicationContext().Platform, new DeferredCallFactory()), null, isDebugScriptable)
         {
         }
 

@@ -98,8 +98,8 @@ namespace SelneTia.CyleBex.Integration.Tournaments.Impl
         }
 
         /// <summary>
-        /// Hooks each newly added tournament so that reaching ENDING triggers a one-off refetch of
-        /// that single template, wins included.
+        /// Hooks each newly added tournament so that reaching its grace period (its end) triggers a
+        /// one-off refetch of that single template, wins included.
         /// </summary>
         private void HandleNewTournaments(IEnumerable<ITournament> tournaments)
         {
@@ -112,7 +112,7 @@ namespace SelneTia.CyleBex.Integration.Tournaments.Impl
                     int id = _model.GetId(temp);
                     Log.Debug(this, "Tournament {0} changed state to {1}", id, state.AsString());
 
-                    if (state == TournamentState.ENDING)
+                    if (state == TournamentState.Grace)
                     {
                         // A random spread keeps clients whose tournaments end together from all
                         // calling the server at the same moment.

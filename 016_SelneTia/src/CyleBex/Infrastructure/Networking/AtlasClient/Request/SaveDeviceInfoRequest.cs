@@ -42,6 +42,10 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
 
     public string MacAddress { get; set; }
 
+    public string SystemLanguage { get; set; }
+
+    public string DeviceIdThree { get; set; }
+
     #endregion
   }
 }

@@ -88,6 +88,9 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
       TelephonyId = request.TelephonyId;
       AndroidId = request.AndroidId;
       MacAddress = request.MacAddress;
+      // Under the device data's own names; absent values are left out.
+      FormData.Add("system_language", request.SystemLanguage);
+      FormData.Add("device_id_three", request.DeviceIdThree);
     }
 
     #endregion
