@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Jackpots;
-using SelneTia.CyleBex.Domain.Jackpots.v2;
+using SelneTia.CyleBex.DataContracts.Assets;
+using SelneTia.CyleBex.Domains.Jackpots;
+using SelneTia.CyleBex.Domains.Jackpots.v2;
 
 namespace SelneTia.CyleBex.Integration.Jackpots.v2
 {
@@ -15,7 +16,7 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2
     {
         event Action<IJackpotGame> JackpotGameRemoved;
         event Action TemplateRemoved;
-        event Action<ICollection<IJackpotGameTier>> JackpotsUpdated;
+        event Action<ICollection<ITier>> JackpotsUpdated;
         event Action<IWinInfoNotification> OtherPlayerJackpotWinsReceived;
         
         /// <summary>
@@ -33,7 +34,14 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2
         IPromise<IJackpotsWinData> JackpotsWinCall(int tierPosition, long wager, long token, string session, string gameSignature);
         
         IGameConfiguration CurrentGame { get; set; }
-        ICollection<IJackpotGameTier> GetAllTiers();
+        ICollection<ITier> GetAllTiers();
+
+        /// <summary>
+        /// Percent of a tier's value a new tier starts counting from.
+        /// </summary>
+        int JackpotInitialAmountPercents { get; }
+
+        IAssetPackManifest GetAssetPackManifest(IJackpotWin win);
     }
 
     /// <summary>

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Jackpots;
-using SelneTia.CyleBex.Domain.Jackpots.v2;
+using SelneTia.CyleBex.DataContracts.Assets;
+using SelneTia.CyleBex.Domains.Jackpots;
+using SelneTia.CyleBex.Domains.Jackpots.v2;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Jackpots.v2.Impl;
@@ -64,7 +65,7 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2
             remove { Service.TemplateRemoved -= value; }
         }
 
-        public event Action<ICollection<IJackpotGameTier>> JackpotsUpdated
+        public event Action<ICollection<ITier>> JackpotsUpdated
         {
             add { Service.JackpotsUpdated += value; }
             remove { Service.JackpotsUpdated -= value; }
@@ -91,7 +92,17 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2
             return Service.TryGetJackpotGame(game, out jackpotGame);
         }
 
-        public ICollection<IJackpotGameTier> GetAllTiers()
+        public int JackpotInitialAmountPercents
+        {
+            get { return Service.JackpotInitialAmountPercents; }
+        }
+
+        public IAssetPackManifest GetAssetPackManifest(IJackpotWin win)
+        {
+            return Service.GetAssetPackManifest(win);
+        }
+
+        public ICollection<ITier> GetAllTiers()
         {
             return Service.GetAllTiers();
         }

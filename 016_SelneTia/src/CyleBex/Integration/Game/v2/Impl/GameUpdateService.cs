@@ -37,7 +37,7 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
             // The current game is set before the checks, so it stays set even when polling is
             // refused.
             _jackpots.CurrentGame = game;
-            Domain.Jackpots.v2.IJackpotGame jackpotGame;
+            Domains.Jackpots.v2.IJackpotGame jackpotGame;
             // Polling is skipped if the interval is not positive, or the game has no jackpot entry
             // or is SAP-only.
             if (_interval <= 0

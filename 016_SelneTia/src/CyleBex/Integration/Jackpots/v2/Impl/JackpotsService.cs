@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Jackpots;
-using SelneTia.CyleBex.Domain.Jackpots.v2;
+using SelneTia.CyleBex.DataContracts.Assets;
+using SelneTia.CyleBex.Domains.Jackpots;
+using SelneTia.CyleBex.Domains.Jackpots.v2;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Routing;
+using SelneTia.CyleBex.Integration.User;
 
 namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
 {
@@ -20,9 +22,31 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
 
         private string _platformAccountId;
 
+        /// <summary>
+        /// The context's form: the state is kept in the manager given, and the player is the user
+        /// service's.
+        /// </summary>
+        public JackpotsService(JackpotManager manager, IAtlasService atlas, IDataRouterService router, IUserService user)
+            : this(atlas, router)
+        {
+            _manager = manager;
+            _manager.JackpotRemoved += jackpot =>
+            {
+                if (TemplateRemoved != null)
+                    TemplateRemoved();
+            };
+            user.UserChanged += player =>
+            {
+                if (player != null && !string.IsNullOrEmpty(player.PlatformAccountId))
+                    _platformAccountId = player.PlatformAccountId;
+            };
+        }
+
         public JackpotsService(IAtlasService atlas, IDataRouterService router)
         {
             _atlas = atlas;
+            // The starting share of a new tier's value comes with the jackpot configuration.
+            router.Subscribe<IJackpotConfiguration>(configuration => JackpotInitialAmountPercents = configuration.InitialAmountPercents);
 
             router.Subscribe<IInitData>(OnInitData);
             router.Subscribe<IGameUpdate>(OnGameUpdate);
@@ -46,16 +70,25 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
             remove { _manager.JackpotGameRemoved -= value; }
         }
 
-        public event Action<ICollection<IJackpotGameTier>> JackpotsUpdated
+        public event Action<ICollection<ITier>> JackpotsUpdated
         {
             add { _manager.JackpotsUpdated += value; }
             remove { _manager.JackpotsUpdated -= value; }
         }
 
-        public event Action TemplateRemoved
+        /// <summary>
+        /// Raised when the manager drops a jackpot whose template the server no longer sends.
+        /// </summary>
+        public event Action TemplateRemoved;
+
+        public int JackpotInitialAmountPercents { get; private set; }
+
+        /// <summary>
+        /// The assets of the won jackpot's template, or null when it has none.
+        /// </summary>
+        public IAssetPackManifest GetAssetPackManifest(IJackpotWin win)
         {
-            add { _manager.TemplateRemoved += value; }
-            remove { _manager.TemplateRemoved -= value; }
+            return _manager.AssetsProvider.GetAssetPackManifest(win.TemplateId);
         }
 
         public event Action<IWinInfoNotification> OtherPlayerJackpotWinsReceived;
@@ -92,7 +125,7 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
         public IGameConfiguration CurrentGame { get; set; }
 
 
-        public ICollection<IJackpotGameTier> GetAllTiers()
+        public ICollection<ITier> GetAllTiers()
         {
             return _manager.GetAllTiers();
         }
@@ -187,7 +220,7 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
                     WinningTier = _manager.GetJackpotTier(data.WinInfo.TemplateId, data.WinInfo.Position),
                     Type = _manager.GetJackpot(data.WinInfo.TemplateId).Template.Type,
                     WinInfo = data.WinInfo,
-                    IsLightningLinkJackpot = _manager.IsLightningLinkTemplate(data.WinInfo.TemplateId),
+                    IsLightningLinkJackpot = _manager.IsLightningLinkJackpot(data.WinInfo.TemplateId),
                     IsLightningLinkGame = game.IsLightningLinkGame
                 };
 
