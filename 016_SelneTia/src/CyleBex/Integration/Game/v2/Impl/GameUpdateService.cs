@@ -39,9 +39,9 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
             _jackpots.CurrentGame = game;
             Domains.Jackpots.v2.IJackpotGame jackpotGame;
             // Polling is skipped if the interval is not positive, or the game has no jackpot entry
-            // or is SAP-only.
+            // or is single-player (SAP) only.
             if (_interval <= 0
-                || (game != null && (!_jackpots.TryGetJackpotGame(game, out jackpotGame) || jackpotGame.IsSapOnlyGame)))
+                || (game != null && (!_jackpots.TryGetJackpotGame(game, out jackpotGame) || jackpotGame.IsSinglePlayerGame)))
             {
                 return;
             }
