@@ -13,6 +13,7 @@ using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
 using SelneTia.CyleBex.Infrastructure.Networking;
 using SelneTia.CyleBex.Integration.Atlas;
+using SelneTia.CyleBex.Integration.User;
 using IDripPackage = SelneTia.CyleBex.Domains.Inventory.IDripPackage;
 using ISubscription = SelneTia.CyleBex.Domains.Inventory.ISubscription;
 
@@ -29,6 +30,35 @@ namespace SelneTia.CyleBex.Integration.Inventory.Impl
 		private readonly IInventoryWriter _model;
 		private readonly IAtlasService _atlas;
 		private readonly IDataRouterService _router;
+
+		/// <summary>
+		/// The packages and subscriptions come with init data and with every recurring rewards
+		/// update; another player empties the inventory.
+		/// </summary>
+		public InventoryService(IInventoryWriter model, IAtlasService atlas, IDataRouterService router, IUserService user)
+		{
+			_model = model;
+			_atlas = atlas;
+			_router = router;
+			_router.Subscribe<IInitData>(data => Update(data.DripPackages, data.Subscriptions));
+			_router.Subscribe<IRecurringRewardsUpdatesData>(data => Update(data.DripPackages, data.Subscriptions));
+			user.UserChanged += OnPlayerChanged;
+		}
+
+		/// <summary>
+		/// A part the data leaves out stays as it is.
+		/// </summary>
+		void Update(IEnumerable<SelneTia.CyleBex.DataContracts.IDripPackage> dripPackages, IEnumerable<SelneTia.CyleBex.DataContracts.ISubscription> subscriptions)
+		{
+			if (dripPackages != null)
+			{
+				_model.Update(dripPackages);
+			}
+			if (subscriptions != null)
+			{
+				_model.Update(subscriptions);
+			}
+		}
 
 		public IEnumerable<IDripPackage> DripPackages { get { return _model.DripPackages; } }
 		public IEnumerable<ISubscription> Subscriptions { get { return _model.Subscriptions; } }
