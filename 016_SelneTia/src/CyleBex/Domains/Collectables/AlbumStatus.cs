@@ -103,7 +103,7 @@ namespace SelneTia.CyleBex.Domains.Collectables
 			// Each box reward in a trade adds one to the tier whose id is its LinkedId; int.Parse
 			// throws if LinkedId is not a whole number.
 			tradeResultResponse.Rewarded
-				.Where(r => r.Item.Type == RewardType.CollectablesBox)
+				.Where(r => r.Item.Type == RewardType.CollectableBox)
 				.ForEach(box => _unopenedBoxes.IncrementBoxTier(int.Parse(box.LinkedId)));
 			Update(tradeResultResponse.TradingStatus);
 		}

@@ -288,8 +288,8 @@ namespace SelneTia.CyleBex.Domains.Collectables
             }
 
             // New items are picked before album.Update runs, while their state still shows
-            // UnCollected. Moving this after the update would give an empty list.
-            IMutableItem[] newItems = items.Where(item => item != null && item.State == ItemState.UnCollected).ToArray();
+            // UNCOLLECTED. Moving this after the update would give an empty list.
+            IMutableItem[] newItems = items.Where(item => item != null && item.State == ItemState.UNCOLLECTED).ToArray();
             // The delta is also taken against the balance before the update. For example, a stored
             // balance of 3 and a response of 5 give 2.
             long duplicateBalanceDelta = data.DuplicateBalance - album.DuplicatesBalance;

@@ -49,10 +49,10 @@ namespace SelneTia.CyleBex.Domains.Collectables.Collections
                 if(!_statuses.ContainsKey(itemId))
                     toAdd.Add(CreateItemStatus(itemId));
 
-                // An opened box only moves items from InCollection to OrderedAsShown; other states
+                // An opened box only moves items from UNCOLLECTED to COLLECTED; other states
                 // and new statuses in their initial state stay as they are.
-                if (_statuses[itemId].State == ItemState.InCollection)
-                    _statuses[itemId].Update(ItemState.OrderedAsShown);
+                if (_statuses[itemId].State == ItemState.UNCOLLECTED)
+                    _statuses[itemId].Update(ItemState.COLLECTED);
             }
 
             // Raised once per update, only if some status reported a change or a new status was

@@ -507,7 +507,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
             }
         }
 
-        public void Update(ITradingStatus tradingStatus)
+        public void Update(SelneTia.CyleBex.Collectables.Model.ITradingStatus tradingStatus)
         {
             _albumStatus.Update(tradingStatus);
             if (Updated != null)
@@ -565,12 +565,12 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
         public void Update(IUserAlbumStatus albumStatus)
         {
             // Items the server status omits are written back into the incoming map as
-            // ItemState.None before the update, so an absent item reads as not owned rather than
+            // ItemState.UNCOLLECTED before the update, so an absent item reads as not owned rather than
             // keeping its old state. This changes the caller's albumStatus.Items in place.
             var tmpItemsToCompare = AllItems.Select(item => item.Id).Except(albumStatus.Items.Keys).ToArray();
             foreach (var id in tmpItemsToCompare)
             {
-                albumStatus.Items[id] = ItemState.None;
+                albumStatus.Items[id] = ItemState.UNCOLLECTED;
             }
             _albumStatus.Update(albumStatus);
         }

@@ -49,17 +49,17 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
 		}
 
 		/// <summary>
-		/// Any state other than Unknown counts as owned, so this is true for more states than
+		/// Any state other than UNCOLLECTED counts as owned, so this is true for more states than
 		/// IsShown.
 		/// </summary>
 		public bool UserHasItem
 		{
-			get { return State != ItemState.Unknown; }
+			get { return State != ItemState.UNCOLLECTED; }
 		}
 
 		public bool IsShown
 		{
-			get { return State == ItemState.Collected; }
+			get { return State == ItemState.SHOWN; }
 		}
 
 		public ItemState State

@@ -116,7 +116,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
         {
             // Completed may fire again on every later status change once all items are complete.
             // An empty set also passes All and fires.
-            if (_items.All((item) => item.State == ItemState.Complete))
+            if (_items.All((item) => item.UserHasItem))
             {
                 if (Completed != null)
                 {

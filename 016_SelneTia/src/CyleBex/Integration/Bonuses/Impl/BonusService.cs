@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.Bonuses;
@@ -168,7 +169,7 @@ namespace SelneTia.CyleBex.Integration.Bonuses.Impl
             }
             _scheduledNotifications.Clear();
 
-            foreach (var bonus in BonusStoreReader.EnumerateBonusWithType<IScheduledBonus>())
+            foreach (var bonus in BonusStoreReader.EnumerateBonusWithType<IBaseScheduledBonus>())
             {
                 // Bonuses already due get no reminder.
                 if (bonus.TimeRemaining.TotalSeconds > 0)
@@ -213,7 +214,7 @@ namespace SelneTia.CyleBex.Integration.Bonuses.Impl
 
             // The cashback balance is only applied when that bonus is already in the store;
             // otherwise the player's value is ignored.
-            ICashbackBonusExtension cashback = BonusStoreReader.GetBonusWithType<ICashbackBonusExtension>();
+            ICashbackBonusExtension cashback = BonusStoreReader.EnumerateBonusWithType<IBaseBonus>().OfType<ICashbackBonusExtension>().FirstOrDefault();
             if (cashback != null)
             {
                 if (user.CashbackBalance != null)
@@ -227,9 +228,9 @@ namespace SelneTia.CyleBex.Integration.Bonuses.Impl
         {
             // The store is updated and reminders rebuilt before dispatching, so listeners see the
             // new state.
-            _bonusManager.UpdateStore(notification.Bonuses);
+            _bonusManager.UpdateStore(notification.BonusesStatus.Bonuses.OfType<IBaseBonus>());
             ScheduleNotifications();
-            foreach (var bonus in notification.Bonuses)
+            foreach (var bonus in notification.BonusesStatus.Bonuses.OfType<IBaseBonus>())
             {
                 foreach (var dispatcher in _bonusDispatchers)
                 {
