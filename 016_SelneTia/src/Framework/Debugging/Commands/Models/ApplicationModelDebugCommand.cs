@@ -161,7 +161,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
 		[CommandHandler(Group = "Settings", Description = "Quits the application")]
 		public void QuitApplication()
 		{
-			Get<IApplicationModel>().QuitApplication();
+			Get<IApplicationModel>().ApplicationQuit();
 		}
 
 		#endregion

@@ -2,6 +2,7 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp.Models.Facebook;
 using Selderen.CommandHandlerSystem;
 using SelneTia.Framework.Mvp.Models.Facebook.Impl;
+using FacebookModel = SelneTia.Framework.Mvp.Models.Facebook.Impl.FacebookModel;
 
 namespace SelneTia.Framework.Debugging.Commands.Models
 {
@@ -15,7 +16,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
         {
             // User is read through Value, so every field below reads from the same current user
             // object at the moment of the call.
-            var user = Get<IFacebookModel>().User;
+            var user = Get<FacebookModel>().User;
             var output = string.Empty;
             output += string.Format("Id: {0}", user.Value.Id);
             output += string.Format("\nName: {0}", user.Value.Name);
@@ -44,13 +45,13 @@ namespace SelneTia.Framework.Debugging.Commands.Models
         [CommandHandler(Group = "Facebook", Description = "Is the user logged in")]
         public void PrintIsLoggedIn()
         {
-            Log.Info(Name, "IsLoggedIn: {0}", Get<IFacebookModel>().IsLoggedIn);
+            Log.Info(Name, "IsLoggedIn: {0}", Get<FacebookModel>().IsLoggedIn);
         }
 
         [CommandHandler(Group = "Facebook", Description = "Logs the user out of facebook")]
         public void FacebookLogout()
         {
-            Get<IFacebookModel>().Logout();
+            Get<FacebookModel>().Logout();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp.Models.Locale;
 using Selderen.CommandHandlerSystem;
+using LocaleModel = SelneTia.Framework.Mvp.Models.Locale.Impl.LocaleModel;
 
 namespace SelneTia.Framework.Debugging.Commands.Models
 {
@@ -19,7 +20,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
         [CommandHandler(Group = "Locale", Description = "Unloads the current localization")]
         public void UnloadLocale()
         {
-            Get<ILocaleModel>().Unload();
+            Get<LocaleModel>().Unload();
             Log.Info(Name, "Locale Unloaded");
         }
 
@@ -30,7 +31,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
         [CommandHandler(Group = "Locale", Description = "Loads a custom localization")]
         public void LoadLocale(string localePath)
         {
-            Get<ILocaleModel>().Load(localePath);
+            Get<LocaleModel>().Load(localePath);
             Log.Info(Name, "Locale Loaded");
         }
     }

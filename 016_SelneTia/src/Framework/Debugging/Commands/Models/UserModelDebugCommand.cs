@@ -7,6 +7,7 @@ using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.User;
+using ApplicationModel = SelneTia.Framework.Mvp.Models.Application.Impl.ApplicationModel;
 
 namespace SelneTia.Framework.Debugging.Commands.Models
 {
@@ -34,7 +35,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
             // Swaps every "https" in the host for "http"; the host is expected to end with "/",
             // since "admin/..." is appended with no separator.
             string atlasUrl = Get<IApplicationConfigurationModel>().AtlasHost.Replace("https", "http");  
-            string platformAccountId = Get<IUserModel>().PlatformAccountId;
+            string platformAccountId = Get<IUserModel>().PlatformAccountId.Value;
             string platformAccountUrl = string.Format("{0}admin/platform_accounts/{1}/edit", atlasUrl, platformAccountId);
 
             Application.OpenURL(platformAccountUrl);

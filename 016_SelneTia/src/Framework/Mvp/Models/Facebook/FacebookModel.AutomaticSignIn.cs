@@ -1,5 +1,4 @@
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.Framework.Promises.Impl;
 
 namespace SelneTia.Framework.Mvp.Models.Facebook
 {
@@ -14,9 +13,15 @@ namespace SelneTia.Framework.Mvp.Models.Facebook
         /// </summary>
         public IPromise AutomaticSignIn()
         {
-            var promiseChain = new PromiseChain();
-            promiseChain.Chain(() => Initialized).Chain(FacebookLogin).Chain(Reinit).Chain(RefreshData);
-            return promiseChain.Do();
+            var promise = new Promise();
+            new PromiseChain()
+                .Next(() => Initialized)
+                .Next(FacebookLogin)
+                .Next(Reinit)
+                .Next(RefreshData)
+                .Fail(promise.ReportFail)
+                .Then(promise.Dispatch);
+            return promise;
         }
 
         /// <summary>

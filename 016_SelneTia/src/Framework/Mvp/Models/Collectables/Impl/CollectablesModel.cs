@@ -373,7 +373,7 @@ namespace SelneTia.Framework.Mvp.Models.Collectables.Impl
 		{
 			if (Season != null)
 			{
-				var time = new Time();
+				var time = new SelneTia.CyleBex.Core.Types.Time();
 				UnityEngine.Debug.LogFormat("CoreTechTime: {0}", time.Now.ToLongDateString() + " " + time.Now.ToShortTimeString());
 				UnityEngine.Debug.LogFormat("Season: {0} > start: {1} > end: {2} > state: {3}", Season.Id,
 					Season.Lifecycle.StartTime.ToLongDateString() + " " + Season.Lifecycle.StartTime.ToShortTimeString(),

@@ -181,7 +181,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             // Order matters: folders first, only if not yet made, then delete the old copy,
             // download, and unzip only when asked. The folder check is read when the chain is
             // built.
-            IPromiseChain chain = new PromiseChain()
+            IPromiseChain chain = new Promises.Impl.PromiseChain()
                 .Chain( InitializeDirectoryStructure, !DirectoriesAreInitialized )
                 .Chain( () => TryDeleteAsset( zip ) )
                 .Chain( () => TryDownloadAsset( zip ) )

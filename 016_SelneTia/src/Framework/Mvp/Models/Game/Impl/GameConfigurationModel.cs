@@ -11,6 +11,7 @@ using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using SelneTia.Framework.Mvp.Models.Audio;
 using Elrorex.Gdk.Configuration;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
 
 namespace SelneTia.Framework.Mvp.Models.Game.Impl
 {
@@ -37,7 +38,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             GdkBetConfiguration bet = CreateBetConfiguration();
             GdkSoundConfiguration sound = CreateSoundConfiguration();
             GdkJackpotConfiguration jackpot = CreateJackpotConfiguration();
-            string languageCode = Get<ILocaleModel>().LanguageCode;
+            string languageCode = Get<Locale.Impl.LocaleModel>().LanguageCode;
 
             GdkConfiguration ret = new GdkConfiguration(gameName, recoveryLocation, languageCode, canvas, assets, session, bet, sound, jackpot);
             return ret;

@@ -15,6 +15,8 @@ using SelneTia.CyleBex.Core.Logging;
 using Elrorex.Gdk;
 using Elrorex.Gdk.Configuration;
 using Elrorex.Gdk.Payload;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
+using GdkErrorLevel = Elrorex.Gdk.ErrorLevel;
 
 namespace SelneTia.Framework.Mvp.Models.Game.Impl
 {
@@ -188,7 +190,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
         public IPromise StartGame(IGameSession session)
         {
             CurrentSession = session;
-            PromiseChain promiseChain = new PromiseChain();
+            Promises.Impl.PromiseChain promiseChain = new Promises.Impl.PromiseChain();
             promiseChain.Chain(SelectGame, !session.HasConfiguration).Chain(LoadCurrentGameAssets).Chain(LoadCommonAssets);
 
             return promiseChain.Do();
@@ -385,7 +387,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
             // unknown statuses.
             if (status != RecoveryStatus.Complete)
             {
-                Get<IAnalyticsModel>().LogGDKRecoveryStatus((int)status, CurrentGame.InternalName);
+                Get<Analytics.Impl.AnalyticsModel>().LogGDKRecoveryStatus((int)status, CurrentGame.InternalName);
             }
         }
 
@@ -650,7 +652,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Impl
         {
             // Info level errors are dropped completely: they are neither timed nor passed to
             // listeners.
-            if (error.Level != GdkErrorLevel.Info)
+            if (error.Level != GdkErrorLevel.Information)
             {
                 LogGameLoadingFailed(error.Code);
                 if (Error != null)

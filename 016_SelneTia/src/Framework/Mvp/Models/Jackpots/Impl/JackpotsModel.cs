@@ -319,7 +319,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 		public IPromise CollectJackpotWins<T>() where T : IJackpotWin
 		{
 			// Wins are collected one after another, not in parallel.
-			PromiseChain chain = new PromiseChain();
+			Promises.Impl.PromiseChain chain = new Promises.Impl.PromiseChain();
 
 			if (HasJackpotWins<T>())
 			{

@@ -103,13 +103,13 @@ namespace SelneTia.Framework.Mvp.Models.Locale.Impl
             // throws FormatException.
             var value = string.Format(_locale[key], args);
             // Turns the literal backslash-n text in the file into a real line break.
-            return value.Replace("\\n", Environment.NewLine);
+            return value.Replace("\\n", System.Environment.NewLine);
         }
 
         public virtual string Translate(string key)
         {
             if (string.IsNullOrEmpty(key) || !_locale.ContainsKey(key)) { return "[" + key + "]"; }
-            return _locale[key].Replace("\\n", Environment.NewLine);
+            return _locale[key].Replace("\\n", System.Environment.NewLine);
         }
     }
 }
