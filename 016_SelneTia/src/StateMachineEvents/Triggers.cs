@@ -168,6 +168,10 @@ namespace StateMachineEvents
         ToCollectablesDuplicatesTrade,
         ToCollectablesDuplicatesTradeResult,
         ToCollectablesInfo,
-        ToCollectablesTutorial
+        ToCollectablesTutorial,
+        BackToInitialLoader,
+        BackToPermissions,
+        BackToNativeDialogue,
+        BackToGDPR
     }
 }

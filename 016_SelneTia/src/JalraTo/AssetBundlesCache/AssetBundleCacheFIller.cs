@@ -11,6 +11,7 @@ using UnityEngine.Networking;
 
 namespace SelneTia.JalraTo.AssetBundlesCache
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Persisted to data.json as the list of bundles to pre-download into the cache; each finished
     /// download is removed from the list in memory.

@@ -1,11 +1,12 @@
 using System;
-using Debug = UnityEngine.Debug;
 using LogType = UnityEngine.LogType;
 
 using SelneTia.CyleBex.Core.Logging;
 
 namespace SelneTia.JalraTo.Core
 {
+    using Debug = UnityEngine.Debug;
+
     /// <summary>
     /// Static entry point for channel-filtered logging; each tier below is compiled in only when
     /// its define symbol is set.

@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.DataStrutures
 {
+    using Debug = UnityEngine.Debug;
     //ASSET_RELEASE_PRIORITIZING
     public class AssetBundelInventoryCollectablesOrderer
     {

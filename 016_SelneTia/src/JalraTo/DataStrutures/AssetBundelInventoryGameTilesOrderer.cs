@@ -56,7 +56,7 @@ namespace SelneTia.JalraTo.DataStrutures
 
                 if (!assetsDownloadInfo.Any())
                 {
-                    Debug.LogWarning("Couldn't find any assets download info searching with search pattern: " + searchPattern);
+                    UnityEngine.Debug.LogWarning("Couldn't find any assets download info searching with search pattern: " + searchPattern);
                     // The slot still advances when nothing matches, so later tiles keep their
                     // position-based slot.
                     offset += TileOffset;

@@ -87,7 +87,7 @@ namespace SelneTia.JalraTo.Lobby
                 if (mb == null)
                 {
 
-                    Debug.LogWarning("mono is null on object: " + this.gameObject.name + " " + this.GetInstanceID());
+                    UnityEngine.Debug.LogWarning("mono is null on object: " + this.gameObject.name + " " + this.GetInstanceID());
                 }
             }
         }

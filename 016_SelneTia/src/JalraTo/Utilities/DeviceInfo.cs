@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Utilities
 {
+	using Debug = UnityEngine.Debug;
 	public class DeviceInfo
 	{
         public const string HDShaderKey = "HI_DETAIL_ON";

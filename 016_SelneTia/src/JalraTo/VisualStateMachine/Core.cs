@@ -23,11 +23,12 @@ using SelneTia.Framework.Mvp.Models.Errors.Impl;
 using SelneTia.Framework.Utilities;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Debug = SelneTia.JalraTo.Core.Debugger;
 using DebugUI = UnityEngine.Debug;
 
 namespace SelneTia.JalraTo.VisualStateMachine
 {
+    using Debug = SelneTia.JalraTo.Core.Debugger;
+
     /// <summary>
     /// Drives the visual side of the state machine: each state's prefab is loaded under its layer
     /// and tagged with the state name, and lookups later find it by that tag.

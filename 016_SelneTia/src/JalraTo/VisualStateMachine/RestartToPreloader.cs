@@ -9,7 +9,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
     {
         public void OnEnterState()
         {
-          Debug.Log("@@@ RestartToPreloader OnEnterState");
+          UnityEngine.Debug.Log("@@@ RestartToPreloader OnEnterState");
           // Asset downloads are stopped before clearing, so no new bundles arrive while assets are
           // being torn down.
           AssetModel.SchedulerClearFlag(AssetBundleScheduleFlags.DownloadsPermitted);

@@ -145,7 +145,7 @@ namespace SelneTia.JalraTo.Collectables.Assets
                 }
 
                 var fileSize = _assetModel.GetAssetBundleFileSize(bundleName);
-                Debug.LogFormat("Requesting bundle {0} > size: {1}", bundleName, fileSize);
+                UnityEngine.Debug.LogFormat("Requesting bundle {0} > size: {1}", bundleName, fileSize);
 
                 assetBundleGroup.Add(_assetModel.LoadBundle(bundleName), fileSize, bundleName);
             }

@@ -4,6 +4,7 @@ using SelneTia.CyleBex.Core.Promises;
 
 namespace SelneTia.JalraTo.Core.Animations
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// A static registry of id to GameObject. It lives across scenes until entries are
     /// unregistered.

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Core.Audio
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Plays sounds picked by index, so animation events can pass an int instead of clip settings.
     /// </summary>

@@ -39,7 +39,7 @@ namespace SelneTia.JalraTo.Core.Components
                   { LoadConfigFromJSON(downloadFile.Text); outcome.Dispatch(); })
             .Fail((ex) =>
                   {
-                Debug.LogFormat("LoadConfigFile error:{0}", ex.Message);
+                UnityEngine.Debug.LogFormat("LoadConfigFile error:{0}", ex.Message);
                 // Failures are logged and then passed to the caller, who has to handle them.
                 outcome.ReportFail(ex);
             });

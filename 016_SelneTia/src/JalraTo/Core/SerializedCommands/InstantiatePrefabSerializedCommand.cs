@@ -127,7 +127,7 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
 
 		private void OnAssetLoadFailed(Exception exception)
 		{
-			Debug.LogException(exception);
+			UnityEngine.Debug.LogException(exception);
 			// Completion is still reported on a failed load so the sequence can go on.
 			_onAnimationCommandCompleted.Call();
 		}

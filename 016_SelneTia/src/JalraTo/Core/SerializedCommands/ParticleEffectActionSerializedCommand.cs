@@ -112,7 +112,7 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
 		private void OnAssetLoadFailed(Exception exception)
 		{
 			// A failed material load is only logged; the step has already completed.
-			Debug.LogException(exception);
+			UnityEngine.Debug.LogException(exception);
 		}
 
 		private static void SetMaterialOnParticleSystem(ParticleSystem particleSystem, Material material)

@@ -195,7 +195,7 @@ namespace SelneTia.JalraTo.Core.Util
 			}
 			else
 			{
-				Debug.LogWarning("Cache is not valid " + cache.path);
+				UnityEngine.Debug.LogWarning("Cache is not valid " + cache.path);
 			}
 		}
 		

@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.Data.Assets
             }
             else
             {
-                Debug.Log("LoadableAsset loadAsset " + AssetPath + " async  " + async + "  useCache " + useCache);
+                UnityEngine.Debug.Log("LoadableAsset loadAsset " + AssetPath + " async  " + async + "  useCache " + useCache);
                 assetModel.LoadAsset<T>(AssetPath, async, useCache)
                     .Then(delegate (T asset)
                     {

@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Data.Assets
 {
+    using Debug = UnityEngine.Debug;
     public class LoadableAssetCollection<T> : ILoadableAssetCollection<T>, IDisposable where T : UnityEngine.Object
     {
         public IPromise Outcome { get; protected set; }

@@ -43,7 +43,7 @@ namespace SelneTia.JalraTo.Data.DeviceInformation
             var customDeviceSpecification = CustomDeviceInfoDatabase.GetCustomDeviceSpecification();
             if (customDeviceSpecification != null)
             {
-                Debug.Log(">>>>model found " + customDeviceSpecification.ModelName);
+                UnityEngine.Debug.Log(">>>>model found " + customDeviceSpecification.ModelName);
             }
             return customDeviceSpecification;
         }

@@ -31,7 +31,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
             this.GdkAssetModel.RemoveAllProviderAssets().Then(
                 () =>
                     {
-                        Debug.Log(">> Deleted Common Assets > Throwing Error with Restart");
+                        UnityEngine.Debug.Log(">> Deleted Common Assets > Throwing Error with Restart");
                         this.ThrowError(
                             Framework.Mvp.Models.Errors.Error.GenericError.WithCallBack(this.ApplicationModel.RestartApplication, false));
                     }).Fail(ex => Log.Warn(this, "Coudn't delete assets. Ex: {0}", ex.Message));

@@ -24,7 +24,7 @@ namespace SelneTia.JalraTo.Utilities.CoroutineScheduler
 
         public void StopCoroutines(bool safeWait = false, System.Action callback = null)
         {
-            Debug.Log(">> StopAllCoroutines on groupName " + gameObject.name);
+            UnityEngine.Debug.Log(">> StopAllCoroutines on groupName " + gameObject.name);
             StopAllCoroutines();
 
             // The wait coroutine starts after StopAllCoroutines, so it is not stopped with the

@@ -11,7 +11,7 @@ namespace SelneTia.JalraTo.Utilities.CoroutineScheduler
     /// Owns one CoroutineGroup child per CoroutineGroupType and can stop a group together with the
     /// groups registered as its dependencies.
     /// </summary>
-    public class CoroutineScheduler : SingletonBehaviour<CoroutineScheduler>
+    public class CoroutineScheduler : SelneTia.Framework.Utilities.SingletonBehaviour<CoroutineScheduler>
     {
         private Dictionary<CoroutineGroupType, CoroutineGroup> _coroutines = new Dictionary<CoroutineGroupType, CoroutineGroup>();
         private Dictionary<CoroutineGroupType, List<CoroutineGroupType>> _groupDependencies = new Dictionary<CoroutineGroupType, List<CoroutineGroupType>>();
@@ -209,7 +209,7 @@ namespace SelneTia.JalraTo.Utilities.CoroutineScheduler
 
         private void KillCoroutineGroup(CoroutineGroupType groupName = CoroutineGroupType.DefaultGroup, bool safeWait = false, Action callback = null)
         {
-            Debug.Log(">> KillCoroutineGroup " + groupName);
+            UnityEngine.Debug.Log(">> KillCoroutineGroup " + groupName);
 
             // A stop on a group that never ran still creates its GameObject.
             CoroutineGroup group = GetGroup(groupName);
@@ -237,7 +237,7 @@ namespace SelneTia.JalraTo.Utilities.CoroutineScheduler
 
             // Stopping only works with the enumerator that RunCoroutine returned, not the one
             // passed into it.
-            if (stop)  SingletonBehaviour<CoroutineScheduler>.Instance.StopCoroutine(enumerator, groupName);
+            if (stop)  SelneTia.Framework.Utilities.SingletonBehaviour<CoroutineScheduler>.Instance.StopCoroutine(enumerator, groupName);
 
             ((IDisposable)enumerator).Dispose();
             enumerator = null;

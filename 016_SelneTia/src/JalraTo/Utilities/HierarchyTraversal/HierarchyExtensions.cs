@@ -45,7 +45,7 @@ namespace SelneTia.JalraTo.Utilities.HierarchyTraversal
             Transform result = RecursiveSearch(target, name);
             if (debug && result == null)
             {
-                Debug.Log("Search could not find " + name + " in target " + target.name);
+                UnityEngine.Debug.Log("Search could not find " + name + " in target " + target.name);
             }
             return result;
         }

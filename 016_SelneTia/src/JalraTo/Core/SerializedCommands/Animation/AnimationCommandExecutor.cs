@@ -12,6 +12,7 @@ using SelneTia.JalraTo.Mvp.Models.Assets;
 
 namespace SelneTia.JalraTo.Core.SerializedCommands.Animation
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Runs animation commands by id and can optionally load and instantiate the Cashman character.
     /// </summary>

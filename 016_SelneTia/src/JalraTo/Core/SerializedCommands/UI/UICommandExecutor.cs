@@ -39,7 +39,7 @@ namespace SelneTia.JalraTo.Core.SerializedCommands.UI
             }
             else
             {
-                Debug.LogWarningFormat("UI command {0} is disabled", command.ToString());
+                UnityEngine.Debug.LogWarningFormat("UI command {0} is disabled", command.ToString());
             }
         }
 

@@ -1,5 +1,6 @@
 namespace SelneTia.JalraTo.Debugging.Commands.Collectables
 {
+    using Debug = UnityEngine.Debug;
     using System;
     using System.Linq;
 
