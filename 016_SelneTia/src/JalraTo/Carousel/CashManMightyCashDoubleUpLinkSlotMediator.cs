@@ -118,7 +118,7 @@ namespace SelneTia.JalraTo.Carousel
                     if (animator != null) {
                         animator.SetTrigger(index);
                     } else {
-                        Debug.LogWarning("ActivateJackpotSwapTrigger Animator is null " + GameObject.name);
+                        UnityEngine.Debug.LogWarning("ActivateJackpotSwapTrigger Animator is null " + GameObject.name);
                     }
                 }
             }

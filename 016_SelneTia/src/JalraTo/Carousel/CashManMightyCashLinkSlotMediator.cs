@@ -127,7 +127,7 @@ namespace SelneTia.JalraTo.Carousel
                     }
                     else
                     {
-                        Debug.LogWarning("ActivateJackpotSwapTrigger Animator is null " + GameObject.name);
+                        UnityEngine.Debug.LogWarning("ActivateJackpotSwapTrigger Animator is null " + GameObject.name);
                     }
                 }
             }

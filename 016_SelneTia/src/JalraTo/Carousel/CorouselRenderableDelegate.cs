@@ -110,16 +110,16 @@ namespace SelneTia.JalraTo.Carousel
             {
                 var element = CanvasRenderers[i];
                 if (element != null)
-                    Debug.Log($"{element.gameObject.name} cull {element.cull}");
+                    UnityEngine.Debug.Log($"{element.gameObject.name} cull {element.cull}");
             }
 
             for (var i = 0; i < Renderers.Length; i++)
             {
                 var element = Renderers[i];
                 if (element != null)
-                    Debug.Log($"{element.gameObject.name} render enabled {element.enabled}");
+                    UnityEngine.Debug.Log($"{element.gameObject.name} render enabled {element.enabled}");
             }
-            Debug.Log($"visible {Visible}");
+            UnityEngine.Debug.Log($"visible {Visible}");
         }
 
         #region Game Object
@@ -360,7 +360,7 @@ namespace SelneTia.JalraTo.Carousel
         public void Deinitialize()
         {
             foreach (var sBatcherHelper in _spriteBatcherHelpers)
-                sBatcherHelper.Deactivate();
+                sBatcherHelper.Disactivate();
             // While uninitialized, UpdateRendererVisibility leaves every element as it is.
             _initialized = false;
         }

@@ -31,7 +31,7 @@ namespace SelneTia.JalraTo.UI
             {
                 if (_logEnabled)
                 {
-                    Debug.Log("AnimateIn " + name);
+                    UnityEngine.Debug.Log("AnimateIn " + name);
                 }
 
                 // The longer of the asset delay and the caller's delay wins.
@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.UI
                 {
                     if (_logEnabled)
                     {
-                        Debug.Log("AnimateOut " + name);
+                        UnityEngine.Debug.Log("AnimateOut " + name);
                     }
 
                     return AnimateOut(Mathf.Max(_delay, delay));

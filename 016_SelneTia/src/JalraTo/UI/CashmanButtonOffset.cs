@@ -30,7 +30,7 @@ namespace SelneTia.JalraTo.UI
             // later loop does nothing.
             if (objectsToOffset == null || (objectsToOffset != null && objectsToOffset.Length == 0))
             {
-                Debug.LogWarning("Child Rectransforms are null or empty");
+                UnityEngine.Debug.LogWarning("Child Rectransforms are null or empty");
                 return;
             }
             _objectsToOffset = objectsToOffset;
@@ -45,7 +45,7 @@ namespace SelneTia.JalraTo.UI
             {
                 if (_objectsToOffset[i] == null)
                 {
-                    Debug.LogWarning("You're trying to access a button component with null refence");
+                    UnityEngine.Debug.LogWarning("You're trying to access a button component with null refence");
                     continue;
                 }
                 // Null entries are skipped here, so their slots in _offsetObjects and
@@ -61,7 +61,7 @@ namespace SelneTia.JalraTo.UI
             {
                 if (_objectsToOffset[i] == null)
                 {
-                    Debug.LogWarning("You're trying to access a button component with null refence");
+                    UnityEngine.Debug.LogWarning("You're trying to access a button component with null refence");
                     continue;
                 }
                 // Offsets from the saved position rather than the current one, so repeated calls
@@ -76,7 +76,7 @@ namespace SelneTia.JalraTo.UI
             {
                 if (_objectsToOffset[i] == null)
                 {
-                    Debug.LogWarning("You're trying to access a button component with null refence");
+                    UnityEngine.Debug.LogWarning("You're trying to access a button component with null refence");
                     continue;
                 }
                 _offsetObjects[i].anchoredPosition = _originalPositions[i];

@@ -228,7 +228,7 @@ namespace SelneTia.JalraTo.UI
 				{
 					if (layoutElement == null)
 					{
-						Debug.LogWarning("Missing Layout Element");
+						UnityEngine.Debug.LogWarning("Missing Layout Element");
 						return;
 					}
 

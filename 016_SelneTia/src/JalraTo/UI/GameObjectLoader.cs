@@ -94,7 +94,7 @@ namespace SelneTia.JalraTo.UI
 
 		private void OnPrefabLoadingFailed(string requestedPrefabPath, Exception exception)
 		{
-			Debug.LogErrorFormat("AsyncGameObjectLoader error: failed to load prefab at {0}.",
+			UnityEngine.Debug.LogErrorFormat("AsyncGameObjectLoader error: failed to load prefab at {0}.",
 				requestedPrefabPath);
 			// A failure still advances the queue, so one bad path does not stall the requests
 			// behind it.

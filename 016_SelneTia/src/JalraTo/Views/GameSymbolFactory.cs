@@ -309,7 +309,7 @@ namespace SelneTia.JalraTo.Views
         {
             IPromise<Sprite> outcome = new Promise<Sprite>();
             var assetPath = SpriteAssetPath(game, spriteType);
-            Debug.Log($"LoadGameSymbolSprite {assetPath}");
+            UnityEngine.Debug.Log($"LoadGameSymbolSprite {assetPath}");
             LoadAsset<Sprite>(assetPath, false)
             .Then(gameSymbolSprite =>
                  {

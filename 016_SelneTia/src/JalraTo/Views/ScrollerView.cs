@@ -351,7 +351,7 @@ namespace SelneTia.JalraTo.Views
         {
             if (_viewPool == null)
             {
-                Debug.LogError("_viewPool is null!");
+                UnityEngine.Debug.LogError("_viewPool is null!");
             }
             CurrentView.SetVisible(true);
             // The off-screen panel is shown only during a scroll, so it never sits visible behind

@@ -16,7 +16,7 @@ namespace SelneTia.JalraTo.Carousel.Audio
             {
                 if (_editorList.Where(x => x.GetLookupTypeValue == (CashManSlotMediator.MediatorType) value).Count() > 1)
                 {
-                    Debug.LogWarning(string.Format("{0} isn't configured correctly as there are multiple entries for type: {1}", name, ((CashManSlotMediator.MediatorType)value).ToString()), this);
+                    UnityEngine.Debug.LogWarning(string.Format("{0} isn't configured correctly as there are multiple entries for type: {1}", name, ((CashManSlotMediator.MediatorType)value).ToString()), this);
                 }
             }
         }

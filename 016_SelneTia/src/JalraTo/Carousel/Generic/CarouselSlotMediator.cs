@@ -7,6 +7,8 @@ using System;
 
 namespace SelneTia.JalraTo.Carousel.Generic
 {
+	using CorouselRenderableDelegate = global::CorouselRenderableDelegate;
+
 	/// <summary>
 	/// Groups adjacent slots so they are positioned, shown and given positional sound as one unit.
 	/// Position is taken from the first and last slot.

@@ -12,6 +12,8 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Carousel.Generic
 {
+	using CorouselRenderableDelegate = global::CorouselRenderableDelegate;
+
 	/// <summary>
 	/// A lobby tile that measures press time and drag distance so subclasses can tell a tap from a
 	/// scroll.

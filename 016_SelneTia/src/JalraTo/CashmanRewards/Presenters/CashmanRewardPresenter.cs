@@ -104,12 +104,12 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
         {
             if ( LastWinWasVault )
             {
-                Debug.Log( GetType().Name + "::DisplayWin [VAULT]" );
+                UnityEngine.Debug.Log( GetType().Name + "::DisplayWin [VAULT]" );
                 Dispatch( StateMachineEvents.Triggers.ToVaultCollectPopup, new JalraTo.Core.Tuple< VaultCollectionSource, long >( _vaultCollectionSource, LastCoinReward ) );
             }
             else
             {
-                Debug.Log( GetType().Name + "::DisplayWin [COINS]" );
+                UnityEngine.Debug.Log( GetType().Name + "::DisplayWin [COINS]" );
                 WalletModel.IncrementDisplayBalance( _coinsCollected );
             }
             // Cleared after either branch, so the next win is read from the model again.

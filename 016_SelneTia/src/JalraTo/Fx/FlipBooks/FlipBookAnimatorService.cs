@@ -20,7 +20,7 @@ namespace SelneTia.JalraTo.Fx.FlipBooks
         {
             if (animationTarget.FlipBook == null)
             {
-                Debug.LogWarning("Missing animation target ", animationTarget as Object);
+                UnityEngine.Debug.LogWarning("Missing animation target ", animationTarget as Object);
                 return;
             }
             FlipBookAnimator animator;
