@@ -197,7 +197,7 @@ namespace SelneTia.JalraTo.Audio
                     DOTween.Kill(probablyInvalidClipPath);
                 }
 
-                Destroy(audioSource);
+                UnityEngine.Object.Destroy(audioSource);
             }
 
             // Cleared after the loop, since removing entries while enumerating the dictionary
@@ -451,7 +451,7 @@ namespace SelneTia.JalraTo.Audio
                 {
                     if (audioSource.Value)
                     {
-                        Destroy(audioSource.Value);
+                        UnityEngine.Object.Destroy(audioSource.Value);
                     }
 
                     completedAudioPaths.Add(audioSource.Key);
@@ -472,7 +472,7 @@ namespace SelneTia.JalraTo.Audio
                 AudioSources.Remove(probablyInvalidClipPath);
             }
 
-            Destroy(audioSource);
+            UnityEngine.Object.Destroy(audioSource);
         }
 
         protected bool AudioSourcePlaybackCompleted(AudioSource audioSource)

@@ -18,7 +18,7 @@ namespace SelneTia.JalraTo.Util
 		public static string GetTopperOrLinkType(IGameTile gameTile, IJackpotGameDecorator gameDecorator)
 		{
 			string topperType = string.Empty;
-			if (gameTile.Topper != GameTopper.None && gameTile.Topper != GameTopper.UnrecognizedValue)
+			if (gameTile.Topper != GameTopper.None && gameTile.Topper != GameTopper.Unknown)
 			{
 				topperType = gameTile.Topper.ToString();
 			}

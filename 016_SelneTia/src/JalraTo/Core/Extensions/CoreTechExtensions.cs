@@ -161,7 +161,7 @@ namespace SelneTia.JalraTo.Core.Extensions
         public static bool TryGetCoinValue(this IReward reward, out long coinReward)
         {
             coinReward = 0L;
-            if (reward.Type == RewardType.Coin)
+            if (reward.Type == RewardType.Coins)
             {
                 coinReward = ((IReward<long>) reward).Value;
                 return true;

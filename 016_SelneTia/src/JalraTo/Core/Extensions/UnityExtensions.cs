@@ -16,6 +16,15 @@ namespace SelneTia.JalraTo.Core.Extensions
         }
 
         /// <summary>
+        /// The component of that type on the same object, added first when there is none.
+        /// </summary>
+        public static T EnsureComponent<T>(this Component component) where T : Component
+        {
+            T found = component.GetComponent<T>();
+            return found != null ? found : component.gameObject.AddComponent<T>();
+        }
+
+        /// <summary>
         /// A texture of the given size filled with one colour.
         /// </summary>
         public static Texture2D CreateTextureWithColor(int width, int height, Color color)

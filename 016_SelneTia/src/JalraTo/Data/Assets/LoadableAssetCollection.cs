@@ -125,12 +125,12 @@ namespace SelneTia.JalraTo.Data.Assets
             return outcome;
         }
 
-        protected IPromise LoadAssets(IEnumerable<string> assetUrls, Action<IEnumerable<T>> memberSetter)
+        protected IPromise LoadAssets(IEnumerable<string> assetUrls, Action<IEnumerable<T>> memberSetter = null)
         {
             return LoadAssets<T>(assetUrls, memberSetter);
         }
 
-        protected IPromise LoadAssets<TOverrideType>(IEnumerable<string> assetUrls, Action<IEnumerable<TOverrideType>> memberSetter) where TOverrideType : UnityEngine.Object
+        protected IPromise LoadAssets<TOverrideType>(IEnumerable<string> assetUrls, Action<IEnumerable<TOverrideType>> memberSetter = null) where TOverrideType : UnityEngine.Object
         {
             var outcome = new Promise();
 

@@ -50,7 +50,7 @@ namespace SelneTia.JalraTo.Data.Game
                     var gameIsEnabled = _gameModel.IsEnabledOrUnlocked(_gameTile);
                     if (gameIsEnabled)
                     {
-                        return GameStatus.Available;
+                        return GameStatus.Enabled;
                     }
                 }
 

@@ -84,7 +84,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
 
             BonusType IBonus.Type
             {
-                get { return BonusType.FacebookConnect; }
+                get { return BonusType.FacebookConnectBonus; }
             }
 
             public IEnumerable<ILoyaltyMultiplier> LoyaltyMultipliers

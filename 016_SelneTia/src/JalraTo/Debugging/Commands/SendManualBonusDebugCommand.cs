@@ -92,7 +92,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
 
         BonusType IBonus.Type
         {
-            get { return BonusType.ManualWeeklyVipBonus; }
+            get { return BonusType.ManualVipWeeklyBonus; }
         }
 
         public string LocalisedNotificationText

@@ -105,7 +105,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
                 {
                     // This display type, together with IsCurrentUser returning true, sets up the
                     // case where the local player is the single winner.
-                    return JackpotDisplayType.GameWinSingleWinner;
+                    return JackpotDisplayType.Normal;
                 }
             }
 

@@ -12,7 +12,7 @@ namespace SelneTia.JalraTo.Debugging.Commands
         public void DebugGoToGamePreloader()
         {
             ICashmanGameModel gameModel = Get<ICashmanGameModel>();
-            ICategory category = gameModel.GetCategory(GameCategory.SlotMachine);
+            ICategory category = gameModel.GetCategory(GameCategory.Default);
             // Takes the fourth tile of the slot machine category. This throws if there are fewer
             // than four tiles, or gives null if that tile is not an IGameTile.
             var tile = category.Tiles.ToList()[3] as IGameTile;

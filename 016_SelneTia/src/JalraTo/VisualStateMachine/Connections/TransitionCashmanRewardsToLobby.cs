@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
     public override void ExecuteLogic()
     {
       // High roller games use their own camera path and carousel.
-      _isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HIGH_ROLLER;
+      _isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HighRoller;
       
       if (!_isHighRoller)
       {

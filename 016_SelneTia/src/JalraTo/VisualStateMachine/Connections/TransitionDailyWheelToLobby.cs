@@ -21,7 +21,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
 
     public override void ExecuteLogic()
     {
-      _isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HIGH_ROLLER;
+      _isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HighRoller;
       
       if (!_isHighRoller)
       {

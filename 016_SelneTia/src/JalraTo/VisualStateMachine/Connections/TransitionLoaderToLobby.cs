@@ -68,7 +68,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
             _view_Lobby3DCurtainOpen = _toContainer.transform.Find(CurtainsInstanceName).gameObject;
             _cameraAnimationEvents = Camera3D.GetComponentInParent<CameraAnimation>();
 
-            _defaultLobbyLoadData = new CarouselLoadingData(GameCategory.MainLobby,
+            _defaultLobbyLoadData = new CarouselLoadingData(GameCategory.Lobby,
                 _transitionCarouselContainer.DefaultLobbyShowCasePresenter,
                 OnDefaultLobbyTilesPreloaded,
                 CameraAnimation.Triggers.LobbyIntro);

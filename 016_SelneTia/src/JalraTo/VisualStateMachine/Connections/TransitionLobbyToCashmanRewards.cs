@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
 
     public override void ExecuteLogic()
     {
-      bool isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HIGH_ROLLER;
+      bool isHighRoller = Locator.Get<ICashmanGameModel>().CurrentGameCategory == SelneTia.CyleBex.DataContracts.GameCategory.HighRoller;
 
       if (!isHighRoller)
       {

@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.Core.Extensions.Framework
         {
             // Linked games always count as multi-ticker; otherwise the game needs chained jackpots
             // with more than one in-game progressive tier.
-            return (jackpotGameDecorator.HasJackpotsOfType(JackpotTemplateType.Chained) &&
+            return (jackpotGameDecorator.HasJackpotsOfType(JackpotTemplateType.MultiTier) &&
                     jackpotGameDecorator.GetInGameProgressiveTiers().Count() > 1) || jackpotGameDecorator.IsLinked;
         }
 
@@ -33,10 +33,10 @@ namespace SelneTia.JalraTo.Core.Extensions.Framework
             }
 
             // With two or more matches the second match is returned, with one match that one, and
-            // with none UNDEFINED.
+            // with none LinkType.None.
             if (tickers.Count > 1) return tickers[1];
             if (tickers.Count > 0) return tickers[0];
-            return LinkType.UNDEFINED;
+            return LinkType.None;
         }
     }
 }

@@ -99,7 +99,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         [CommandHandler(Description = "Fake instant reward notification")]
         public void FakeInstantRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.Instant);
+            _push = new FakeWinInfo(BonusType.InstantRewardBonus);
             // Delay of 3 seconds gives the tester time to close the console before the
             // notification appears.
             this.SetTimeout(ShowNotification, 3f);
@@ -108,14 +108,14 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         [CommandHandler(Description = "Fake turbo reward notification")]
         public void FakeTurboRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.Turbo);
+            _push = new FakeWinInfo(BonusType.TurboRewardBonus);
             this.SetTimeout(ShowNotification, 3f);
         }
 
         [CommandHandler(Description = "Fake daily reward notification")]
         public void FakeDailyRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.Daily);
+            _push = new FakeWinInfo(BonusType.DailyRewardBonus);
             this.SetTimeout(ShowNotification, 3f);
         }
 
@@ -132,15 +132,15 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         void FakeMultipleRewards()
         {
             var model = Locator.Get<CashmanRewardsModel>();
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Daily));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Turbo));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Instant));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Daily));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Turbo));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Instant));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Daily));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Turbo));
-            model.FakeBonusNotification(new FakeWinInfo(BonusType.Instant));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            model.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
         }
 
         void ShowNotification()

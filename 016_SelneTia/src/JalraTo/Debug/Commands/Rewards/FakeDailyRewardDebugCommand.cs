@@ -73,7 +73,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
 
             #region IBaseBonus implementation
 
-            public BonusType Type { get { return BonusType.Daily; } }
+            public BonusType Type { get { return BonusType.DailyRewardBonus; } }
             public int RecurrenceInterval { get { return 0; } }
 
             #endregion

@@ -51,7 +51,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
 
             #region IBaseBonus implementation
 
-            public BonusType Type { get { return BonusType.Instant; } }
+            public BonusType Type { get { return BonusType.InstantRewardBonus; } }
             public int RecurrenceInterval { get { return 0; } }
 
             #endregion

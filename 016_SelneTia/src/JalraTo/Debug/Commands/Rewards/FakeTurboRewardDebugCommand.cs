@@ -50,7 +50,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
 
             #region IBaseBonus implementation
 
-            public BonusType Type { get { return BonusType.Turbo; } }
+            public BonusType Type { get { return BonusType.TurboRewardBonus; } }
             public int RecurrenceInterval { get { return 0; } }
 
             #endregion

@@ -115,7 +115,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         private SelneTia.CyleBex.DataContracts.IJackpotTier _winningTier;
         private SelneTia.CyleBex.Domains.Jackpots.v2.ITier _tier;
 
-        public JackpotTemplateType Type { get { return JackpotTemplateType.Wap_LightningLink; } }
+        public JackpotTemplateType Type { get { return JackpotTemplateType.Wap; } }
 
         public IJackpotWinInfo WinInfo
         {
@@ -153,7 +153,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
                 {
                     _tier = new FakeJackpotTier()
                     {
-                        DisplayType = JackpotDisplayType.SmallTextLight,
+                        DisplayType = JackpotDisplayType.Normal,
                         LinkType = LinkType.LightningLink,
                         Name = "LL_Tier"
                     };
@@ -168,7 +168,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         /// </summary>
         public bool IsLightningLinkJackpot { get { return true; } }
         public bool IsLightningLinkGame { get { return true; } }
-        public JackpotDisplayType DisplayType { get { return JackpotDisplayType.SmallTextLight; } }
+        public JackpotDisplayType DisplayType { get { return JackpotDisplayType.Normal; } }
     }
 
     class FakeLightningLinkJackpotTier : IJackpotTier
@@ -181,6 +181,6 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         public string Name { get { return "WAP"; } }
         public bool NotifyWins { get { return true; } }
         public int Position { get { return 0; } }
-        public JackpotTemplateType Type { get { return JackpotTemplateType.Wap_LightningLink; } }
+        public JackpotTemplateType Type { get { return JackpotTemplateType.Wap; } }
     }
 }

@@ -22,7 +22,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public override ITier Tier
         {
-            get { return _tier ?? (_tier = new FakeJackpotTier { DisplayType = JackpotDisplayType.MysteryGift, LinkType = LinkType.Show, Name = "MG_Tier" }); }
+            get { return _tier ?? (_tier = new FakeJackpotTier { DisplayType = JackpotDisplayType.MysteryGift, LinkType = LinkType.None, Name = "MG_Tier" }); }
         }
     }
 }

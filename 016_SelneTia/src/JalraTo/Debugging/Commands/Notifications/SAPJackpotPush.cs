@@ -35,7 +35,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         public ITier Tier
         {
             // The tier shows as Single while the push itself reports SAP as its display type.
-            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Single, LinkType = LinkType.Show, Name = "SapTier"}); }
+            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Normal, LinkType = LinkType.None, Name = "SapTier"}); }
         }
 
         public bool IsLightningLinkJackpot
@@ -50,7 +50,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public JackpotDisplayType DisplayType
         {
-            get { return JackpotDisplayType.SAP; }
+            get { return JackpotDisplayType.Sap; }
         }
     }
 }

@@ -39,7 +39,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public JackpotDisplayType DisplayType
         {
-            get { return JackpotDisplayType.SAP; }
+            get { return JackpotDisplayType.Sap; }
         }
 
         public long? Multiplier

@@ -44,7 +44,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public virtual ITier Tier
         {
-            get { return _tier ?? (_tier = new FakeJackpotTier { DisplayType = JackpotDisplayType.Single, LinkType = LinkType.Show, Name = "SingleTier" }); }
+            get { return _tier ?? (_tier = new FakeJackpotTier { DisplayType = JackpotDisplayType.Normal, LinkType = LinkType.None, Name = "SingleTier" }); }
         }
 
         public bool IsLightningLinkJackpot
@@ -59,7 +59,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public virtual JackpotDisplayType DisplayType
         {
-            get { return JackpotDisplayType.SAP; }
+            get { return JackpotDisplayType.Sap; }
         }
     }
 }

@@ -43,7 +43,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         /// </summary>
         public virtual JackpotDisplayType DisplayType
         {
-            get { return JackpotDisplayType.SAP; }
+            get { return JackpotDisplayType.Sap; }
         }
 
         public long? Multiplier

@@ -33,7 +33,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
 
         public ITier Tier
         {
-            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Single, LinkType = LinkType.Show, Name = "WD2_Tier"}); }
+            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Normal, LinkType = LinkType.None, Name = "WD2_Tier"}); }
         }
 
         public bool IsLightningLinkJackpot

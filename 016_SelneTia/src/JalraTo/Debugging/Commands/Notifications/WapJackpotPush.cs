@@ -34,7 +34,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Notifications
         public ITier Tier
         {
             // The tier displays as Single while the push reports WAP.
-            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Single, LinkType = LinkType.Show, Name = "WapTier"}); }
+            get { return _tier ?? (_tier = new FakeJackpotTier {DisplayType = JackpotDisplayType.Normal, LinkType = LinkType.None, Name = "WapTier"}); }
         }
 
         public bool IsLightningLinkJackpot

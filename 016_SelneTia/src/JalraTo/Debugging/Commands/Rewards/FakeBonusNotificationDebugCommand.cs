@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
         [CommandHandler(Group = "Notifications", Description = "Fake instant reward notification")]
         public void FakeInstantRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.InstantReward);
+            _push = new FakeWinInfo(BonusType.InstantRewardBonus);
             // Passes the method rather than the info. ShowNotification reads _push only when the
             // timeout fires.
             CoroutineScheduler.Instance.SetTimeout(ShowNotification, 3);
@@ -35,14 +35,14 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
         [CommandHandler(Group = "Notifications", Description = "Fake turbo reward notification")]
         public void FakeTurboRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.TurboReward);
+            _push = new FakeWinInfo(BonusType.TurboRewardBonus);
             CoroutineScheduler.Instance.SetTimeout(ShowNotification, 3);
         }
 
         [CommandHandler(Group = "Notifications", Description = "Fake daily reward notification")]
         public void FakeDailyRewardNotification()
         {
-            _push = new FakeWinInfo(BonusType.DailyReward);
+            _push = new FakeWinInfo(BonusType.DailyRewardBonus);
             CoroutineScheduler.Instance.SetTimeout(ShowNotification, 3);
         }
 
@@ -64,17 +64,17 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
             // Resolved when the timeout fires, not when the command runs.
             CashmanRewardsModel rewardsModel = Get<CashmanRewardsModel>();
             
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantReward));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
 
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantReward));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
 
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboReward));
-            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantReward));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.DailyRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.TurboRewardBonus));
+            rewardsModel.FakeBonusNotification(new FakeWinInfo(BonusType.InstantRewardBonus));
         }
 
         private void ShowNotification()

@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
         {
             public FakeDailyBonus()
             {
-                Type = BonusType.DailyReward;
+                Type = BonusType.DailyRewardBonus;
                 NotificationText = "Test Notification";
                 NotificationTitle = "Test";
             }

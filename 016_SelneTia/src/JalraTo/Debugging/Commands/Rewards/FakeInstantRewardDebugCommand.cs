@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
         {
             public FakeInstantBonus()
             {
-                Type = BonusType.InstantReward;
+                Type = BonusType.InstantRewardBonus;
             }
 
             /// <summary>

@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
         {
             public FakeTurboBonus()
             {
-                Type = BonusType.TurboReward;
+                Type = BonusType.TurboRewardBonus;
             }
 
             /// <summary>
