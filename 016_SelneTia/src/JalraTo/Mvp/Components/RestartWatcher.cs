@@ -1,6 +1,7 @@
 using System;
 using SelneTia.JalraTo.Mvp.Views.Overlay;
 using SelneTia.JalraTo.Utilities;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Integration.Reachability;
 using SelneTia.CyleBex.Integration.Routing;
@@ -93,7 +94,7 @@ namespace SelneTia.JalraTo.Mvp.Components
             {
                 // Running app group coroutines are stopped first, and UnloadAndReset runs when
                 // they finish. The 5 and true are arguments of the scheduler.
-                SingletonBehaviour<CoroutineScheduler>.Instance.StopAllCoroutineGroup(CoroutineScheduler.CoroutineGroupType.AppGroup, 5, true, UnloadAndReset);
+                CoroutineScheduler.Instance.StopAllCoroutineGroup(CoroutineScheduler.CoroutineGroupType.AppGroup, 5, true, UnloadAndReset);
             }
             else
             {

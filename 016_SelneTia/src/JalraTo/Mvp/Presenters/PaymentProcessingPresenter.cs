@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         /// </summary>
         public void OnEnterState()
         {
-            SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(StartPaymentProcessing(0.5f), CoroutineScheduler.CoroutineGroupType.AppGroup);
+            CoroutineScheduler.Instance.RunCoroutine(StartPaymentProcessing(0.5f), CoroutineScheduler.CoroutineGroupType.AppGroup);
         }
 
         public void OnInitializeState(IStoreProduct payload)

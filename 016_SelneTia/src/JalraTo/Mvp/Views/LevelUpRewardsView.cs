@@ -200,7 +200,7 @@ namespace SelneTia.JalraTo.Mvp.Views
 
         private void ReportGenerationCompleteWithDelay(int delayFrames)
         {
-            SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(CoroutineScheduler.ExecuteAfterFrames(
+            CoroutineScheduler.Instance.RunCoroutine(CoroutineScheduler.ExecuteAfterFrames(
                 delayFrames,
                 RewardsGenerationComplete,
                 CoroutineScheduler.WaitFor.NextFrame));

@@ -23,7 +23,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Recovery
         {
             // The coroutine runs on a shared scheduler, so disabling this object does not stop the
             // timer.
-            SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(ExpireMessage());
+            CoroutineScheduler.Instance.RunCoroutine(ExpireMessage());
             GdkModel.RecoveryStatusChanged += OnRecoveryStatusChanged;
             // Reads the current status right away, because a change raised before subscribing
             // would otherwise be missed.

@@ -434,7 +434,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
             if (AssetModel.IsLevelLoaded("lobby3d/lobby3d"))
             {
                 // Lobby coroutines are stopped before the lobby level unloads.
-                var _ = SingletonBehaviour<CoroutineScheduler>.Instance.StopAllCoroutineGroup(
+                var _ = CoroutineScheduler.Instance.StopAllCoroutineGroup(
                         CoroutineScheduler.CoroutineGroupType.LobbyGroup);
                 unloadPreviousSceneTask = AssetModel.UnloadLevel("lobby3d/lobby3d");
             }

@@ -157,7 +157,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Crms.Banners
                 {
                     // A new coroutine starts on every non-null change, and the field keeps only
                     // the latest one.
-                    _updateTimerCoroutine = SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(
+                    _updateTimerCoroutine = CoroutineScheduler.Instance.RunCoroutine(
                         UpdateTimer(),
                         CoroutineScheduler.CoroutineGroupType.DefaultGroup);
                 }
@@ -165,7 +165,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Crms.Banners
             }
             else if (_updateTimerCoroutine != null)
             {
-                SingletonBehaviour<CoroutineScheduler>.Instance.StopCoroutine(_updateTimerCoroutine);
+                CoroutineScheduler.Instance.StopCoroutine(_updateTimerCoroutine);
                 _updateTimerCoroutine = null;
             }
         }
