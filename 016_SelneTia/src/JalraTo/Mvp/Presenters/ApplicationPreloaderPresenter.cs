@@ -509,7 +509,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                     .Then(Lambda(() => DownloadGameAssets(outcome)))
                     .Fail(Lambda<Exception>(error =>
                     {
-                        Debug.Log("Game error " + error);
+                        UnityEngine.Debug.Log("Game error " + error);
                         outcome.ReportFail(error);
                     }))
                     .Progress(Lambda<float>(outcome.ReportProgress));

@@ -406,7 +406,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         private void SetPigLevel(int pigLevel)
         {
-            Debug.Log("SetPigLevel " + pigLevel);
+            UnityEngine.Debug.Log("SetPigLevel " + pigLevel);
             _pig.SetLevel(pigLevel);
             // Level 1 maps to spark index 0. Level 0 or below gives a negative index, which turns
             // every spark off.

@@ -34,7 +34,7 @@ namespace SelneTia.JalraTo.Mvp.Views
             {
                 valid = false;
 
-                Debug.LogWarning("Event relay target is self!");
+                UnityEngine.Debug.LogWarning("Event relay target is self!");
             }
 
             return valid;

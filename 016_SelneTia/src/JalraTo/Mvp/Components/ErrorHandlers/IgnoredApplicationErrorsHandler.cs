@@ -56,7 +56,7 @@ namespace SelneTia.JalraTo.Mvp.Components.ErrorHandlers
                         {
                             if (logMessage.Contains(errorResult))
                             {
-                                Debug.LogFormat(
+                                UnityEngine.Debug.LogFormat(
                                     "-----> ApplicationErrorToIgnore > bypass as fulfils contains: \"{0}\" + \"{1}\"",
                                     applicationErrorToIgnore.Key, errorResult);
                                 isBypass = true;

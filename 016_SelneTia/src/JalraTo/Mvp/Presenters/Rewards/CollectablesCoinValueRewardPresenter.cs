@@ -93,7 +93,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Rewards
 
         private void OnRewardCollectSuccess()
         {
-            Debug.Log(">>> Rewards collect success");
+            UnityEngine.Debug.Log(">>> Rewards collect success");
             _areRewardsCollected.Value = true;
         }
 

@@ -104,7 +104,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 				// A tier with no qualifying bet is never enabled; with a total bet of 500, a 500
 				// minimum qualifies but 501 does not.
 				view.IsViewEnabled = view.BoxTier.QualifyingBet != null && !(view.BoxTier.QualifyingBet > totalBet);
-                Debug.LogFormat("[BetUpContainerView] minBet: {0} > totalBet: {1} > enable: {2}", view.BoxTier.QualifyingBet, totalBet, (view.BoxTier.QualifyingBet != null && view.BoxTier.QualifyingBet < totalBet));
+                UnityEngine.Debug.LogFormat("[BetUpContainerView] minBet: {0} > totalBet: {1} > enable: {2}", view.BoxTier.QualifyingBet, totalBet, (view.BoxTier.QualifyingBet != null && view.BoxTier.QualifyingBet < totalBet));
             }
 
             // Show the row again, even if a previous countdown had hidden it.

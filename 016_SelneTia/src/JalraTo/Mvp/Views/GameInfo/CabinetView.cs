@@ -410,7 +410,7 @@ namespace SelneTia.JalraTo.Mvp.Views.GameInfo
             // object stays active and is passed on to the handler.
             if (_currentCabinet3DJackpotInfo == null || _currentCabinet3DJackpotInfo.PrefabReference == null)
             {
-                Debug.LogWarning("_currentCabinet3DJackpotInfo prefab is null  _currentTemplateType " + _currentTemplateType);
+                UnityEngine.Debug.LogWarning("_currentCabinet3DJackpotInfo prefab is null  _currentTemplateType " + _currentTemplateType);
                 return;
             }
             var instanceName = GetInstanceName(_currentTemplateType, jackpotDisplayType, _currentCabinet3DJackpotInfo.PrefabReference.name, isHiroller);

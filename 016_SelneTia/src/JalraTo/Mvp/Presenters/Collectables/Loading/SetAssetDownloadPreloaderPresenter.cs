@@ -217,18 +217,18 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
 
             loadSharedBlock.OutCome.Then(() =>
             {
-                Debug.Log(">> LoadCommonSetProcess loaded");
+                UnityEngine.Debug.Log(">> LoadCommonSetProcess loaded");
             }).Fail(ex =>
             {
-                Debug.LogWarning(">> LoadCommonSetProcess failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> LoadCommonSetProcess failed: " + ex.Message);
             });
             
             setAssetRequestProcess.OutCome.Then((data) =>
             {
-                Debug.Log(">> SetAssetRequestProcess loaded");
+                UnityEngine.Debug.Log(">> SetAssetRequestProcess loaded");
             }).Fail((ex) =>
             {
-                Debug.LogWarning(">> SetAssetRequestProcess failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> SetAssetRequestProcess failed: " + ex.Message);
             });
             
             preloadSetProcess.OutCome.Fail(promise.ReportFail);
@@ -254,7 +254,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
 
             var bundleNames = CollectablesAssetBundleUtil.GetBundleNamesForSet(set, true, false);
             
-            Debug.LogFormat(">>> Requesting assets for set: {0}:\n{1}", set.Id, string.Join("\n", bundleNames.ToArray()));
+            UnityEngine.Debug.LogFormat(">>> Requesting assets for set: {0}:\n{1}", set.Id, string.Join("\n", bundleNames.ToArray()));
             AssetModel.SetPriorityOrder(PriorityOrderEnum.High, bundleNames);
 
             _setViewConfigurationLoader.LoadConfiguration(set, true, true)
@@ -265,10 +265,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
 
             loadSetConfigProcess.OutCome.Then((data) =>
             {
-                Debug.Log(">> SetViewConfigurationLoader loaded");
+                UnityEngine.Debug.Log(">> SetViewConfigurationLoader loaded");
             }).Fail((ex) =>
             {
-                Debug.LogWarning(">> SetViewConfigurationLoader failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> SetViewConfigurationLoader failed: " + ex.Message);
             });
             
             // Set before and after the config-driven load; the scheduler flag is reapplied once
@@ -282,10 +282,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
             
             loadAssetsFromConfigProcess.OutCome.Then((data) =>
             {
-                Debug.Log(">> LoadSetAssetFromConfig loaded");
+                UnityEngine.Debug.Log(">> LoadSetAssetFromConfig loaded");
             }).Fail((ex) =>
             {
-                Debug.LogWarning(">> LoadSetAssetFromConfig failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> LoadSetAssetFromConfig failed: " + ex.Message);
             });
             
             // Any failure in the config or asset stage fails the outer set process, which in turn
@@ -325,10 +325,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
             
             loadSetConfigProcess.OutCome.Then((data) =>
             {
-                Debug.Log(">> ItemRarityConfigurationDatabase loaded");
+                UnityEngine.Debug.Log(">> ItemRarityConfigurationDatabase loaded");
             }).Fail((ex) =>
             {
-                Debug.LogWarning(">> ItemRarityConfigurationDatabase failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> ItemRarityConfigurationDatabase failed: " + ex.Message);
             });
             
             ProcessGroup.Process loadSharedItemAssetProcess = loadSetAssetProcessGroup.Add();
@@ -352,10 +352,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
 
             loadSharedItemAssetProcess.OutCome.Then(() =>
             {
-                Debug.Log(">> ItemRarityAssets loaded");
+                UnityEngine.Debug.Log(">> ItemRarityAssets loaded");
             }).Fail((ex) =>
             {
-                Debug.LogWarning(">> ItemRarityAssets failed: " + ex.Message);
+                UnityEngine.Debug.LogWarning(">> ItemRarityAssets failed: " + ex.Message);
             });
         }
         
