@@ -44,7 +44,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
         /// </summary>
         public GameShowCasePresenter GetGameShowCasePresenter(bool hiroller)
         {
-            var carouselPresenter = DefaultLobbyShowCasePresenter;
+            GameShowCasePresenter carouselPresenter = DefaultLobbyShowCasePresenter;
             if (hiroller)
             {
                 carouselPresenter = HiLimitRoomShowCasePresenter;

@@ -121,7 +121,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         {
             public long Value { get { return 500; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 2000; } }
-            public RewardPrizeType Type { get { return RewardPrizeType.Common; } }
+            public RewardPrizeType Type { get { return RewardPrizeType.Coins; } }
             public bool ShowWinPopup { get; private set; }
         }
 

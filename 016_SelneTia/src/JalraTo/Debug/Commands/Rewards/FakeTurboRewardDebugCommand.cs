@@ -93,7 +93,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         {
             public long Value { get { return 1000; } set { throw new NotImplementedException(); } }
             public long MultipliedValue { get { return 1000; } }
-            public RewardPrizeType Type { get { return RewardPrizeType.Common; } }
+            public RewardPrizeType Type { get { return RewardPrizeType.Coins; } }
             public bool ShowWinPopup { get; private set; }
         }
 
