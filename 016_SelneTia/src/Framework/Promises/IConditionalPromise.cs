@@ -24,21 +24,21 @@ namespace SelneTia.Framework.Promises
 	/// <summary>
 	/// Wraps a promise with values and completes without them once the condition lets it.
 	/// </summary>
-	public interface IConditionalPromiseWrapper<T> : IDisposablePromise
+	public interface IConditionalPromiseWrapper<T> : IPromise, IDisposablePromise
 	{
 		IConditionalPromiseWrapper<T> Condition(Action<T, IPromise> condition);
 
 		IDisposablePromise Wrap(IPromise<T> promise);
 	}
 
-	public interface IConditionalPromiseWrapper<T, U> : IDisposablePromise
+	public interface IConditionalPromiseWrapper<T, U> : IPromise, IDisposablePromise
 	{
 		IConditionalPromiseWrapper<T, U> Condition(Action<T, U, IPromise> condition);
 
 		IDisposablePromise Wrap(IPromise<T, U> promise);
 	}
 
-	public interface IConditionalPromiseWrapper<T, U, V> : IDisposablePromise
+	public interface IConditionalPromiseWrapper<T, U, V> : IPromise, IDisposablePromise
 	{
 		IConditionalPromiseWrapper<T, U, V> Condition(Action<T, U, V, IPromise> condition);
 

@@ -14,7 +14,7 @@ namespace SelneTia.Framework.Debug.Commands
         public void DebugGoToGameInfo()
         {
             // The slot category and the fixed number 19 go into the payload unchanged.
-            GameInfoPayload payload = new GameInfoPayload(GameCategory.Slot, 19);
+            GameInfoPayload payload = new GameInfoPayload(GameCategory.Default, 19);
             Dispatch(StateMachineEvents.Triggers.ToGameInfo, payload);
         }
     }

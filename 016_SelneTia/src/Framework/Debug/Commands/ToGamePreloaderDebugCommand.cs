@@ -12,7 +12,7 @@ namespace SelneTia.Framework.Debug.Commands
             // Needs a loaded model: the Standard category must exist and hold at least four tiles,
             // or this throws.
             var gameModel = Locator.Get<GameModel>();
-            var stdCategory = gameModel.GetCategoryByName(GameCategory.Standard);
+            var stdCategory = gameModel.GetCategoryByName(GameCategory.Default);
 
             var shuffledTiles = stdCategory.Tiles.ToList();
             // The fourth tile is used; if it is not an IGameTile the cast gives null and the next

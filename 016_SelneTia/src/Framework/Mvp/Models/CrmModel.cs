@@ -234,7 +234,7 @@ namespace SelneTia.Framework.Mvp.Models
 		{
 			get
 			{
-				return HasValidCrm && GetCurrentCrmTarget().EndLocation != null && GetCurrentCrmTarget().EndLocation.Type != CrmEndLocationType.None;
+				return HasValidCrm && GetCurrentCrmTarget().EndLocation != null && GetCurrentCrmTarget().EndLocation.Type != CrmEndLocationType.Unknown;
 			}
 		}
 

@@ -68,7 +68,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
 				public FakeCrmDeliveryMethod()
 				{}
 
-				public CrmDeliveryType Type => CrmDeliveryType.launch_interstitial;
+				public CrmDeliveryType Type => CrmDeliveryType.DisplayInterstitialAd;
 
 				/// <summary>
 				/// A new blank target is built on every read. Its TargetId is never set and stays
@@ -84,7 +84,7 @@ namespace SelneTia.Framework.Debugging.Commands.Models
 					public FakeCrmBlankTarget()
 					{}
 
-					public CrmTargetType Type => CrmTargetType.blank;
+					public CrmTargetType Type => CrmTargetType.BlankCrmTarget;
 
 					public string RawType => null;
 

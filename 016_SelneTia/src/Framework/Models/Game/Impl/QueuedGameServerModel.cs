@@ -15,12 +15,13 @@ using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework;
 using SelneTia.CyleBex.Infrastructure;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
 
 namespace SelneTia.Framework.Models.Game.Impl
 {
     public class QueuedGameServerModel : SelneTia.Framework.Mvp.Model, SelneTia.Framework.Mvp.Models.Game.IGameServerModel
     {
-        private string UserId { get { return this.Get<IUserModel>().PlatformAccountId; } }
+        private string UserId { get { return this.Get<IUserModel>().PlatformAccountId.Value; } }
         /// <summary>
         /// Parses the configured game id on every read, so a non-numeric id throws here.
         /// </summary>

@@ -26,7 +26,7 @@ namespace Framework.Models.Game.Impl
         private IBasePromise _inFlightGdkGameEventPromise;
         private readonly Queue<IGdkGameEvent> _gdkGameEventsQueue = new Queue<IGdkGameEvent>();
 
-        private string UserId => Get<IUserModel>().PlatformAccountId;
+        private string UserId => Get<IUserModel>().PlatformAccountId.Value;
 
         private int GameId => int.Parse(Get<SelneTia.Framework.Mvp.Models.Game.IGdkModel>().CurrentConfiguration.GameId);
 

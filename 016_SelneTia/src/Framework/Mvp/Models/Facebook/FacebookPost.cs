@@ -16,12 +16,20 @@ namespace SelneTia.Framework.Mvp.Models.Facebook
         public string ImgURL { get; private set; }
 
         /// <summary>
+        /// The share dialog opens on the link and shows the image; the event type names the share
+        /// in analytics.
+        /// </summary>
+        public string ClickUrl { get { return Link; } }
+        public string ImageUrl { get { return ImgURL; } }
+        public string EventType { get; private set; }
+
+        /// <summary>
         /// The actions are copied into this list, so later changes to the caller's sequence do not
         /// affect the post. A null actions argument throws.
         /// </summary>
         private readonly List<Dictionary<string, object>> Actions = new List<Dictionary<string, object>>();
 
-        public FacebookPost(string title, string caption, string message, string description, string link, string imgUrl, IEnumerable<Dictionary<string, object>> actions)
+        public FacebookPost(string title, string caption, string message, string description, string link, string imgUrl, IEnumerable<Dictionary<string, object>> actions, string eventType = null)
         {
             Title = title;
             Caption = caption;
@@ -29,6 +37,7 @@ namespace SelneTia.Framework.Mvp.Models.Facebook
             Description = description;
             Link = link;
             ImgURL = imgUrl;
+            EventType = eventType;
             foreach (var action in actions)
             {
                 Actions.Add(action);

@@ -41,7 +41,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
         public const string GameTextureBundle = "gametiles_texture";
         private ICollection<IGameConfiguration> _allGames;
         private readonly MutableBindableProperty<List<IGameConfiguration>> _gamesToDownloadOnDemand = new MutableBindableProperty<List<IGameConfiguration>>();
-        private readonly MutableBindableProperty<GameCategory> _currentCategory = new MutableBindableProperty<GameCategory>(GameCategory.unknown_category);
+        private readonly MutableBindableProperty<GameCategory> _currentCategory = new MutableBindableProperty<GameCategory>(GameCategory.Unknown);
         private readonly MutableBindableProperty<IEnumerable<ICategory>> _categories = new MutableBindableProperty<IEnumerable<ICategory>>();
         private IDictionary<int, IGameConfiguration> _games = new Dictionary<int, IGameConfiguration>();
 
@@ -233,7 +233,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
         /// </summary>
         public bool IsGameHighRoller(int gameId)
         {
-            IEnumerable<ITileConfiguration> highRollerTiles = GetCategoryByName(GameCategory.high_roller).Tiles;
+            IEnumerable<ITileConfiguration> highRollerTiles = GetCategoryByName(GameCategory.HighRollerRoom).Tiles;
             foreach (ITileConfiguration tile in highRollerTiles)
             {
                 // Only tiles created by GetGameTileFromData are GameTile instances, so CRM tiles
@@ -341,7 +341,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
         {
             get
             {
-                return HasCurrentGame && CurrentGame.Value.DisplayMode == GameDisplayMode.portrait;
+                return HasCurrentGame && CurrentGame.Value.DisplayMode == GameDisplayMode.Portrait;
             }
         }
 
@@ -422,7 +422,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
 
         protected IPromise<ISelectedGameConfiguration> SelectGame()
         {
-            return Atlas.SelectGame(CurrentGame.Value.Id);
+            return Atlas.SelectGame(CurrentGame.Value.GameId);
         }
 
         /// <summary>

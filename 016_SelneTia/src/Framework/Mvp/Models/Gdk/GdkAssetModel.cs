@@ -204,7 +204,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
             asset.LocalRawUrl = GetRawUrl(GdkAssetType.Game, asset.Name);
             asset.LocalRawDirectoryUrl = GetRawDirectoryUrl(GdkAssetType.Game);
             asset.Type = GdkAssetType.Game;
-            asset.ID = game.Id;
+            asset.ID = game.GameId;
 
             return asset;
         }

@@ -9,7 +9,7 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp
     /// </summary>
     public class CumulativeLevelUpReward
     {
-        public CumulativeLevelUpReward(int newLevel, int levelsAdvanced, long coins, bool unlockedBet, ICollection<IGameConfiguration> unlockedGames)
+        public CumulativeLevelUpReward(int newLevel, int levelsAdvanced, long coins, bool unlockedBet, ICollection<IGameConfiguration> unlockedGames = null)
         {
             Level = newLevel;
             LevelsAdvanced = levelsAdvanced;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domain.Loyalty;
+using SelneTia.CyleBex.Domains.Loyalty;
 using SelneTia.CyleBex.Integration.Loyalty;
 
 namespace SelneTia.Framework.Mvp.Models.Loyalty
@@ -85,12 +85,12 @@ namespace SelneTia.Framework.Mvp.Models.Loyalty
 		}
 		#endregion
 
-		private void OnLoyaltyLevelUpdated(object sender, EventArgs e)
+		private void OnLoyaltyLevelUpdated(ILoyaltyProgress progress)
 		{
 			_userLevel.Value = LoyaltyApi.LoyaltyStoreReader.UserLevel;
 		}
 
-		private void OnLoyaltyMetaDataUpdated(object sender, EventArgs e)
+		private void OnLoyaltyMetaDataUpdated()
 		{
 			// Copying into new lists gives a new reference each time, so bindings see a change
 			// even when the reader reuses its collections.

@@ -110,7 +110,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
             
             // The standard downloader gets no progress loop, so its callers see no intermediate
             // progress.
-            if (_downloaderType != AssetBundleConfigInfo.AssetBundleDownloaderType.Standard)
+            if (_downloaderType != AssetBundleConfigInfo.AssetBundleDownloaderType.WWW)
             {
                 Scheduler.Instance.SubmitCoroutine(this.ProgressLoop());
             }

@@ -35,6 +35,17 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
         {
         }
 
+        /// <summary>
+        /// Adds a promise with its own progress slot; the progress divisor follows the number of
+        /// promises.
+        /// </summary>
+        public void Add(IPromise<T> promise)
+        {
+            _promiseList.Add(promise);
+            _progressList.Add(0f);
+            _bundleNumberFloat = _promiseList.Count;
+        }
+
 		/// <summary>
 		/// Synhro get all element Datas from IPromises<T> List.
 		/// </summary>

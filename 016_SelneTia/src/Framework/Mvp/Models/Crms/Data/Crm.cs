@@ -39,6 +39,14 @@ namespace SelneTia.Framework.Mvp.Models.Crms.Data
             IsValid = CrmItem != null && DisplayAction != null && TryInitializeTargetActions(targetActions.ToList(), endLocations.ToList());
         }
 
+        /// <summary>
+        /// A single target action with its end location, which may be null.
+        /// </summary>
+        public Crm(ICrmItem crmItem, ILiveOpsDisplayAction displayAction, ILiveOpsTargetAction targetAction, ILiveOpsEndLocation endLocation)
+            : this(crmItem, displayAction, new[] { targetAction }, new[] { endLocation })
+        {
+        }
+
         public ILiveOpsDisplayAction DisplayAction { get; private set; }
 
         public ILiveOpsTargetAction TargetAction

@@ -2,6 +2,7 @@ using SelneTia.CyleBex.Core;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Crm;
 using SelneTia.Framework.Mvp.Models.Game;
+using SelneTia.Framework.Mvp.Models.Crms.Factories;
 using SelneTia.Framework.Mvp.Models.LiveOps.Factories;
 
 namespace SelneTia.Framework.Mvp.Models.Crms.Impl

@@ -146,7 +146,7 @@ namespace SelneTia.Framework.Mvp.Models.Facebook.Impl
 
         private void OnShareComplete(string value, string eventType)
         {
-            Get<Analytics.IAnalyticsModel>().LogFacebookShare(eventType);
+            Get<Analytics.Impl.AnalyticsModel>().LogFacebookShare(eventType);
         }
     }
 }

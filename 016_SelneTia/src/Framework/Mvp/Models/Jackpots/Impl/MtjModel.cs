@@ -91,9 +91,9 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
             return new Dictionary<int, MultiTierType>()
             {
                 {0, MultiTierType.Grand},
-                {4, MultiTierType.Major},
-                {8, MultiTierType.Minor},
-                {12, MultiTierType.Major},
+                {4, MultiTierType.Mega},
+                {8, MultiTierType.Mini},
+                {12, MultiTierType.Mega},
             };
         }
 

@@ -80,7 +80,7 @@ namespace SelneTia.Framework.Mvp.Models.Loyalty.Impl
             {
                 // Refreshes the cached bonus on every read, so the value reflects the bonus model
                 // at that moment.
-                Get<IBonusModel>().TryGetBonus(out _cashbackBonus);
+                Get<Bonus.Impl.BonusModel>().TryGetBonus(out _cashbackBonus);
                 if (_cashbackBonus != null && _cashbackBonus.LoyaltyMultipliers != null)
                 {
                     foreach (var loyaltyMultiplier in _cashbackBonus.LoyaltyMultipliers)
@@ -100,7 +100,7 @@ namespace SelneTia.Framework.Mvp.Models.Loyalty.Impl
         {
             get
             {
-                Get<IBonusModel>().TryGetBonus(out _cashbackBonus);
+                Get<Bonus.Impl.BonusModel>().TryGetBonus(out _cashbackBonus);
                 // False when no bonus exists; otherwise true once the amount reaches the minimum
                 // collect value.
                 return _cashbackBonus != null && _cashbackBonus.Amount >= _cashbackBonus.MinCollectValue;

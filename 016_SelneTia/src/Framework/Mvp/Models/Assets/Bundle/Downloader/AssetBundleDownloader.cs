@@ -19,7 +19,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
         /// </summary>
         public AssetBundleDownloader(IDownloader downloaderComponent, AssetBundleConfigInfo.AssetBundleDownloaderType downloaderType)
         {
-            if (downloaderType == AssetBundleConfigInfo.AssetBundleDownloaderType.CoreTech && downloaderComponent!=null)
+            if (downloaderType == AssetBundleConfigInfo.AssetBundleDownloaderType.CoreTechDownloader && downloaderComponent!=null)
             {
                 _assetBundleDownloader = new AssetBundleCTDownloader(downloaderComponent);
             }

@@ -21,6 +21,15 @@ namespace SelneTia.Framework.Mvp.Models.Game.Data.Impl
             ChangeTotalBet(totalBet);
         }
 
+        /// <summary>
+        /// The bet range a level allows, before any total bet is chosen.
+        /// </summary>
+        public BetConfiguration(IGameConfiguration game, int level)
+        {
+            Init(game, level);
+            CalculateAvailableBetRange(_game.CoinDenominations, _level);
+        }
+
         public long[] AvailableBets { get; private set; }
         public uint MaxBetLevel { get; private set; }
         public uint MinBetLevel { get; private set; }
@@ -37,7 +46,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Data.Impl
             _level = level;
             // AvailableBets keeps the order of CoinDenominations, so BetIndex, MinBetLevel and
             // MaxBetLevel are positions in that same order.
-            AvailableBets = _game.CoinDenominations.Select( denomination => denomination.Amount ).ToArray();
+            AvailableBets = _game.CoinDenominations.Select( denomination => (long)denomination.Amount ).ToArray();
 		}
 
         public void ChangeLevel( int value )
