@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SelneTia.JalraTo.VaultCollect.Models;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Core;
-using SelneTia.JalraTo.Core.Utilities;
-using SelneTia.JalraTo.Machine.Models.Machines;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Payloads;
-using SelneTia.JalraTo.Core.Models;
-using SelneTia.Cashman.Core.Models;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
@@ -36,7 +31,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
     /// <summary>
     /// Shared collect and display flow for one reward type. Subclasses supply the reward model.
     /// </summary>
-    public abstract class CashmanRewardPresenter<TBonus> : PresenterBehaviour where TBonus : class, IRewardBonus, IBaseScheduledBonus, IBaseBonus
+    public abstract class CashmanRewardPresenter<TBonus> : PresenterBehaviour where TBonus : class, IRewardBonus
     {
         /// <summary>
         /// Once the vault result is cached, LastWinWasVault and LastCoinReward use the cached

@@ -1,25 +1,23 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domain.ProductStore;
 using SelneTia.CyleBex.Infrastructure.Payments;
-using SelneTia.CyleBex.Infrastructure.Purchasables;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Bonus;
-using SelneTia.Framework.Mvp.Models.FeatureFlags;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.Shop;
 using SelneTia.Framework.StateMachine;
 using UnityEngine;
 using System.Linq;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+    using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Shown when resumption found receipts that had already been awarded. The tuple carries the
     /// resume result and the server balance gained during resume.

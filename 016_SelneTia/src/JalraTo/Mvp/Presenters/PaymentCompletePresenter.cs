@@ -1,18 +1,16 @@
 using System;
-using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
-using SelneTia.Framework.Mvp.Models.FeatureFlags;
 using SelneTia.Framework.Mvp.Models.Loyalty;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.Shop;
-using SelneTia.Framework.Mvp.Models.UpSales;
 using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
+	using SelneTia.JalraTo.Core;
+
     /// <summary>
     /// Shows coins gained by a purchase or a resumption. Each payload shape computes PurchasedCoins
     /// differently.

@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
         {
         }
 
-        public override void Initialize(CoreTech.Domain.Crm.ICrmItem crm)
+        public override void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)
         {
             base.Initialize(crm);
 
@@ -52,5 +52,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
     {
         public ICatalog Catalog { get; set; }
         public ICatalog UpsaleCatalog { get; set; }
+        public System.Collections.Generic.IEnumerable<ICatalog> Catalogs { get { return new[] { Catalog }; } }
+        public IError Error { get { return null; } }
     }
 }

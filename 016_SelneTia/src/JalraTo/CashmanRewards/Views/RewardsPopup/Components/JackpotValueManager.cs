@@ -1,7 +1,7 @@
 using System;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Platform.Context.Json;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;
 using UnityEngine.UI;

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using UnityEngine;
-using SelneTia.JalraTo.AB;
 using UnityEngine.U2D;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
@@ -469,9 +468,9 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 
         public IPromise<AssetBundlesMetafileManager> InitializeMetafileManager()
         {
-            // Download is started only when the manager is idle and its outcome is not in the
+            // Download is started only when the manager is idle and its outcome is still in the
             // INITIAL state. Otherwise the current outcome is returned as it is.
-            if (!AssetBundlesMetafileManager.IsBusy && AssetBundlesMetafileManager.Outcome.State != BasePromise.PromiseState.INITIAL)
+            if (!AssetBundlesMetafileManager.IsBusy && AssetBundlesMetafileManager.Outcome.State == BasePromise.PromiseState.INITIAL)
 		    {
 			    AssetBundlesMetafileManager.Download();
 		    }
@@ -664,7 +663,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
             // still continues below with that cached entry.
             if (assetBundleRequested != null && assetBundleRequested.Outcome.State == BasePromise.PromiseState.FAILED)
             {
-                Debug.LogWarning("Bundle promise cached is broken "+ abundleNameNoVariant);
+                UnityEngine.Debug.LogWarning("Bundle promise cached is broken "+ abundleNameNoVariant);
                 Exception fail = new Exception(String.Format("Failed AssetBundle promise already in cache. Logic error has occured. This should have been removed by now. AssetBundle.Name = {0}", abundleNameNoVariant));
                 assetBundlePromise.ReportFail(fail);
             }
@@ -1086,7 +1085,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
             var downloadInfo = BundleInventory.GetItem(bundleNameWithNoVariant);
             if (downloadInfo == null)
             {
-                Debug.LogError("Cannot find download info for noVariantName: " + bundleNameWithNoVariant);
+                UnityEngine.Debug.LogError("Cannot find download info for noVariantName: " + bundleNameWithNoVariant);
                 return -1;
             }
             return downloadInfo.GetDownloadPriority();
