@@ -83,6 +83,13 @@ using SelneTia.CyleBex.Integration.Tracking.Advertising.Impl;
 using System;
 using System.Collections.Generic;
 using Application = UnityEngine.Application;
+using SelneTia.CyleBex.Domains.Inventory;
+using SelneTia.CyleBex.Domains.Tournaments;
+using SelneTia.CyleBex.Integration.AgeVerification.Impl;
+using SelneTia.CyleBex.Integration.Inventory.Impl;
+using SelneTia.CyleBex.Integration.IntercomIO.Impl;
+using SelneTia.CyleBex.Integration.Tournaments.Impl;
+using SelneTia.CyleBex.Integration.WebView.Impl;
 using SelneTia.CyleBex.Integration.AgeVerification;
 using SelneTia.CyleBex.Integration.Inventory;
 using SelneTia.CyleBex.Integration.IntercomIO;
@@ -147,6 +154,7 @@ namespace SelneTia.CyleBex.Context {
 
             var time = new Time();
             _internal[typeof(ITime)] = time;
+            _internal[typeof(IBreadcrumbLogger)] = new BreadcrumbLogger(time);
 
             var updater = new UpdateController();
             _internal[typeof(IUpdateController)] = updater;
@@ -157,6 +165,9 @@ namespace SelneTia.CyleBex.Context {
 
             IScheduler scheduler = Infrastructure.Jobs.Scheduler.Instance;   
             _infrastructure[typeof(IScheduler)] = scheduler;
+            // Deferred calls (Faye, websocket timers) run on this scheduler; both set-ups must precede them.
+            Infrastructure.Factory.Initialise(Infrastructure.Jobs.Scheduler.Instance);
+            BaseDeferredCall.Initialise(Infrastructure.Jobs.Scheduler.Instance);
 
             // Scheduler resolves from _infrastructure, so this needs the registration just above.
             var restConnectionFactory = new RestConnectionFactory(Scheduler);
@@ -241,6 +252,10 @@ namespace SelneTia.CyleBex.Context {
             // The version is shared by every Atlas request, so it is set through the service.
             Atlas.Version = version;
 
+            // Reads Atlas and User, so it follows the AtlasService registration.
+            _container[typeof(IAgeVerifier)] = new AgeVerifierService(time, atlas, deferredCallFactory, Router, User);
+            _container[typeof(IInventoryService)] = new InventoryService(new InventoryManager(time, deferredCallFactory), Atlas, Router, User);
+
             var appInfo = new ApplicationInfoUtilsFactory();
 
             // Reads Atlas, so this must follow the AtlasService registration. It creates a
@@ -297,6 +312,7 @@ namespace SelneTia.CyleBex.Context {
                 true
             );
             _container[typeof(INotificationsService)] = notifications;
+            _container[typeof(IIntercomService)] = new IntercomService(notifications, Router);
 
             var bonusesManager = new BonusManager();
             // Uses the notifications local variable, not the Notifications property.
@@ -332,6 +348,10 @@ namespace SelneTia.CyleBex.Context {
                 appStoreLogger
             );
 
+            // There is no web view in this build: the service shows nothing.
+            _container[typeof(IWebViewService)] = new WebViewService(null);
+            // No live-ops service is built: the property answers null.
+            _container[typeof(ILiveOpsService)] = null;
             ICrmIframeLoader webViewLoader = null;
             // Reads Payments and Downloader, so this must follow their registrations.
             _container[typeof(ICrmService)] = CrmFactory.CreateService(
@@ -360,6 +380,10 @@ namespace SelneTia.CyleBex.Context {
             // Faye must be registered before Missions, which reads it at 337.
             var faye = FayeFactory.CreateService(Router, AnalyticsEvents, unityLifecycle, User);
             _container[typeof(IFayeService)] = faye;
+
+            // Shares the update controller, reachability and Faye registered above.
+            _container[typeof(ITournamentsService)] = new TournamentsService(
+                new TournamentsManager(time, deferredCallFactory), Atlas, Router, updater, User, reachability, Faye);
 
             _container[typeof(IJackpotsService)] = new JackpotsService(
                 new JackpotManager(),
