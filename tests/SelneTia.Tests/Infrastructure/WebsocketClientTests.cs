@@ -22,6 +22,8 @@ namespace SelneTia.Tests.Infrastructure
     /// The LiveOps websocket client, built as the program builds it, against a WebSocketSharp
     /// server on 127.0.0.1 that answers handshakes and subscriptions like the push service.
     /// </summary>
+    // BaseDeferredCall's scheduler is static, and CoreTechContext.Init (Backend tests) sets it too.
+    [Collection("Engine")]
     public class WebsocketClientTests : IDisposable
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
@@ -275,7 +277,14 @@ namespace SelneTia.Tests.Infrastructure
 
             public void SubmitAction(Action action)
             {
-                _actions.Add(action);
+                // Timers another test's services left running may still fire once this is disposed.
+                try
+                {
+                    _actions.Add(action);
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
 
             public void SubmitCoroutine(IEnumerator coroutine)

@@ -40,7 +40,8 @@ namespace SelneTia.CyleBex.Infrastructure.Tracking.Advertising {
             {
                 if (_limitAdvertising == null)
                     SetAdvertisingInfo();
-                return _limitAdvertising.Value;
+                // Only Android reads the flag; elsewhere it stays unset and reads false.
+                return _limitAdvertising.GetValueOrDefault();
             }
             
         }
