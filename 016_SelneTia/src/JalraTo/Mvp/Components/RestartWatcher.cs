@@ -11,6 +11,7 @@ using SelneTia.Framework.Mvp.Models.Android;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using JackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.JackpotsModel;
 using SelneTia.Framework.Mvp.Models.LevelUp;
 using UnityEngine;
 using UnityEngine.Events;

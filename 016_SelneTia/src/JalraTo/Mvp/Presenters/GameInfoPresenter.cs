@@ -4,6 +4,7 @@ using Selderen.Console;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
 using SelneTia.Framework.Mvp.Models.Locale;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.StateMachine;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
 using SelneTia.Framework.StateMachine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;

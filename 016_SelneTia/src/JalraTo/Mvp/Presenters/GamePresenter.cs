@@ -15,6 +15,7 @@ using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Gdk;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
 using SelneTia.Framework.Mvp.Models.LevelUp;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.User;

@@ -4,6 +4,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Jackpots
 {

@@ -18,7 +18,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 {
-	using JackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.JackpotsModel;
+	using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
 
 	/// <summary>
 	/// Forwards notification model events to subscribers, filtering eligibility and disabled
