@@ -25,6 +25,18 @@ namespace SelneTia.JalraTo.Core.Extensions
         }
 
         /// <summary>
+        /// Gives the object and every object under it the same tag.
+        /// </summary>
+        public static void SetTagRecursively(this GameObject gameObject, string tag)
+        {
+            gameObject.tag = tag;
+            foreach (Transform child in gameObject.transform)
+            {
+                child.gameObject.SetTagRecursively(tag);
+            }
+        }
+
+        /// <summary>
         /// A texture of the given size filled with one colour.
         /// </summary>
         public static Texture2D CreateTextureWithColor(int width, int height, Color color)

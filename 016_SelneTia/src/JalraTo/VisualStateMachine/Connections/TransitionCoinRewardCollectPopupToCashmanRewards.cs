@@ -4,6 +4,7 @@ using SelneTia.JalraTo.Fx;
 using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.JalraTo.Mvp.Views.Rewards;
 using UnityEngine;
+using AudioGroups = SelneTia.Framework.Audio.AudioGroups;
 
 namespace SelneTia.JalraTo.VisualStateMachine.Connections
 {
