@@ -24,6 +24,8 @@ using SelneTia.Framework.Utilities;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DebugUI = UnityEngine.Debug;
+using PresenterBehaviour = SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour;
+using BasicViewBehaviour = SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour;
 
 namespace SelneTia.JalraTo.VisualStateMachine
 {
