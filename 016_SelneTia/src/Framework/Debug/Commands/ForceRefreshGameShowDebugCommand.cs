@@ -2,7 +2,7 @@ namespace SelneTia.Framework.Debug.Commands
 {
     using JalraTo.Carousel;
     using Selderen.CommandHandlerSystem;
-    using SelneTia.JalraTo.Utilities;
+    using SelneTia.JalraTo.Utilities.CoroutineScheduler;
     using SelneTia.Framework.Mvp.Models.Assets;
     using UnityEngine;
 
@@ -30,7 +30,7 @@ namespace SelneTia.Framework.Debug.Commands
                     {
                         // Runs in the lobby coroutine group, so the update shares that group's
                         // lifetime.
-                        SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(
+                        CoroutineScheduler.Instance.RunCoroutine(
                             childCarouself.ForceUpdate(),
                             CoroutineScheduler.CoroutineGroupType.LobbyGroup);
                     }

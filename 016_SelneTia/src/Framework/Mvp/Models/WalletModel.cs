@@ -29,6 +29,9 @@ namespace SelneTia.Framework.Mvp.Models
         private IEnvironmentFlags _flags;
         private PaymentsComponent _paymentsComponent;
         private IEnumerable<IUpsaleWheelMultiplier> _upsaleWheelMultipliers;
+        // The shop's catalog view (014 ProductStore), fed with the catalog data the payments store
+        // (003 Purchasables) gets, and priced from that store's localized products.
+        private readonly StoreManager _shopStore = new StoreManager();
 
         public WalletModel(IEnvironmentFlags flags, IModelLocator modelLocator, IDataRouter router, IErrorModel errorModel)
             : base(modelLocator, router, errorModel)
@@ -45,6 +48,7 @@ namespace SelneTia.Framework.Mvp.Models
 
             Router.Subscribe<IInitData>(OnInitData);
             Router.Subscribe<IPlayer>(OnPlayer);
+            Router.Subscribe<ICatalogData>(_shopStore.UpdateStore);
         }
 
         /// <summary>
@@ -53,13 +57,14 @@ namespace SelneTia.Framework.Mvp.Models
         /// </summary>
         private void OnShopUpdated(object sender, EventArgs e)
         {
-            Locator.GetCoreTechComponent<DataRouterComponent>().Publish(PaymentResultFactory.CreateProductRequestSuccessPayload(PaymentsComponent.StoreReader.ProductsIds));
+            Locator.GetCoreTechComponent<DataRouterComponent>().Publish(PaymentResultFactory.CreateProductRequestSuccessPayload(PaymentsComponent.StoreReader.StoreProductsIds));
         }
 
         protected override void Destroy()
         {
             Router.Unsubscribe<IInitData>(OnInitData);
             Router.Unsubscribe<IPlayer>(OnPlayer);
+            Router.Unsubscribe<ICatalogData>(_shopStore.UpdateStore);
             
             PaymentsComponent.StoreReader.ShopUpdated -= OnShopUpdated;
         }
@@ -135,12 +140,20 @@ namespace SelneTia.Framework.Mvp.Models
 
         public IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null)
         {
+            _shopStore.UpdateStore(catalog);
             return PaymentsComponent.LoadCatalog(catalog, specialProductId);
         }
 
         public IPromise<IPaymentTransaction> Purchase(IStoreProduct product)
         {
-            return PaymentsComponent.Purchase(product);
+            // The payments store holds its own copy of the product (003), found by store id and catalog.
+            var storeProduct = PaymentsComponent.StoreReader.GetProductWithStoreAndCatalogId(product.StoreProductId ?? product.ProductId, product.CatalogId);
+            if (storeProduct == null)
+            {
+                return PaymentsComponent.Purchase(product.ProductId);
+            }
+            storeProduct.OfferId = product.OfferId;
+            return PaymentsComponent.Purchase(storeProduct);
         }
 
         public IPromise<IPaymentTransaction> Purchase(string productId, ICatalogData catalog, string offerId = null)
@@ -165,7 +178,20 @@ namespace SelneTia.Framework.Mvp.Models
 
         public IStoreCatalog GetCatalog()
         {
-            return PaymentsComponent.StoreReader.Catalog;
+            if (_shopStore.StoreReader.Catalog == null)
+            {
+                return null;
+            }
+            foreach (var productId in _shopStore.StoreReader.ProductsIds)
+            {
+                var storeProduct = PaymentsComponent.StoreReader.GetProduct(productId);
+                if (storeProduct != null && storeProduct.PriceLocalized != null)
+                {
+                    _shopStore.UpdateLocalizationForProduct(productId, storeProduct.LocalizedPriceString,
+                        storeProduct.PriceLocalized.Currency, (decimal)storeProduct.PriceLocalized.Amount);
+                }
+            }
+            return _shopStore.StoreReader.Catalog;
         }
 
         /// <summary>

@@ -22,11 +22,11 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 
         public override void ExecuteLogic()
 		{
-		    // Free-spin returns use a different camera move back to the lobby.
-		    var isComingFromFreeSpin = Locator.Get<GameModel>().CurrentCategory.Value == GameCategory.FreeSpin;
-		    _cameraTrigger = isComingFromFreeSpin
-		        ? CameraAnimation.Triggers.TriggerCAM15FSOut
-		        : CameraAnimation.Triggers.TriggerCAM5ToCategory;
+		    // The camera moves back to the room the rewards were opened from (no free-spin category or move in 002/CameraAnimation).
+		    var isHighLimitRoom = Locator.Get<GameModel>().CurrentCategory.Value == GameCategory.HighRollerRoom;
+		    _cameraTrigger = isHighLimitRoom
+		        ? CameraAnimation.Triggers.CashmanRewardsToHighRoller
+		        : CameraAnimation.Triggers.CashmanRewardsToLobby;
             
 			AddView();
 

@@ -30,7 +30,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             // Read before AddView so the camera move matches the room the player is in.
             var isHighLimitRoom =
                 Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
-            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.DailyWheelLobbyHighRollerAnime : CameraAnimation.Triggers.DailyWheelLobby;
+            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.DailyWheelToHighRoller : CameraAnimation.Triggers.DailyWheelToLobby;
 
             AddView();
 

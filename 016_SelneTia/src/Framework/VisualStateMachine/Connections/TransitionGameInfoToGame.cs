@@ -30,7 +30,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         private void HideLobby()
         {
             // Finds an object tagged Lobby and named Lobby; nothing happens if none exists.
-            var lobby = HierarchyTraversal.SearchByTagThenName(tagName: "Lobby", objectName: "Lobby");
+            var lobby = HierarchyTraversal.SearchByTagThenName(tag: "Lobby", name: "Lobby");
             if (lobby != null)
             {
                 lobby.SetActive(false);

@@ -17,7 +17,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             // Read before AddView so the camera returns to the matching room.
             var isHighLimitRoom =
             Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
-            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.HighRollerLobbyAnime : CameraAnimation.Triggers.LobbyIntro;
+            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.GameInfoToHighRoller : CameraAnimation.Triggers.LobbyIntro;
 
             AddView();
 

@@ -48,7 +48,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 
             // Setting the category to None first means the ChangeCategory call in LoadTiles is a
             // real change, so tile loading starts.
-            GameModel.ChangeCategory(SelneTia.CyleBex.DataContracts.GameCategory.None);
+            GameModel.ChangeCategory(SelneTia.CyleBex.DataContracts.GameCategory.Unknown);
 
             AddView();
 

@@ -28,7 +28,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             var isHighLimitRoom =
                 Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
             // Read before AddView so the camera move starts from the correct room.
-            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.RewardsHighRollerAnime : CameraAnimation.Triggers.Rewards;
+            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.HighRollerToCashmanRewards : CameraAnimation.Triggers.LobbyToCashmanRewards;
 
             AddView();
 

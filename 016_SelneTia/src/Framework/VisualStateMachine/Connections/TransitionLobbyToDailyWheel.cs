@@ -30,7 +30,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 			var isHighLimitRoom =
 				Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
 			// Read before AddView so the camera move matches the current room.
-			_cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.DailyWheelHighRollerAnime : CameraAnimation.Triggers.DailyWheel;
+			_cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.HighRollerToDailyWheel : CameraAnimation.Triggers.LobbyToDailyWheel;
 
 			AddView();
 

@@ -17,7 +17,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             var isHighLimitRoom =
             Locator.Get<GameModel>().CurrentCategory.Value == SelneTia.CyleBex.DataContracts.GameCategory.HighLimit;
             // Read before AddView so the camera move starts from the correct room.
-            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.GameDetailsHighRollerAnime : CameraAnimation.Triggers.GameDetails;
+            _cameraTrigger = isHighLimitRoom ? CameraAnimation.Triggers.HighRollerToGameInfo : CameraAnimation.Triggers.LobbyToGameInfo;
 
             AddView();
 

@@ -83,7 +83,7 @@ namespace SelneTia.Framework.Mvp.Models.Collectables
             {
                 if (_collectablesModel.CurrentTimeUntilNextTrade > TimeSpan.Zero)
                 {
-                    _updateTimerCoroutine = CoroutineScheduler.Instance.RunCoroutine(UpdateTimer(), CoroutineScheduler.CoroutineGroupType.AppGroup, onComplete: OnTimerComplete);
+                    _updateTimerCoroutine = CoroutineScheduler.Instance.RunCoroutine(UpdateTimer(), CoroutineScheduler.CoroutineGroupType.AppGroup, onEndCallback: OnTimerComplete);
                 }
                 else
                 {

@@ -67,7 +67,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
         {
             return this.CrmModel.HasPendingCrm
                 && this.CrmModel.GetCurrentCrmTarget() is ICrmAllocatedItemTarget
-                && this.CrmModel.GetCurrentCrmTarget<ICrmAllocatedItemTarget>().AllocatedItem.ItemType == "game_unlock";
+                && this.CrmModel.GetCurrentCrmTarget<ICrmAllocatedItemTarget>().AllocatedItem.ItemType == AllocatedItemType.GameUnlock;
         }
     }
 }

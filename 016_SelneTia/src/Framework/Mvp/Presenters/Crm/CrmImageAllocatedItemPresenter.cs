@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             base.Initialize(crm);
             // Any item type other than "game_unlock" counts as carrying coins. This makes the view
             // play a coin burst before the click.
-            _hasCoins.Value = (crm.DeliveryMethod.Target as ICrmAllocatedItemTarget).AllocatedItem.ItemType != "game_unlock";
+            _hasCoins.Value = (crm.DeliveryMethod.Target as ICrmAllocatedItemTarget).AllocatedItem.ItemType != AllocatedItemType.GameUnlock;
         }
     }
 }

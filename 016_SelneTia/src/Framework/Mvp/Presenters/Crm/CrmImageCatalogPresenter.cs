@@ -33,8 +33,8 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             // upsale catalog is optional and may be null.
             var container = new CatalogData()
             {
-                Catalog = catalogCollection.First(catalog => catalog.Type != "upsale"),
-                UpsaleCatalog = catalogCollection.FirstOrDefault(catalog => catalog.Type == "upsale")
+                Catalog = catalogCollection.First(catalog => catalog.Type != CatalogType.Upsale),
+                UpsaleCatalog = catalogCollection.FirstOrDefault(catalog => catalog.Type == CatalogType.Upsale)
             };
             _catalogData.Set(container);
         }

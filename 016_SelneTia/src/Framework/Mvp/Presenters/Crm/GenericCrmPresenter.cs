@@ -53,7 +53,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             {
                 CrmModel.CloseCrm();
             }
-            Back();
+            Back<StateMachineEvents.Triggers>();
         }
 
         public virtual void Clicked()
@@ -64,7 +64,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
         public virtual void Clicked(IDictionary<string, string> data)
         {
             CrmModel.ClickCrm(data);
-            Back();
+            Back<StateMachineEvents.Triggers>();
         }
 
         public virtual void Initialize(SelneTia.CyleBex.Domain.Crm.ICrmItem crm)

@@ -142,7 +142,7 @@ namespace SelneTia.Framework.Mvp.Views.GameInfo
         public void InitCabinet(GameInfoPresenter gameInfoPresenter, IGameConfiguration configuration, Action callback)
         {
             _category = gameInfoPresenter.CurrentCategory;
-            _isHiroller = _category == GameCategory.CashmanHiRoller;
+            _isHiroller = _category == GameCategory.HighRollerRoom;
 
             // Stored here so SetJackpotEnabled can reuse the model type of the game last
             // initialised.

@@ -195,7 +195,7 @@ namespace SelneTia.Framework.Mvp.Models.Faye.Impl
 					DisposeDeferredCalls();
 				}
 
-                int timeoutSeconds = Get<IApplicationModel>().ReinitInterval;
+                int timeoutSeconds = Get<IApplicationModel>().ReinitInterval.Value;
                 Log.Debug(this, "FAYE: Starting Timer, timeoutSeconds: {0}", timeoutSeconds);
 				// For example, with ReinitInterval 300 the connection stops if the app stays
 				// backgrounded for five minutes.

@@ -6,6 +6,11 @@ using UnityEngine;
 
 namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
 {
+    // The bundles it queues are JalraTo's (its one user is JalraTo's AssetBundleResourceManager); the
+    // Framework copies of these names in the enclosing namespace would otherwise win.
+    using IAssetBundle = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.IAssetBundle;
+    using AssetBundleResourceManager = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.AssetBundleResourceManager;
+
     /// <summary>
     /// Queues bundles and limits how many queued bundles are downloading at once.
     /// </summary>
