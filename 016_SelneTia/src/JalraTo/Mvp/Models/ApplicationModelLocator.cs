@@ -111,7 +111,6 @@ namespace SelneTia.JalraTo.Mvp.Models
             AddModel(new BonusModel(this, dataRouter, errorModel));
             AddModel(new FacebookModel(this, dataRouter, errorModel));
             AddModel(new CashmanGameModel(this, dataRouter, errorModel));
-            AddModel(new JackpotsModel(this, dataRouter, errorModel));
             AddModel(new NativeModel(this, dataRouter, errorModel));
             AddModel(new NotificationModel(this, dataRouter, errorModel));
             // The wallet model is the only model here that also takes the environment flags.

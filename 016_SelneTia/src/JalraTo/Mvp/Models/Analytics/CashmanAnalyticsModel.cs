@@ -586,5 +586,60 @@ namespace SelneTia.JalraTo.Mvp.Models.Analytics
 
 			LogEvent(data);
 		}
+
+		#region IAnalyticsModel events the base model does not log
+
+		public void LogAssetsLobbyFailed()
+		{
+			LogEvent(CreateDefaultEvent("assets_lobby_failed"));
+		}
+
+		public void LogCategorySelected(string location, int position)
+		{
+			IEventData data = CreateDefaultEvent("tab_selected");
+			data.Location = location;
+			data.ItemType = "position";
+			data.ItemId = position.ToString();
+
+			LogEvent(data);
+		}
+
+		public void LogCabinetSelected(string internalGameId)
+		{
+			IEventData data = CreateDefaultEvent("cabinet_clicked");
+			data.ItemType = "game";
+			data.ItemId = internalGameId;
+
+			LogEvent(data);
+		}
+
+		public void LogCalogueOpen(string catalogueId)
+		{
+			IEventData data = CreateDefaultEvent("catalogue_open");
+			data.ItemType = "catalogue";
+			data.ItemId = catalogueId;
+
+			LogEvent(data);
+		}
+
+		public void LogCalogueClosed(string catalogueId)
+		{
+			IEventData data = CreateDefaultEvent("catalogue_closed");
+			data.ItemType = "catalogue";
+			data.ItemId = catalogueId;
+
+			LogEvent(data);
+		}
+
+		public void LogGDKRecoveryStatus(int status)
+		{
+			IEventData data = CreateDefaultEvent("gdk_recovery_status");
+			data.ItemType = "status";
+			data.ItemId = status.ToString();
+
+			LogEvent(data);
+		}
+
+		#endregion
 	}
 }

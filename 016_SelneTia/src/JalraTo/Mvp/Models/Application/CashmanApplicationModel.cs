@@ -3,6 +3,9 @@ using System.Collections;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
+using SelneTia.Framework.Mvp;
+using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Orientation;
 using UnityEngine;
@@ -17,6 +20,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Application
     {
         private CashmanOrientationManager _orientationManager;
 
+        private readonly MutableBindableProperty<bool> _shouldRestartApplication = new MutableBindableProperty<bool>();
+        private readonly MutableBindableProperty<int> _reinitInterval = new MutableBindableProperty<int>();
+        private readonly MutableBindableProperty<IVersionControl> _newVersionRequired = new MutableBindableProperty<IVersionControl>();
+
         private IAssetModel AssetModel
         {
             get { return Get<IAssetModel>(); }
@@ -28,10 +35,13 @@ namespace SelneTia.JalraTo.Mvp.Models.Application
 
             _orientationManager = new CashmanOrientationManager();
             _orientationManager.InitializeOrientations();
+
+            CoreTechContext.Router.Subscribe<VersionRequiredException>(OnVersionRequired);
         }
 
         protected override void Dispose()
         {
+            CoreTechContext.Router.Unsubscribe<VersionRequiredException>(OnVersionRequired);
             _orientationManager.Dispose();
 
             base.Dispose();
@@ -44,6 +54,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Application
         protected override void OnInitData(IInitData data)
         {
             base.OnInitData(data);
+            _reinitInterval.Value = ReinitInterval;
 
             var root = data.AssetsConfiguration.AssetBundleRoot;
 
@@ -60,6 +71,70 @@ namespace SelneTia.JalraTo.Mvp.Models.Application
             }
 
             AssetModel.ConfigureAssetBundleFromCDN(root + "/" + folder + "/");
+        }
+
+        /// <summary>
+        /// The server asks for a newer app version when any call answers that this one is too
+        /// old.
+        /// </summary>
+        private void OnVersionRequired(VersionRequiredException versionRequiredException)
+        {
+            _newVersionRequired.Value = versionRequiredException.Versioning;
+        }
+
+        public BindableProperty<IVersionControl> NewVersionRequired
+        {
+            get { return _newVersionRequired; }
+        }
+
+        public bool HasNewVersion
+        {
+            get { return _newVersionRequired.Value != null; }
+        }
+
+        BindableProperty<int> IApplicationModel.ReinitInterval
+        {
+            get { return _reinitInterval; }
+        }
+
+        /// <summary>
+        /// Raised when a restart goes ahead (RestartApplication with restarts enabled).
+        /// </summary>
+        public event Action Restart
+        {
+            add { RestartRequired += value; }
+            remove { RestartRequired -= value; }
+        }
+
+        /// <summary>
+        /// A scheduled restart waits for the lobby to act on it (see ShouldRestartApplication).
+        /// </summary>
+        public BindableProperty<bool> ShouldRestartApplication
+        {
+            get { return _shouldRestartApplication; }
+        }
+
+        public void ScheduleRestart()
+        {
+            _shouldRestartApplication.Value = true;
+        }
+
+        public void ResetScheduleRestart()
+        {
+            _shouldRestartApplication.Value = false;
+        }
+
+        /// <summary>
+        /// The backend installs when it has no token yet, so a first run starts up the same way.
+        /// </summary>
+        public IPromise Startup(bool firstRun)
+        {
+            return Startup();
+        }
+
+        public void ApplicationQuit()
+        {
+            QuitApplication();
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Domain.Bonuses;
+using SelneTia.Framework.Mvp;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Bonus.Impl;
@@ -31,6 +33,11 @@ namespace JalraTo.Mvp.Models.Bonus
 
         private readonly MutableBindableProperty<IFacebookConnectBonus> _facebookConnectBonus =
             new MutableBindableProperty<IFacebookConnectBonus>();
+
+        private readonly MutableBindableProperty<IFriendsBonusExtension> _friendsBonus = new MutableBindableProperty<IFriendsBonusExtension>();
+        private readonly MutableBindableProperty<IFriendsBonus> _friendsBonusCollected = new MutableBindableProperty<IFriendsBonus>();
+        private readonly MutableBindableProperty<bool> _isFriendsBonusAvailable = new MutableBindableProperty<bool>(false);
+        private readonly MutableBindableProperty<bool> _isFriendsBonusCollected = new MutableBindableProperty<bool>(false);
 
         private SelneTia.CyleBex.Integration.Bonuses.v2.IBonusService BonusService
         {
@@ -94,6 +101,11 @@ namespace JalraTo.Mvp.Models.Bonus
             {
                 _facebookConnectBonus.Value = BonusService.BonusStoreReader.GetBonusWithType<IFacebookConnectBonus>();
             }
+
+            _friendsBonus.Value = BonusService.BonusStoreReader.GetBonusWithType<IFriendsBonusExtension>();
+            _friendsBonusCollected.Value = BonusService.BonusStoreReader.GetClaimedBonusWithType<IFriendsBonus>();
+            _isFriendsBonusCollected.Value = BonusService.BonusStoreReader.IsBonusClaimed<IFriendsBonus>();
+            _isFriendsBonusAvailable.Value = BonusService.BonusStoreReader.IsBonusReady<IFriendsBonusExtension>();
         }
 
         private void SubscribeToManualBonus()
@@ -258,5 +270,47 @@ namespace JalraTo.Mvp.Models.Bonus
         {
             return BonusService.CollectBonus<ILevelUpBonus>();
         }
+
+        #region IBonusModel members the base model does not have
+
+        /// <summary>
+        /// The manual "other" bonus, when the server marks it ready.
+        /// </summary>
+        public bool IsManualBonusAvailable
+        {
+            get { return ManualOtherBonus.Value != null && ManualOtherBonus.Value.IsReady; }
+        }
+
+        public BindableProperty<IFriendsBonusExtension> FriendsBonus
+        {
+            get { return _friendsBonus; }
+        }
+
+        public BindableProperty<IFriendsBonus> FriendsBonusCollected
+        {
+            get { return _friendsBonusCollected; }
+        }
+
+        public BindableProperty<bool> IsFriendsBonusAvailable
+        {
+            get { return _isFriendsBonusAvailable; }
+        }
+
+        public BindableProperty<bool> IsFriendsBonusCollected
+        {
+            get { return _isFriendsBonusCollected; }
+        }
+
+        public IPromise<IBonusesCollectedData> CollectLevelUpBonus<ILevelUpBones>()
+        {
+            return CollectLevelUpBonus();
+        }
+
+        IPromise<IBonusesStatus> IBonusModel.RefreshBonusStatus()
+        {
+            return BonusService.RefreshBonuses(null);
+        }
+
+        #endregion
     }
 }

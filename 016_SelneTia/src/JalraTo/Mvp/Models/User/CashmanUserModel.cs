@@ -1,9 +1,12 @@
 namespace SelneTia.JalraTo.Mvp.Models.User
 {
+    using System.Collections.Generic;
     using System.Linq;
     using SelneTia.JalraTo.Mvp.Models.User;
     using SelneTia.CyleBex.DataContracts;
+    using SelneTia.Framework.Mvp;
     using SelneTia.Framework.Mvp.Models.Level;
+    using SelneTia.Framework.Mvp.Models.User;
     using SelneTia.Framework.Mvp.Models.User.Impl;
 
     /// <summary>
@@ -12,8 +15,24 @@ namespace SelneTia.JalraTo.Mvp.Models.User
     /// </summary>
     public class CashmanUserModel : UserModel, ICashmanUserModel
     {
+        private readonly MutableBindableProperty<List<ILevel>> _userLevels = new MutableBindableProperty<List<ILevel>>();
+        private readonly MutableBindableProperty<string> _platformAccountId = new MutableBindableProperty<string>();
+
         public IAccountStatus AccountStatus { get; private set; }
         public string GameAccountId { get; private set; }
+
+        public BindableProperty<List<ILevel>> UserLevels
+        {
+            get { return _userLevels; }
+        }
+
+        /// <summary>
+        /// Follows the base model's account id, which keeps only the newest update's.
+        /// </summary>
+        BindableProperty<string> IUserModel.PlatformAccountId
+        {
+            get { return _platformAccountId; }
+        }
 
         public long HighestLoadedLevel
         {
@@ -33,6 +52,7 @@ namespace SelneTia.JalraTo.Mvp.Models.User
             // Both values stay at their defaults until these router messages arrive.
             CoreTechContext.Router.Subscribe<IInitData>(OnInitData);
             CoreTechContext.Router.Subscribe<IPlayer>(OnPlayerData);
+            CoreTechContext.Router.Subscribe<IEnumerable<ILevel>>(OnLevelData);
         }
 
         protected override void Dispose()
@@ -43,6 +63,7 @@ namespace SelneTia.JalraTo.Mvp.Models.User
             // disposed model.
             CoreTechContext.Router.Unsubscribe<IInitData>(OnInitData);
             CoreTechContext.Router.Unsubscribe<IPlayer>(OnPlayerData);
+            CoreTechContext.Router.Unsubscribe<IEnumerable<ILevel>>(OnLevelData);
         }
 
         protected virtual void OnInitData(IInitData initData)
@@ -53,6 +74,12 @@ namespace SelneTia.JalraTo.Mvp.Models.User
         private void OnPlayerData(IPlayer player)
         {
             GameAccountId = player.GameAccountId;
+            _platformAccountId.Value = PlatformAccountId;
+        }
+
+        private void OnLevelData(IEnumerable<ILevel> levels)
+        {
+            _userLevels.Value = new List<ILevel>(levels);
         }
 
     }
