@@ -64,7 +64,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
             get
             {
                 return !HasAlbumRewardToCollect &&
-                       Album.Value.AllItems.All(item => item.State == ItemState.Collected);
+                       Album.Value.AllItems.All(item => item.UserHasItem);
             }
         }
 
@@ -100,7 +100,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
             if (_albumAssetCollection == null)
             {
                 var loader = new AlbumViewConfigurationLoader(AssetModel, CollectablesModel);
-                loader.LoadConfiguration(_album.Value, isPreview: false, deviceModel: true)
+                loader.LoadConfiguration(_album.Value, false, true)
                     .Then(config =>
                     {
                         var loadableCollection = new LoadableAlbumAssetCollection(AssetModel, config, false, true);

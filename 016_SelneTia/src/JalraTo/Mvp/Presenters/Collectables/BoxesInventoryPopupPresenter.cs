@@ -41,8 +41,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
 		{
 			get
 			{
-				return new TutorialPayload(TutorialType.Inventory, showOnCompletion: true,
-					key: TranslationKeys.COLLECTABLES_INVENTORY_TUTORIAL);
+				return new TutorialPayload(TutorialType.Inventory, true,
+					TranslationKeys.COLLECTABLES_INVENTORY_TUTORIAL);
 			}
 		}
 

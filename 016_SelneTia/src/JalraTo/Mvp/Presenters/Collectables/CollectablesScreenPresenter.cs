@@ -2,6 +2,7 @@ using SelneTia.JalraTo.Actions;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation;
+using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.StateMachine;
 
@@ -143,7 +144,7 @@ namespace JalraTo.Mvp.Presenters.Collectables
             LogCollectablesOpened();
 
             IAction action = null;
-            if (_openCollectablesPayload.OpenLocation == OpenLocation.Album)
+            if (_openCollectablesPayload.OpenLocation == CollectablesViewLocation.Album)
                 action = CreateOpenAlbumScreenAction();
             else
                 action = CreateOpenInventoryAction();

@@ -34,7 +34,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
         public CollectablesBoxesFactory BoxesFactory
         {
             // Created lazily on first access and reused after that.
-            get { return _boxesFactory ?? (_boxesFactory = new CollectablesBoxesFactory(CollectablesModel, AssetModel, deviceModel:true)); }
+            get { return _boxesFactory ?? (_boxesFactory = new CollectablesBoxesFactory(CollectablesModel, AssetModel, true)); }
         }
 
         protected override int NavigationActionPriority

@@ -82,7 +82,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
             get {
                 return _boxesFactory ??
                        (_boxesFactory =
-                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, showCurrentDuplicates: true));
+                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, true));
             }
         }
 
@@ -252,7 +252,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
         public IPromise ShowTutorialIfRequired() {
             if (IsTutorialComplete == false) {
                 _tutorialSeenOutcome = new Promise();
-                var payload = new TutorialPayload(TutorialType.Trade, isNavigateBackAllowed: true, translationKey: TranslationKeys.COLLECTABLES_TRADE_TUTORIAL);
+                var payload = new TutorialPayload(TutorialType.Trade, true, TranslationKeys.COLLECTABLES_TRADE_TUTORIAL);
                 Dispatch(StateMachineEvents.Triggers.ToCollectablesTutorial, payload);
                 return _tutorialSeenOutcome;
             }

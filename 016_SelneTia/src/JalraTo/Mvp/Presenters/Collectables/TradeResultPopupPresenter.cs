@@ -36,7 +36,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
             get {
                 return _boxesFactory ??
                        (_boxesFactory =
-                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, showCurrentDuplicates: true));
+                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, true));
             }
         }
 
@@ -60,7 +60,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
 
             // A tier is null when the reward list has no linked Id for that reward type or the Id
             // matches no tier in the album.
-            IBoxTier tierWon = GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType.Box);
+            IBoxTier tierWon = GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType.CollectableBox);
             IBoxTier tierUpgrade = GetBoxTierForRewardType(SelneTia.CyleBex.DataContracts.RewardType.BoxTierProgress);
             // Stays 0 when the rewards contain no coins.
             long coinRewardValue = 0;

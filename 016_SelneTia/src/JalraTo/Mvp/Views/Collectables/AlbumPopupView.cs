@@ -106,7 +106,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 			// Runs after the set views exist so their select buttons receive the current state.
 			UpdateButtonsState();
 
-			_scrollList.Init(isHorizontal: false);
+			_scrollList.Init(false);
 			// Restores the saved position before the layout is forced to rebuild below.
 			_scrollList.SetScrollNormalizedPosition(Presenter.LastAlbumScrollPosition);
 
@@ -115,7 +115,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 			Canvas.ForceUpdateCanvases();
 
 			// Not awaited, so building the view is not blocked by the unload.
-			AssetModel.UnloadUnusedAssets(waitToFinish: false);
+			AssetModel.UnloadUnusedAssets(false);
 		}
 
 		protected override void UpdateButtonsState()

@@ -78,7 +78,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 
 			foreach (var tier in Presenter.BoxTiers)
 			{
-				var boxView = _betUpBoxView.Instantiate<BetUpBoxView>(_container, false);
+				var boxView = Instantiator.Instantiate(_betUpBoxView, _container, false);
 				boxView.Initialize(tier);
 				_views.Add(boxView);
 			}
@@ -124,7 +124,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 		private void RestartHideCountdown()
 		{
 			// The old call must already be aborted, since this reference replaces it.
-			_deferredHide = new SystemDeferredCall(TimeSpan.FromSeconds(_showForSeconds), Hide, loop: true);
+			_deferredHide = new SystemDeferredCall(TimeSpan.FromSeconds(_showForSeconds), Hide, true);
 		}
 
 		private void Hide()

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using SelneTia.JalraTo.Audio;
+using SelneTia.Framework.Audio;
 
 namespace SelneTia.JalraTo.Mvp.Views.Collectables {
 	/// <summary>
@@ -220,7 +221,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables {
 			// The landing sound is scheduled on the DSP clock to start exactly when the swoosh
 			// clip ends.
 			var lengthOfSwooshSound = PlayClip("collectables_embedded/SwooshMini", 0, false, AudioGroups.Sounds).clip.length;
-			PlayClip("collectables_embedded/NewItemLand", 0, false, AudioGroups.Sounds, channel: 0, dspTime: AudioSettings.dspTime + lengthOfSwooshSound);
+			PlayClip("collectables_embedded/NewItemLand", 0, false, AudioGroups.Sounds, audioSourceClipGroupId: 0, dspSchedulePlayTime: AudioSettings.dspTime + lengthOfSwooshSound);
 
 			_animationEventSystem.SetAnimationTriggerAndEventCallback(CollectablesInGameButtonParameter.TriggerNotificationState, null, false);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelneTia.JalraTo.Audio;
+using SelneTia.Framework.Audio;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
 using SelneTia.JalraTo.Data.Collectables.Sets;
@@ -331,7 +332,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
             int spawnCount = 0;
             int contentContainerIndex = 0;
             IEnumerable<ItemState> itemStates = items
-                .Select(item => Presenter.ItemsToReveal.Contains(item.Id) ? ItemState.New : item.State);
+                .Select(item => Presenter.ItemsToReveal.Contains(item.Id) ? ItemState.COLLECTED : item.State);
 
             Presenter.ItemFactory.Create(items, null, true, itemStates)
                 .Then(itemViews =>

@@ -78,13 +78,13 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
         }
 
         private TradeAnimationTrigger TradeRewardEnterTrigger =>
-            Presenter.IsTradingForCoins ? TradeAnimationTrigger.CoinRewardEnter : TradeAnimationTrigger.BoxRewardEnter;
+            Presenter.IsTradingForCoins ? TradeAnimationTrigger.CoinsEnter : TradeAnimationTrigger.BoxEnter;
 
         private TradeAnimationTrigger TradeAnimationTrigger =>
-            Presenter.IsTradingForCoins ? TradeAnimationTrigger.ActivateCoinsAutotradeAnimation : TradeAnimationTrigger.ActivateOpenBoxPopup;
+            Presenter.IsTradingForCoins ? TradeAnimationTrigger.TradeCoins : TradeAnimationTrigger.TradeBox;
 
         private TradeAnimationTrigger TradeAnimationExitTrigger =>
-            Presenter.IsTradingForCoins ? TradeAnimationTrigger.ExitCoinsAutotradeAnimation : TradeAnimationTrigger.CloseOpenBoxPopup;
+            Presenter.IsTradingForCoins ? TradeAnimationTrigger.CoinsExit : TradeAnimationTrigger.BoxExit;
 
         private float _fillAmountTarget;
 
@@ -432,7 +432,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 
         private void AddBoxToTradeMachine()
         {
-            BoxesFactory.GetBoxPrefab(Presenter.Album, Presenter.CurrentTargetBoxTier.Id, isHard: false, animated: true)
+            BoxesFactory.GetBoxPrefab(Presenter.Album, Presenter.CurrentTargetBoxTier.Id, false, true)
                 .Then(InstantiateBoxPrefab)
                 .Fail(Presenter.ReportGenericCollectablesError);
         }

@@ -94,12 +94,12 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 
         private TradeResultAnimationTriggers EnterAnimationTrigger
         {
-            get { return IsSingleReward ? TradeResultAnimationTriggers.SingleRewardEnter : TradeResultAnimationTriggers.DualRewardsEnter; }
+            get { return IsSingleReward ? TradeResultAnimationTriggers.SingleItemEnter : TradeResultAnimationTriggers.DualItemEnter; }
         }
 
         private TradeResultAnimationTriggers ExitAnimationTrigger
         {
-            get { return IsSingleReward ? TradeResultAnimationTriggers.SingleRewardExit : TradeResultAnimationTriggers.DualRewardsExit; }
+            get { return IsSingleReward ? TradeResultAnimationTriggers.SingleItemExit : TradeResultAnimationTriggers.DualItemExit; }
         }
         #region Unity
         protected override void Awake()
@@ -185,7 +185,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
 
             // Any load failure goes to the presenter instead of this promise, so the promise is
             // simply never dispatched.
-            BoxesFactory.LoadTradeSprite(album, _tradeResult.CoinRewardTier)
+            BoxesFactory.LoadTradeSprite(album, _tradeResult.CoinRewardTier, true, true)
                 .Then(SetCoinSprite)
                 .Fail(Presenter.ThrowErrorAndReturnToAlbum);
             

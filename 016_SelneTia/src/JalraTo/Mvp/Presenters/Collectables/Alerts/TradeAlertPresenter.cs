@@ -1,4 +1,5 @@
 using SelneTia.JalraTo.Mvp.Models.Collectables;
+using SelneTia.CyleBex.Domains.Collectables;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Alerts
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Collectables.Assets;
 using SelneTia.JalraTo.Data.Collectables.Payloads;
+using SelneTia.JalraTo.DataStrutures;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.StateMachine;

@@ -93,7 +93,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
         {
             get
             {
-                var gameTilesBundlesToUnload = AssetBundleInventory.GameTilesBundlesToUnload;
+                IEnumerable<string> gameTilesBundlesToUnload = AssetBundleInventory.GameTilesBundlesToUnload;
                 // With a game payload present, that game's bundle, its dependencies and any
                 // mission-qualifying game bundles are kept loaded, so returning to the game does
                 // not reload them.
@@ -189,7 +189,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
         {
             // Downloads the bundles specific to the opened album, separate from the grouping
             // bundles fetched in DownloadMissingBundles.
-            var collectablesBundlesForAlbum = _collectablesBundleManager.GetBundlesForAlbum(OpenAlbum);
+            var collectablesBundlesForAlbum = _collectablesBundleManager.GetBundlesForAlbum(OpenAlbum, false);
             return _collectablesBundleManager.DownloadBundles(collectablesBundlesForAlbum);
         }
 
@@ -227,7 +227,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
                     .Union(GameTilesBundlesToUnload);
             AssetModel.UnloadBundles(
                     bundlesToUnload,
-                    withDependencies: true,
+                    true,
                     AssetBundlesToKeepWhenUnloadingResources);
         }
 
@@ -434,7 +434,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
             if (AssetModel.IsLevelLoaded("lobby3d/lobby3d"))
             {
                 // Lobby coroutines are stopped before the lobby level unloads.
-                var _ = CoroutineScheduler.Instance.StopAllCoroutineGroup(
+                CoroutineScheduler.Instance.StopAllCoroutineGroup(
                         CoroutineScheduler.CoroutineGroupType.LobbyGroup);
                 unloadPreviousSceneTask = AssetModel.UnloadLevel("lobby3d/lobby3d");
             }

@@ -113,7 +113,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
 
         protected override bool HasAssetsOnDisk()
         {
-            return CollectablesAssetBundleUtil.HasSetAssetBundles(Set);
+            return CollectablesAssetBundleUtil.HasSetAssetBundles(Set, true);
         }
 
         protected override void OnLoadingSuccess()
@@ -137,7 +137,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading
         /// </summary>
         private void GatherItemsToReveal()
         {
-            _itemsToReveal = Set.Items.Where(item => item.State == ItemState.Complete)
+            _itemsToReveal = Set.Items.Where(item => item.State == ItemState.COLLECTED)
                 .Select(item => item.Id)
                 .ToArray();
         }

@@ -134,7 +134,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Popups {
         }
 
         protected void Awake() {
-            _boxesFactory = new CollectablesBoxesFactory(CollectablesModel, AssetModel, resetDataBinding: true, createMissingViews: true);
+            _boxesFactory = new CollectablesBoxesFactory(CollectablesModel, AssetModel, true, true);
             _collectablesAssetBundleUtil = new CollectablesAssetBundleUtil(AssetModel, CollectablesModel);
         }
 
@@ -152,7 +152,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Popups {
         private IPromise UnloadItemBundles() {
             AssetModel.UnloadBundlesByTag("collectables", true);
             AssetModel.ClearSchedulerAndAnalytics();
-            return AssetModel.UnloadUnusedAssets(isForceUnload: false);
+            return AssetModel.UnloadUnusedAssets(false);
         }
         #region State callbacks
 
@@ -231,7 +231,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Popups {
         private void DownloadMissingSetBundles(IEnumerable<ISet> sets) {
             AnalyticsModel.LogCollectablesBoxContentsDownloadStarted(_boxTier.Value);
 
-            IEnumerable<string> bundles = _collectablesAssetBundleUtil.GetBundleNamesForSets(sets, forShopUI: false, includeBase: false);
+            IEnumerable<string> bundles = _collectablesAssetBundleUtil.GetBundleNamesForSets(sets, false, false);
             AssetModel.SetPriorityOrder(PriorityOrderEnum.High, AssetBundleCategory.Collectable, false);
             AssetModel.SetPriorityOrder(PriorityOrderEnum.Highest, bundles, true);
             

@@ -98,7 +98,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables.AlbumSets
         {
             // Any state other than Unowned counts as owned, including New. Example: 4 items, 1
             // Unowned and 1 New, gives "3/4".
-            var ownedItemsCount = Presenter.Set.Items.Count(item => item.State != ItemState.Unowned);
+            var ownedItemsCount = Presenter.Set.Items.Count(item => item.State != ItemState.UNCOLLECTED);
             var totalItemsCount = Presenter.Set.Items.Count();
             _progressText.text = $"{ownedItemsCount.ToString()}/{totalItemsCount.ToString()}";
         }
@@ -120,7 +120,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables.AlbumSets
             if (Presenter.Set.HasNewItems)
             {
                 _newItemAlert.SetActive(true);
-                _newItemCountText.text = Presenter.Set.Items.Count(item => item.State == ItemState.New).ToString();
+                _newItemCountText.text = Presenter.Set.Items.Count(item => item.State == ItemState.COLLECTED).ToString();
             }
             else
             {

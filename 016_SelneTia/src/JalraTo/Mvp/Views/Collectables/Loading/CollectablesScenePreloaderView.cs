@@ -1,6 +1,7 @@
 namespace SelneTia.JalraTo.Mvp.Views.Collectables.Loading
 {
     using Audio;
+    using SelneTia.Framework.Audio;
     using Presenters.Collectables.Loading;
     using UnityEngine;
 

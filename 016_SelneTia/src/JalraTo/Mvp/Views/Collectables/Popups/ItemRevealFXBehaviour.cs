@@ -156,7 +156,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables.Popups
             // Computed before the factory call because the same flags drive both the new badges
             // and the landing sound choice.
             _newlyCollected = CalculateAreNewItems();
-            _itemFactory.Create(_openedBox.AllItems, areNewlyCollected: _newlyCollected)
+            _itemFactory.Create(_openedBox.AllItems, null, false, areNewlyCollected: _newlyCollected)
                 .Then(createdViews =>
                 {
                     _itemViews.Clear();
