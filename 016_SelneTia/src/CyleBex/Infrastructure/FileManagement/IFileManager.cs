@@ -32,6 +32,6 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement
         void Copy(string source, string destination, bool overwrite = false, bool createFolders = false);
         IPromise<byte[]> ReadAsync(string path);
 
-        IPromise Extract(string archive, string location);
+        IPromise Extract(string archive, string location, bool overwrite = true);
     }
 }

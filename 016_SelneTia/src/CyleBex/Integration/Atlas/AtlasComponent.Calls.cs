@@ -31,6 +31,11 @@ namespace SelneTia.CyleBex.Integration.Atlas
             return Service.GameUpdateCall(request);
         }
 
+        public IPromise<IJackpotsWinData> JackpotsWinCall(JackpotsWinRequest request)
+        {
+            return Service.JackpotsWinCall(request);
+        }
+
         public IPromise<IProcessedSpinData> ProcessSpin(ProcessSpinRequest request)
         {
             return Service.ProcessSpin(request);

@@ -119,6 +119,16 @@ namespace SelneTia.CyleBex.Integration.Facebook
             Service.Logout();
         }
 
+        public IPromise LogoutCurrentUser()
+        {
+            return Service.LogoutCurrentUser();
+        }
+
+        public bool IsFacebookLogoutSupported
+        {
+            get { return Service.IsFacebookLogoutSupported; }
+        }
+
         public IPromise PostAppScore(int score)
         {
             return Service.PostAppScore(score);

@@ -31,6 +31,14 @@ namespace SelneTia.CyleBex.Integration.Facebook
         IPromise<bool> Login();
         IEnumerable<string> GetPermissions();
         void Logout();
+        /// <summary>
+        /// Logs out now, or at the client's next start when it is not started yet.
+        /// </summary>
+        IPromise LogoutCurrentUser();
+        /// <summary>
+        /// False where only the stand-in client runs, which has no session to end.
+        /// </summary>
+        bool IsFacebookLogoutSupported { get; }
         IPromise PostAppScore(int score);
         IPromise PostImage(string title, byte[] image);
         void ShowAppInvite(string appLink, string imageUrl);

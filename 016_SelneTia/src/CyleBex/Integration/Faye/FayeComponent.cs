@@ -91,6 +91,23 @@ namespace SelneTia.CyleBex.Integration.Faye
             Service.StopFaye();
         }
 
+        public void StopFaye(bool reconnect)
+        {
+            Service.StopFaye(reconnect);
+        }
+
+        public bool IsDebug
+        {
+            get { return Service.IsDebug; }
+            set { Service.IsDebug = value; }
+        }
+
+        public event Action<Exception> InternalError
+        {
+            add { Service.InternalError += value; }
+            remove { Service.InternalError -= value; }
+        }
+
         public event Action Reconnected
         {
             add { Service.Reconnected += value; }

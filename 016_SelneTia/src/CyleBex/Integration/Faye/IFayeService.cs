@@ -26,6 +26,19 @@ namespace SelneTia.CyleBex.Integration.Faye
 
         void StartFaye();
         void StopFaye();
+        /// <summary>
+        /// With reconnect the client starts again at once; without, it stays stopped until the
+        /// next StartFaye.
+        /// </summary>
+        void StopFaye(bool reconnect);
+        /// <summary>
+        /// While set, every long-poll answer is written to the log.
+        /// </summary>
+        bool IsDebug { get; set; }
+        /// <summary>
+        /// Raised when the client fails to start.
+        /// </summary>
+        event Action<Exception> InternalError;
 
         /// <summary>
         /// Pushes with that event name are read by parse and published on the router.

@@ -126,11 +126,11 @@ namespace SelneTia.CyleBex.Integration.FileManagement
         /// <summary>
         ///   <para>Extract archive (zip) to a location (directory).</para>
         /// </summary>
-        public IPromise Extract(string archive, string location)
+        public IPromise Extract(string archive, string location, bool overwrite = true)
         {
             // Returns a promise, so the extracted files are only there once it resolves; failures
             // arrive through the promise rather than as thrown exceptions.
-            return Service.Extract(archive, location);
+            return Service.Extract(archive, location, overwrite);
         }
     }
 }

@@ -139,12 +139,12 @@ namespace SelneTia.CyleBex.Infrastructure.FileManagement.Impl
         /// <summary>
         /// Files already in the location are replaced by those of the archive.
         /// </summary>
-        public IPromise Extract(string archive, string location)
+        public IPromise Extract(string archive, string location, bool overwrite = true)
         {
             var outcome = new Promise();
             try
             {
-                ZipFile.ExtractToDirectory(FullPath(archive), FullPath(location), true);
+                ZipFile.ExtractToDirectory(FullPath(archive), FullPath(location), overwrite);
             }
             catch (Exception e)
             {

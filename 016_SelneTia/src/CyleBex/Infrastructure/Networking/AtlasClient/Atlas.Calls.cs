@@ -323,6 +323,11 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient
             }));
         }
 
+        public IPromise<IJackpotsWinData> JackpotsWinCall(JackpotsWinRequest request)
+        {
+            return Call<IJackpotsWinData>(Requests.CreateJackpotsWinRequest(request));
+        }
+
         public IPromise<IGameUpdate> GameUpdateCall(bool globalVault = false, bool user = false, bool bonuses = false, bool jackpots = false, bool gameCategories = false, int? gameId = null, IEnumerable<string> bonusTypes = null)
         {
             return GameUpdateCall(new GameUpdateRequest

@@ -60,6 +60,10 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient
         IPromise<IJackpotsUpdate> LoadJackpots(int? gameId);
         IPromise<IJackpotsWinData> JackpotsWinCall(int gameId, string userId, int tierPosition, long wager, long timestamp, string session, string gameSignature);
         /// <summary>
+        /// A request without token, client or version gets the session's own.
+        /// </summary>
+        IPromise<IJackpotsWinData> JackpotsWinCall(JackpotsWinRequest request);
+        /// <summary>
         /// Every flag defaults to false, so callers must set the sections they want returned.
         /// </summary>
         IPromise<IGameUpdate> GameUpdateCall(bool globalVault = false, bool user = false, bool bonuses = false, bool jackpots = false, bool gameCategories = false, int? gameId = null, IEnumerable<string> bonusTypes = null);

@@ -29,13 +29,21 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
 
         public string Url { get; private set; }
         public IPromise<IDownload> Outcome { get; private set; }
-        public DownloadHandler Handler { get; private set; }
+        public DownloadHandler Handler { get; protected set; }
         public bool IsCancelled { get; private set; }
+
+        /// <summary>
+        /// How much of the answer has come, 0 to 1; 0 before the request starts.
+        /// </summary>
+        public float Progress
+        {
+            get { return _request == null ? 0f : _request.downloadProgress; }
+        }
 
         /// <summary>
         /// A finished download stays as it ended.
         /// </summary>
-        public void Cancel()
+        public virtual void Cancel()
         {
             if (IsCancelled || Outcome.State != BasePromise.PromiseState.Pending)
             {
@@ -52,7 +60,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
         /// <summary>
         /// Runs the request; the request is not disposed, so the handler keeps what it received.
         /// </summary>
-        internal IEnumerator Execute()
+        internal virtual IEnumerator Execute()
         {
             if (IsCancelled)
             {

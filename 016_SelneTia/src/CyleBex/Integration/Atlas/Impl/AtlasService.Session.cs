@@ -159,6 +159,11 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
             return Published(Client.GameUpdateCall(request));
         }
 
+        public IPromise<IJackpotsWinData> JackpotsWinCall(JackpotsWinRequest request)
+        {
+            return Published(Client.JackpotsWinCall(request));
+        }
+
         public IPromise<IProcessedSpinData> ProcessSpin(ProcessSpinRequest request)
         {
             return Published(Client.ProcessSpin(request));

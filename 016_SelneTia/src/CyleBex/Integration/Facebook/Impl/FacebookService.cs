@@ -257,6 +257,27 @@ namespace SelneTia.CyleBex.Integration.Facebook.Impl
             Client.Logout();
         }
 
+        public IPromise LogoutCurrentUser()
+        {
+            var outcome = new Promise();
+            if (IsInitialized)
+            {
+                Logout();
+            }
+            else if (_appContext != null)
+            {
+                // Initialize logs out and clears the flag, in this run or the next.
+                _appContext.IsFacebookLogoutRequired = true;
+            }
+            outcome.Dispatch();
+            return outcome;
+        }
+
+        public bool IsFacebookLogoutSupported
+        {
+            get { return Client is FacebookClient; }
+        }
+
         public IPromise PostAppScore(int score)
         {
             return Client.PostAppScore(score);

@@ -109,6 +109,9 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
         public event Action Connected;
         public event Action ConnectionFailed;
         public event Action Reconnected;
+        public event Action<Exception> InternalError;
+
+        public bool IsDebug { get; set; }
 
         public bool IsActionQueueEmpty()
         {
@@ -199,6 +202,10 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
                 catch (Exception exception)
                 {
                     Log.Debug(this, exception.Message);
+                    if (InternalError != null)
+                    {
+                        InternalError(exception);
+                    }
                 }
             }
             else
@@ -214,6 +221,15 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
                 Client.Stop();
             }
             _started = false;
+        }
+
+        public void StopFaye(bool reconnect)
+        {
+            StopFaye();
+            if (reconnect)
+            {
+                StartFaye();
+            }
         }
 
         #endregion
@@ -247,6 +263,13 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
                 Client.Connected += OnConnected;
                 Client.Disconnected += OnDisconnected;
                 Client.ConnectionFailed += OnConnectionFailed;
+                Client.LongPollResponse += (sender, args) =>
+                {
+                    if (IsDebug)
+                    {
+                        Log.Debug(this, "FAYE long poll: {0}", args.Value);
+                    }
+                };
 
                 if (_timeoutStrategy != null)
                 {

@@ -107,10 +107,10 @@ namespace SelneTia.CyleBex.Integration.FileManagement.Impl
         /// <summary>
         ///   <para>Extract archive (zip) to a location (directory).</para>
         /// </summary>
-        public IPromise Extract(string archive, string location)
+        public IPromise Extract(string archive, string location, bool overwrite = true)
         {
             // Completion and errors are reported only through the returned promise.
-            return _fileManager.Extract(archive, location);
+            return _fileManager.Extract(archive, location, overwrite);
         }
 
     }

@@ -68,9 +68,9 @@ namespace SelneTia.CyleBex.Integration.Game.v2
         /// <summary>
         /// A null game polls updates without a game id.
         /// </summary>
-        public void StartJackpotUpdate(IGameConfiguration game = null)
+        public void StartJackpotUpdate(IGameConfiguration game = null, bool forceUpdate = true)
         {
-            Service.StartJackpotUpdate(game);
+            Service.StartJackpotUpdate(game, forceUpdate);
         }
 
         public void StopJackpotUpdate()

@@ -8,7 +8,10 @@ namespace SelneTia.CyleBex.Integration.Game.v2
     /// </summary>
     public interface IGameUpdateService
     {
-        void StartJackpotUpdate(IGameConfiguration game = null);
+        /// <summary>
+        /// Without forceUpdate the first call waits one interval, for data that has just come.
+        /// </summary>
+        void StartJackpotUpdate(IGameConfiguration game = null, bool forceUpdate = true);
         void StopJackpotUpdate();
         int JackpotLoadInterval { get; }
     }

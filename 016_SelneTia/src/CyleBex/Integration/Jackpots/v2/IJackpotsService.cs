@@ -52,6 +52,10 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2
         IJackpotWinInfo WinInfo { get; }
         JackpotTemplateType Type { get; }
         IJackpotTier WinningTier { get; }
+        /// <summary>
+        /// The won tier as this client holds it, with its current value.
+        /// </summary>
+        ITier Tier { get; }
         bool IsLightningLinkJackpot { get; }
         bool IsLightningLinkGame { get; }
     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CodeTitans.JSon;
 
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
@@ -14,6 +15,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
         private const string GdkSessionIdKey = "gdk_session_id";
         private const string GameSignatureKey = "game_signature";
         private const string WinKey = "win";
+        private const string WagerPerLevelKey = "wager_per_level";
 
         public long Wager;
         public long Token;
@@ -23,6 +25,10 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
         /// Null means no win result yet; the key is then left out and is not sent as zero.
         /// </summary>
         public long? Win;
+        /// <summary>
+        /// Null leaves the key out; an empty list is sent as an empty array.
+        /// </summary>
+        public ICollection<long> WagerPerLevel;
 
         public void Write(IJSonWriter output)
         {
@@ -36,6 +42,16 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
             if (Win != null)
             {
                 output.WriteMember(WinKey, Win.Value);
+            }
+            if (WagerPerLevel != null)
+            {
+                output.WriteMember(WagerPerLevelKey);
+                output.WriteArrayBegin();
+                foreach (var wager in WagerPerLevel)
+                {
+                    output.WriteValue(wager);
+                }
+                output.WriteArrayEnd();
             }
         }
     }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
 {
   /// <summary>
@@ -14,6 +16,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request
     public long Token { get; set; }
     public string SessionId { get; set; }
     public string GameSignature { get; set; }
+    public ICollection<long> WagerPerLevel { get; set; }
 
     #endregion
   }

@@ -31,7 +31,7 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
             }
         }
 
-        public void StartJackpotUpdate(IGameConfiguration game = null)
+        public void StartJackpotUpdate(IGameConfiguration game = null, bool forceUpdate = true)
         {
             ClearUpdateCall();
             // The current game is set before the checks, so it stays set even when polling is
@@ -45,7 +45,13 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
             {
                 return;
             }
-            ReloadJackpotUpdate(game);
+            if (forceUpdate)
+            {
+                ReloadJackpotUpdate(game);
+                return;
+            }
+            _isUpdating = true;
+            ScheduleReload(game);
         }
 
         private void ReloadJackpotUpdate(IGameConfiguration game)
@@ -58,8 +64,11 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
             {
                 gameId = game.GameId;
             }
-            ((IAtlas)_atlas).GameUpdateCall(gameId: gameId).Finally(() =>
-            {
+            ((IAtlas)_atlas).GameUpdateCall(gameId: gameId).Finally(() => ScheduleReload(game));
+        }
+
+        private void ScheduleReload(IGameConfiguration game)
+        {
                 if (!_isUpdating)
                 {
                     return;
@@ -80,7 +89,6 @@ namespace SelneTia.CyleBex.Integration.Game.v2.Impl
                         ReloadJackpotUpdate(game);
                     }
                 });
-            });
         }
 
         public void StopJackpotUpdate()

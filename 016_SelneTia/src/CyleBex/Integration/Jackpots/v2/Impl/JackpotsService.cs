@@ -218,6 +218,7 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
                 var notification = new WinInfoNotification
                 {
                     WinningTier = _manager.GetJackpotTier(data.WinInfo.TemplateId, data.WinInfo.Position),
+                    Tier = _manager.GetJackpot(data.WinInfo.TemplateId).GetTier(data.WinInfo.Position),
                     Type = _manager.GetJackpot(data.WinInfo.TemplateId).Template.Type,
                     WinInfo = data.WinInfo,
                     IsLightningLinkJackpot = _manager.IsLightningLinkJackpot(data.WinInfo.TemplateId),

@@ -13,6 +13,8 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
 
         public IJackpotTier WinningTier { get; set; }
 
+        public Domains.Jackpots.v2.ITier Tier { get; set; }
+
         public bool IsLightningLinkJackpot { get; set; }
 
         public bool IsLightningLinkGame { get; set; }

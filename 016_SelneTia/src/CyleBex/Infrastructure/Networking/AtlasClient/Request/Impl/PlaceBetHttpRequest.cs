@@ -31,7 +31,8 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.AtlasClient.Request.Impl
         Wager = request.Wager,
         Token = request.Token,
         SessionId = request.SessionId,
-        GameSignature = request.GameSignature
+        GameSignature = request.GameSignature,
+        WagerPerLevel = request.WagerPerLevel
       };
     }
 
