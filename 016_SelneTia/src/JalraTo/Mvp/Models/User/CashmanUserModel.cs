@@ -6,7 +6,6 @@ namespace SelneTia.JalraTo.Mvp.Models.User
     using SelneTia.CyleBex.DataContracts;
     using SelneTia.Framework.Mvp;
     using SelneTia.Framework.Mvp.Models.Level;
-    using SelneTia.Framework.Mvp.Models.User;
     using SelneTia.Framework.Mvp.Models.User.Impl;
 
     /// <summary>
@@ -29,7 +28,7 @@ namespace SelneTia.JalraTo.Mvp.Models.User
         /// <summary>
         /// Follows the base model's account id, which keeps only the newest update's.
         /// </summary>
-        BindableProperty<string> IUserModel.PlatformAccountId
+        BindableProperty<string> SelneTia.Framework.Mvp.Models.User.IUserModel.PlatformAccountId
         {
             get { return _platformAccountId; }
         }
