@@ -1,7 +1,6 @@
 using System;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Core.Extensions.UnityEventSystems;
-using SelneTia.JalraTo.Core.Extensions.UnityEngine;
 using SelneTia.JalraTo.Mvp.Views;
 using SelneTia.JalraTo.Render;
 using SelneTia.JalraTo.UI;
