@@ -5,7 +5,7 @@ using SelneTia.JalraTo.Mvp.Views.Jackpots;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Audio;
-using SelneTia.Framework.Mvp.Models.Games;
+using SelneTia.Framework.Mvp.Models.Game.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -181,7 +181,7 @@ namespace SelneTia.JalraTo.Carousel
         {
             // Red border for the Jackpot category, pink for Slot; with a jackpot in any other
             // category no border is active.
-            var category = GameShowCasePresenter.GameModel.CurrentCategory.Value;
+            var category = GameShowCasePresenter.GameModel.CurrentGameCategory;
 
             var hasJackpot = JackpotTickerView != null && JackpotTickerView.HasJackpot();
             var hasLightningLink = JackpotTickerView != null && JackpotTickerView.HasLightningLink();

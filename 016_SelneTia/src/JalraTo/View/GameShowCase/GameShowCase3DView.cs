@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using SelneTia.JalraTo.Carousel;
 using SelneTia.JalraTo.Mvp.Jackpots;
+using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.JalraTo.View.GameShowCase.Tiles;
 using SelneTia.CyleBex.Core.Logging;
@@ -20,6 +22,14 @@ namespace SelneTia.JalraTo.View.GameShowCase
         [SerializeField] private GameObject _jackpotTickerPrefab;
 
         private readonly List<CashManCarouselBaseTileView> _tileViews = new List<CashManCarouselBaseTileView>();
+
+        /// <summary>
+        /// The application's asset model, which loads the tile prefabs from their bundles.
+        /// </summary>
+        private IAssetModel TileAssetModel
+        {
+            get { return FindObjectOfType<ApplicationModelLocator>().Get<IAssetModel>(); }
+        }
 
         /// <summary>
         /// Game tiles and CRM tiles are what a lobby category holds.
@@ -52,7 +62,7 @@ namespace SelneTia.JalraTo.View.GameShowCase
             for (var i = 0; i < shownTiles.Count; i++)
             {
                 var index = i;
-                Factory.Create(Presenter.AssetModel, shownTiles[i], showCaseType)
+                Factory.Create(TileAssetModel, shownTiles[i], showCaseType)
                     .Then(createdTile =>
                     {
                         createdTiles[index] = createdTile;

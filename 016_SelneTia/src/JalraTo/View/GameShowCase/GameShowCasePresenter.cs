@@ -8,9 +8,10 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Assets;
-using SelneTia.Framework.Mvp.Models.Games;
-using SelneTia.Framework.Mvp.Models.Jackpots;
+using SelneTia.Framework.Mvp.Models.Game.Data;
+using SelneTia.Framework.Mvp.Models.Jackpots.Impl;
 using SelneTia.Framework.Mvp.Models.User;
+using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.Utilities;
@@ -31,17 +32,17 @@ namespace SelneTia.JalraTo.View.GameShowCase
         public Action<IPlayerExperience> UserExperienceChanged;
         private SnapShotComponent _snapShotComponentChached;
 
-        public GameModel GameModel
+        public ICashmanGameModel GameModel
         {
-            get { return Locator.Get<GameModel>(); }
+            get { return Locator.Get<ICashmanGameModel>(); }
         }
-        public UserModel UserModel
+        public IUserModel UserModel
         {
-            get { return Locator.Get<UserModel>(); }
+            get { return Locator.Get<IUserModel>(); }
         }
-        public JackpotsModel JackpotsModel
+        public IJackpotsModel JackpotsModel
         {
-            get { return Locator.Get<JackpotsModel>(); }
+            get { return Locator.Get<IJackpotsModel>(); }
         }
 
 
@@ -52,7 +53,7 @@ namespace SelneTia.JalraTo.View.GameShowCase
         public void OnEnterState()
         {
             InputEnabled = true;
-            if (GameModel.CurrentCategory.Value == GetCategory())
+            if (GameModel.CurrentGameCategory == GetCategory())
             {
                 ShowCaseBehaviour.RestoreMediatorAudio(false, 2f);
             }
@@ -228,11 +229,11 @@ namespace SelneTia.JalraTo.View.GameShowCase
         }
 
         /// <summary>
-        /// Limited status is what marks a game as new.
+        /// A limited (secret) release is what marks a game as new.
         /// </summary>
         public bool IsGameNew(IGameConfiguration gameConfiguration)
         {
-            return gameConfiguration.Status == GameStatus.Limited;
+            return gameConfiguration.Status == GameStatus.Secret;
         }
 
         /// <summary>
@@ -272,7 +273,20 @@ namespace SelneTia.JalraTo.View.GameShowCase
         /// </summary>
         public void ResetTilePositions()
         {
-            OnCurrentCategoryChange(GetCategory());
+            OnCurrentCategoryChange(GameModel.GetCategory(GetCategory()));
+        }
+
+        /// <summary>
+        /// Builds this presenter's carousel from its own category without making it the current
+        /// one, so a carousel the player is not entering is ready when he gets there.
+        /// </summary>
+        public void PreloadTiles()
+        {
+            ICategory category = GameModel.GetCategory(GetCategory());
+            if (CurrentCategoryChange != null && category != null)
+            {
+                CurrentCategoryChange(category.Tiles);
+            }
         }
 
         /// <summary>
@@ -294,14 +308,13 @@ namespace SelneTia.JalraTo.View.GameShowCase
         /// unknown. The matching presenter restores audio and sends tiles; every other one hides
         /// its carousel and pauses audio.
         /// </summary>
-        private void OnCurrentCategoryChange(GameCategory category)
+        private void OnCurrentCategoryChange(ICategory cc)
         {
             if (CurrentCategoryChange != null)
             {
-                ICategory cc = GameModel.GetCategoryByName(category);
                 if (cc != null)
                 {
-                    if (category == GetCategory())
+                    if (cc.Name == GetCategory())
                     {
                         ShowCaseBehaviour.RestoreMediatorAudio(true, 2f);
                         CurrentCategoryChange(cc.Tiles);

@@ -3,7 +3,7 @@ using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.JalraTo.View.GameShowCase.Crms;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.View.GameShowCase.Tiles
@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         private const string CrmTextureBundleName = "gameshow_texture";
         private const string CrmTileName = "CrmTile";
 
-        public IPromise<GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
+        public IPromise<GameObject> Create(IAssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
         {
             // The configuration is cast without a null check, so a tile that is not an ICrmTile
             // fails when the graphics name is built.

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
-using SelneTia.Framework.Mvp.Models.Games;
+using SelneTia.JalraTo.Mvp.Models.Assets;
+using SelneTia.Framework.Mvp.Models.Game.Data;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.View.GameShowCase.Tiles
@@ -17,7 +17,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         private const string TileTallSuffix = "1x2";
         private const string TileHugeSuffix = "2x2";
 
-        public IPromise<GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
+        public IPromise<GameObject> Create(IAssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
         {
             // An IGameTile is assumed, because GetPrefabName reads Game and TileSize without a
             // null check.

@@ -2,7 +2,7 @@ using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 
 
 namespace SelneTia.JalraTo.View.GameShowCase.Tiles
@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         /// <summary>
         /// The tile object arrives through a promise, so callers must wait for it to resolve.
         /// </summary>
-        IPromise<UnityEngine.GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType);
+        IPromise<UnityEngine.GameObject> Create(IAssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType);
 
         /// <summary>
         /// Check this before calling Create.

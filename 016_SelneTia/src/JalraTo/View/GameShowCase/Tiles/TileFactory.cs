@@ -1,7 +1,7 @@
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
     {
         List<ITileFactory> _factories = new List<ITileFactory>();
 
-        public IPromise<GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
+        public IPromise<GameObject> Create(IAssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType)
         {
             // The first factory whose Creates returns true wins. If none match, null is returned
             // rather than a failed promise.

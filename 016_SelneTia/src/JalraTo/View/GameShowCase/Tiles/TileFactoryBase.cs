@@ -3,7 +3,7 @@ using System.Linq;
 using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.View.GameShowCase.Tiles
@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         /// This wraps the asset load in a new promise, so that a null instantiation can be reported
         /// as a failure instead of a dispatch.
         /// </summary>
-        protected IPromise<GameObject> Create(AssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType, IEnumerable<string> assetUrls)
+        protected IPromise<GameObject> Create(IAssetModel assetModel, ITileConfiguration tile, ShowCaseType showCaseType, IEnumerable<string> assetUrls)
         {
             var promise = new Promise<GameObject>();
             // The two boolean arguments are passed to LoadAsset unchanged. Their meaning depends
