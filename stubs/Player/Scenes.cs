@@ -62,7 +62,7 @@ namespace StandIn.Player
             { "ui/View_InitialLoader", "SelneTia.JalraTo.Mvp.Presenters.CashmanInitialLoader" },
             { "ui/View_Permissions", "SelneTia.JalraTo.Mvp.Presenters.Permissions.PermissionsPresenter" },
             { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter" },
-            { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.CashmanApplicationPreloaderPresenter" },
+            { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter" },
             { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter" },
             { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter" },
             { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter" },
