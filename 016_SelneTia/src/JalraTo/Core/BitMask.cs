@@ -17,6 +17,15 @@ namespace SelneTia.JalraTo.Core
 		{
 		}
 
+		/// <summary>
+		/// The whole mask, one bit per enum value.
+		/// </summary>
+		public int Value
+		{
+			get { return _mask; }
+			set { _mask = value; }
+		}
+
 		public bool IsActive(T value)
 		{
 			return (_mask & (1 << value.ToInt32(null))) != 0;
