@@ -33,6 +33,16 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
 
         public bool IsLightningLinkGame { get { return false; } }
 
+        /// <summary>
+        /// The winning tier as the jackpot domain (003) names it; a fake one, made once per push.
+        /// </summary>
+        public SelneTia.CyleBex.Domains.Jackpots.v2.ITier Tier
+        {
+            get { return _tier ?? (_tier = new SelneTia.JalraTo.Debugging.Commands.Notifications.FakeJackpotTier { DisplayType = JackpotDisplayType.Normal, LinkType = LinkType.None, Name = "SapTier" }); }
+        }
+
+        private SelneTia.CyleBex.Domains.Jackpots.v2.ITier _tier;
+
         private IJackpotWinInfo _winInfo;
         private IJackpotTier _winningTier;
     }
@@ -143,7 +153,7 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
 
         private void ShowNotification()
         {
-            var jackpotsModel = Locator.Get<JackpotsModel>();
+            var jackpotsModel = Locator.Get<SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel>();
             jackpotsModel.FakeJackpotWinPush(new SAPJackpotPush());
         }
     }

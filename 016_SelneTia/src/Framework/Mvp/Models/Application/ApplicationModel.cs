@@ -143,10 +143,38 @@ namespace SelneTia.Framework.Mvp.Models.Application
 			get { return _shouldRestartApplication; }
 		}
 
+		/// <summary>
+		/// While restart is disabled a request is remembered (IsAwaitingRestart) and run by
+		/// EnableRestart, as the context-form model does; restart starts enabled here.
+		/// </summary>
 		public virtual void RestartApplication()
 		{
+			if (_restartDisabled)
+			{
+				IsAwaitingRestart = true;
+				return;
+			}
+			IsAwaitingRestart = false;
 			if (Restart != null)
 				Restart();
+		}
+
+		private bool _restartDisabled;
+
+		public bool IsAwaitingRestart { get; protected set; }
+
+		public void EnableRestart(bool forceRestart = false)
+		{
+			_restartDisabled = false;
+			if (IsAwaitingRestart || forceRestart)
+			{
+				RestartApplication();
+			}
+		}
+
+		public void DisableRestart()
+		{
+			_restartDisabled = true;
 		}
 
 		public virtual void ScheduleRestart()

@@ -17,6 +17,9 @@ namespace SelneTia.Framework.Mvp.Models.Application
         BindableProperty<bool> ShouldRestartApplication { get; }
 
         void RestartApplication();
+        bool IsAwaitingRestart { get; }
+        void EnableRestart(bool forceRestart = false);
+        void DisableRestart();
         /// <summary>
         /// Schedules a restart through the ShouldRestartApplication flag; ResetScheduleRestart
         /// clears it.
