@@ -286,6 +286,11 @@ namespace Elrorex.Gdk
         public GdkConfiguration InitialConfiguration => Game.InitialConfiguration;
 
         /// <summary>
+        /// Gets a value indicating whether a restart is held until the current spin ends.
+        /// </summary>
+        public bool IsPendingRestart => Game.IsPendingRestart;
+
+        /// <summary>
         /// Gets or sets a value to enable and disable input
         /// </summary>
         public bool IsInputEnabled
@@ -498,6 +503,25 @@ namespace Elrorex.Gdk
         }
 
         /// <summary>
+        /// Sets the game's jackpot levels back to the current values and then sends the targets, so
+        /// the tickers count up from where the jackpots stand now, as after a bet change.
+        /// </summary>
+        public void ResetJackpots(long[] currentValues, long[] targetValues)
+        {
+            LogMethods("ResetJackpots " + LongsToString(currentValues) + " -> " + LongsToString(targetValues));
+            Game.UpdateJackpotLevels(currentValues);
+            Game.UpdateJackpotLevels(targetValues);
+        }
+
+        /// <summary>
+        /// Sends the levels the game's jackpot tickers count towards.
+        /// </summary>
+        public void UpdateJackpots(long[] targetValues)
+        {
+            UpdateJackpotLevels(targetValues);
+        }
+
+        /// <summary>
         /// Every element is followed by a comma, including the last; for example {1, 2} becomes
         /// "1,2,". Null or empty input gives an empty string.
         /// </summary>
@@ -522,6 +546,14 @@ namespace Elrorex.Gdk
         {
             LogMethods("DestroyGame");
             Game.Destroy();
+        }
+
+        /// <summary>
+        /// The game is always torn down at once, so immediate changes nothing here.
+        /// </summary>
+        public void DestroyGame(bool immediate)
+        {
+            DestroyGame();
         }
 
         /// <summary>

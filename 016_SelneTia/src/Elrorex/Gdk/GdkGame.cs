@@ -832,7 +832,8 @@ namespace Elrorex.Gdk
                 long token = jsonObject["token"].Int64Value;
                 string sessionId = jsonObject["session_id"].StringValue;
                 string signature = jsonObject["signature"].StringValue;
-                RoundStartedPayload payload = new RoundStartedPayload(wager, token, sessionId, signature);
+                long wagerPerLevel = jsonObject.Contains("wager_per_level") ? jsonObject["wager_per_level"].Int64Value : 0;
+                RoundStartedPayload payload = new RoundStartedPayload(wager, token, sessionId, signature, wagerPerLevel);
 
                 RoundStarted(payload);
             }
@@ -1029,7 +1030,9 @@ namespace Elrorex.Gdk
                 string signature = jsonObject["signature"].StringValue;
                 // The engine's 1-based level is converted to the app's 0-based level. For example,
                 // 3 becomes 2.
-                JackpotTriggeredPayload payload = new JackpotTriggeredPayload(level - 1, wager, token, sessionId, signature);
+                long bonus = jsonObject.Contains("bonus") ? jsonObject["bonus"].Int64Value : 0;
+                int? multiplier = jsonObject.Contains("multiplier") ? jsonObject["multiplier"].Int32Value : (int?)null;
+                JackpotTriggeredPayload payload = new JackpotTriggeredPayload(level - 1, wager, token, sessionId, signature, bonus, multiplier);
 
                 JackpotTriggered(payload);
             }

@@ -37,6 +37,7 @@ namespace Elrorex.Gdk
         bool IsInputEnabled { get; set; }
         RecoveryStatus CurrentRecoveryStatus { get; }
         GdkConfiguration InitialConfiguration { get; }
+        bool IsPendingRestart { get; }
 
         void Render();
         void CreateGame(GdkConfiguration configuration);
@@ -49,7 +50,10 @@ namespace Elrorex.Gdk
         Rect GetGameCanvas(int displayX, int displayY, bool portrait, SupportedPlatform platform);
         void JackpotWinAvailable(int winId, int level, long winAmount);
         void UpdateJackpotLevels(long[] levels);
+        void ResetJackpots(long[] currentValues, long[] targetValues);
+        void UpdateJackpots(long[] targetValues);
         void DestroyGame();
+        void DestroyGame(bool immediate);
         void EnableLogging();
         void DisableLogging();
         void Trigger(int feature);

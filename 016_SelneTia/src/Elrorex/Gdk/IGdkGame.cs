@@ -38,6 +38,7 @@ namespace Elrorex.Gdk
         int BetIndex { get; set; }
         RecoveryStatus CurrentRecoveryStatus { get; }
         GdkConfiguration InitialConfiguration { get; }
+        bool IsPendingRestart { get; }
 
         void Create(GdkConfiguration configuration);
         void Restart(GdkConfiguration configuration);

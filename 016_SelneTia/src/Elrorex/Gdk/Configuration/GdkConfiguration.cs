@@ -1,3 +1,4 @@
+using System.IO;
 using CodeTitans.JSon;
 using UnityEngine;
 
@@ -40,6 +41,15 @@ namespace Elrorex.Gdk.Configuration
         public GdkBetConfiguration BetConfiguration { get; private set; }
         public GdkSoundConfiguration SoundConfiguration { get; private set; }
         public GdkJackpotConfiguration JackpotConfiguration { get; private set; }
+
+        /// <summary>
+        /// The file in the recovery location where the game keeps its persistent data, named after
+        /// the game.
+        /// </summary>
+        public string GameDataFileName
+        {
+            get { return Path.Combine(RecoveryLocation ?? string.Empty, Name + ".json"); }
+        }
 
         /// <summary>
         /// Replaces the session part, as when a broken recovery is dropped.

@@ -11,14 +11,36 @@ public class JackpotTriggeredPayload
     private long _token;
     private string _sessionId;
     private string _signature;
+    private long _bonus;
+    private int? _multiplier;
 
-    public JackpotTriggeredPayload(int level, long wager, long token, string sessionId, string signature)
+    public JackpotTriggeredPayload(int level, long wager, long token, string sessionId, string signature, long bonus = 0, int? multiplier = null)
     {
+        _bonus = bonus;
+        _multiplier = multiplier;
         _level = level;
         _wager = wager;
         _token = token;
         _sessionId = sessionId;
         _signature = signature;
+    }
+
+    /// <summary>
+    /// The bonus won with the jackpot and the multiplier applied to the win, as the engine reports
+    /// them; 0 and null when it reports none.
+    /// </summary>
+    public long Bonus
+    {
+        get {
+            return _bonus;
+        }
+    }
+
+    public int? Multiplier
+    {
+        get {
+            return _multiplier;
+        }
     }
 
     public int Level

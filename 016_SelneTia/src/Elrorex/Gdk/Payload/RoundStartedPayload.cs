@@ -10,9 +10,11 @@ public class RoundStartedPayload
     private long _token;
     private string _sessionId;
     private string _signature;
+    private long _wagerPerLevel;
 
-    public RoundStartedPayload(long wager, long token, string sessionId, string signature)
+    public RoundStartedPayload(long wager, long token, string sessionId, string signature, long wagerPerLevel = 0)
     {
+        _wagerPerLevel = wagerPerLevel;
         _wager = wager;
         _token = token;
         _sessionId = sessionId;
@@ -23,6 +25,16 @@ public class RoundStartedPayload
     {
         get {
             return _wager;
+        }
+    }
+
+    /// <summary>
+    /// The wager of one bet level, as the engine reports it; 0 when it reports none.
+    /// </summary>
+    public long WagerPerLevel
+    {
+        get {
+            return _wagerPerLevel;
         }
     }
 

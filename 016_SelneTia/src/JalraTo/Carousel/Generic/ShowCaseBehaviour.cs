@@ -450,6 +450,34 @@ namespace SelneTia.JalraTo.Carousel.Generic
                 slot.UpdateStatus();
             }
         }
+
+        /// <summary>
+        /// Switches the showcase on or off and, when on, refreshes every slot's status.
+        /// </summary>
+        public void UpdateStatus(bool isEnabled)
+        {
+            SetEnabled(isEnabled);
+            if (isEnabled)
+            {
+                UpdateStatus();
+            }
+        }
+
+        /// <summary>
+        /// A showcase that is off is not shown and takes no input, e.g. while its tiles load.
+        /// </summary>
+        public void SetEnabled(bool isEnabled)
+        {
+            gameObject.SetActive(isEnabled);
+        }
+
+        /// <summary>
+        /// Replaces the whole animation mask, one bit per CarouselAnimationTypes value.
+        /// </summary>
+        public void SetAnimation(int animationMask)
+        {
+            AnimationMaskValue.Value = animationMask;
+        }
         /// <summary>
         /// Computes MinPosition and MaxPosition from the total slot width. Slot TileWidth values
         /// are multipliers of the base TileWidth, projected to path units. If everything fits, both
