@@ -4,7 +4,7 @@ namespace SelneTia.Framework.Mvp.Presenters
     using System.Collections.Generic;
     using JalraTo.Mvp.Models;
     using JalraTo.Mvp.Presenters;
-    using JalraTo.Utilities;
+    using JalraTo.Utilities.CoroutineScheduler;
     using SelneTia.CyleBex.Core.Logging;
     using SelneTia.CyleBex.Core.Promises;
     using SelneTia.CyleBex.DataContracts;
@@ -22,7 +22,11 @@ namespace SelneTia.Framework.Mvp.Presenters
     using Models.Messages;
     using Models.User;
     using UnityEngine;
-    using Error = Models.Messages.Error;
+    // The presenter's base (JalraTo's PreloaderPresenter) throws the context-form errors, and the
+    // bundles its asset model loads are JalraTo's.
+    using Error = Models.Errors.Error;
+    using AssetError = Models.Errors.AssetError;
+    using IAssetBundle = JalraTo.Mvp.Models.Assets.Bundle.IAssetBundle;
 
     public partial class ApplicationPreloaderPresenter : PreloaderPresenter, IEnterStateHandler
     {        
@@ -76,9 +80,9 @@ namespace SelneTia.Framework.Mvp.Presenters
             get { return Locator.Get<WalletModel>(); }
         }
 
-        protected JackpotsModel JackpotsModel
+        protected Models.Jackpots.Impl.IJackpotsModel JackpotsModel
         {
-            get { return Locator.Get<JackpotsModel>(); }
+            get { return Locator.Get<Models.Jackpots.Impl.IJackpotsModel>(); }
         }
 
         /// <summary>
@@ -89,7 +93,7 @@ namespace SelneTia.Framework.Mvp.Presenters
         {
             if (this.AssetModel.IsLevelLoaded("game/GameScene"))
             {
-                AssetModel.UnLoadLevel("game/GameScene");
+                AssetModel.UnloadLevel("game/GameScene");
             }
 
             this.Startup();
@@ -100,7 +104,7 @@ namespace SelneTia.Framework.Mvp.Presenters
         {
             // Ties the lobby coroutine group to the app group in the scheduler; runs once per
             // instance, before any state is entered.
-            SingletonBehaviour<CoroutineScheduler>.Instance.AddDependency(CoroutineScheduler.CoroutineGroupType.AppGroup, CoroutineScheduler.CoroutineGroupType.LobbyGroup);
+            CoroutineScheduler.Instance.AddDependency(CoroutineScheduler.CoroutineGroupType.AppGroup, CoroutineScheduler.CoroutineGroupType.LobbyGroup);
         }
 
         public override void OnDestroy()
@@ -192,7 +196,7 @@ namespace SelneTia.Framework.Mvp.Presenters
             IPromise outcome = new Promise();
 
             this.JackpotsModel
-                .Initialize()
+                .InitializeJackpots()
                 .Then(Lambda(() =>
                 {
                     Log.Info(this, "Jackpots initialized");

@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Adapters
                 Token = payload.Token,
                 SessionId = payload.SessionId,
                 GameSignature = payload.Signature,
-                WagerPerLevel = payload.WagerPerLevel,
+                WagerPerLevel = new[] { payload.WagerPerLevel },
             };
         }
 
@@ -56,7 +56,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Adapters
                 UserId = userId,
                 GameId = gameId,
                 Wager = roundStartedPayload.Wager,
-                WagerPerLevel = roundStartedPayload.WagerPerLevel,
+                WagerPerLevel = new[] { roundStartedPayload.WagerPerLevel },
                 GameSignature = roundStartedPayload.Signature,
                 SessionId = roundStartedPayload.SessionId,
                 Token = roundStartedPayload.Token
