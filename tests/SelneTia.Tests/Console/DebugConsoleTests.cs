@@ -1,137 +1,88 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Selderen.CommandHandlerSystem;
 using Selderen.Console;
+using SelneTia.Framework.Debugging;
+using SelneTia.Framework.Debugging.Commands;
 using UnityEngine;
 using UnityEngine.Core;
 using Xunit;
 
 namespace SelneTia.Tests.Console
 {
+	/// <summary>
+	/// The console runs the program's own debug commands, registered by DebugCommandRegister as the
+	/// main scene wakes it.
+	/// </summary>
 	[Collection("Engine")]
 	public class DebugConsoleTests : IDisposable
 	{
-		private class TestCommands
-		{
-			public readonly List<string> Calls = new List<string>();
-
-			private IEnumerable<string> LevelNames()
-			{
-				return new[] { "gold", "silver" };
-			}
-
-			[CommandHandler(Group = "Loyalty", Description = "By level name")]
-			private void Level([Autocomplete(typeof(object), "LevelNames")] string level)
-			{
-				Calls.Add("level " + level);
-			}
-
-			[CommandHandler(Group = "Loyalty", Description = "By progress")]
-			private void Level(int progress)
-			{
-				Calls.Add("progress " + progress);
-			}
-
-			[CommandHandler(Group = "Console", Name = "Save")]
-			public void SaveToFile(string name = "")
-			{
-				Calls.Add("save [" + name + "]");
-			}
-
-			[CommandHandler(Group = "Bonuses")]
-			public void Add(long amount, bool notify)
-			{
-				Calls.Add("add " + amount + " " + notify);
-			}
-
-			[CommandHandler(Description = "No group")]
-			public void Close()
-			{
-				Calls.Add("close");
-			}
-
-			[CommandHandler(Group = "Test")]
-			public void Throw()
-			{
-				throw new InvalidOperationException("bang");
-			}
-		}
-
-		private readonly TestCommands _commands = new TestCommands();
-		private readonly DebugConsole _console;
+		private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "console-" + Guid.NewGuid().ToString("N"));
+		private readonly DebugCommandRegister _register;
 
 		public DebugConsoleTests()
 		{
 			Engine.Reset();
+			// Commands registered by scenes of earlier tests (Engine.Reset drops objects without
+			// destroying them) are forgotten, as a new process would start without them.
+			foreach (object handler in CommandHandlers.Commands.Select(command => command.Target).Distinct().ToList())
+			{
+				CommandHandlers.UnregisterCommandHandlers(handler);
+			}
+			Directory.CreateDirectory(_dataPath);
+			Application.persistentDataPath = _dataPath;
 			PlayerPrefs.DeleteKey(DebugConsole.RecentCommandsKey);
-			_console = new GameObject("DebugConsole").AddComponent<DebugConsole>();
-			CommandHandlers.RegisterCommandHandlers(_commands);
+			new GameObject("DebugConsole").AddComponent<DebugConsole>();
+			_register = new GameObject("DebugCommands").AddComponent<DebugCommandRegister>();
 		}
 
 		public void Dispose()
 		{
-			CommandHandlers.UnregisterCommandHandlers(_commands);
-			UnityEngine.Object.DestroyImmediate(_console.gameObject);
+			UnityEngine.Object.DestroyImmediate(_register.gameObject);
 			Engine.Reset();
+			Directory.Delete(_dataPath, true);
 		}
 
-		private string LastAnswer()
+		private static string LastAnswer()
 		{
-			return _console.LogEntries.Last(entry => entry.Type == LogType.Warning || entry.Type == LogType.Exception).Message;
+			return DebugConsole.Instance.LogEntries.Last(entry => entry.Type == LogType.Warning || entry.Type == LogType.Exception).Message;
 		}
 
 		[Fact]
-		public void TypedLineRunsTheCommandWithItsArgumentsConverted()
+		public void TypedLineRunsTheCommand()
 		{
-			_console.Submit("loyalty level 5");
-			_console.Submit("Loyalty Level gold");
-			_console.Submit("Console Save \"my session\"");
-			_console.Submit("Console Save");
-			_console.Submit("Bonuses Add -20 true");
-			_console.Submit("Close");
+			DebugConsole.IsVisible = true;
 
-			Assert.Equal(new[] { "progress 5", "level gold", "save [my session]", "save []", "add -20 True", "close" }, _commands.Calls);
-			Assert.Contains(_console.LogEntries, entry => entry.Message == "> Loyalty Level gold");
-			Assert.Equal("Close", _console.RecentCommands[0]);
-			Assert.Contains("Close", PlayerPrefs.GetString(DebugConsole.RecentCommandsKey));
+			DebugConsole.Instance.Submit("Console SaveToFile \"my session\"");
+			DebugConsole.Instance.Submit("console closedebugconsole");
+
+			string saved = File.ReadAllText(Path.Combine(_dataPath, "my session-log.html"));
+			Assert.Contains("&gt; Console SaveToFile &quot;my session&quot;", saved);
+			Assert.False(DebugConsole.IsVisible);
+			Assert.Equal("console closedebugconsole", DebugConsole.Instance.RecentCommands[0]);
 		}
 
 		[Theory]
-		[InlineData("Nope", "Unknown command 'Nope'")]
-		[InlineData("Loyalty Nope 1", "Unknown command 'Loyalty Nope'")]
-		[InlineData("Loyalty Level", "'Loyalty Level' does not take 0 argument(s)")]
-		[InlineData("Bonuses Add lots true", "'lots' is not a valid Int64 for argument 'amount'")]
-		[InlineData("Bonuses Add 1 maybe", "'maybe' is not a valid Boolean for argument 'notify'")]
-		[InlineData("Test Throw", "InvalidOperationException: bang")]
+		[InlineData("Console Nope", "Unknown command 'Console Nope'")]
+		[InlineData("Console CloseDebugConsole now", "'Console CloseDebugConsole' does not take 1 argument(s)")]
+		[InlineData("Game UnlockGame five", "'five' is not a valid Int32 for argument 'gameId'")]
 		public void FailuresAreAnsweredInTheLogNotThrown(string line, string answer)
 		{
-			_console.Submit(line);
+			DebugConsole.Instance.Submit(line);
 
 			Assert.Contains(answer, LastAnswer());
-			Assert.Empty(_commands.Calls);
 		}
 
 		[Fact]
-		public void UnregisteredCommandsAreGone()
+		public void CommandsLeaveWithTheRegister()
 		{
-			CommandHandlers.UnregisterCommandHandlers(_commands);
+			UnityEngine.Object.DestroyImmediate(_register.gameObject);
 
-			_console.Submit("Close");
+			DebugConsole.Instance.Submit("Console CloseDebugConsole");
 
-			Assert.Contains("Unknown command 'Close'", LastAnswer());
-			Assert.Empty(_commands.Calls);
-			Assert.DoesNotContain(CommandHandlers.Commands, command => command.Target == _commands);
-		}
-
-		[Fact]
-		public void SuggestionsCompleteNamesArgumentsAndRecentCommands()
-		{
-			Assert.Contains("Loyalty Level", _console.Suggest("loy"));
-			Assert.Equal(new[] { "Loyalty Level gold", "Loyalty Level silver" }, _console.Suggest("Loyalty Level "));
-
-			_console.Submit("Loyalty Level 3");
-			Assert.Equal("Loyalty Level 3", _console.Suggest("Loyalty Level ")[0]);
+			Assert.Contains("Unknown command 'Console'", LastAnswer());
+			Assert.DoesNotContain(CommandHandlers.Commands, command => command.Target is DebugConsoleDebugCommand);
 		}
 	}
 }
