@@ -43,7 +43,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots
         /// Collects the pending wins of type T and removes them from the model. Read
         /// GetJackpotWinsTotal&lt;T&gt; before calling this.
         /// </summary>
-        void CollectAndConsumeJackpotWins<T>() where T : IJackpotWin;
+        IPromise CollectAndConsumeJackpotWins<T>() where T : IJackpotWin;
 
         long GetJackpotWinsTotal<T>() where T : IJackpotWin;
 
