@@ -180,7 +180,9 @@ namespace SelneTia.CyleBex.DataContracts {
     public enum GameDisplayMode {
         Unknown, 
         Landscape,
-        Portrait
+        Portrait,
+        // A landscape game shown in the lobby's smart window (the GDK canvas asks for it).
+        LandscapeSmartWindow
     }
     /// <summary>
     /// This enum has both Unknown (zero) and None as separate members. Parsing must not treat one

@@ -257,6 +257,10 @@ namespace SelneTia.CyleBex.DataContracts.Impl {
 						DisplayMode = GameDisplayMode.Landscape;
 						break;
 
+					case "landscape_smart_window":
+						DisplayMode = GameDisplayMode.LandscapeSmartWindow;
+						break;
+
 					default:
 						DisplayMode = GameDisplayMode.Unknown;
 						break;

@@ -7,6 +7,7 @@ using SelneTia.CyleBex.Integration.Bonuses;
 using SelneTia.Framework.Mvp.Models.Facebook;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Utilities.DataRouting;
+using IBonusService = SelneTia.CyleBex.Integration.Bonuses.v2.IBonusService;
 
 namespace SelneTia.Framework.Mvp.Models.Bonus
 {
@@ -17,7 +18,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
     /// </summary>
     public class BonusModel : Model, IBonusModel
     {
-        private BonusComponent _bonusComponent;
+        private IBonusService _bonusComponent;
         private IFacebookConnectBonus _fakeFacebookConnectBonus;
 
         public BonusModel(IModelLocator modelLocator, IDataRouter router, IErrorModel errorModel) : base(modelLocator, router, errorModel)
@@ -45,10 +46,11 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
         private bool IsSignedInToFacebook => Locator.Get<IFacebookModel>().IsSignedIn;
 
         /// <summary>
-        /// The bonus component is looked up on first use and cached, so Init can subscribe to the
-        /// store without an earlier lookup.
+        /// The bonus service is looked up on first use and cached, so Init can subscribe to the
+        /// store without an earlier lookup. It is the backend context's (v2) service, whose store
+        /// holds the bonus contracts (IBonus) this model reads.
         /// </summary>
-        private BonusComponent BonusApi => _bonusComponent == null ? _bonusComponent = Locator.GetCoreTechComponent<BonusComponent>() : _bonusComponent;
+        private IBonusService BonusApi => _bonusComponent == null ? _bonusComponent = CoreTechContext.Bonuses : _bonusComponent;
 
         private readonly MutableBindableProperty<IManualOtherBonus> _manualOtherBonus = new MutableBindableProperty<IManualOtherBonus>();
         public BindableProperty<IManualOtherBonus> ManualOtherBonus => _manualOtherBonus;
@@ -194,7 +196,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
             Router.Subscribe<IManualVipDiscretionaryBonus>(_manualVipDiscretionaryBonus.Set);
         }
 
-        private void OnBonusUpdated(object sender, EventArgs args)
+        private void OnBonusUpdated()
         {
             // A fake Facebook-connect bonus must survive store refreshes until it is collected.
             if (_fakeFacebookConnectBonus == null)

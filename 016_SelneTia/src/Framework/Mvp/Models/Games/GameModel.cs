@@ -46,6 +46,9 @@ namespace SelneTia.Framework.Mvp.Models.Games
         private IDictionary<int, IGameConfiguration> _games = new Dictionary<int, IGameConfiguration>();
 
         private readonly MutableBindableProperty<IGameConfiguration> _currentGame = new MutableBindableProperty<IGameConfiguration>();
+        // 002 keeps a game's lobby data (unlock level, cabinet) on its tile configuration, kept here
+        // by game id as the tiles are read.
+        private readonly Dictionary<int, IGameTileConfiguration> _tileConfigurations = new Dictionary<int, IGameTileConfiguration>();
         private ISelectedGameConfiguration _currentGameConfiguration;
         private long _currentRoundToken;
         private BetConfiguration _currentBetConfiguration;
@@ -130,6 +133,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
         /// </summary>
         protected virtual IGameTile GetGameTileFromData(IGameTileConfiguration tile, IDictionary<int, IGameConfiguration> games)
         {
+            _tileConfigurations[tile.GameId] = tile;
             return new GameTile()
             {
                 TileSize = tile.TileSize,
@@ -192,13 +196,32 @@ namespace SelneTia.Framework.Mvp.Models.Games
         /// Half-open range (previousLevel, newLevel]. For example, levels 4 to 6 include unlock
         /// levels 5 and 6 but not 4.
         /// </summary>
+        /// <summary>
+        /// The lobby tile read for the game, or null when no category holds one.
+        /// </summary>
+        public IGameTileConfiguration GetGameTileConfiguration(IGameConfiguration game)
+        {
+            IGameTileConfiguration tile;
+            return _tileConfigurations.TryGetValue(game.GameId, out tile) ? tile : null;
+        }
+
+        /// <summary>
+        /// The game's unlock level as its lobby tile gives it; 0 (open) for a game with no tile.
+        /// </summary>
+        public int GetUnlockLevel(IGameConfiguration game)
+        {
+            var tile = GetGameTileConfiguration(game);
+            return tile == null ? 0 : tile.UnlockLevel;
+        }
+
         public ICollection<IGameConfiguration> GamesUnlockedAtLevels(int previousLevel, int newLevel)
         {
             List<IGameConfiguration> unlockedGames = new List<IGameConfiguration>();
 
             foreach (IGameConfiguration game in AllGames)
             {
-                if (game.UnlockLevel > previousLevel && game.UnlockLevel <= newLevel)
+                int unlockLevel = GetUnlockLevel(game);
+                if (unlockLevel > previousLevel && unlockLevel <= newLevel)
                 {
                     unlockedGames.Add(game);
                 }

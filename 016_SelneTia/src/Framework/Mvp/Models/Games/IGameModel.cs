@@ -68,6 +68,8 @@ namespace SelneTia.Framework.Mvp.Models.Games
         void CurrentBetChanged(long bet);
         void UpdateMaxBet();
         ICategory GetCategoryByGame(IGameConfiguration game);
+        IGameTileConfiguration GetGameTileConfiguration(IGameConfiguration game);
+        int GetUnlockLevel(IGameConfiguration game);
     }
 
     public interface IGameTile : ITileConfiguration

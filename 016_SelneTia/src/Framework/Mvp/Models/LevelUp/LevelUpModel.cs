@@ -228,13 +228,13 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp
                 GameTile tile = config as GameTile;
                 if (tile != null)
                 {
-                    int gameLevel = tile.Game.UnlockLevel;
+                    int gameLevel = Locator.Get<IGameModel>().GetUnlockLevel(tile.Game);
                     if (gameLevel < minimumUnlockLevel)
                         minimumUnlockLevel = gameLevel;
                 }
             }
 
-            _isFirstUnlockedGameInCategory.Value = game.UnlockLevel == minimumUnlockLevel;
+            _isFirstUnlockedGameInCategory.Value = Locator.Get<IGameModel>().GetUnlockLevel(game) == minimumUnlockLevel;
         }
 
         public void ResetIsFirstUnlockedGameInCategory()
