@@ -8,6 +8,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         Nothing,
         Lobby,
         Provider,
-        Game
+        Game,
+        CollectablesServerData
     }
 }
