@@ -11,6 +11,7 @@ using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Collectables.Impl;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes;
 using SelneTia.JalraTo.StateMachine;
+using SelneTia.JalraTo.Utilities;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using SelneTia.JalraTo.Utilities;
 
 namespace SelneTia.JalraTo.Mvp.Views.Collectables {
 	/// <summary>
