@@ -15,5 +15,7 @@ namespace SelneTia.CyleBex.DataContracts
         Subscription,
         PiggyBank,
         DisplayAd,
+        // The lobby's shop data reads this type too; no product reply gives it today.
+        Gold,
     }
 }

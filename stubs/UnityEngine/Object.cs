@@ -159,6 +159,12 @@ namespace UnityEngine
             }
         }
 
+        // allowDestroyingAssets only matters to the editor's asset database; objects go the same way.
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            DestroyImmediate(obj);
+        }
+
         public static void DestroyObject(Object obj)
         {
             Destroy(obj, 0f);

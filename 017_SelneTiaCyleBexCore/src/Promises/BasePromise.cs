@@ -137,19 +137,30 @@ namespace SelneTia.CyleBex.Core.Promises
             NotifySettled();
         }
 
-        protected void AddThen(Action callback)
+        protected void AddThen(Action callback, Delegate key = null)
         {
-            Add(new Listener(callback, null, null));
+            Add(new Listener(callback, null, null, key ?? callback));
         }
 
         protected void AddFail(Action<Exception> callback)
         {
-            Add(new Listener(null, callback, null));
+            Add(new Listener(null, callback, null, callback));
         }
 
         protected void AddProgress(Action<float> callback)
         {
-            Add(new Listener(null, null, callback));
+            Add(new Listener(null, null, callback, callback));
+        }
+
+        /// <summary>
+        /// Drops the pending listeners that were added with this callback.
+        /// </summary>
+        protected void Remove(Delegate callback)
+        {
+            lock (_sync)
+            {
+                _listeners.RemoveAll(listener => Equals(listener.Key, callback));
+            }
         }
 
         protected void AddFinally(Action callback)
@@ -207,12 +218,14 @@ namespace SelneTia.CyleBex.Core.Promises
             public readonly Action Resolved;
             public readonly Action<Exception> Failed;
             public readonly Action<float> Progress;
+            public readonly Delegate Key;
 
-            public Listener(Action resolved, Action<Exception> failed, Action<float> progress)
+            public Listener(Action resolved, Action<Exception> failed, Action<float> progress, Delegate key = null)
             {
                 Resolved = resolved;
                 Failed = failed;
                 Progress = progress;
+                Key = key;
             }
         }
     }

@@ -30,6 +30,12 @@ namespace SelneTia.CyleBex.Core.Promises
         new IPromise<T> Finally(Action callback);
 
         void Dispatch(T p1);
+
+        void RemoveListener(Action<T> callback);
+
+        void RemoveFailListener(Action<Exception> callback);
+
+        void RemoveProgressListener(Action<float> callback);
     }
 
     public interface IPromise<T, U> : IBasePromise

@@ -51,8 +51,23 @@ namespace SelneTia.CyleBex.Core.Promises
 
         public IPromise<T> Then(Action<T> callback)
         {
-            AddThen(() => callback(_p1));
+            AddThen(() => callback(_p1), callback);
             return this;
+        }
+
+        public void RemoveListener(Action<T> callback)
+        {
+            Remove(callback);
+        }
+
+        public void RemoveFailListener(Action<Exception> callback)
+        {
+            Remove(callback);
+        }
+
+        public void RemoveProgressListener(Action<float> callback)
+        {
+            Remove(callback);
         }
 
         public IPromise<T> Fail(Action<Exception> callback)

@@ -122,6 +122,7 @@ namespace SelneTia.JalraTo.Mvp.Models
             // This registers the Cashman subclass as the model for game package assets, so the
             // bundled-storage and CDN loading below is used for game packages.
             AddModel(new CashmanGdkAssetsModel(this, dataRouter, errorModel));
+            AddModel(new DownloaderModel(this, dataRouter, errorModel));
             AddModel(new ZendeskModel(this, dataRouter, errorModel));
             AddModel(new FayeModel(this, dataRouter, errorModel));
             AddModel(new LevelUpModel(this, dataRouter, errorModel));

@@ -3,6 +3,8 @@ using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.Infrastructure.Facebook;
+using SelneTia.CyleBex.Integration.Facebook;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Facebook.Impl;
 using SelneTia.Framework.Mvp.Models.LevelUp;
@@ -27,6 +29,68 @@ namespace SelneTia.JalraTo.Mvp.Models
         }
 
         private bool _haveAccountsBeenMerged;
+
+        private readonly MutableBindableProperty<string> _userFirstName = new MutableBindableProperty<string>();
+        private readonly MutableBindableProperty<string> _userName = new MutableBindableProperty<string>();
+        private readonly MutableBindableProperty<string> _userLastName = new MutableBindableProperty<string>();
+        private readonly MutableBindableProperty<string> _userId = new MutableBindableProperty<string>();
+
+        protected override void Initialize()
+        {
+            User.OnChange += OnUserChanged;
+            base.Initialize();
+        }
+
+        protected override void Dispose()
+        {
+            User.OnChange -= OnUserChanged;
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// The name parts follow the signed-in user; with no user they are all null.
+        /// </summary>
+        private void OnUserChanged(IFacebookUser user)
+        {
+            _userFirstName.Value = user == null ? null : user.FirstName;
+            _userName.Value = user == null ? null : user.Name;
+            _userLastName.Value = user == null ? null : user.LastName;
+            _userId.Value = user == null ? null : user.Id;
+        }
+
+        #region IFacebookModel members the base model names otherwise
+
+        public BindableProperty<string> UserFirstName { get { return _userFirstName; } }
+        public BindableProperty<string> UserName { get { return _userName; } }
+        public BindableProperty<string> UserLastName { get { return _userLastName; } }
+        public BindableProperty<string> UserId { get { return _userId; } }
+
+        public FacebookComponent FacebookApi
+        {
+            get { return ModelLocator.GetCoreTechComponent<FacebookComponent>(); }
+        }
+
+        public bool IsSignedIn
+        {
+            get { return IsLoggedIn; }
+        }
+
+        public IPromise SignIn()
+        {
+            return new PromiseWrapper<bool>(Login());
+        }
+
+        public void RefreshMeData()
+        {
+            RefreshUser();
+        }
+
+        public void LogOut()
+        {
+            Logout();
+        }
+
+        #endregion
 
         #region Implementation of ICashmanFacebookModel
 

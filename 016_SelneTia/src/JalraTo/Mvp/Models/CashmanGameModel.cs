@@ -14,9 +14,9 @@ namespace SelneTia.JalraTo.Mvp.Models
         {
         }
 
-        private AssetModel AssetModel
+        private Assets.AssetModel AssetModel
         {
-            get { return Locator.Get<AssetModel>(); }
+            get { return Locator.Get<Assets.AssetModel>(); }
         }
 
         /// <summary>

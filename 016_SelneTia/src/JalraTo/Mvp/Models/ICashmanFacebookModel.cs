@@ -11,6 +11,8 @@ namespace SelneTia.JalraTo.Mvp.Models
     {
         bool IsInitialized { get; }
 
+        bool IsLoggedIn { get; }
+
         IPromise AutomaticSignIn();
 
         IPromise Initialized { get; }

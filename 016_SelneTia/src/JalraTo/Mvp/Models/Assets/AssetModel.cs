@@ -163,7 +163,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
                 { "device_resolution", deviceResolution }
             };
 
-            CoreTechContext.Atlas.SendMobilePayload(deviceResolutionPayload, null)
+            CoreTechContext.Atlas.SendMobilePayload(deviceResolutionPayload)
             .Then((IMobilePayloadSentData data) =>
             {
                 Log.Debug(this, "SendMobilePayloadDeviceResolution ok");
@@ -307,7 +307,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
     
         public bool AreGameBundlesDownloaded(IGameConfiguration game)
         {
-            var bundleList = BundleInventory.GameTilesBundlesToBeDownloaded(game);
+            var bundleList = BundleInventory.GameTilesBundlesToBeDownloaded(new[] { game });
 
             foreach (var bundle in bundleList)
             {

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using SelneTia.JalraTo.Audio;
 using SelneTia.CyleBex.Core.Logging;
-using SelneTia.Framework.Audio;
+using AudioGroups = SelneTia.Framework.Audio.AudioGroups;
 using SelneTia.Framework.Mvp.Models.Audio;
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Audio
                         DOTween.Kill(GetClipTweenId(clipPath, audioSourceAndIdPair.Key));
                     }
 
-                    Destroy(audioSource);
+                    UnityEngine.Object.Destroy(audioSource);
                 }
             }
 
@@ -334,7 +334,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Audio
                     AudioSource audioSource = audioSourceByGroup.Value;
                     if (AudioSourcePlaybackCompleted(audioSource))
                     {
-                        Destroy(audioSource);
+                        UnityEngine.Object.Destroy(audioSource);
                         toBeRemovedGroupIdKeys.Add(audioSourceByGroup.Key);
                     }
                 }
@@ -389,7 +389,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Audio
                 AudioSourcesByGroup.Remove(clipPath);
             }
 
-            Destroy(audioSource);
+            UnityEngine.Object.Destroy(audioSource);
         }
 
         #endregion

@@ -38,5 +38,7 @@ namespace JalraTo.Mvp.Models.Bonus
     void FakeFacebookConnectBonus(IFacebookConnectBonus fakeBonus);
 
     IPromise<IBonusesCollectedData> CollectLevelUpBonus();
+
+    new IPromise RefreshBonusStatus();
   }
 }

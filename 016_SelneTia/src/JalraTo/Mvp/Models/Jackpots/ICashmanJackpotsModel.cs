@@ -2,6 +2,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Jackpots;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
 using System;
 using SelneTia.CyleBex.Integration.Jackpots.v2;
 

@@ -54,6 +54,15 @@ namespace JalraTo.Mvp.Models.LevelUp
 			CurrentLevel = resetLevel;
 		}
 
+		/// <summary>
+		/// Sets both levels directly, so a reward can be shown for any range whether or not the
+		/// player reached it.
+		/// </summary>
+		public void ApplyFakeReward(int previous, int current) {
+			PreviousLevel = previous;
+			CurrentLevel = current;
+		}
+
 		public void ExitGame() {
 			_queuedReward = null;
 			ResetLevelUpFlow();

@@ -206,7 +206,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Orientation
         {
             var promise = new Promise();
             CoroutineScheduler.Instance.RunCoroutine(UnlockAllOrientationsRoutine(),
-                groupType: CoroutineScheduler.CoroutineGroupType.AppGroup, callback:promise.Dispatch);
+                groupName: CoroutineScheduler.CoroutineGroupType.AppGroup, onEndCallback: promise.Dispatch);
             return promise;
         }
 
@@ -214,7 +214,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Orientation
         {
             var promise = new Promise();
             CoroutineScheduler.Instance.RunCoroutine(RestoreLockedOrientationRoutine(),
-                groupType: CoroutineScheduler.CoroutineGroupType.AppGroup, callback:promise.Dispatch);
+                groupName: CoroutineScheduler.CoroutineGroupType.AppGroup, onEndCallback: promise.Dispatch);
             return promise;
         }
         

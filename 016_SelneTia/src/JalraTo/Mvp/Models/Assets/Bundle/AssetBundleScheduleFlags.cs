@@ -10,6 +10,9 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
         Error,
         NetworkLoss,
         WebOrSupportPage,
-        OutOfSpace
+        OutOfSpace,
+        // The application flag under the name the pause handler uses: CDN downloads need the app
+        // in the foreground.
+        AllowCDN = Application
     }
 }

@@ -8,6 +8,8 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
         DeviceEmbedded,
         LocalServer,
         FTPServer,
-        CDN
+        CDN,
+        // Bundles embedded in the app's streaming assets.
+        LocalStreaming = DeviceEmbedded
     }
 }

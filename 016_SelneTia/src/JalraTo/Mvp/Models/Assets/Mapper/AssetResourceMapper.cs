@@ -49,7 +49,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Mapper
 			// GetAssetsPathInBundle read.
 			switch (info.Type)
 			{
-				case AssetInfo.AssetType.AssetBundle:
+				case AssetInfo.AssetType.Bundle:
 					var assetInfo = (AssetBundleInfo) info;
 					List<AssetBundleInfo> assets;
 					if (!_resourcesInBundle.TryGetValue(assetInfo.AssetBundleName, out assets))

@@ -682,7 +682,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
 
             switch ((RewardType)reward.Type)
             {
-                case RewardType.Credits:
+                case RewardType.Coins:
 
                     var creditsReward = reward as IReward<long>;
                     if (creditsReward != null)
@@ -723,7 +723,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
         {
             // Range with int arguments excludes the upper bound, so the index is 0, 1 or 2.
             int randomIndex = UnityEngine.Random.Range(0, _collectablesLoadingMessageOptions.Length);
-            return this.LocaleModel.Translate(_collectablesLoadingMessageOptions[randomIndex]);
+            return this.LocaleModel.Translate(_collectablesLoadingMessageOptions[randomIndex].ToString());
         }
 
         public ICurrentGamePayload CurrentGamePayload {
@@ -763,17 +763,17 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
         {
             if (this._tradeInTimer != null)
             {
-                this._tradeInTimer.Dispose();
+                ((IDisposable)this._tradeInTimer).Dispose();
             }
 
             var displayFormat = new TimerDisplayFormat(
-                timeFormat:                  TimerDisplayFormat.TimeFormatTemplateInDays,
-                onLastIntervalFormat:        TimerDisplayFormat.TimeFormatTemplateInHours);
+                TimerDisplayFormat.TimeFormatTemplateInDays,
+                TimerDisplayFormat.TimeFormatTemplateInHours);
 
             return new CollectablesTradeInTimer(
-                targetObject:     this,
-                displayFormat:    displayFormat,
-                timerCompleted:   this.OnTradeInTimerComplete);
+                this,
+                displayFormat,
+                this.OnTradeInTimerComplete);
         }
 
         /// <summary>

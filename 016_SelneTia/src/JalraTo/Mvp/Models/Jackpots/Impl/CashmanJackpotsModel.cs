@@ -3,6 +3,7 @@ using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
 using SelneTia.Framework.Mvp.Models.Game;
+using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Jackpots.Impl;
 using SelneTia.CyleBex.DataContracts;

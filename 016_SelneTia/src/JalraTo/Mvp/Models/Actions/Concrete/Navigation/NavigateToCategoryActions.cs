@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Navigation
             {
                 // The game is ended now, while creating the actions. The back-to-lobby step runs
                 // later from the queue.
-                AddAction(new NavigateToStateAction(StateMachineEvents.Triggers.BackToLobby));
+                AddAction(new NavigateToStateAction(StateMachineEvents.Triggers.BackToLobby, ActionsPriorities.Default));
                 Locator.Get<IGdkModel>().EndGame(true);
             }
 

@@ -43,7 +43,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             // CTDownloader needs the injected component; when it is null this falls through to the
             // WWW downloader rather than the web request one.
-            if (_assetBundleConfigInfo.DownloaderType == AssetBundleDownloaderTypeEnum.CTDownloader && downloaderComponent != null)
+            if (_assetBundleConfigInfo.DownloaderType == AssetBundleDownloaderTypeEnum.CoreTechDownloader && downloaderComponent != null)
             {
                 _assetBundleDownloader = new AssetBundleCTDownloader(downloaderComponent);
             }

@@ -33,7 +33,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             // Bundles that are local, or already cached for this URL and hash, move to the app
             // group so they run ahead of real downloads.
-            if (Location == BundleDownloadLocation.Local || CacheUtility.IsCachedByURL(url, hash))
+            if (Location == BundleDownloadLocation.local || CacheUtility.IsCachedByURL(url, hash))
             {
                 /// highest priority for bundle that is cached or local
                 groupType = CoroutineScheduler.CoroutineGroupType.AppGroup;

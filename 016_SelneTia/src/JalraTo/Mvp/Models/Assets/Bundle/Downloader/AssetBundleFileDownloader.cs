@@ -35,7 +35,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
             IPromise<AssetBundleData> promise = new Promise<AssetBundleData>();
 
             // Scheduled under a group derived from the url and hash.
-            SingletonBehaviour<CoroutineScheduler.CoroutineScheduler>.Instance.RunCoroutine(DownloadBundle(url, cache, promise), GetDownloadGroup(url, HashValue));
+            SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(DownloadBundle(url, cache, promise), GetDownloadGroup(url, HashValue));
 
             return promise;
         }

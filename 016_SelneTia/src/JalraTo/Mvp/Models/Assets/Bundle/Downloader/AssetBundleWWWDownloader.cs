@@ -31,7 +31,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
         {
             IPromise<AssetBundleData> promise = new Promise<AssetBundleData>();
 
-            SingletonBehaviour<CoroutineScheduler.CoroutineScheduler>.Instance.RunCoroutine(DownloadBundle(url, cache, promise), GetDownloadGroup(url, HashValue));
+            SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(DownloadBundle(url, cache, promise), GetDownloadGroup(url, HashValue));
 
             return promise;
         }

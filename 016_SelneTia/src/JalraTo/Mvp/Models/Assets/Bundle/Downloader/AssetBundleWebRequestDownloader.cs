@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             _activeBundleDownload = DownloadBundle(url, cache, promise);
 
-            _activeScheduledCoroutine = SingletonBehaviour<CoroutineScheduler.CoroutineScheduler>.Instance.RunCoroutine(_activeBundleDownload, GetDownloadGroup(url, HashValue));
+            _activeScheduledCoroutine = SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(_activeBundleDownload, GetDownloadGroup(url, HashValue));
 
             return promise;
         }
@@ -202,7 +202,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             if (stop)
             {
-                SingletonBehaviour<CoroutineScheduler.CoroutineScheduler>.Instance.StopCoroutine(enumerator, CoroutineScheduler.CoroutineScheduler.CoroutineGroupType.Download);
+                SingletonBehaviour<CoroutineScheduler>.Instance.StopCoroutine(enumerator, CoroutineScheduler.CoroutineGroupType.Download);
             }
 
             ((IDisposable) enumerator).Dispose();

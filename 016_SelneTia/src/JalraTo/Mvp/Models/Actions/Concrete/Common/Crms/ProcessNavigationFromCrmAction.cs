@@ -62,7 +62,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Crms
                 AddAction(new WaitForFramesAction(framesDelay));
             }
 
-            AddAction(new NavigateToStateAction(trigger));
+            AddAction(new NavigateToStateAction(trigger, ActionsPriorities.Default));
         }
 
         protected override void CreateActions()
@@ -166,10 +166,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common.Crms
                     {
                         // Album and inventory open the collectables feature. Any other element
                         // type just exits.
-                        case CrmUiElementType.ALBUM:
+                        case CrmUiElementType.CollectablesAlbum:
                             AddAction(new OpenCollectablesFeatureAction(Data.Collectables.Payloads.CollectablesViewLocation.Album, ActionsPriorities.ShopCollectablesAction));
                             break;
-                        case CrmUiElementType.INVENTORY:
+                        case CrmUiElementType.CollectablesBoxInventory:
                             AddAction(new OpenCollectablesFeatureAction(Data.Collectables.Payloads.CollectablesViewLocation.Inventory, ActionsPriorities.ShopCollectablesAction));
                             break;
                         default:
