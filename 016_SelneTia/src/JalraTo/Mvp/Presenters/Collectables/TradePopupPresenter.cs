@@ -11,6 +11,7 @@ using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Collectables.Impl;
 using SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes;
 using SelneTia.JalraTo.StateMachine;
+using SelneTia.JalraTo.Utilities;
 using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
@@ -82,7 +83,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
             get {
                 return _boxesFactory ??
                        (_boxesFactory =
-                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, showCurrentDuplicates: true));
+                           new CollectablesBoxesFactory(CollectablesModel, AssetModel, true));
             }
         }
 
@@ -252,7 +253,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
         public IPromise ShowTutorialIfRequired() {
             if (IsTutorialComplete == false) {
                 _tutorialSeenOutcome = new Promise();
-                var payload = new TutorialPayload(TutorialType.Trade, isNavigateBackAllowed: true, translationKey: TranslationKeys.COLLECTABLES_TRADE_TUTORIAL);
+                var payload = new TutorialPayload(TutorialType.Trade, true, TranslationKeys.COLLECTABLES_TRADE_TUTORIAL);
                 Dispatch(StateMachineEvents.Triggers.ToCollectablesTutorial, payload);
                 return _tutorialSeenOutcome;
             }
