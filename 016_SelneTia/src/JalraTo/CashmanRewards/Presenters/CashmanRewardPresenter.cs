@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
+using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
 using SelneTia.JalraTo.Core;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;

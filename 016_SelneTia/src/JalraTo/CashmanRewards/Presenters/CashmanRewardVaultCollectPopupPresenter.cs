@@ -8,6 +8,7 @@ using SelneTia.Framework.StateMachine;
 using SelneTia.JalraTo.Core;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
+using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {

@@ -62,7 +62,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
         /// </summary>
         private bool DailyWheelCanBeTriggered
         {
-            get { return _isInLobby && RewardsModel.DailyReward.isEnabled && !ErrorModel.Any() && ApplicationModel.UIEnabled.Value && ApplicationModel.InputEnabled.Value; }
+            get { return _isInLobby && RewardsModel.DailyReward.IsEnabled && !ErrorModel.Any() && ApplicationModel.UIEnabled.Value && ApplicationModel.InputEnabled.Value; }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Components;
 using SelneTia.JalraTo.Mvp.Presenters;
@@ -19,7 +18,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
     /// Presenter behind the daily prize wheel: exposes prize lists, segment colours and vault flags
     /// to the view, and runs the one collect request at a time.
     /// </summary>
-    public class DailyWheelRewardPresenter : PresenterBehaviour
+    public class DailyWheelRewardPresenter : Framework.Mvp.PresenterBehaviour
     {
         #region Static
         /// <summary>
@@ -129,7 +128,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
             {
                 var result = new List<bool>();
                 foreach (var prize in Bonus.Prizes)
-                    result.Add(prize.Type == RewardPrizeType.CoinVault);
+                    result.Add(prize.Type == RewardPrizeType.Vault);
                 return result;
             }
         }

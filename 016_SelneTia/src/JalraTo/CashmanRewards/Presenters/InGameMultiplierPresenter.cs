@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
     /// Forwards reward multiplier and notification changes to the in-game view, telling a
     /// multiplier change apart from a progress-only update.
     /// </summary>
-    public class InGameMultiplierPresenter : PresenterBehaviour
+    public class InGameMultiplierPresenter : Framework.Mvp.PresenterBehaviour
     {
         public event Action MultiplierChanged = () => { };
         public event Action XpChanged = () => { };

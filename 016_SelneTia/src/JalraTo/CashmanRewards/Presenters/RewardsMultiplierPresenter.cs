@@ -1,19 +1,25 @@
 using System.Collections.Generic;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
+using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
 using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Presenters;
 using SelneTia.Framework.Utility;
+using UnityEngine;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {
     /// <summary>
     /// Read-only view onto the multiplier levels and the current multiplier info.
     /// </summary>
-    public class RewardsMultiplierPresenter : PresenterBehaviour
+    public class RewardsMultiplierPresenter : Mvp.Presenters.PresenterBehaviour
     {
+        [SerializeField] private bool _willAnimationDrain;
+        [SerializeField] private string _multiplierBarGameObjectId;
+        [SerializeField] private string[] _multiplierBarBehaviourPrefabsPaths;
+
         private CashmanRewardsModel RewardsModel
         {
             get { return Locator.Get<CashmanRewardsModel>(); }
@@ -35,6 +41,15 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
         public bool MultiplierAnimationRequired
         {
             get { return RewardsModel.MultiplierAnimationRequired; }
+        }
+
+        /// <summary>
+        /// How this presenter's multiplier bar starts, as set on the bar's prefab: whether it
+        /// drains, its object id and the behaviour prefabs to add (null for none).
+        /// </summary>
+        public IMultiplierInitializePayload MultiplierViewInitializePayload
+        {
+            get { return new MultiplierInitializePayload(_willAnimationDrain, _multiplierBarGameObjectId, _multiplierBarBehaviourPrefabsPaths); }
         }
     }
 }

@@ -12,7 +12,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     using UnityEngine.UI;
 
     [RequireComponent(typeof(RewardsMultiplierPresenter))]
-    public abstract class BaseRewardMultiplierView : ViewBehaviour<RewardsMultiplierPresenter>
+    public abstract class BaseRewardMultiplierView : Mvp.Views.ViewBehaviour<RewardsMultiplierPresenter>
     {
         private const float TIME_BETWEEN_DECREASE_STEPS = 1.0f;
 

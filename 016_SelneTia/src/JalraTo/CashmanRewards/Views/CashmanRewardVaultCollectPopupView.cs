@@ -22,7 +22,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     /// </summary>
     [RequireComponent(typeof(CashmanRewardVaultCollectPopupPresenter))]
     public class
-        CashmanRewardVaultCollectPopupView : ViewBehaviour<CashmanRewardVaultCollectPopupPresenter>
+        CashmanRewardVaultCollectPopupView : Framework.Mvp.ViewBehaviour<CashmanRewardVaultCollectPopupPresenter>
     {
         #region Unity members
 

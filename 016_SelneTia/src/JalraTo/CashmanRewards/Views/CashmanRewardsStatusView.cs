@@ -10,7 +10,7 @@ using UnityEngine.UI;
 namespace SelneTia.JalraTo.CashmanRewards.Views
 {
     [RequireComponent(typeof(CashmanRewardsStatusPresenter))]
-    public class CashmanRewardsStatusView : ViewBehaviour<CashmanRewardsStatusPresenter>
+    public class CashmanRewardsStatusView : Framework.Mvp.ViewBehaviour<CashmanRewardsStatusPresenter>
     {
         #region Unity components
 

@@ -11,7 +11,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     /// <summary>
     /// Rewards screen that ducks background music while shown and restores it on destroy.
     /// </summary>
-    public class CashmanRewardsView : ViewBehaviour<CashmanRewardsPresenter>
+    public class CashmanRewardsView : Framework.Mvp.ViewBehaviour<CashmanRewardsPresenter>
     {
         public Button CloseButton;
 

@@ -16,7 +16,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     /// <summary>
     /// Shows the daily wheel coin win, counting the label up from the animator-driven percentage.
     /// </summary>
-    public class DailyWheelCoinsWonView : ViewBehaviour<DailyWheelCoinsWonPresenter>
+    public class DailyWheelCoinsWonView : Framework.Mvp.ViewBehaviour<DailyWheelCoinsWonPresenter>
     {
         #region Unity members
         [Range(0f, 1f)]

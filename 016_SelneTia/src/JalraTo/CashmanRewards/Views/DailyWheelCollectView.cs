@@ -11,7 +11,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     /// <summary>
     /// Hosts either the coin-won or the jackpot popup, chosen by whether the win was a vault.
     /// </summary>
-    public class DailyWheelCollectView : ViewBehaviour<DailyWheelCollectPresenter>
+    public class DailyWheelCollectView : Framework.Mvp.ViewBehaviour<DailyWheelCollectPresenter>
     {
         #region Constants
 

@@ -15,7 +15,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
     /// <summary>
     /// Shows the daily wheel jackpot win; the count-up and collect flow match the coin-won popup.
     /// </summary>
-    public class DailyWheelJackpotWonView : ViewBehaviour<DailyWheelJackpotWonPresenter>
+    public class DailyWheelJackpotWonView : Framework.Mvp.ViewBehaviour<DailyWheelJackpotWonPresenter>
     {
         #region Unity members
         [Range(0f, 1f)]

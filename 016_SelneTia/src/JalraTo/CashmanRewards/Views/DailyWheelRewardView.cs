@@ -61,6 +61,16 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
             _needToClosePopup = needToClosePopup;
         }
 
+        /// <summary>
+        /// For a wheel loaded into a container state: takes the state's flag and runs the state
+        /// entry at once, as the container calls it when both the load and the entry have happened.
+        /// </summary>
+        public void Initialize(bool needToClosePopup)
+        {
+            OnInitializeState(needToClosePopup);
+            OnEnterState();
+        }
+
         public void OnEnterState()
         {
             if (_needToClosePopup)

@@ -3,6 +3,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Components
     using System;
     using Cashman.CashmanRewards.Models;
     using SelneTia.JalraTo.Mvp.Models.Rewards;
+    using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
     using Framework.Mvp;
     using Mvp.Localization;
     using UnityEngine;

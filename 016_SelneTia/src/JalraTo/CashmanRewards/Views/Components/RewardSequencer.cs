@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
+using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
 using SelneTia.JalraTo.Utilities;
 using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using SelneTia.CyleBex.DataContracts;

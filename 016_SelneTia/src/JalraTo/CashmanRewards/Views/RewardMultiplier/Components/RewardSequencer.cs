@@ -164,7 +164,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.RewardMultiplier.Components
         /// </summary>
         public static float CalculateXpFill(float level)
         {
-            return MathUtil.Remap(level, 0f, 6f, 0f, 1f);
+            return Framework.Utility.MathUtil.Remap(level, 0f, 6f, 0f, 1f);
         }
 
         /// <summary>

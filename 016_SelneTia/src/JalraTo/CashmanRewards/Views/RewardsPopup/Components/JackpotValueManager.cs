@@ -1,5 +1,4 @@
 using System;
-using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Mvp;
 using SelneTia.CyleBex.DataContracts;

@@ -2,6 +2,7 @@ using System;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
 using SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Components;
 using SelneTia.JalraTo.Fx;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Mvp;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
