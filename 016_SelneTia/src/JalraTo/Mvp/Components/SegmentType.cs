@@ -6,7 +6,6 @@ using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.Framework.Mvp;
 using UnityEngine;
 using UnityEngine.UI;
-using SelneTia.Framework.Mvp.Views;
 using Random = UnityEngine.Random;
 
 namespace SelneTia.JalraTo.Mvp.Components
