@@ -1,5 +1,7 @@
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
+using AssetModel = SelneTia.Framework.Mvp.Models.Assets.AssetModel;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Fx
@@ -25,6 +27,28 @@ namespace SelneTia.JalraTo.Fx
                     }).Fail(exp =>
                     {
                         // On failure, the error is only logged and the callback is not called.
+                        Log.Error("CoinPileContainer", "Error loading asset " + exp.Message);
+                    });
+                }
+            }
+        }
+
+        /// <summary>
+        /// The same pile, loaded through the application's asset model.
+        /// </summary>
+        public void InstanciateCoinPile(IAssetModel assetModel, long coinAmount, System.Action<Animator> callback)
+        {
+            foreach (var item in CoinPile)
+            {
+                if (item.IsCoinAmountInRange(coinAmount))
+                {
+                    assetModel.LoadAsset<Object>(item.CoinPileURL, true, true).Then(obj =>
+                    {
+                        var pile = Instantiate(obj, transform, false) as GameObject;
+                        if (callback != null)
+                            callback(pile.GetComponent<Animator>());
+                    }).Fail(exp =>
+                    {
                         Log.Error("CoinPileContainer", "Error loading asset " + exp.Message);
                     });
                 }

@@ -102,6 +102,18 @@ namespace SelneTia.JalraTo.Views
             DailyWheelToHighRoller,
             HighRollerToCashmanRewards,
             CashmanRewardsToHighRoller,
+            LobbyInfo,
+            HighRollerInfo,
+            LobbyIdle,
+            HighRollerIdle,
+            TransitionLobbyToDailyWheel,
+            TransitionHighRollerLobbyToDailyWheel,
+            TransitionDailyWheelToLobby,
+            TransitionHighRollerDailyWheelToLobby,
+            TransitionLobbyToReward,
+            TransitionHighRollerLobbyToReward,
+            TransitionRewardOutToLobby,
+            TransitionHighRollerRewardOutToLobby,
         }
 
         /// <summary>

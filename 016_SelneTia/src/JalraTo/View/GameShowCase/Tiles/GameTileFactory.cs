@@ -4,6 +4,7 @@ using SelneTia.JalraTo.Mvp.Views.Carousel;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.JalraTo.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using UnityEngine;
 
@@ -77,6 +78,16 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         public static string GetGameBundleName(IGameConfiguration game)
         {
             return string.Format("{0}_{1}", TilesBundleName, game.SpritesheetName.ToLower());
+        }
+
+        /// <summary>
+        /// Loads the picture that stands for the game, its logo from the game's lobby atlas. True
+        /// when it is there at once (the promise has settled), false while it is still loading.
+        /// </summary>
+        public bool GetGamePreviewSprite(IAssetModel assetModel, IGameConfiguration game, out IPromise<Sprite> sprite)
+        {
+            sprite = assetModel.LoadSprite(game.GetLogoAtlasPath(), game.GetLogoAssetName(), true, true);
+            return sprite.State != BasePromise.PromiseState.Pending;
         }
 
         public bool Creates(ITileConfiguration tile)
