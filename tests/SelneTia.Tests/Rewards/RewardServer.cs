@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
+using System.Threading;
+using SelneTia.CyleBex.Context;
+using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using StandIn.Server;
+using UnityEngine;
+using UnityEngine.Core;
+using Xunit;
+
+namespace SelneTia.Tests.Rewards
+{
+    /// <summary>
+    /// The backend context on the server stand-in, whose init reply also carries the reward
+    /// multiplier levels (xp 0/1000/2000 give x1/x2/x4) and whose player has the given xp.
+    /// Single quotes stand for double in the bonuses given.
+    /// </summary>
+    internal sealed class RewardServer : IDisposable
+    {
+        private const string Levels = "\"reward_multiplier_settings\": {\"xp_multipliers\": [{\"value\": 1, \"xp_required\": 0}, " +
+            "{\"value\": 2, \"xp_required\": 1000}, {\"value\": 4, \"xp_required\": 2000}]}, ";
+
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "rewards-" + Guid.NewGuid().ToString("N"));
+        public readonly StandInServer Server;
+        public readonly CoreTechContext Context = new CoreTechContext();
+
+        public RewardServer(params string[] bonuses)
+        {
+            Engine.Reset();
+            var data = Path.Combine(_root, "data");
+            Directory.CreateDirectory(data);
+            foreach (var file in Directory.GetFiles(ServerData()))
+            {
+                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            }
+            var init = Path.Combine(data, "init.json");
+            File.WriteAllText(init, File.ReadAllText(init).Replace("\"vip_group\"", Levels + "\"vip_group\""));
+
+            Server = new StandInServer(FreePort(), data);
+            foreach (var bonus in bonuses)
+            {
+                Server.State.Bonuses.Add(JsonNode.Parse(bonus.Replace('\'', '"')));
+            }
+            Server.Start();
+
+            var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
+            Context.Init("Cashman", "1.2.3", EnvironmentType.Staging, _root, helper, helper);
+            Context.Atlas.Version = "1.2.3";
+            FileManagerFactory.WipeAllPersistentData();
+        }
+
+        /// <summary>
+        /// A session start whose init reply gives the player this much multiplier xp.
+        /// </summary>
+        public void Init(long xp)
+        {
+            Server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1, \"xp\": " + xp + "}");
+            IInitData init;
+            Assert.Null(Run(Context.Atlas.Init(EnvironmentType.Staging, Server.BaseUrl), out init));
+        }
+
+        /// <summary>
+        /// Runs frames until the promise settles; its value, or the error it failed with.
+        /// </summary>
+        public static Exception Run<T>(IPromise<T> promise, out T value)
+        {
+            var result = default(T);
+            Exception error = null;
+            promise.Then(v => result = v).Fail(e => error = e);
+            Frames(() => promise.State != BasePromise.PromiseState.Pending);
+            value = result;
+            return error;
+        }
+
+        public static void Frames(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
+                Engine.Frame(0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            Engine.Reset();
+            Directory.Delete(_root, true);
+        }
+
+        private static string ServerData([CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data");
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
