@@ -1,5 +1,5 @@
 using Selderen.CommandHandlerSystem;
-using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo;
 using SelneTia.Framework.Debug;
 
@@ -12,7 +12,7 @@ namespace SelneTia.JalraTo.Debug.Commands.Rewards
         {
             // Flips the current value, so running the command twice restores the original state;
             // both lookups resolve the same registered model.
-            Locator.Get<CashmanRewardsModel>().DailyReward.isEnabled = !Locator.Get<CashmanRewardsModel>().DailyReward.isEnabled;
+            Locator.Get<CashmanRewardsModel>().DailyReward.IsEnabled = !Locator.Get<CashmanRewardsModel>().DailyReward.IsEnabled;
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Selderen.CommandHandlerSystem;
-using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.JalraTo;
 using SelneTia.Framework.Debug;
