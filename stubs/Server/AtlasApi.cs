@@ -307,15 +307,48 @@ namespace StandIn.Server
                 {
                     return Error(ChangesCantBeApplied, "Bonus " + type + " is not ready to collect");
                 }
-                var amount = ServerState.ToLong(bonus["amount"]);
+                var prize = WonPrize(bonus);
+                var amount = prize == null ? ServerState.ToLong(bonus["amount"]) : PrizeValue(prize);
                 _state.Balance += amount;
                 bonus["collected_amount"] = amount;
                 var interval = (int)ServerState.ToLong(bonus["recurrence_interval"]);
                 _bonusReadyAt[id] = DateTime.UtcNow.AddSeconds(interval);
                 _state.Record("bonus collected: " + type + " +" + amount);
             }
-            var reply = new JsonObject { ["user"] = _state.UserCopy(), ["bonuses"] = RenderBonuses(types) };
+            var rendered = RenderBonuses(types);
+            foreach (JsonObject copy in rendered)
+            {
+                var prize = WonPrize(FindBonus((string)copy["type"]));
+                if (prize != null)
+                {
+                    copy["collected_prizes"] = new JsonArray(prize.DeepClone());
+                }
+            }
+            var reply = new JsonObject { ["user"] = _state.UserCopy(), ["bonuses"] = rendered };
             return Ok(reply);
+        }
+
+        /// <summary>
+        /// The prize a reward bonus (one with "prizes") pays: the one at "won_prize", else the first.
+        /// </summary>
+        private static JsonObject WonPrize(JsonObject bonus)
+        {
+            var prizes = bonus["prizes"] as JsonArray;
+            if (prizes == null || prizes.Count == 0)
+            {
+                return null;
+            }
+            var index = (int)ServerState.ToLong(bonus["won_prize"]);
+            return (JsonObject)prizes[index < prizes.Count ? index : 0];
+        }
+
+        /// <summary>
+        /// Coins pay their multiplied value; a vault prize holds it in its "value" object.
+        /// </summary>
+        private static long PrizeValue(JsonObject prize)
+        {
+            var vault = prize["value"] as JsonObject;
+            return ServerState.ToLong(vault != null ? vault["multiplied_value"] : prize["multiplied_value"]);
         }
 
         private ServerReply BonusesStatus(ServerRequest request)
@@ -362,6 +395,7 @@ namespace StandIn.Server
                     continue;
                 }
                 var copy = (JsonObject)bonus.DeepClone();
+                copy.Remove("won_prize");
                 var id = (int)ServerState.ToLong(bonus["id"]);
                 var waiting = IsWaiting(id);
                 copy["collected"] = waiting;
