@@ -182,7 +182,9 @@ namespace SelneTia.CyleBex.DataContracts {
         Landscape,
         Portrait,
         // A landscape game shown in the lobby's smart window (the GDK canvas asks for it).
-        LandscapeSmartWindow
+        LandscapeSmartWindow,
+        // A 3D game, loaded through its own loader (no display_mode value maps to it yet).
+        ThreeD
     }
     /// <summary>
     /// This enum has both Unknown (zero) and None as separate members. Parsing must not treat one

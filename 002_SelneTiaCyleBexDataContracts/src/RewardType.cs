@@ -23,6 +23,8 @@ namespace SelneTia.CyleBex.DataContracts
         /// <summary>
         /// Append new types at the end to keep the values stable.
         /// </summary>
-        CollectableBox
+        CollectableBox,
+        // A trade's box-tier upgrade (no reward code maps to it yet).
+        BoxTierProgress
     }
 }
