@@ -142,7 +142,7 @@ namespace SelneTia.Cashman.Models.Missions
 		void OnInitData(IInitData data)
 		{
 			// A forced update after init data arrives; CleanCache stops the updating again.
-			MissionsApi.StartUpdating(forceUpdate: true); ;
+			MissionsApi.StartUpdating(startImmediately: true); ;
 		}
 		
 		/// <summary>
@@ -247,12 +247,12 @@ namespace SelneTia.Cashman.Models.Missions
 		/// </summary>
 		void NotificationObjectiveComplete()
 		{
-			NotificationModel.ShowMissionNotification (mission: true);
+			NotificationModel.ShowMissionNotification (isObjectiveCompleted: true);
 		}
 
 		void NotificationMissionComplete()
 		{
-			NotificationModel.ShowMissionNotification (mission: false);
+			NotificationModel.ShowMissionNotification (isObjectiveCompleted: false);
 		}
 		
 		public bool HasCurrentMissionUncollectedRewards { get { return HasCurrentMissionUncollectedMissionsRewards || HasCurrentMissionUncollectedObjectiveRewards; } }

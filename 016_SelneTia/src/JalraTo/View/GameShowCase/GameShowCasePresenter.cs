@@ -10,6 +10,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Jackpots.Impl;
+using IJackpotGameDecorator = SelneTia.Framework.Mvp.Models.Jackpots.IJackpotGameDecorator;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.SerializedObject;
