@@ -25,7 +25,7 @@ namespace SelneTia.JalraTo.Mvp.Models
         /// </summary>
         protected override void ConfigureAssetBundleFromCDN(string url)
         {
-            Locator.Get<Assets.AssetModel>().ConfigureAssetBundleFromCDN(url);
+            Locator.Get<AssetModel>().ConfigureAssetBundleFromCDN(url);
         }
     }
 }

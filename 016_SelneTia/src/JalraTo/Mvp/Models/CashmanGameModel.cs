@@ -14,9 +14,9 @@ namespace SelneTia.JalraTo.Mvp.Models
         {
         }
 
-        private Assets.AssetModel AssetModel
+        private AssetModel AssetModel
         {
-            get { return Locator.Get<Assets.AssetModel>(); }
+            get { return Locator.Get<AssetModel>(); }
         }
 
         /// <summary>
