@@ -32,13 +32,13 @@ namespace SelneTia.Tests.Rewards
             {
                 var multiplier = new CashmanRewardMultiplier(server.Context.Router);
 
-                server.Init(1500);
-                Assert.Equal(new[] { 1f, 2f, 4f }, multiplier.Levels.Select(level => level.Multiplier));
-                Assert.Equal(new[] { 1f, 2f }, multiplier.MultiplierLevelsAchieved.Select(level => level.Multiplier));
+                server.Init(3000);
+                Assert.Equal(new[] { 1f, 1.5f, 2f }, multiplier.Levels.Select(level => level.Multiplier));
+                Assert.Equal(new[] { 1f, 1.5f }, multiplier.MultiplierLevelsAchieved.Select(level => level.Multiplier));
                 Assert.Equal(0.5f, multiplier.CurrentLevelProgress);
 
                 // Past the top level: all achieved, no next level, the bar full.
-                server.Init(2500);
+                server.Init(6000);
                 Assert.Equal(3, multiplier.MultiplierLevelsAchieved.Count);
                 Assert.Null(multiplier.NextLevel);
                 Assert.Equal(1f, multiplier.CurrentLevelProgress);

@@ -19,36 +19,20 @@ using Xunit;
 namespace SelneTia.Tests.Rewards
 {
     /// <summary>
-    /// The backend context on the server stand-in, whose init reply also carries the reward
-    /// multiplier levels (xp 0/1000/2000 give x1/x2/x4) and whose player has the given xp.
-    /// Single quotes stand for double in the bonuses given.
+    /// The backend context on the server stand-in, whose init reply gives the reward multiplier
+    /// levels x1, x1.5 and x2 at 0, 1000 and 5000 xp.
     /// </summary>
     internal sealed class RewardServer : IDisposable
     {
-        private const string Levels = "\"reward_multiplier_settings\": {\"xp_multipliers\": [{\"value\": 1, \"xp_required\": 0}, " +
-            "{\"value\": 2, \"xp_required\": 1000}, {\"value\": 4, \"xp_required\": 2000}]}, ";
-
         private readonly string _root = Path.Combine(Path.GetTempPath(), "rewards-" + Guid.NewGuid().ToString("N"));
         public readonly StandInServer Server;
         public readonly CoreTechContext Context = new CoreTechContext();
 
-        public RewardServer(params string[] bonuses)
+        public RewardServer()
         {
             Engine.Reset();
-            var data = Path.Combine(_root, "data");
-            Directory.CreateDirectory(data);
-            foreach (var file in Directory.GetFiles(ServerData()))
-            {
-                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-            }
-            var init = Path.Combine(data, "init.json");
-            File.WriteAllText(init, File.ReadAllText(init).Replace("\"vip_group\"", Levels + "\"vip_group\""));
-
-            Server = new StandInServer(FreePort(), data);
-            foreach (var bonus in bonuses)
-            {
-                Server.State.Bonuses.Add(JsonNode.Parse(bonus.Replace('\'', '"')));
-            }
+            Directory.CreateDirectory(_root);
+            Server = new StandInServer(FreePort(), ServerData());
             Server.Start();
 
             var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
