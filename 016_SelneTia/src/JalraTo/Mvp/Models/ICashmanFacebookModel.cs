@@ -13,6 +13,8 @@ namespace SelneTia.JalraTo.Mvp.Models
 
         bool IsLoggedIn { get; }
 
+        void Logout();
+
         IPromise AutomaticSignIn();
 
         IPromise Initialized { get; }

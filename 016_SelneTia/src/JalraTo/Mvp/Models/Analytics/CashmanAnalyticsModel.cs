@@ -594,6 +594,18 @@ namespace SelneTia.JalraTo.Mvp.Models.Analytics
 			LogEvent(CreateDefaultEvent("assets_lobby_failed"));
 		}
 
+		/// <summary>
+		/// The same event with the error as its item, as common asset failures are logged.
+		/// </summary>
+		public void LogAssetsLobbyFailed(string error)
+		{
+			IEventData data = CreateDefaultEvent("assets_lobby_failed");
+			data.ItemType = "error";
+			data.ItemId = error;
+
+			LogEvent(data);
+		}
+
 		public void LogCategorySelected(string location, int position)
 		{
 			IEventData data = CreateDefaultEvent("tab_selected");

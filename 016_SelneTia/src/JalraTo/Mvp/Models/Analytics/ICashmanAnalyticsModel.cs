@@ -34,6 +34,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Analytics
         void LogGameTilesDownloadFailed(string gamesIds);
 
         void LogAssetsLobbyLoading();
+        void LogAssetsLobbyFailed(string error);
         void LogAssetsLobbyDownloading();
         void LogAssetsCommonDownloading();
 
