@@ -391,7 +391,8 @@ namespace SelneTia.JalraTo.Carousel
                 return;
             }
 
-            switch (GameTile.Game.Status)
+            var tileConfiguration = GameShowCasePresenter.GameModel.GetGameTileConfiguration(GameTile.Game);
+            switch (tileConfiguration.Status)
             {
                 case GameStatus.Enabled:
                     SetActiveStatus();
@@ -399,16 +400,16 @@ namespace SelneTia.JalraTo.Carousel
                 case GameStatus.Locked:
                     // A locked game opens once the user's level reaches UnlockLevel, for example
                     // level 10 against an UnlockLevel of 10.
-                    if (GameShowCasePresenter.UserModel.UserExperience.Value.Level >= GameTile.Game.UnlockLevel)
+                    if (GameShowCasePresenter.UserModel.UserExperience.Value.Level >= tileConfiguration.UnlockLevel)
                     {
                         SetActiveStatus();
                     }
                     else
                     {
-                        SetLevelLockedStatus(true, GameTile.Game.UnlockLevel);
+                        SetLevelLockedStatus(true, tileConfiguration.UnlockLevel);
                     }
                     break;
-                // Maintenance and unknown statuses both fall back to the access-denied button.
+                // Disabled and unknown statuses both fall back to the access-denied button.
                 case GameStatus.Disabled:
                     SetUnknowStatus();
                     break;

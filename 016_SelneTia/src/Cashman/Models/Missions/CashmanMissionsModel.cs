@@ -87,13 +87,13 @@ namespace SelneTia.Cashman.Models.Missions
 		public bool HasComingSoonMission { get{ return _comingSoonMission.Value != null; } }
 		
 		/// <summary>
-		/// Of the missions in State.Before, picks the one that starts soonest; null when there are
+		/// Of the missions in State.Pending, picks the one that starts soonest; null when there are
 		/// none.
 		/// </summary>
 		private void GetCommingSoonMission()
 		{
 			IOrderedEnumerable<IMission> futureMissions = Missions
-				.Where(mission => mission.Lifecycle.State == State.Before)
+				.Where(mission => mission.Lifecycle.State == State.Pending)
 				.OrderBy (mission => mission.Lifecycle.UntilStart);
 			
 			if (futureMissions.Count () > 0) {
@@ -288,7 +288,7 @@ namespace SelneTia.Cashman.Models.Missions
 		/// </summary>
 		public void SyncroniseRewardCoinsWithWallet(IEnumerable<IReward> rewards)
 		{
-			IEnumerable<IReward> coinRewards = rewards.Where(reward => reward.Type == RewardType.Coins || reward.Type == RewardType.DailyRewardCoins);
+			IEnumerable<IReward> coinRewards = rewards.Where(reward => reward.Type == RewardType.Coins);
 
 			foreach (IReward reward in coinRewards)
 			{

@@ -17,6 +17,7 @@ using SelneTia.Framework.SerializedObject;
 using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.Utilities;
 using UnityEngine;
+using DeviceInfo = SelneTia.JalraTo.Utilities.DeviceInfo;
 
 namespace SelneTia.JalraTo.View.GameShowCase
 {
@@ -221,8 +222,9 @@ namespace SelneTia.JalraTo.View.GameShowCase
         /// level 10 with UnlockLevel 10 is enabled; the same game at level 9 is reported locked by
         /// IsGameLocked.
         /// </summary>
-        public bool IsGameEnabled(IGameConfiguration gameConfiguration)
+        public bool IsGameEnabled(IGameConfiguration game)
         {
+            var gameConfiguration = GameModel.GetGameTileConfiguration(game);
             if (gameConfiguration.Status == GameStatus.Locked && UserModel.UserExperience.Value.Level >= gameConfiguration.UnlockLevel)
                 return true;
 
@@ -232,8 +234,9 @@ namespace SelneTia.JalraTo.View.GameShowCase
         /// <summary>
         /// A limited (secret) release is what marks a game as new.
         /// </summary>
-        public bool IsGameNew(IGameConfiguration gameConfiguration)
+        public bool IsGameNew(IGameConfiguration game)
         {
+            var gameConfiguration = GameModel.GetGameTileConfiguration(game);
             return gameConfiguration.Status == GameStatus.Secret;
         }
 
@@ -241,8 +244,9 @@ namespace SelneTia.JalraTo.View.GameShowCase
         /// Disabled is always locked; Locked is locked only below the unlock level. Enabled and
         /// Limited are never locked.
         /// </summary>
-        public bool IsGameLocked(IGameConfiguration gameConfiguration)
+        public bool IsGameLocked(IGameConfiguration game)
         {
+            var gameConfiguration = GameModel.GetGameTileConfiguration(game);
             if (gameConfiguration.Status == GameStatus.Disabled)
                 return true;
 

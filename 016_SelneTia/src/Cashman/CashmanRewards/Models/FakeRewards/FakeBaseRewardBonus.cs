@@ -14,8 +14,8 @@ namespace SelneTia.Cashman.CashmanRewards.Models.FakeRewards
         /// Shared by every instance and subclass, so changing one of these affects all fake
         /// bonuses.
         /// </summary>
-        protected static ICoinRewardPrizeValue vaultPrice = new FakeVaultPrize((ulong) 10000000, 1);
-        protected static ICoinRewardPrizeValue commonPrice = new FakeCommonPrize((ulong) 10000, 1);
+        protected static ICoinRewardPrizeValue vaultPrice = new FakeVaultPrize(10000000, 1);
+        protected static ICoinRewardPrizeValue commonPrice = new FakeCommonPrize(10000, 1);
 
         public FakeBaseRewardBonus()
         {
