@@ -174,8 +174,8 @@ public class ItemController : MonoBehaviour
 		if(!Application.isPlaying)
 			Initialize();
 
-		bool shouldDisplayAsLocked = state == ItemState.IN_STORE
-		                             || !isViewForInventory && state == ItemState.IN_INVENTORY;
+		bool shouldDisplayAsLocked = state == ItemState.UNCOLLECTED
+		                             || !isViewForInventory && state == ItemState.COLLECTED;
 		
 		// Locked items are shown at the end state of the animation, and unlocked ones at its
 		// start.

@@ -64,7 +64,7 @@ public class TriggerAnimation : MonoBehaviour
 
         // This runs on the shared scheduler, so the wait continues even if this object is
         // disabled.
-        SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(OnAnimationComplete());
+        SelneTia.Framework.Utilities.SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(OnAnimationComplete());
     }
 
     private IEnumerator OnAnimationComplete()

@@ -54,6 +54,10 @@ namespace UnityEngine
         {
         }
 
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+        {
+        }
+
         private Color[] _pixels;
 
         /// <summary>

@@ -15,6 +15,29 @@ namespace UnityEngine.UI
             Top
         }
 
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
+        public enum FillMethod
+        {
+            Horizontal,
+            Vertical,
+            Radial90,
+            Radial180,
+            Radial360
+        }
+
+        public Type type { get; set; }
+
+        public FillMethod fillMethod { get; set; }
+
+        public int fillOrigin { get; set; }
+
         [SerializeField]
         private Sprite m_Sprite;
 

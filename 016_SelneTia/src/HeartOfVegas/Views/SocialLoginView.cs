@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace SelneTia.HeartOfVegas.Views
 {
-	public class SocialLoginView : ViewBehaviour<SocialLoginPresenter>
+	public class SocialLoginView : JalraTo.Mvp.Views.ViewBehaviour<SocialLoginPresenter>
 	{
 		public Button LoginAsGuestButton;
 		public Button LoginToFacebookButton;

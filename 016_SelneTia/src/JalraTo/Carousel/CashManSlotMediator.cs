@@ -16,7 +16,15 @@ namespace SelneTia.JalraTo.Carousel
         public enum MediatorType
         {
             Undefined = 0,
-            LightningLink = 1
+            LightningLink = 1,
+            CashmanFever = 2,
+            CashmanCraze = 3,
+            FastCash = 4,
+            LibertyLink = 5,
+            MapProgression = 6,
+            MightyCash = 7,
+            MightyCashDoubleUp = 8,
+            JackpotWishes = 9
         }
 
         public MediatorType Type;
@@ -29,8 +37,25 @@ namespace SelneTia.JalraTo.Carousel
             Type = MediatorType.Undefined;
         }
 
+        protected CashmanMediatorAudioSettings AudioSettings;
+
+        /// <summary>
+        /// For mediators whose sound comes from the audio settings (clip, volume curve) instead of
+        /// the volume settings.
+        /// </summary>
+        public CashManSlotMediator(CashmanMediatorAudioSettings mediatorAudioSettings)
+        {
+            AudioSettings = mediatorAudioSettings;
+            Type = MediatorType.Undefined;
+        }
+
         protected override bool HasVolumeDataForType(out IBaseCarouselSlotVolumeData volumeData)
         {
+            if (AudioSettings != null)
+            {
+                volumeData = AudioSettings.TryAndGetData(Type);
+                return volumeData != null;
+            }
             return VolumeSettings.TryAndGetData(Type, out volumeData);
         }
     }

@@ -32,6 +32,20 @@ namespace SelneTia.JalraTo.Render
             _lastGlobalPointPosition = globalPointPosition;
         }
 
+        /// <summary>
+        /// Passes one world position to the given modifiers; null entries are skipped.
+        /// </summary>
+        public static void SnapVertices(Vector3 globalPointPosition, UIVertexModifier[] verticesModifier)
+        {
+            for (int i = 0; i < verticesModifier.Length; i++)
+            {
+                if (verticesModifier[i] != null)
+                {
+                    verticesModifier[i].GlobalSnapPosition = globalPointPosition;
+                }
+            }
+        }
+
         void OnDrawGizmos()
         {
             Gizmos.color = Color.cyan;

@@ -1,5 +1,6 @@
 using System;
 using SelneTia.JalraTo.Audio;
+using SelneTia.Framework.Audio;
 using SelneTia.JalraTo.Core.Util;
 using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.CyleBex.Core.Logging;

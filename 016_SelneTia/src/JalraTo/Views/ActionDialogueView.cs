@@ -11,7 +11,7 @@ namespace SelneTia.JalraTo.Views
     /// <summary>
     /// Dialog with two choices: quit the app, or go back to the previous state.
     /// </summary>
-    public class ActionDialogueView: ViewBehaviour<ActionDialogPresenter>
+    public class ActionDialogueView: Mvp.Views.ViewBehaviour<ActionDialogPresenter>
     {
         public Button ButtonExit;
         public Button ButtonClose;

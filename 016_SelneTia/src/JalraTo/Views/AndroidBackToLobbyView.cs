@@ -9,7 +9,7 @@ namespace SelneTia.JalraTo.Views
     /// <summary>
     /// Confirmation dialog shown before leaving a game for the lobby.
     /// </summary>
-    public class AndroidBackToLobbyView : ViewBehaviour<AndroidBackToLobbyPresenter>
+    public class AndroidBackToLobbyView : Mvp.Views.ViewBehaviour<AndroidBackToLobbyPresenter>
     {
         public Button ButtonContinue;
         public Button ButtonClose;

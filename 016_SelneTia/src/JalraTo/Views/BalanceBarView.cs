@@ -9,7 +9,7 @@ using DG.Tweening;
 
 namespace SelneTia.JalraTo.Views
 {
-	public class BalanceBarView : ViewBehaviour<BalanceBarPresenter>
+	public class BalanceBarView : Mvp.Views.ViewBehaviour<BalanceBarPresenter>
 	{
 		public const float TweenTime = 2;
 

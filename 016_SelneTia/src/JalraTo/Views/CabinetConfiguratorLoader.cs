@@ -1,5 +1,5 @@
 using SelneTia.CyleBex.Core.Promises;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Views
@@ -8,7 +8,7 @@ namespace SelneTia.JalraTo.Views
     {
         private const string _cabinetConfiguratorPath = "gametiles/CabinetConfigurator";
 
-        public IPromise<Object> Load(AssetModel assetModel)
+        public IPromise<Object> Load(IAssetModel assetModel)
         {
             var outcome = new Promise<Object>();
 

@@ -8,7 +8,7 @@ using DG.Tweening;
 
 namespace SelneTia.JalraTo.Views
 {
-    public class ExperienceBarView : ViewBehaviour<ExperienceBarPresenter>
+    public class ExperienceBarView : Mvp.Views.ViewBehaviour<ExperienceBarPresenter>
     {
         public Button LoyaltyButton;
         public Button SettingsButton;

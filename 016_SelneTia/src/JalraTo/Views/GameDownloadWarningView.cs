@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Views
 {
-    public class GameDownloadWarningView : ViewBehaviour<GameDownloadWarningPresenter>
+    public class GameDownloadWarningView : Mvp.Views.ViewBehaviour<GameDownloadWarningPresenter>
     {
         [SerializeField] private Button CloseButton;
         [SerializeField] private Button ContinueButton;

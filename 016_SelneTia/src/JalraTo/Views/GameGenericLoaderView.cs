@@ -241,7 +241,7 @@ namespace SelneTia.JalraTo.Views
             // "gametiles_<spritesheet>_textures_atlas/tile_<spritesheet>".
             var spriteAssetPath = string.Format("gametiles_{0}_textures_atlas/tile_{0}", spritesheetName);
             var spriteName = $"{spritesheetName}_{tag}";
-            var promise = AssetModel.LoadSprite(spriteAssetPath, spriteName, false);
+            var promise = AssetModel.LoadSprite(spriteAssetPath, spriteName, false, true);
             // This only logs; the returned promise still carries the failure to the caller.
             promise.Fail(error =>
             {

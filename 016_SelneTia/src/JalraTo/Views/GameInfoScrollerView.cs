@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.Views
     /// Three-slot carousel: slot 1 is the shown game, slots 0 and 2 hold the previous and next
     /// games; after a scroll the views are rotated and only the newly exposed slot is reloaded.
     /// </summary>
-    public class GameInfoScrollerView : ViewBehaviour<GameInfoScrollerPresenter>, IExitStateHandler
+    public class GameInfoScrollerView : Mvp.Views.ViewBehaviour<GameInfoScrollerPresenter>, IExitStateHandler
     {
         private GameInfoView[] _gamePool;
         private ScrollSnap _scroller;

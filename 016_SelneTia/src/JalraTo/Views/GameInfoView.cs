@@ -26,7 +26,7 @@ namespace SelneTia.JalraTo.Views
 	/// </summary>
 	[RequireComponent(typeof(GameInfoPresenter))]
 	[RequireComponent(typeof(CanvasGroup))]
-	public class GameInfoView : ViewBehaviour<GameInfoPresenter>
+	public class GameInfoView : Mvp.Views.ViewBehaviour<GameInfoPresenter>
 	{
 		private const string CameraPrefabPath = "ui/RenderToTexture";
 		private const float renderTextureAspectRatio = 0.78f; // Ratio of width/height

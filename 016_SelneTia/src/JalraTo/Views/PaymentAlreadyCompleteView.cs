@@ -6,7 +6,7 @@ using SelneTia.Framework.Mvp;
 
 namespace SelneTia.JalraTo.Views
 {
-	public class PaymentAlreadyCompleteView : ViewBehaviour<PaymentAlreadyCompletePresenter>
+	public class PaymentAlreadyCompleteView : Mvp.Views.ViewBehaviour<PaymentAlreadyCompletePresenter>
 	{
 		public Text BalanceText;
 		public Button ButtonContinue;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Views
 {
-	public class PaymentCompleteView : ViewBehaviour<PaymentCompletePresenter>
+	public class PaymentCompleteView : Mvp.Views.ViewBehaviour<PaymentCompletePresenter>
 	{
 		public Button ButtonContinue;
 

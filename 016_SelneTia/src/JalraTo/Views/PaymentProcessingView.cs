@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Views
 {
-	public class PaymentProcessingView : ViewBehaviour<PaymentProcessingPresenter>
+	public class PaymentProcessingView : Mvp.Views.ViewBehaviour<PaymentProcessingPresenter>
 	{
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace SelneTia.JalraTo.Views
 {
-	public class PaymentResumptionView : ViewBehaviour<PaymentResumptionPresenter>
+	public class PaymentResumptionView : Mvp.Views.ViewBehaviour<PaymentResumptionPresenter>
 	{
 
 		public void OnClickPaymentResumption()

@@ -2,6 +2,7 @@
 
 using System;
 using SelneTia.JalraTo.Audio;
+using SelneTia.Framework.Audio;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Presenters;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Views
 {
-    public class SettingsView : ViewBehaviour<SettingsPresenter>, IEnterStateHandler
+    public class SettingsView : Mvp.Views.ViewBehaviour<SettingsPresenter>, IEnterStateHandler
     {
         public Toggle SoundMute;
         public Toggle MusicMute;
@@ -60,7 +60,7 @@ namespace SelneTia.JalraTo.Views
             MusicMute.onValueChanged.AddListener(OnMusicMuteChanged);
             
             RefreshUiComponents();
-            PlayClip("Settings Click", group: AudioGroups.Sounds);
+            PlayClip("Settings Click", audioGroup: AudioGroups.Sounds);
         }
 
 
@@ -126,13 +126,13 @@ namespace SelneTia.JalraTo.Views
 
         private void OnSoundMuteChanged(bool isSoundOn)
         {
-            PlayClip("Button Click", group: AudioGroups.Sounds);
+            PlayClip("Button Click", audioGroup: AudioGroups.Sounds);
             MuteSoundsToggle();
         }
 
         private void OnMusicMuteChanged(bool isSoundOn)
         {
-            PlayClip("Button Click", group: AudioGroups.Sounds);
+            PlayClip("Button Click", audioGroup: AudioGroups.Sounds);
             MuteMusicToggle();
         }
 
@@ -141,7 +141,7 @@ namespace SelneTia.JalraTo.Views
             DisableButtons();
             // The action waits for the click clip's length so the sound finishes before the screen
             // changes or sign-in starts.
-            var delay = PlayClip("Button Click", group: AudioGroups.Sounds).clip.length;
+            var delay = PlayClip("Button Click", audioGroup: AudioGroups.Sounds).clip.length;
             this.SetTimeout(Presenter.LoginToFacebook, delay);
         }
 
@@ -149,13 +149,13 @@ namespace SelneTia.JalraTo.Views
         {
             DisableButtons();
 
-            var delay = PlayClip("Button Click", group: AudioGroups.Sounds).clip.length;
+            var delay = PlayClip("Button Click", audioGroup: AudioGroups.Sounds).clip.length;
             this.SetTimeout(Presenter.ContactSupport, delay);
         }
 
         public void OnButtonPrivatePolicyClick()
         {
-            var delay = PlayClip("Button Click", group: AudioGroups.Sounds).clip.length;
+            var delay = PlayClip("Button Click", audioGroup: AudioGroups.Sounds).clip.length;
             if (Presenter.IsPrivatePolicyUrlValid())
             {
                 // Buttons are disabled only when the URL will actually open; an invalid URL leaves
@@ -169,7 +169,7 @@ namespace SelneTia.JalraTo.Views
 
         public void OnButtonTermsAndConditionsClick()
         {
-            var delay = PlayClip("Button Click", group: AudioGroups.Sounds).clip.length;
+            var delay = PlayClip("Button Click", audioGroup: AudioGroups.Sounds).clip.length;
 
             if (Presenter.IsTermsAndConditionsUrlValid())
             {
@@ -185,7 +185,7 @@ namespace SelneTia.JalraTo.Views
             // Only Close is disabled, which is enough to block a repeated close while it is in
             // progress.
             UIButtonComponents[(int)ButtonComponents.Close].interactable = false;
-            PlayClip("Game Info Message Close", group: AudioGroups.Sounds );
+            PlayClip("Game Info Message Close", audioGroup: AudioGroups.Sounds );
             Presenter.Close();
         }
 

@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.Views
     /// Bonus wheel shown after a purchase: spin starts the payment, and the wheel settles on the
     /// presenter's multiplier once payment completes.
     /// </summary>
-    public class UpsaleWheelView : ViewBehaviour<UpsaleWheelPresenter>
+    public class UpsaleWheelView : Mvp.Views.ViewBehaviour<UpsaleWheelPresenter>
     {
         public GameObject[] WheelSegments;
         private WheelComponent _wheel;

@@ -229,6 +229,40 @@ namespace SelneTia.JalraTo.Carousel.Generic
 			return false;
 		}
 
+		public int SlotsCount
+		{
+			get { return _slots.Count; }
+		}
+
+		public CarouselSlotType GetSlot(int index)
+		{
+			return _slots[index];
+		}
+
+		/// <summary>
+		/// As GetClosestConvergedPoint above, between the slots at startSlot and endSlot instead of
+		/// the first and last.
+		/// </summary>
+		public bool GetClosestConvergedPoint(ref Vector3 convergedPoint, int startSlot, int endSlot, Transform localTransform)
+		{
+			CarouselSlotType first = _slots[startSlot];
+			CarouselSlotType last = _slots[endSlot];
+
+			if (first.Point != null && last.Point != null && first.Visible && last.Visible)
+			{
+				return first.Point.LocalToGlobal(localTransform).ClosestPositionOnDirection(last.Point.LocalToGlobal(localTransform), ref convergedPoint);
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The point halfway between two slots' world positions, where their tiles meet.
+		/// </summary>
+		public Vector3 GetSlotMediatorPoint(CarouselSlotType slotA, CarouselSlotType slotB)
+		{
+			return Vector3.Lerp(slotA.Transform.position, slotB.Transform.position, 0.5f);
+		}
+
 		private Point GetPointFromProjection(float range, Point pointA, Point pointB, Transform carouselTransform, float slotWidth)
 		{
 			var last = _slots[_slots.Count - 1];

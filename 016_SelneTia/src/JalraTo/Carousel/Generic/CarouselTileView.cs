@@ -206,7 +206,7 @@ namespace SelneTia.JalraTo.Carousel.Generic
 			}
 			else
 			{
-				SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(WaitingSeconds(time, callback), CoroutineScheduler.CoroutineGroupType.LobbyGroup);
+				SelneTia.Framework.Utilities.SingletonBehaviour<CoroutineScheduler>.Instance.RunCoroutine(WaitingSeconds(time, callback), CoroutineScheduler.CoroutineGroupType.LobbyGroup);
 			}
 		}
 

@@ -4,6 +4,7 @@ using DG.Tweening;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.JalraTo.Mvp.Presenters;
+using PresenterBehaviour = SelneTia.Framework.Mvp.PresenterBehaviour;
 using SelneTia.JalraTo.Views;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
@@ -32,7 +33,7 @@ namespace SelneTia.JalraTo.View.Lobby
     {
         WalletModel WalletModel { get { return Locator.Get<WalletModel>(); } }
         BonusModel BonusModel { get { return Locator.Get<BonusModel>(); } }
-        Cashman.CashmanRewards.Models.CashmanRewardsModel RewardsModel { get { return Locator.Get<Cashman.CashmanRewards.Models.CashmanRewardsModel>(); } }
+        ICashmanRewardsModel RewardsModel { get { return Locator.Get<ICashmanRewardsModel>(); } }
         CrmModel CrmModel { get { return Locator.Get<CrmModel>(); } }
         GameModel GameModel { get { return Locator.Get<GameModel>(); } }
         NotificationModel NotificationModel { get { return Locator.Get<NotificationModel>(); } }
@@ -413,7 +414,7 @@ namespace SelneTia.JalraTo.View.Lobby
 			{
 				// Both parts must be true: the daily bonus is ready and the reward is enabled.
 				return 	RewardsModel.DailyReward.Bonus.Value.IsReadyToCollect() && 
-						RewardsModel.DailyReward.isEnabled;
+						RewardsModel.DailyReward.IsEnabled;
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace SelneTia.JalraTo.View.Lobby
     /// Lobby navigation bar: toggles between the regular lobby and the high-roller room and opens
     /// the rewards popup.
     /// </summary>
-    public class NavigationView : ViewBehaviour<NavigationPresenter>
+    public class NavigationView : Mvp.Views.ViewBehaviour<NavigationPresenter>
     {
         public GameObject HighRollerButtonContainer;
         public Button HighRollerButton;

@@ -14,7 +14,7 @@ namespace SelneTia.Cashman.CashmanRewards.Models.FakeRewards
             Value = value;
             // Multiplied as int before widening, so large products overflow.
             MultipliedValue = value * multiplier;
-            Type = RewardPrizeType.Common;
+            Type = RewardPrizeType.Coins;
         }
 
         public long Value { get; set; }

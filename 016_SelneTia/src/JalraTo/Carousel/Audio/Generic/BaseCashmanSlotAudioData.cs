@@ -6,7 +6,7 @@ namespace SelneTia.JalraTo.Carousel.Audio.Generic
     /// Base for one serialized audio entry per lookup type. Settings assets key entries by Type, so
     /// each Type value should appear once per asset.
     /// </summary>
-    public abstract class BaseCashmanSlotAudioData<T> : ICarouselSlotAudioData<T>, IBaseCarouselSlotAudioData
+    public abstract class BaseCashmanSlotAudioData<T> : ICarouselSlotAudioData<T>, IBaseCarouselSlotAudioData, IBaseCarouselSlotVolumeData
     {
         [SerializeField]
         protected T Type;

@@ -45,7 +45,7 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
             var gameTile = tile as IGameTile;
             // Locked games are hidden. Any other status, or a non-game tile, is decided by this
             // check alone.
-            return gameTile != null && gameTile.Game.Status != GameStatus.Locked;
+            return gameTile != null && gameTile.Status != GameStatus.Locked;
         }
 
         private string GetPrefabName(IGameTile tile)
