@@ -86,7 +86,7 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
             }
             if (_request.isNetworkError || _request.responseCode >= 400)
             {
-                Outcome.ReportFail(new DownloadException(this, _request.error ?? "HTTP status " + _request.responseCode + ": " + Url));
+                Outcome.ReportFail(new DownloadException(this, _request.error ?? "HTTP status " + _request.responseCode + ": " + Url) { HttpStatusCode = _request.responseCode });
             }
             else
             {

@@ -9,6 +9,9 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
   {
     public IDownload Download;
 
+    /// <summary>The HTTP status of the failed download; 0 when there was none (cancelled, network error).</summary>
+    public long HttpStatusCode;
+
     public DownloadException(IDownload download, string message)
       : base(message)
     {
