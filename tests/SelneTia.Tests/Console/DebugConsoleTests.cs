@@ -1,13 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Selderen.CommandHandlerSystem;
 using Selderen.Console;
+using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Debugging;
 using SelneTia.Framework.Debugging.Commands;
+using SelneTia.Framework.Debugging.Commands.Models;
+using SelneTia.Framework.Mvp;
+using SelneTia.Tests.Framework;
 using UnityEngine;
 using UnityEngine.Core;
 using Xunit;
+using ErrorModel = SelneTia.Framework.Mvp.Models.Errors.Impl.ErrorModel;
 
 namespace SelneTia.Tests.Console
 {
@@ -18,7 +24,32 @@ namespace SelneTia.Tests.Console
 	[Collection("Engine")]
 	public class DebugConsoleTests : IDisposable
 	{
+		private class Locator : ModelLocator
+		{
+			public readonly ErrorModel Errors = new ErrorModel();
+
+			protected override void CreateModels()
+			{
+				AddModel(Errors);
+			}
+		}
+
+		private class SourceLines : ILogTarget
+		{
+			public readonly List<string> Lines = new List<string>();
+
+			public void Log(string message, LogLevel logLevel, object source = null, long timestamp = 0)
+			{
+				// The logger is shared by every test: only the command's own lines are kept.
+				if (Equals(source, typeof(ErrorModelDebugCommand).Name))
+				{
+					Lines.Add(message);
+				}
+			}
+		}
+
 		private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "console-" + Guid.NewGuid().ToString("N"));
+		private readonly Locator _locator;
 		private readonly DebugCommandRegister _register;
 
 		public DebugConsoleTests()
@@ -34,12 +65,16 @@ namespace SelneTia.Tests.Console
 			Application.persistentDataPath = _dataPath;
 			PlayerPrefs.DeleteKey(DebugConsole.RecentCommandsKey);
 			new GameObject("DebugConsole").AddComponent<DebugConsole>();
+			// The scene's locator is there before the register wakes, as in the main scene.
+			_locator = new GameObject("Models").AddComponent<Locator>();
+			_locator.SetCoreTechContext(Statics.NoContext);
 			_register = new GameObject("DebugCommands").AddComponent<DebugCommandRegister>();
 		}
 
 		public void Dispose()
 		{
 			UnityEngine.Object.DestroyImmediate(_register.gameObject);
+			UnityEngine.Object.DestroyImmediate(_locator.gameObject);
 			Engine.Reset();
 			Directory.Delete(_dataPath, true);
 		}
@@ -61,6 +96,20 @@ namespace SelneTia.Tests.Console
 			Assert.Contains("&gt; Console SaveToFile &quot;my session&quot;", saved);
 			Assert.False(DebugConsole.IsVisible);
 			Assert.Equal("console closedebugconsole", DebugConsole.Instance.RecentCommands[0]);
+		}
+
+		[Fact]
+		public void CommandFindsItsModelThroughTheScenesLocator()
+		{
+			// What a presenter does through its Locator; the presenters' base (PresenterBehaviour)
+			// looks up JalraTo's ApplicationModelLocator, which is not in the build yet.
+			var log = new SourceLines();
+			Logger.Instance.AddLogTarget(log);
+			_locator.Errors.Disable();
+
+			DebugConsole.Instance.Submit("Settings PrintErrorsAreEnabled");
+
+			Assert.Equal(new[] { "IsEnable: False" }, log.Lines);
 		}
 
 		[Theory]
