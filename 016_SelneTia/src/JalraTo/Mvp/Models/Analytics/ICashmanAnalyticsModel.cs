@@ -20,6 +20,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Analytics
 
         void LogSpecialOfferExpired(string crmItemOfferId);
         void LogFacebookConnectPopupShown();
+        void LogCatalogClosed(string catalogueId);
         void LogRetryPolicyFailed(string message);
 
         /// <summary>

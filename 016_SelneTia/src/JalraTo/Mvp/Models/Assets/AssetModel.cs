@@ -837,7 +837,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
             return SceneUtil.GetScene(scenePath).isLoaded;
         }
 
-        public void KeepOnlyBundles(IEnumerable<string> assetBundlesNoVariant, bool unloadAllLoadedObject)
+        public void KeepOnlyBundles(IEnumerable<string> assetBundlesNoVariant, bool unloadAllLoadedObject = false)
         {
             var assetBundlesToUnload = AssetBundleManager.FilterBundlesToKeep(assetBundlesNoVariant);
             UnloadBundles_Internal(assetBundlesToUnload, unloadAllLoadedObject);

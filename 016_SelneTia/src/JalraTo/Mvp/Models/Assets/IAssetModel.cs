@@ -107,9 +107,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         bool IsLevelLoaded(string scenePath);
 
         /// <summary>
-        /// Unloads every bundle not in the given list.
+        /// Unloads every bundle not in the given list; by default the objects already loaded from
+        /// them stay until UnloadUnusedAssets.
         /// </summary>
-        void KeepOnlyBundles(IEnumerable<string> assetBundlesNoVariant, bool unloadAllLoadedObject);
+        void KeepOnlyBundles(IEnumerable<string> assetBundlesNoVariant, bool unloadAllLoadedObject = false);
 
         void UnloadBundle(string assetBundleNoVariant, bool unloadAllLoadedObject);
 

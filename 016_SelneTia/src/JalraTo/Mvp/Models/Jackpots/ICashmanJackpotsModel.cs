@@ -16,6 +16,11 @@ namespace SelneTia.JalraTo.Mvp.Models.Jackpots
         event Action<IJackpotWinCollection> UserWinsUpdated;
 
         /// <summary>
+        /// Raised with the game id when the server removes a game's jackpot.
+        /// </summary>
+        event Action<int> JackpotDisabled;
+
+        /// <summary>
         /// Returns false when the game has no jackpot; jackpotGame is set only on true.
         /// </summary>
         bool HasJackpotGame(IGameConfiguration game, out IJackpotGameDecorator jackpotGame);

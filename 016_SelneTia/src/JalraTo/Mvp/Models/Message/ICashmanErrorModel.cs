@@ -11,6 +11,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Message
         /// </summary>
         void SetAutomaticOutOfSpaceErrorDisplayingAllowed(bool isAllowed);
         BindableProperty<bool> IsOutOfSpaceErrorEnabled { get; }
+        /// <summary>
+        /// Whether the internet is reachable, as the network reachability last reported it.
+        /// </summary>
+        BindableProperty<bool> hasNetworkReachability { get; }
     }
 
     /// <summary>

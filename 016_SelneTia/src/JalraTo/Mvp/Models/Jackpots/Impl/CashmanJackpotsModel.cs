@@ -23,6 +23,8 @@ namespace SelneTia.JalraTo.Mvp.Models.Jackpots.Impl {
 
 		public event Action<IJackpotWinCollection> UserWinsUpdated;
 
+		public event Action<int> JackpotDisabled;
+
 		#endregion
 
 		#region Private Properties
@@ -144,6 +146,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Jackpots.Impl {
 
 		private void OnJackpotGameRemoved(IJackpotGame jackpotGame)
 		{
+			JackpotDisabled.Call(jackpotGame.GameId);
 	        // Only a removal for the game currently playing raises a disabled notice.
 	        if (GameModel.HasCurrentGame && GameModel.CurrentGame.GameId == jackpotGame.GameId)
 	        {

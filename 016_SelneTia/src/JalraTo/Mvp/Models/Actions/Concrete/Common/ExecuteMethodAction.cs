@@ -11,6 +11,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common
         private readonly Action _method;
         private readonly int _priority;
 
+        public ExecuteMethodAction(Action method) : this(method, ActionsPriorities.Default)
+        {
+        }
+
         public ExecuteMethodAction(Action method, int priority)
         {
             _method = method;
