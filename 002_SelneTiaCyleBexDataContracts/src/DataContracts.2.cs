@@ -184,7 +184,9 @@ namespace SelneTia.CyleBex.DataContracts {
         // A landscape game shown in the lobby's smart window (the GDK canvas asks for it).
         LandscapeSmartWindow,
         // A 3D game, loaded through its own loader (no display_mode value maps to it yet).
-        ThreeD
+        ThreeD,
+        // A game played in a web frame, with its own preloader state (no display_mode value maps to it yet).
+        Iframe
     }
     /// <summary>
     /// This enum has both Unknown (zero) and None as separate members. Parsing must not treat one

@@ -13,6 +13,7 @@ using System;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.Framework.Mvp.Models.Wallet;
 using UnityEngine;
+using CashmanEventLogger = SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 
 namespace JalraTo.Mvp.Presenters
 {
@@ -84,7 +85,7 @@ namespace JalraTo.Mvp.Presenters
             // When signing in facebook, quests are cleaned and regenerated, so we need to update the model with fresh data.
             MissionsModel.CleanCache();
             // Success is reported after the missions reload, whether or not it succeeds.
-            MissionsModel.UpdateOnce()
+            MissionsModel.UpdateOnce(null)
              .Finally(HandleSignedInToFacebook);
         }
 

@@ -60,6 +60,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         protected int _gamesToDownloadIndex;
         private BootTransitionPayload _bootTransitionPayload;
         private IExitingCollectablesPayload _exitingCollectablesPayload;
+        private bool _orientationChangeComplete;
 
         public ApplicationPreloaderPresenter()
         {

@@ -39,11 +39,11 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 			Chain = new PromiseChain();
 			// The steps run in order, each one after the previous finishes. FinalizeChain runs
 			// whether the chain succeeds or fails.
-			Chain
+			((IPromise)Chain
 				.Chain(StartApplication)
 				.Chain(DownloadLobbyAssets)
 				.Chain(DownloadProviderAssets)
-				.Chain(DownloadGameAssets)
+				.Chain(DownloadGameAssets))
 				.Then(Lambda(ContinueToLobby))
 				.Finally(FinalizeChain);
 			Chain.Do();

@@ -11,6 +11,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Missions;
 using System.Linq;
 using UnityEngine;
+using CashmanEventLogger = SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -21,6 +21,7 @@ using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Domains.Missions;
 using IMission = SelneTia.CyleBex.Domains.Missions.IMission;
 using RewardType = SelneTia.CyleBex.DataContracts.RewardType;
+using CashmanEventLogger = SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
@@ -107,7 +108,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         public void OnEnterState()
         {
-            _missionUpdate = MissionsModel.UpdateOnce()
+            _missionUpdate = MissionsModel.UpdateOnce(null)
                 .Then(OnMissionApiRequestSuccess)
                 .Fail(OnMissionApiRequestFail) as IPromise;
             
@@ -201,7 +202,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         /// Randomly awarded coins count as a coin reward too, for both the check and the displayed
         /// amount.
         /// </summary>
-        private static readonly Func<IReward, bool> _predicateMissionRewardTypeCoins = reward => reward.Type == RewardType.Coins || reward.Type == RewardType.CoinsAwardedRandom;
+        private static readonly Func<IReward, bool> _predicateMissionRewardTypeCoins = reward => reward.Type == RewardType.Coins || reward.Type == RewardType.Random;
         
         private void InitData()
         {
@@ -217,7 +218,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             
             foreach (var reward in MissionCurrent.Value.Rewards)
             {
-                if (reward.Type != RewardType.GameUnlock)
+                if (reward.Type != RewardType.AllocatedItem)
                 {
                     continue;
                 }

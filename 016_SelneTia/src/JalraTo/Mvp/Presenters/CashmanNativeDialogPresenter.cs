@@ -7,6 +7,7 @@ using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.JalraTo.Core.Extensions.CSharp;
 using SelneTia.JalraTo.StateMachine;
 using UnityEngine;
+using CashmanEventLogger = SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -1,6 +1,7 @@
 using System;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;
+using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

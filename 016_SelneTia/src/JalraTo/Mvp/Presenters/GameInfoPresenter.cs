@@ -201,7 +201,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         {
             // Coming games lock every denomination regardless of level; Locked games lock only
             // until the player reaches the game's unlock level.
-            bool isLocked = game.Status == GameStatus.Coming || (game.Status == GameStatus.Locked && userLevel < game.UnlockLevel);
+            var tile = GameModel.GetGameTileConfiguration(game);
+            bool isLocked = tile.Status == GameStatus.ComingSoon || (tile.Status == GameStatus.Locked && userLevel < tile.UnlockLevel);
 
             // A denomination can be locked by its own level even when the game itself is open.
             isLocked = isLocked || userLevel < coinDenomination.AvailableFrom;
@@ -247,9 +248,9 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             // report -1 here.
             int unlockLevel = -1;
 
-            if (game.Status == GameStatus.Locked && userLevel < game.UnlockLevel)
+            if (GameModel.GetGameTileConfiguration(game).Status == GameStatus.Locked && userLevel < GameModel.GetUnlockLevel(game))
             {
-                unlockLevel = game.UnlockLevel;
+                unlockLevel = GameModel.GetUnlockLevel(game);
             }
 
             if (userLevel < coinDenomination.AvailableFrom)

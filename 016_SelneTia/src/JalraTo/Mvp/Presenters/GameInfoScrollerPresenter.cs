@@ -212,7 +212,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                     IGameTile gameTile = game as IGameTile;
                     // Non-game tiles and Coming games are skipped, so they never appear in the
                     // scroller.
-                    if (gameTile != null && gameTile.Game.Status != GameStatus.Coming)
+                    if (gameTile != null && GameModel.GetGameTileConfiguration(gameTile.Game).Status != GameStatus.ComingSoon)
                     {
                         _gamesList.Add(gameTile.Game);
                     }

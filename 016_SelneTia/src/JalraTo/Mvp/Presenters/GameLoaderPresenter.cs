@@ -100,11 +100,11 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 // Lobby coroutines are stopped first and the unload runs in the completion
                 // callback, so no lobby coroutine keeps running against an unloaded scene.
                 CoroutineScheduler.Instance.StopAllCoroutineGroup(CoroutineScheduler.CoroutineGroupType.LobbyGroup, 5, true, () =>
-                    AssetModel.UnLoadLevel("lobby3d/lobby3d"));
+                    AssetModel.UnloadLevel("lobby3d/lobby3d"));
             }
             else if (AssetModel.IsLevelLoaded("game/GameScene"))
             {
-                AssetModel.UnLoadLevel("game/GameScene");
+                AssetModel.UnloadLevel("game/GameScene");
             }
             else
             {

@@ -131,7 +131,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         private Reward.GameType GetRewardGameType(int gameId)
         {
-            return IsHighRollerGame(gameId) ? Reward.GameType.HighRoller : Reward.GameType.Main;
+            return IsHighRollerGame(gameId) ? Reward.GameType.HighRoller : Reward.GameType.Standard;
         }
 
         private bool IsHighRollerGame(int gameId)

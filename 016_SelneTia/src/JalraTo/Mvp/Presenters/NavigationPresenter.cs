@@ -18,7 +18,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         #region private fields
 
         private CameraAnimation _cameraAnimation = null;
-        private GameCategory _currentCategory = GameCategory.EasyBets;
+        private GameCategory _currentCategory = GameCategory.Lobby;
         private GameShowCasePresenter _currentCarouselPresenter = null;
         private GameShowCasePresenter _lobbyCarouselPresenter = null;
         private GameShowCasePresenter _hiRollerCarouselPresenter = null;
@@ -164,12 +164,12 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         public void GoToHighRollerFromLobby()
         {
-            GameModel.ChangeCategory(GameCategory.GalaGames);
+            GameModel.ChangeCategory(GameCategory.HighLimitRoom);
         }
 
         public void GoToLobbyFromHighRoller()
         {
-            GameModel.ChangeCategory(GameCategory.EasyBets);
+            GameModel.ChangeCategory(GameCategory.Lobby);
         }
 
         #endregion
@@ -190,12 +190,12 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             var isLobby = false;
             switch (_currentCategory)
             {
-                case GameCategory.GalaGames:
+                case GameCategory.HighLimitRoom:
                     location = "HighLimitRoom";
                     animationTrigger = CameraAnimation.Triggers.LobbyToHighRoller;
                     isLobby = false;
                     break;
-                case GameCategory.EasyBets:
+                case GameCategory.Lobby:
                     location = "Lobby";
                     animationTrigger = CameraAnimation.Triggers.HighRollerToLobby;
                     isLobby = true;
@@ -224,7 +224,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         private bool IsSupportedCategory(GameCategory category)
         {
-            return category == GameCategory.GalaGames || category == GameCategory.EasyBets;
+            return category == GameCategory.HighLimitRoom || category == GameCategory.Lobby;
         }
 
         private void OnGameShowStartAnimationComplete(CashManShowCaseBehaviour showCaseBehaviour)
@@ -243,7 +243,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 return;
             }
             ApplicationModel.EnableInput();
-            AnimationComplete(GameModel.CurrentCategory.Value == GameCategory.EasyBets);
+            AnimationComplete(GameModel.CurrentCategory.Value == GameCategory.Lobby);
         }
 
         public void GoToCashmanRewardsPopup()

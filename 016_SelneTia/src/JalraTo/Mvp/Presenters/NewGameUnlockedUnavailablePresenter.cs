@@ -107,7 +107,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 {
                     LevelUpModel.Collect();
                 }
-                Dispatch(StateMachine.StateMachineEvents.Triggers.BackToGame);
+                Dispatch(StateMachineEvents.Triggers.BackToGame);
             }
             else
             {
@@ -118,7 +118,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         private void GoBackToLobby()
         {
             var lobbyModel = Locator.Get<ICashmanGameModel>();
-            Dispatch(StateMachine.StateMachineEvents.Triggers.BackToLobby,
+            Dispatch(StateMachineEvents.Triggers.BackToLobby,
                 (lobbyModel.HasCurrentGame) ? lobbyModel.CurrentGame.Game : null);
         }
 

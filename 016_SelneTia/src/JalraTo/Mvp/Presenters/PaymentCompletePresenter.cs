@@ -50,7 +50,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         public void OnInitializeState(IPaymentTransaction payload)
 		{
             _payloadTransaction = payload;
-			_purchasedCoins = _payloadTransaction.Amount;
+			_purchasedCoins = (long)_payloadTransaction.Amount;
             ExecuteAction(OnPaymentTransactionUpdate);
 		}
 

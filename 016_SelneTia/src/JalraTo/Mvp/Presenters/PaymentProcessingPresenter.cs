@@ -15,6 +15,7 @@ using System.Collections;
 using SelneTia.CyleBex.Core.Logging;
 using System.Collections.Generic;
 using System.Linq;
+using PaymentError = SelneTia.Framework.Mvp.Models.Errors.PaymentError;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -18,6 +18,7 @@ using SelneTia.JalraTo.Carousel.Generic;
 using SelneTia.Framework.Utilities;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Core.Logging;
+using SelneTia.Framework.Audio;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

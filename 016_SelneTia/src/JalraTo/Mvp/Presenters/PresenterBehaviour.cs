@@ -182,6 +182,14 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 			Dispatcher.ExitGate(payload);
 		}
 
+		/// <summary>
+		/// Runs the action (an event or callback) when it is set; a null action is skipped.
+		/// </summary>
+		protected void ExecuteAction(Action action)
+		{
+			action.Call();
+		}
+
 		protected Action Lambda(Action callback)
         {
             return _lambdaCollection.Create(callback);

@@ -19,7 +19,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 .Fail(this.Lambda<System.Exception>(error =>
                 {
                     Log.Error(this, $"Error loading scene {error}");
-                    ThrowError(SelneTia.Framework.Mvp.Models.Messages.AssetError.GenericAssetError.WithCallBack(() =>
+                    ThrowError(SelneTia.Framework.Mvp.Models.Errors.AssetError.GenericAssetError.WithCallBack(() =>
                     {
                         LoadScene(scenePath, trigger);
                     }));

@@ -84,12 +84,12 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 }
                 else
                 {
-                    ThrowError(Messages.Error.FacebookLogin.WithCallBack(ContinueToNextState));
+                    ThrowError(SelneTia.Framework.Mvp.Models.Errors.Error.FacebookLogin.WithCallBack(ContinueToNextState));
                 }
             }
             else if (error is AtlasException)
             {
-                ThrowError(Messages.Error.FacebookMerge.WithCallBack(ContinueToNextState));
+                ThrowError(SelneTia.Framework.Mvp.Models.Errors.Error.FacebookMerge.WithCallBack(ContinueToNextState));
             }
         }
 

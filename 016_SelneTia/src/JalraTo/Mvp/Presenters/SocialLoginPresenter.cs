@@ -10,6 +10,7 @@ using SelneTia.CyleBex.Infrastructure.Facebook;
 using SelneTia.CyleBex.Infrastructure.Networking.AtlasClient;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.User;
+using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -9,6 +9,7 @@ using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Infrastructure.Jobs;
+using SelneTia.JalraTo.Utilities;
 
 namespace SelneTia.JalraTo.Mvp.Presenters.Crms
 {

@@ -139,9 +139,9 @@ namespace SelneTia.JalraTo.Mvp.Presenters.GameInfo
                 foreach (var tileConfiguration in category.Tiles)
                 {
                     IGameTile gameTile = tileConfiguration as IGameTile;
-                    // Tiles that are not IGameTile, or are Hidden, are skipped before the download
+                    // Tiles that are not IGameTile, or are Hidden (read as Unknown), are skipped before the download
                     // check, so only visible, downloaded games can be selected.
-                    if (gameTile != null && GetStatusForGame(gameTile) != GameStatus.Hidden)
+                    if (gameTile != null && GetStatusForGame(gameTile) != GameStatus.Unknown)
                     {
                         string gameBundleName = GameTileFactory.GetGameBundleName(gameTile.Game);
 

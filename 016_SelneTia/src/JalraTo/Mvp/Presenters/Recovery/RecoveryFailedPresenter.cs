@@ -14,7 +14,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Recovery
         {
             // Runs on a shared scheduler, so the timer keeps going even if this object is
             // disabled.
-            Utilities.SingletonBehaviour<Utilities.CoroutineScheduler>.Instance.RunCoroutine(OnMessageExpired());
+            Utilities.CoroutineScheduler.CoroutineScheduler.Instance.RunCoroutine(OnMessageExpired());
         }
 
         private IEnumerator OnMessageExpired()
