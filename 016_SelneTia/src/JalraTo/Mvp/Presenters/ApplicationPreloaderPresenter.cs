@@ -36,6 +36,7 @@ using AssetException = SelneTia.Framework.Mvp.Models.Game.Data.AssetException;
 using GameAssetError = SelneTia.Framework.Mvp.Models.Game.Data.GameAssetError;
 using CashmanEventLogger = SelneTia.JalraTo.Mvp.Models.CashmanEventLogger;
 using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

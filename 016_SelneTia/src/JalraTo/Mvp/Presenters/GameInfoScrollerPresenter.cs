@@ -12,12 +12,30 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 {
     public struct GameInfoPayload
     {
+        /// <summary>
+        /// The view the game info screen opens on.
+        /// </summary>
+        public enum GameInfoActiveState
+        {
+            Information
+        }
+
         public readonly GameCategory Category;
         public readonly int GameId;
+        public readonly GameInfoActiveState ActiveState;
         public GameInfoPayload(GameCategory category,int gameId)
         {
             Category = category;
             GameId = gameId;
+        }
+
+        /// <summary>
+        /// Opens the category on the given view with no game chosen (GameId stays 0).
+        /// </summary>
+        public GameInfoPayload(GameCategory category, GameInfoActiveState activeState)
+        {
+            Category = category;
+            ActiveState = activeState;
         }
     }
 

@@ -21,7 +21,9 @@ using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.StateMachine;
 using UnityEngine;
-using Error = SelneTia.Framework.Mvp.Models.Messages.Error;
+using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
+using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
+using GdkErrorLevel = Elrorex.Gdk.ErrorLevel;
 using Action = System.Action;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

@@ -6,6 +6,7 @@ using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Loyalty;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.StateMachine;
+using PaymentError = SelneTia.Framework.Mvp.Models.Errors.PaymentError;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
@@ -67,7 +68,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             {
                 if (!transaction.TransactionWas)
                 {
-                    _purchasedCoins += transaction.Amount;
+                    _purchasedCoins += (long)transaction.Amount;
                 }
             }
             

@@ -16,6 +16,7 @@ using SelneTia.CyleBex.Core.Logging;
 using System.Collections.Generic;
 using System.Linq;
 using PaymentError = SelneTia.Framework.Mvp.Models.Errors.PaymentError;
+using Error = SelneTia.Framework.Mvp.Models.Errors.Error;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

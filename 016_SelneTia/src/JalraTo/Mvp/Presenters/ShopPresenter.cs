@@ -90,7 +90,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                 Log.Warn(this, ("CatalogueLoadFailure with reason:" + error.Message));
                 // Acknowledging the error leaves the shop, because there is nothing to show
                 // without a catalogue.
-                ThrowError(Messages.PaymentError.LoadCatalog.WithCallBack(ExitShop));
+                ThrowError(SelneTia.Framework.Mvp.Models.Errors.PaymentError.LoadCatalog.WithCallBack(ExitShop));
             }
         }
 

@@ -178,8 +178,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Lobby
             get
             {
                 var category = GameModel.CurrentCategory.Value;
-                // Returns GameCategory.None when no category is selected.
-                return category != null ? category.Name : SelneTia.CyleBex.DataContracts.GameCategory.None;
+                // Returns GameCategory.Unknown (the None of older names) when no category is selected.
+                return category != null ? category.Name : SelneTia.CyleBex.DataContracts.GameCategory.Unknown;
             }
         }
     }
