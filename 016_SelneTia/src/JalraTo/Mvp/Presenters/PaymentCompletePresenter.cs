@@ -6,6 +6,7 @@ using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Loyalty;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.StateMachine;
+using PaymentError = SelneTia.Framework.Mvp.Models.Errors.PaymentError;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
@@ -50,7 +51,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         public void OnInitializeState(IPaymentTransaction payload)
 		{
             _payloadTransaction = payload;
-			_purchasedCoins = _payloadTransaction.Amount;
+			_purchasedCoins = (long)_payloadTransaction.Amount;
             ExecuteAction(OnPaymentTransactionUpdate);
 		}
 
@@ -67,7 +68,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             {
                 if (!transaction.TransactionWas)
                 {
-                    _purchasedCoins += transaction.Amount;
+                    _purchasedCoins += (long)transaction.Amount;
                 }
             }
             
