@@ -173,5 +173,8 @@ namespace SelneTia.JalraTo.Mvp.Localization
         COLLECTABLES_LOADING_COLLECTABLES_01 = 129,
         COLLECTABLES_LOADING_COLLECTABLES_02 = 130,
         COLLECTABLES_LOADING_COLLECTABLES_03 = 131,
+        // The level-up rewards popup's count line (%0 - number of rewards), under the names it uses.
+        YouReceivedMultipleRewards = 132,
+        YouReceivedOneReward = 133,
     }
 }

@@ -6,6 +6,7 @@ namespace SelneTia.JalraTo.Mvp.Views
     using UnityEngine.UI;
     using JalraTo.UI;
     using Audio;
+    using SelneTia.Framework.Audio;
 
     public class AdsRewardView : ViewBehaviour<AdsRewardPresenter>
     {

@@ -223,7 +223,7 @@ namespace SelneTia.JalraTo.Mvp.Views {
         }
 
         private void LoadObjectiveTypeSprite() {
-            if(!ObjectiveTypeSpritePath.IsNullOrEmpty()) {
+            if(!string.IsNullOrEmpty(ObjectiveTypeSpritePath)) {
                 // Loaded asynchronously, so the icon can appear after the rest of the row.
                 AssetModel.LoadAsset<Sprite>(ObjectiveTypeSpritePath)
                                .Then(OnLoadSpriteSuccess)
@@ -304,7 +304,7 @@ namespace SelneTia.JalraTo.Mvp.Views {
             _progressFill.FillAmount = Presenter.Objective.Value.AverageProgressExtension();
             // Once progress is effectively full (within float tolerance of 1), the bar switches to
             // the completion sprites. Lower progress later does not restore the fill sprites.
-            if(_progressFill.FillAmount.AlmostEqual(1f)) {
+            if(Mathf.Approximately(_progressFill.FillAmount, 1f)) {
                 _progressFill.ReplaceSprites(_progressSpriteComplete[0], _progressSpriteComplete[1], _progressSpriteComplete[2]);
             }
 
@@ -335,7 +335,7 @@ namespace SelneTia.JalraTo.Mvp.Views {
             if(Presenter.HasRewardsTypeCoin) {
                 // When coin rewards exist, collection completes after the coin animation, whether
                 // it succeeds or fails.
-                Presenter.DoRewardAnimation(RewardType.COIN).Finally(Presenter.RewardCollectionComplete);
+                Presenter.DoRewardAnimation(RewardType.Coins).Finally(Presenter.RewardCollectionComplete);
             } else {
                 Presenter.RewardCollectionComplete();
             }

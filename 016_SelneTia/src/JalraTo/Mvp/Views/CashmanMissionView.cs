@@ -16,6 +16,7 @@ using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Utilities;
+using SelneTia.Framework.Audio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -261,7 +262,7 @@ namespace SelneTia.JalraTo.Mvp.Views
         {
             IPromise outcome = new Promise();
             
-            if(rewardType == RewardType.CoinPack || rewardType == RewardType.Coins)
+            if(rewardType == RewardType.Coins)
             {
                 // The delegate is declared as null first so the lambda can refer to itself and
                 // unsubscribe after it fires once. The promise is therefore dispatched for this

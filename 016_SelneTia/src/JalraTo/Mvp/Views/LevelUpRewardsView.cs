@@ -147,7 +147,7 @@ namespace SelneTia.JalraTo.Mvp.Views
             {
                 GenerateRewardsGraphics(_rewards);
 
-                if (Presenter.RewardPopupType == RewardPopupType.LEVEL_POP)
+                if (Presenter.RewardPopupType == LevelUpRewardsPresenter.RewardPopupTypeEnum.LevelUp)
                 {
                     SetupViewForLevelUp();
                 }
@@ -497,7 +497,7 @@ namespace SelneTia.JalraTo.Mvp.Views
         /// </summary>
         private void RewardsCollected()
         {
-            if (Presenter.RewardPopupType == RewardPopupType.LEVEL_POP)
+            if (Presenter.RewardPopupType == LevelUpRewardsPresenter.RewardPopupTypeEnum.LevelUp)
             {
                 Presenter.CollectAndGoToState(StateMachineEvents.Triggers.BackToGame);
             }

@@ -17,9 +17,9 @@ namespace SelneTia.JalraTo.Mvp.Views
 
         private void StartBackgroundMusic()
         {
-            if (Presenter.CurrentGameCategory == GameCategory.HoldAndLightningLink)
+            if (Presenter.CurrentGameCategory == GameCategory.HighRoller)
             {
-                // The hold-and-lightning category loops its own track with no opening stinger.
+                // The high-limit room (HLR) loops its own track with no opening stinger.
                 var soundEntry = this.PlayClip("HLR Background Music", 0, true, AudioGroups.Music, 1f);
             }
             else

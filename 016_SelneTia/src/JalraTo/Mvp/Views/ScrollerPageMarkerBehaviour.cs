@@ -44,7 +44,7 @@ namespace SelneTia.JalraTo.Mvp.Views
             {
                 for (var i = 1; i < _steppingScroller.ItemsCount; i++) 
                 {
-                    var instantiatedObj = _markerInstance.Instantiate(_markerInstance.transform.parent, false);
+                    var instantiatedObj = Instantiator.Instantiate(_markerInstance, _markerInstance.transform.parent, false);
                     _markers.Add(instantiatedObj);
                 }
             }

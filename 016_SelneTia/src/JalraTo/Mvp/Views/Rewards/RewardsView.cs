@@ -60,11 +60,20 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
 
         private void RemoveGamesWithCategoryFromRewards(Reward reward)
         {
-            var unlockedLevel = reward.Game.UnlockLevel;
+            var unlockedLevel = GetUnlockLevel(reward.Game);
             // Matches on UnlockLevel. For example, if rewards at levels 5, 5 and 8 are queued,
             // unlocking at 5 removes both level-5 entries, including the reward passed in if it is
             // still queued.
-            _rewards.RemoveAll(game => game.Type == RewardType.HLR_GAME_REWARD && game.Game.UnlockLevel == unlockedLevel);
+            _rewards.RemoveAll(game => game.Type == RewardType.HLR_GAME_REWARD && GetUnlockLevel(game.Game) == unlockedLevel);
+        }
+
+        /// <summary>
+        /// The game's unlock level as its lobby tile gives it; 0 for a game with no tile.
+        /// </summary>
+        private int GetUnlockLevel(SelneTia.CyleBex.DataContracts.IGameConfiguration game)
+        {
+            var tile = Locator.Get<SelneTia.JalraTo.Mvp.Models.Game.ICashmanGameModel>().GetGameTileConfiguration(game);
+            return tile == null ? 0 : tile.UnlockLevel;
         }
 
         private void InitNextReward()

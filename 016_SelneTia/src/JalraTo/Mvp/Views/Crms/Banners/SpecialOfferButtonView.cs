@@ -147,7 +147,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Crms.Banners
             {
                 // Banners still before the scheduled state are shown so the countdown has a live
                 // banner behind it.
-                if (Presenter.SpecialOfferValue.State < MagicornBanner.StateBannerToSchedule)
+                if (Presenter.SpecialOfferValue.State < SelneTia.Framework.Mvp.Models.LiveOps.LiveOpsItemState.Shown)
                 {
                     Presenter.SpecialOfferValue.ShowBanner();
                 }

@@ -179,21 +179,21 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
         /// </summary>
         static readonly Dictionary<BonusType, TranslationKeys> BONUS_NAME_TRANSLATION_KEYS = new Dictionary<BonusType, TranslationKeys>
         {
-            { BonusType.Unknown, TranslationKeys.NOTIFICATIONS_UNKNOWN_BONUS_NAME },
-            { BonusType.Cashback, TranslationKeys.NOTIFICATIONS_CASHBACK_BONUS_NAME },
-            { BonusType.SpinWheel, TranslationKeys.NOTIFICATIONS_SPIN_WHEEL_BONUS_NAME },
-            { BonusType.DailyReturn, TranslationKeys.NOTIFICATIONS_DAILY_RETURN_BONUS_NAME },
-            { BonusType.Time, TranslationKeys.NOTIFICATIONS_TIME_BONUS_NAME },
-            { BonusType.Friends, TranslationKeys.NOTIFICATIONS_FRIENDS_BONUS_NAME },
-            { BonusType.FacebookConnect, TranslationKeys.NOTIFICATIONS_FACAEBOOK_CONNECT_BONUS_NAME },
-            { BonusType.ReferralBonus, TranslationKeys.NOTIFICATIONS_REFERRAL_BONUS_NAME },
-            { BonusType.LevelUp, TranslationKeys.NOTIFICATIONS_LEVEL_UP_BONUS_NAME },
-            { BonusType.InstantReward, TranslationKeys.NOTIFICATIONS_INSTANT_REWARD_BONUS_NAME },
-            { BonusType.TurboReward, TranslationKeys.NOTIFICATIONS_TURBO_REWARD_BONUS_NAME },
-            { BonusType.DailyReward, TranslationKeys.NOTIFICATIONS_DAILY_REWARD_BONUS_NAME },
-            { BonusType.Other, TranslationKeys.NOTIFICATIONS_OTHER_BONUS_NAME },
-            { BonusType.Weekly, TranslationKeys.NOTIFICATIONS_VIP_WEEKLY_BONUS_NAME },
-            { BonusType.Discretionary, TranslationKeys.NOTIFICATIONS_VIP_DISCRETIONARY_BONUS_NAME }
+            { BonusType.UnknownBonus, TranslationKeys.NOTIFICATIONS_UNKNOWN_BONUS_NAME },
+            { BonusType.CashbackBonus, TranslationKeys.NOTIFICATIONS_CASHBACK_BONUS_NAME },
+            { BonusType.SpinWheelBonus, TranslationKeys.NOTIFICATIONS_SPIN_WHEEL_BONUS_NAME },
+            { BonusType.DailyReturnBonus, TranslationKeys.NOTIFICATIONS_DAILY_RETURN_BONUS_NAME },
+            { BonusType.TimeBonus, TranslationKeys.NOTIFICATIONS_TIME_BONUS_NAME },
+            { BonusType.FriendsBonus, TranslationKeys.NOTIFICATIONS_FRIENDS_BONUS_NAME },
+            { BonusType.FacebookConnectBonus, TranslationKeys.NOTIFICATIONS_FACAEBOOK_CONNECT_BONUS_NAME },
+            { BonusType.FriendsReferralBonus, TranslationKeys.NOTIFICATIONS_REFERRAL_BONUS_NAME },
+            { BonusType.LevelUpBonus, TranslationKeys.NOTIFICATIONS_LEVEL_UP_BONUS_NAME },
+            { BonusType.InstantRewardBonus, TranslationKeys.NOTIFICATIONS_INSTANT_REWARD_BONUS_NAME },
+            { BonusType.TurboRewardBonus, TranslationKeys.NOTIFICATIONS_TURBO_REWARD_BONUS_NAME },
+            { BonusType.DailyRewardBonus, TranslationKeys.NOTIFICATIONS_DAILY_REWARD_BONUS_NAME },
+            { BonusType.ManualOtherBonus, TranslationKeys.NOTIFICATIONS_OTHER_BONUS_NAME },
+            { BonusType.ManualVipWeeklyBonus, TranslationKeys.NOTIFICATIONS_VIP_WEEKLY_BONUS_NAME },
+            { BonusType.ManualVipDiscretionaryBonus, TranslationKeys.NOTIFICATIONS_VIP_DISCRETIONARY_BONUS_NAME }
         };
 
         public BonusNotificationFactory(FacebookModel facebookModel, LocaleModel localeModel, NotificationPrefabs prefabs, DownloaderComponent downloader) : base(facebookModel, localeModel,
