@@ -263,6 +263,11 @@ namespace Elrorex.Gdk
             _currentGame.Destroy(immediate);
         }
 
+        public void Destroy()
+        {
+            _currentGame.Destroy();
+        }
+
         public void TouchStart(GdkTouch touch)
         {
             _currentGame.TouchStart(touch);
@@ -316,6 +321,11 @@ namespace Elrorex.Gdk
         public void UpdateJackpots(long[] target)
         {
             _currentGame.UpdateJackpots(target);
+        }
+
+        public void UpdateJackpotLevels(long[] levels)
+        {
+            _currentGame.UpdateJackpotLevels(levels);
         }
 
         public void IncrementBet()

@@ -29,6 +29,25 @@ namespace SelneTia.JalraTo.Render
 			}
 		}
 
+		/// <summary>
+		/// Registers a canvas made under this one (a sprite batch group's) with CanvasUpdater, under its own id.
+		/// </summary>
+		public void AddCanvasToUpdates(Canvas canvas)
+		{
+			if (CanvasUpdater.Instance != null)
+			{
+				CanvasUpdater.Instance.AddCanvas(canvas.GetInstanceID(), canvas);
+			}
+		}
+
+		public void RemoveCanvasFromUpdates(Canvas canvas)
+		{
+			if (CanvasUpdater.Instance != null)
+			{
+				CanvasUpdater.Instance.RemoveCanvas(canvas.GetInstanceID());
+			}
+		}
+
 		void OnApplicationFocus(bool focus)
 		{
 			if (ForceUpdateOnFocus && focus && CanvasUpdater.Instance != null)

@@ -16,7 +16,7 @@ namespace SelneTia.JalraTo.Render
         public string GroupName;
 
         private readonly List<SpriteBatcherHelper> _spriteBatcherHelpers = new List<SpriteBatcherHelper>();
-        private RectTransform _transform;
+        protected Transform _transform;
         private int _groupOrderIndex;
         private int _currentParentChildNumber;
 
@@ -27,6 +27,13 @@ namespace SelneTia.JalraTo.Render
         public SpriteBatcherHelperGroup(SpriteBatcherHelper spriteBatcherHelper)
         {
             GroupName = spriteBatcherHelper.GroupName;
+            _groupOrderIndex = spriteBatcherHelper.GroupOrderIndex;
+
+            // The Canvas and Reparent groups build their own container.
+            if (GetType() != typeof(SpriteBatcherHelperGroup))
+            {
+                return;
+            }
 
             var gameObject = new GameObject(GroupName, typeof(RectTransform));
             gameObject.tag = spriteBatcherHelper.gameObject.tag;
@@ -40,6 +47,22 @@ namespace SelneTia.JalraTo.Render
                 cg.blocksRaycasts = false;
             }
 
+            var parentRect = GetParent(spriteBatcherHelper);
+
+            _transform = (RectTransform)gameObject.transform;
+            _transform.SetParent(parentRect);
+            // Set in world space, so the group sits at the world origin whatever its parent;
+            // helpers later place themselves in world space.
+            _transform.position = Vector3.zero;
+            _transform.rotation = Quaternion.identity;
+            _transform.localScale = Vector3.one;
+        }
+
+        /// <summary>
+        /// The object a group of this helper is put under.
+        /// </summary>
+        protected static RectTransform GetParent(SpriteBatcherHelper spriteBatcherHelper)
+        {
             var parentRect = spriteBatcherHelper.ParentRectTransform;
             // Level 0 climbs to the nearest Canvas, the object named RootName, or the top; a
             // positive level climbs that many steps but stops at a Canvas or the top.
@@ -66,16 +89,16 @@ namespace SelneTia.JalraTo.Render
                     else break;
                 }
             }
+            return parentRect;
+        }
 
-            _transform = (RectTransform)gameObject.transform;
-            _transform.SetParent(parentRect);
-            // Set in world space, so the group sits at the world origin whatever its parent;
-            // helpers later place themselves in world space.
-            _transform.position = Vector3.zero;
-            _transform.rotation = Quaternion.identity;
-            _transform.localScale = Vector3.one;
-
-            _groupOrderIndex = spriteBatcherHelper.GroupOrderIndex;
+        /// <summary>
+        /// The canvas the group's parent is drawn in, or null.
+        /// </summary>
+        protected static Canvas GetParentCanvas(SpriteBatcherHelper spriteBatcherHelper)
+        {
+            var parent = GetParent(spriteBatcherHelper);
+            return parent != null ? parent.GetComponentInParent<Canvas>() : null;
         }
 
         public int GroupOrderIndex
@@ -99,6 +122,7 @@ namespace SelneTia.JalraTo.Render
         /// </summary>
         public void Destroy()
         {
+            OnDestroy();
             if (_transform != null)
             {
                 GameObject.Destroy(_transform.gameObject);
@@ -108,6 +132,26 @@ namespace SelneTia.JalraTo.Render
         public void SetAsLastSibling()
         {
             _transform.SetAsLastSibling();
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        /// <summary>
+        /// Puts the group in its place among the groups, after the ones before it.
+        /// </summary>
+        public virtual void UpdateDepth()
+        {
+            SetAsLastSibling();
+        }
+
+        protected virtual void OnSpriteAdded(SpriteBatcherHelper helper)
+        {
+            helper.RectTransform.SetParent(_transform, true);
+            // OrderIndex is a sibling position inside the group; an index past the end puts
+            // the helper last.
+            helper.RectTransform.SetSiblingIndex(helper.OrderIndex);
         }
 
         /// <summary>
@@ -136,10 +180,7 @@ namespace SelneTia.JalraTo.Render
             if (!_spriteBatcherHelpers.Contains(helper))
             {
                 _spriteBatcherHelpers.Add(helper);
-                helper.RectTransform.SetParent(_transform, true);
-                // OrderIndex is a sibling position inside the group; an index past the end puts
-                // the helper last.
-                helper.RectTransform.SetSiblingIndex(helper.OrderIndex);
+                OnSpriteAdded(helper);
             }
         }
 
@@ -246,7 +287,7 @@ namespace SelneTia.JalraTo.Render
 
             for (int i = 0; i < _spriteBatcherHelperGroupsOrderedArray.Length; i++)
             {
-                _spriteBatcherHelperGroupsOrderedArray[i].SetAsLastSibling();
+                _spriteBatcherHelperGroupsOrderedArray[i].UpdateDepth();
             }
         }
 

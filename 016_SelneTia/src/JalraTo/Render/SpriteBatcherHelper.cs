@@ -16,6 +16,10 @@ namespace SelneTia.JalraTo.Render
         public bool CreateCanvas = true;
         public string RootName = "Canvas";
         public int HierarchyParentLevel;
+        /// <summary>
+        /// For a reparenting group: the sprites go under a container object of the group, not straight under their parent.
+        /// </summary>
+        public bool CreateContainerObject = true;
 
         private RectTransform _parentTransform;
         private Vector3 _localPosition;

@@ -87,6 +87,13 @@ namespace SelneTia.JalraTo.Views
             }
         }
 
+        private void OnCollectButtonClicked()
+        {
+            // Listeners may have been added more than once (see above): all go, so one click collects once.
+            ButtonCollect.onClick.RemoveListener(OnCollectButtonClicked);
+            GetComponentInParent<TPresenter>().OnCollectButton();
+        }
+
         private void SetText(float x)
         {
             // Skips the work when the fraction has not moved since the last frame.
@@ -125,7 +132,8 @@ namespace SelneTia.JalraTo.Views
 
 namespace SelneTia.JalraTo.Views
 {
-    public class FacebookCoinRewardBonusView : CoinRewardBonusView<FacebookConnectBonusPresenter>
+    // FacebookConnectBonusPresenter is a Framework bonus presenter, not a coin reward one: the view takes the coin reward presenter it sits under.
+    public class FacebookCoinRewardBonusView : CoinRewardBonusView<AbstractCoinRewardBonusPresenter>
     {
         
     }

@@ -272,7 +272,7 @@ namespace SelneTia.JalraTo.Views
 
 				var buttonView = buttonObject.GetComponent<GameInfoBetButtonView>();
 				buttonView.PlayAmountText.text = buttonData.Text;
-				buttonView.LockedSymbol.SetActive(buttonData.Locked);
+				buttonView.SetLockedState(buttonData.Locked);
 
 				var button = buttonView.Button;
 				// Locked buttons get no click handler. Each unlocked button captures its own

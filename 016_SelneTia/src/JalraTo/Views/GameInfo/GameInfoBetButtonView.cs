@@ -26,5 +26,13 @@ namespace SelneTia.JalraTo.Views.GameInfo
         {
             Button.interactable = false;
         }
+
+        /// <summary>
+        /// Shows the locked symbol when the bet is locked.
+        /// </summary>
+        public virtual void SetLockedState(bool isLocked)
+        {
+            LockedSymbol.SetActive(isLocked);
+        }
     }
 }
