@@ -105,7 +105,7 @@ namespace Elrorex.Gdk
                 // Destroyed during this call, that event still reaches listeners through the
                 // proxy. The new engine is not created or configured here; that is left to the
                 // caller.
-                _currentGame.Destroy(true);
+                _currentGame.Destroy();
                 // Removing these keeps the inactive engine from reaching listeners if it raises
                 // anything later.
                 UnregisterEventCallbacks(_currentGame);
@@ -260,7 +260,8 @@ namespace Elrorex.Gdk
         /// </summary>
         public void Destroy(bool immediate = false)
         {
-            _currentGame.Destroy(immediate);
+            // The engines always destroy at once.
+            _currentGame.Destroy();
         }
 
         public void Destroy()
@@ -315,12 +316,14 @@ namespace Elrorex.Gdk
 
         public void ResetJackpots(long[] current, long[] target)
         {
-            _currentGame.ResetJackpots(current, target);
+            // As GdkComponent.ResetJackpots: the engines take levels only, the current ones then the target ones.
+            _currentGame.UpdateJackpotLevels(current);
+            _currentGame.UpdateJackpotLevels(target);
         }
 
         public void UpdateJackpots(long[] target)
         {
-            _currentGame.UpdateJackpots(target);
+            _currentGame.UpdateJackpotLevels(target);
         }
 
         public void UpdateJackpotLevels(long[] levels)

@@ -93,6 +93,10 @@ namespace Elrorex.Gdk
         public event Action RestartStarted;
         public event Action RestartEnded;
         public event Action<string> Log;
+        // Not raised: this engine does not register the game rules notification.
+        #pragma warning disable 67
+        public event Action<bool> GameRulesToggled;
+        #pragma warning restore 67
 
         private void BuildLoadingOrder()
         {

@@ -29,6 +29,7 @@ namespace Elrorex.Gdk
         event Action RestartStarted;
         event Action RestartEnded;
         event Action<string> Log;
+        event Action<bool> GameRulesToggled;
 
         bool IsRunning { get; }
         bool IsRestarting { get; }
@@ -60,5 +61,12 @@ namespace Elrorex.Gdk
         void IncrementBet();
         void DecrementBet();
         void MaxBet();
+        void SetVolume(float volume);
+        void SetOptionalAssetsAvailable(bool isAvailable);
+        void GameCoordinateTouchStart(GdkTouch touch);
+        void GameCoordinateTouchMove(GdkTouch touch);
+        void GameCoordinateTouchEnd(GdkTouch touch);
+        string GetDeviceType();
+        string GetDeviceVersion();
     }
 }
