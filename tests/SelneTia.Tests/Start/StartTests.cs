@@ -7,6 +7,7 @@ using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
 using UnityEngine.Core;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace SelneTia.Tests.Start
@@ -62,6 +63,33 @@ namespace SelneTia.Tests.Start
 			_server = new StandInServer(_port, Path.Combine(_project, "stubs", "Server", "data"));
 			_server.State.Settings["refuse_install"] = refuseInstall;
 			_server.Start();
+		}
+
+		private bool Logged(string text)
+		{
+			lock (_log)
+			{
+				return _log.Exists(line => line.Contains(text));
+			}
+		}
+
+		[Fact]
+		public void Start_BootstrapperBuildsCoreTech_LoadsTheMainScene_AndATypedCommandAnswers()
+		{
+			StartServer(false);
+			Player player = StartPlayer();
+
+			// Scene 0's bootstrapper: the logger, CoreTechContext.Init's services, New Relic, then
+			// the main scene loaded additively and scene 0 unloaded.
+			Assert.True(player.RunUntil(() => SceneManager.GetSceneByName(Scenes.MainScene).isLoaded, 5f));
+			Assert.True(Logged("Initializing Atlas service"));
+			Assert.True(Logged("Initializing NewRelic service"));
+			player.RunUntil(() => !SceneManager.GetSceneByName(Scenes.BootstrapScene).isLoaded, 1f);
+			Assert.False(SceneManager.GetSceneByName(Scenes.BootstrapScene).isLoaded);
+
+			// config.json enables the console; the main scene's DebugCommandRegister registered the commands.
+			player.Type("Storage PrintFreeSpace");
+			Assert.True(player.RunUntil(() => Logged("SpaceLeft: "), 1f));
 		}
 
 		private Player StartPlayer()
