@@ -101,8 +101,7 @@ namespace SelneTia.Tests.Console
 		[Fact]
 		public void CommandFindsItsModelThroughTheScenesLocator()
 		{
-			// What a presenter does through its Locator; the presenters' base (PresenterBehaviour)
-			// looks up JalraTo's ApplicationModelLocator, which is not in the build yet.
+			// DebugCommandRegister hands each command the scene's locator as it wakes.
 			var log = new SourceLines();
 			Logger.Instance.AddLogTarget(log);
 			_locator.Errors.Disable();

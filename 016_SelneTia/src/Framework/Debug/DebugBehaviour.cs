@@ -2,6 +2,8 @@ using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.VisualStateMachine;
+// The scene's state machine is JalraTo's (the Framework copy is not in any scene).
+using Dispatcher = SelneTia.JalraTo.VisualStateMachine.Dispatcher;
 
 using System;
 using System.Collections.Generic;

@@ -13,6 +13,8 @@ namespace SelneTia.Framework.Mvp
     using Utilities.Lambda;
     using VisualStateMachine;
     using ApplicationFlowModel = Models.ApplicationFlowModel;
+    // The scene's state machine is JalraTo's (the Framework copy is not in any scene).
+    using Dispatcher = SelneTia.JalraTo.VisualStateMachine.Dispatcher;
 
     /// <summary>
     /// Base for presenters: resolves models through one shared locator, sends state machine
