@@ -39,5 +39,25 @@ namespace SelneTia.Framework.Mvp.Models.Errors.Impl
         {
             return _callbackMap[exception];
         }
+
+        /// <summary>
+        /// A mapped key gives a copy of its error carrying its callback; a null or unmapped key
+        /// gives false and no error.
+        /// </summary>
+        public bool ProcessException(TException exception, out TError error)
+        {
+            if (exception != null && IsHandledException(exception))
+            {
+                error = GetErrorForException(exception);
+                if (error != null)
+                {
+                    error = error.WithCallBack(GetCallbackForException(exception)) as TError;
+                    return true;
+                }
+            }
+
+            error = default(TError);
+            return false;
+        }
     }
 }
