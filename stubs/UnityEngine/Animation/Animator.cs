@@ -1,4 +1,4 @@
-// Stands in for UnityEngine Animator, AnimatorStateInfo, RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated.
+// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated.
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +48,7 @@ namespace UnityEngine
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         private readonly Dictionary<int, int> _layerStates = new Dictionary<int, int>();
         private float _speed = 1f;
+        private readonly Dictionary<int, AnimatorControllerParameter> _parameters = new Dictionary<int, AnimatorControllerParameter>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -78,8 +79,22 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The parameters named so far, with the type they were set as (the controller's list).
+        /// </summary>
+        public AnimatorControllerParameter[] parameters
+        {
+            get { return new List<AnimatorControllerParameter>(_parameters.Values).ToArray(); }
+        }
+
+        private void Name(string name, AnimatorControllerParameterType type)
+        {
+            _parameters[StringToHash(name)] = new AnimatorControllerParameter { name = name, type = type };
+        }
+
         public void SetTrigger(string name)
         {
+            Name(name, AnimatorControllerParameterType.Trigger);
             SetTrigger(StringToHash(name));
         }
 
@@ -100,6 +115,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
+            Name(name, AnimatorControllerParameterType.Bool);
             SetBool(StringToHash(name), value);
         }
 
@@ -155,6 +171,25 @@ namespace UnityEngine
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             return null;
+        }
+    }
+
+    public enum AnimatorControllerParameterType
+    {
+        Float = 1,
+        Int = 3,
+        Bool = 4,
+        Trigger = 9
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name;
+        public AnimatorControllerParameterType type;
+
+        public int nameHash
+        {
+            get { return Animator.StringToHash(name); }
         }
     }
 }

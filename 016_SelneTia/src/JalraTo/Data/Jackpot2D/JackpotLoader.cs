@@ -1,7 +1,7 @@
 using SelneTia.JalraTo.Mvp.Jackpots;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp.Models.Assets;
+using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using System;
@@ -19,7 +19,7 @@ namespace SelneTia.JalraTo.Data.Jackpot2D
         /// The returned promise resolves with null when no prefab fits; load failures and progress
         /// are passed straight through.
         /// </summary>
-        public IPromise<GameObject> LoadJackpot(AssetModel assetModel, IJackpotGameDecorator jackpotGame, JackpotTickerTargetType jackpotTickerTargetType, IGameConfiguration gameConfiguration = null)
+        public IPromise<GameObject> LoadJackpot(IAssetModel assetModel, IJackpotGameDecorator jackpotGame, JackpotTickerTargetType jackpotTickerTargetType, IGameConfiguration gameConfiguration = null)
         {
             IPromise<GameObject> promise = new Promise<GameObject>();
             LoadConfiguration(assetModel).Then(jackpot2DConfigurationDatabase =>
@@ -49,7 +49,7 @@ namespace SelneTia.JalraTo.Data.Jackpot2D
         /// <summary>
         /// Same flow as LoadJackpot, but it only serves the Lightning Link side and top variants.
         /// </summary>
-        public IPromise<GameObject> LoadLightniningJackpot(AssetModel assetModel, JackpotTickerTargetType variant, IGameConfiguration gameConfiguration = null)
+        public IPromise<GameObject> LoadLightniningJackpot(IAssetModel assetModel, JackpotTickerTargetType variant, IGameConfiguration gameConfiguration = null)
         {
             IPromise<GameObject> promise = new Promise<GameObject>();
             LoadConfiguration(assetModel).Then(jackpot2DConfigurationDatabase =>
@@ -78,7 +78,7 @@ namespace SelneTia.JalraTo.Data.Jackpot2D
         /// Fails with a UnityException when the asset at the path loads but is not a
         /// Jackpot2DConfigurationDatabase.
         /// </summary>
-        public IPromise<Jackpot2DConfigurationDatabase> LoadConfiguration(AssetModel assetModel)
+        public IPromise<Jackpot2DConfigurationDatabase> LoadConfiguration(IAssetModel assetModel)
         {
             IPromise<Jackpot2DConfigurationDatabase> promise = new Promise<Jackpot2DConfigurationDatabase>();
             assetModel.LoadAsset<UnityEngine.Object>(JackpotConfigurationPath, true, false).Then(configurationPrefab =>
