@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Core;
 using Xunit;
 
-namespace SelneTia.Tests.Lobby
+namespace SelneTia.Tests.StateMachine
 {
 	/// <summary>
 	/// The visual state machine as the main scene wakes it: the shipped Resources/Vsm/StateMachineData
@@ -84,6 +84,25 @@ namespace SelneTia.Tests.Lobby
 			Assert.Equal("ToInitialLoader", _machine.Trigger(Triggers.RestartApp, null));
 			Assert.Equal("RestartApp", _machine.Trigger(Triggers.BackToInitialLoader, null));
 			Assert.Equal("InitialLoader", _machine.CurrentState.Name);
+		}
+
+		[Fact]
+		public void TheDispatcherGoesBackAlongTheTriggersItDispatched()
+		{
+			// The presenters' and debug commands' way in: the Dispatcher beside the machine.
+			var dispatcher = _machine.gameObject.AddComponent<Dispatcher>();
+			dispatcher.Dispatch(Triggers.ToInitialLoader);
+			dispatcher.Dispatch(Triggers.RestartApp, "restart");
+			Assert.Equal("RestartToPreloader", _machine.CurrentState.Name);
+
+			dispatcher.Back<Triggers>();
+			Assert.Equal("InitialLoader", _machine.CurrentState.Name);
+
+			// A step with no way back clears the history: Back then stays where it is.
+			dispatcher.Dispatch(Triggers.ToPreloader);
+			dispatcher.Back<Triggers>();
+			Assert.Equal("PreLoader", _machine.CurrentState.Name);
+			Assert.Equal(new[] { "StartState>InitialLoader", "InitialLoader>RestartToPreloader", "RestartToPreloader>InitialLoader", "InitialLoader>PreLoader" }, _changes);
 		}
 
 		[Fact]
