@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Linq;
+using SelneTia.Cashman.Models.Missions;
+using SelneTia.CyleBex.Context;
+using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using SelneTia.Framework.Mvp.Models.Application.Impl;
+using SelneTia.JalraTo.DataStrutures;
+using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
+using SelneTia.Tests.Domains;
+using SelneTia.Tests.Rewards;
+using UnityEngine;
+using UnityEngine.Core;
+using StandIn.Server;
+using Xunit;
+
+namespace SelneTia.Tests.StateMachine
+{
+	/// <summary>
+	/// The asset-bundle inventory read from its AssetBundleSettings resource, and the orderers that
+	/// rewrite its download priorities: game tiles in lobby order, collectables by season, album and set.
+	/// </summary>
+	[Collection("Engine")]
+	public class AssetBundleOrdererTests : IDisposable
+	{
+		/// <summary>
+		/// The scene's locator as the orderers find it, holding the one model they ask for.
+		/// </summary>
+		private class MissionsLocator : ApplicationModelLocator
+		{
+			protected override void CreateModels()
+			{
+				AddModel(new CashmanMissionsModel());
+			}
+		}
+
+		/// <summary>
+		/// The backend context started on the server stand-in, whose missions list holds these missions.
+		/// </summary>
+		private sealed class MissionServer : IDisposable
+		{
+			private readonly string _root = Path.Combine(Path.GetTempPath(), "orderers-" + Guid.NewGuid().ToString("N"));
+			private readonly StandInServer _server;
+
+			public MissionServer(string missions, [CallerFilePath] string here = "")
+			{
+				Engine.Reset();
+				var data = Path.Combine(_root, "data");
+				Directory.CreateDirectory(data);
+				foreach (var file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data")))
+				{
+					File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+				}
+				File.WriteAllText(Path.Combine(data, "missions.json"), "{\"missions\": [" + missions.Replace('\'', '"') + "]}");
+				var listener = new TcpListener(IPAddress.Loopback, 0);
+				listener.Start();
+				_server = new StandInServer(((IPEndPoint)listener.LocalEndpoint).Port, data);
+				listener.Stop();
+				_server.Start();
+
+				var context = new CoreTechContext();
+				var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
+				context.Init("Cashman", "1.2.3", EnvironmentType.Staging, _root, helper, helper);
+				context.Atlas.Version = "1.2.3";
+				FileManagerFactory.WipeAllPersistentData();
+				ApplicationConfigurationStorage.Instance.SetCoreTechContext(context);
+				IInitData init;
+				Assert.Null(RewardServer.Run(context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl), out init));
+			}
+
+			public void Dispose()
+			{
+				_server.Stop();
+				Engine.Reset();
+				Directory.Delete(_root, true);
+			}
+		}
+
+		public AssetBundleOrdererTests()
+		{
+			Engine.Reset();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+		}
+
+		private static AssetBundleInventory Inventory(params AssetBundleDownloadInfo[] items)
+		{
+			var settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
+			settings.Items = items.ToList();
+			Engine.AddResource("AssetBundleSettings", settings);
+			return new AssetBundleInventory();
+		}
+
+		private static string[] DownloadOrder(AssetBundleInventory inventory)
+		{
+			// The order the bundle scheduler downloads them in (their CompareTo): lowest Order first.
+			return inventory.Items.OrderBy(item => item.Order).Select(item => item.Name).ToArray();
+		}
+
+		// The lobby data of the domain tests' init reply (ServerData reads it beside its caller).
+		private static string DomainsData([CallerFilePath] string here = "")
+		{
+			return Path.Combine(Path.GetDirectoryName(here), "..", "Domains", "ServerData.cs");
+		}
+
+		[Fact]
+		public void GameTilesAreQueuedInLobbyOrder_TheCurrentMissionsGamesFirst_AtlasBeforeTexturesBeforeTheRest()
+		{
+			using (var server = new MissionServer("{'instance_id': 'm1', 'name': 'm1', 'start_time': {{now_s-1d}}, 'end_time': {{now_s+1d}}, 'game_assignment': 'list', 'game_ids': ['3']}"))
+			{
+				var missions = new GameObject("Models").AddComponent<MissionsLocator>().Get<ICashmanMissionsModel>();
+				var inventory = Inventory(
+					new AssetBundleDownloadInfo("gametiles_gamma"),
+					new AssetBundleDownloadInfo("gametiles_alpha_textures"),
+					new AssetBundleDownloadInfo("gametiles_alpha_atlas"),
+					new AssetBundleDownloadInfo("collectables_shared_atlas"));
+				inventory.SetPriorityOffset(500, new[] { "gametiles_alpha_atlas" });
+				var games = ServerData.Init("", new[] { "1, 'spritesheet_name': 'Alpha'", "2, 'spritesheet_name': 'beta'", "3, 'spritesheet_name': 'gamma'" }, DomainsData()).GamesConfiguration.Games;
+				var lobby = new[] { games[1], games[2], games[3] };
+
+				// No current mission: the lobby's order; a game with no bundle still takes its slot.
+				inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
+				Assert.Equal(new[] { "gametiles_alpha_atlas", "gametiles_alpha_textures", "gametiles_gamma", "collectables_shared_atlas" }, DownloadOrder(inventory));
+				// Slots 40 apart below the offset (-120, -80, -40); atlas -3, textures -2, else +1; -3 a name part.
+				Assert.Equal(new[] { -42, -128, -129, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+				// An earlier offset is cleared.
+				Assert.Equal((int)AssetBundleDownloadPriority.SERVER - 129, inventory.GetItem("gametiles_alpha_atlas").GetDownloadPriority());
+
+				// The server's mission on game 3 becomes the current one: its tile takes the first slot.
+				var update = missions.UpdateOnce(null);
+				RewardServer.Frames(() => update.State != BasePromise.PromiseState.Pending);
+				missions.Synchronize();
+				Assert.True(missions.HasCurrentMission);
+				inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
+				Assert.Equal(new[] { "gametiles_gamma", "gametiles_alpha_atlas", "gametiles_alpha_textures", "collectables_shared_atlas" }, DownloadOrder(inventory));
+				Assert.Equal(new[] { -122, -88, -89, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+			}
+		}
+
+		[Fact]
+		public void CollectablesAreQueuedSharedBoxesSeasonsSetsThenViews()
+		{
+			var inventory = Inventory(
+				new AssetBundleDownloadInfo("collectables_views_data"),
+				new AssetBundleDownloadInfo("collectables_season_1_album_2_set_3_background_atlas"),
+				new AssetBundleDownloadInfo("collectables_season_1_album_2_set_3_item_texture"),
+				new AssetBundleDownloadInfo("collectables_season_1_album_1_atlas"),
+				new AssetBundleDownloadInfo("collectables_boxes_atlas"),
+				new AssetBundleDownloadInfo("collectables_shared_texture"),
+				new AssetBundleDownloadInfo("collectables_season_1_album_2_set_3_item_atlas", AssetBundleDownloadPriority.LOCAL),
+				new AssetBundleDownloadInfo("gametiles_alpha_atlas"));
+
+			// Built over the inventory's items, as the inventory builds its game-tiles orderer.
+			new AssetBundelInventoryCollectablesOrderer(() => inventory.Items).Reorder();
+
+			Assert.Equal(new[]
+			{
+				"collectables_season_1_album_2_set_3_item_atlas", "gametiles_alpha_atlas", "collectables_shared_texture", "collectables_boxes_atlas",
+				"collectables_season_1_album_1_atlas", "collectables_season_1_album_2_set_3_item_texture", "collectables_season_1_album_2_set_3_background_atlas",
+				"collectables_views_data"
+			}, DownloadOrder(inventory));
+			// 5000, +24 for a season, +10 x set x album, item 1-3 / background 3-5 by atlas or texture;
+			// an embedded bundle only by its suffix; other bundles untouched.
+			Assert.Equal(new[] { 7000, 5088, 5087, 5025, 5009, 5002, 5001, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+		}
+	}
+}
