@@ -95,6 +95,31 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
             Presenter.JackpotCreated(); 
         }
 
+        /// <summary>
+        /// The link tickers' form: the graphics object they built is handed over; listeners hear of
+        /// the view as with GFXCreated().
+        /// </summary>
+        protected void GFXCreated(GameObject jackpotObject)
+        {
+            GFXCreated();
+        }
+
+        /// <summary>
+        /// Shows or hides the jackpot graphics; link tickers also toggle their mediator's object.
+        /// </summary>
+        protected virtual void EnabledGfx(bool value)
+        {
+            if (_jackpotObject != null)
+            {
+                SetActive(_jackpotObject, value);
+            }
+        }
+
+        protected void SetActive(GameObject obj, bool value)
+        {
+            obj.SetActive(value);
+        }
+
         protected override void InstantiateJackpot()
         {
             // Destroys any previous graphics so repeated Init calls never stack tickers.

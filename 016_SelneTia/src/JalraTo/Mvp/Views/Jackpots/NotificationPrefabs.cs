@@ -17,6 +17,18 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
     }
 
     /// <summary>
+    /// The piggy-bank banner for each savings tier, basic to gold.
+    /// </summary>
+    [Serializable]
+    public class PiggyBankNotificationPrefabs
+    {
+        public GameObject PiggyBankNotificationBasic;
+        public GameObject PiggyBankNotificationBronze;
+        public GameObject PiggyBankNotificationSilver;
+        public GameObject PiggyBankNotificationGold;
+    }
+
+    /// <summary>
     /// Inspector-assigned banner templates; each is cloned per notification and never shown
     /// directly.
     /// </summary>
@@ -30,5 +42,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 
         public JackpotNotificationPrefabs HighLimitJackpotNotifications;
         public JackpotNotificationPrefabs RegularJackpotNotifications;
+
+        public PiggyBankNotificationPrefabs PiggyBankNotification;
     }
 }

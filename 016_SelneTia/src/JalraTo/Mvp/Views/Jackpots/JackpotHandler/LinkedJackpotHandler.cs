@@ -46,7 +46,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots.JackpotHandler
         /// shared tier that is id -1, tag "Shared". A null value or label leaves the cached one
         /// unchanged.
         /// </summary>
-        public void SetLinkedJackpotText(TextComponentType value, TextComponentType label, int number = 0)
+        public void SetLinkedJackpotText(TextComponentType value, TextComponentType label = default(TextComponentType), int number = 0)
         {
             var tier = GetTierReferences(number - NumberOfJackpotShared);
 

@@ -27,6 +27,21 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
         }
 
         /// <summary>
+        /// Banner built by the newer factories: the text is already set on its view;
+        /// onDismissCallback hears of the notification when it is destroyed.
+        /// </summary>
+        public Notification(GameObject prefab, Sprite image, Action<Notification> onDismissCallback)
+        {
+            Prefab = prefab;
+            Image = image;
+            Details = null;
+            IsEligibilityNotification = false;
+            _onDismissCallback = onDismissCallback;
+        }
+
+        private readonly Action<Notification> _onDismissCallback;
+
+        /// <summary>
         /// Eligibility or disabled banner: carries no image or details.
         /// </summary>
         public Notification(GameObject prefab)
@@ -55,7 +70,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
         }
 
         /// <summary>
-        /// Only raises Destroyed; the GameObject itself is not destroyed here, so listeners own its
+        /// Only raises Destroyed (then the dismiss callback); the GameObject itself is not destroyed here, so listeners own its
         /// cleanup.
         /// </summary>
         public void Destroy()
@@ -63,6 +78,11 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
             if (Destroyed != null)
             {
                 Destroyed();
+            }
+
+            if (_onDismissCallback != null)
+            {
+                _onDismissCallback(this);
             }
         }
     }
