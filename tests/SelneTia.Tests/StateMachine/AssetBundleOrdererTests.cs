@@ -11,6 +11,7 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
+using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.DataStrutures;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
@@ -172,6 +173,52 @@ namespace SelneTia.Tests.StateMachine
 			// 5000, +24 for a season, +10 x set x album, item 1-3 / background 3-5 by atlas or texture;
 			// an embedded bundle only by its suffix; other bundles untouched.
 			Assert.Equal(new[] { 7000, 5088, 5087, 5025, 5009, 5002, 5001, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+		}
+
+		[Fact]
+		public void ABundlesKindIsItsInventoryEntrys_ElseItsNamePrefix()
+		{
+			var inventory = Inventory(
+				new AssetBundleDownloadInfo("gametiles_alpha_atlas"),
+				new AssetBundleDownloadInfo("gametiles_base_atlas", AssetBundleDownloadPriority.LOCAL),
+				new AssetBundleDownloadInfo("collectables_shared_atlas", AssetBundleDownloadPriority.LOCAL));
+
+			Assert.Equal("alpha", inventory.GetItem("gametiles_alpha_atlas").GameSpriteSheetName);
+			Assert.Equal(string.Empty, inventory.GetItem("gametiles_base_atlas").GameSpriteSheetName);
+			Assert.True(inventory.IsGameTileBundle("gametiles_alpha_atlas"));
+			// Embedded bundles are never downloaded, whatever their prefix.
+			Assert.False(inventory.IsGameTileBundle("gametiles_base_atlas"));
+			Assert.False(inventory.IsCollectableBundle("collectables_shared_atlas"));
+			Assert.True(inventory.IsAssetMarkedAsEmbedded("gametiles_base_atlas.hd"));
+			Assert.False(inventory.IsAssetMarkedAsEmbedded("gametiles_alpha_atlas.hd"));
+			// Names the inventory does not hold go by their prefix.
+			Assert.True(inventory.IsGameTileBundle("gametiles_zeta"));
+			Assert.True(inventory.IsCollectableBundle("collectables_season_2_data"));
+			Assert.False(inventory.IsGameTileBundle("gametiles"));
+			Assert.Throws<ArgumentException>(() => inventory.IsCollectableBundle(" "));
+		}
+
+		[Fact]
+		public void ABundlesDownloadOrderMovesWithItsPriorityOrder_AndAPausedOneWaitsLast()
+		{
+			var tile = new AssetBundleDownloadInfo("gametiles_alpha_atlas");
+			var collectable = new AssetBundleDownloadInfo("collectables_shared_atlas");
+			collectable.DownloadPriorityBase = 5000;
+			Assert.True(tile.CompareTo(collectable) < 0);
+
+			collectable.PriorityOrder = PriorityOrderEnum.High;
+			Assert.True(tile.CompareTo(collectable) > 0);
+			collectable.ResetPriorityOrder();
+			Assert.True(tile.CompareTo(collectable) < 0);
+
+			tile.Pause(true);
+			Assert.Equal(int.MaxValue, tile.Order);
+			Assert.True(tile.CompareTo(collectable) > 0);
+			tile.Pause(false);
+			Assert.Equal(100000, tile.Order);
+			// Anything that is no bundle orderer sorts after it.
+			Assert.Equal(-1, tile.CompareTo(null));
+			Assert.Equal(-1, tile.CompareTo("gametiles_alpha_atlas"));
 		}
 	}
 }
