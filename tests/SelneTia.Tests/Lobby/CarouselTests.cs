@@ -72,12 +72,13 @@ namespace SelneTia.Tests.Lobby
 			}
 		}
 
-		private const string Lobby = "{'game_categories': [{'name': 'lobby', 'game_configurations': [{0}]}, {'name': 'high_roller', 'game_configurations': [{1}]}]}";
+		private const string Lobby = "{'user': {'xp': 0, 'level': 5, 'balance': 10}, 'game_categories': [{'name': 'lobby', 'game_configurations': [{0}]}, {'name': 'high_roller', 'game_configurations': [{1}]}]}";
 
 		private readonly string _root = Path.Combine(Path.GetTempPath(), "carousel-" + Guid.NewGuid().ToString("N"));
 		private readonly Locator _locator;
 		private readonly Bundles _bundles;
 		private readonly CashManShowCaseBehaviour _lobbyShowCase;
+		private readonly GameShowCaseLobbyPresenter _presenter;
 
 		public CarouselTests()
 		{
@@ -102,7 +103,7 @@ namespace SelneTia.Tests.Lobby
 			placeHolder.CarouselLobbyTransform = (RectTransform)lobby.transform;
 
 			var showCase = new GameObject("LobbyShowCase");
-			showCase.AddComponent<GameShowCaseLobbyPresenter>();
+			_presenter = showCase.AddComponent<GameShowCaseLobbyPresenter>();
 			showCase.AddComponent<GameShowCaseLobbyView>();
 		}
 
@@ -136,6 +137,7 @@ namespace SelneTia.Tests.Lobby
 			Assert.Null(ex);
 			// As Atlas routes the games configuration of a game update.
 			_locator.GetCoreTechContext().Router.Publish(update.GamesConfiguration);
+			_locator.GetCoreTechContext().Router.Publish(update.User);
 		}
 
 		private string[] Carousel()
@@ -171,6 +173,24 @@ namespace SelneTia.Tests.Lobby
 			_bundles.Missing.Add("tile_gold_1x1");
 			_locator.Games.ChangeCurrentCategory(GameCategory.Default);
 			Assert.Equal(new[] { "wolf", "reels" }, Carousel());
+		}
+
+		/// <summary>
+		/// The tile's badges: a locked game opens at its unlock level (the player is at level 5), a disabled one
+		/// never; a secret (limited) release is the new one.
+		/// </summary>
+		[Theory]
+		[InlineData("enabled", 0, true, false, false)]
+		[InlineData("locked", 5, true, false, false)]
+		[InlineData("locked", 6, false, true, false)]
+		[InlineData("disabled", 0, false, true, false)]
+		[InlineData("secret", 0, false, false, true)]
+		public void GameStatusAndPlayersLevelDecideEnabledLockedAndNew(string status, int unlockLevel, bool enabled, bool locked, bool isNew)
+		{
+			Serve(Game(3, "wolf", "tall", status).Replace("'status'", "'unlock_level': " + unlockLevel + ", 'status'"), "");
+
+			var game = _locator.Games.Games.Single();
+			Assert.Equal(new[] { enabled, locked, isNew }, new[] { _presenter.IsGameEnabled(game), _presenter.IsGameLocked(game), _presenter.IsGameNew(game) });
 		}
 	}
 }
