@@ -1,9 +1,10 @@
 using System;
+using SelneTia.JalraTo.Core.Animations;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Fx
 {
-    public class CoinBurst : MonoBehaviour
+    public class CoinBurst : MonoBehaviour, INotifyAnimationComplete
     {
         public AnimationCurve Translation = new AnimationCurve();
         public AnimationCurve AttractionForce = new AnimationCurve();
@@ -21,7 +22,7 @@ namespace SelneTia.JalraTo.Fx
         private bool _haveSeenParticle;
         private bool _isActive;
 
-        public Action AnimationCompletedAction;
+        public event Action AnimationCompletedAction;
         public Action AnimationStartedAction;
         public Action AnimationNearlyCompleteAction;
 

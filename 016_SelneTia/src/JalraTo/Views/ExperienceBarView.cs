@@ -5,6 +5,8 @@ using SelneTia.Framework.Mvp.Views;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using System;
+using JalraTo.Core.Animations.Snappable;
 
 namespace SelneTia.JalraTo.Views
 {
@@ -32,6 +34,14 @@ namespace SelneTia.JalraTo.Views
         private float _currentXpPercentage;
         private bool _isTweening;
         private IUserExperience _newExperience;
+        private bool _isLevelUpAnimating;
+        private readonly Snapper _snapper = new Snapper();
+
+        /// <summary>
+        /// Raised when a level-up tween has filled the bar; with a listener (the level-up animation
+        /// beside the bar) the bar waits there until FillExperienceBarToNewLevelFillValue.
+        /// </summary>
+        public event Action OnExperienceBarFilledToMax;
 
         public void Start()
         {
@@ -185,6 +195,17 @@ namespace SelneTia.JalraTo.Views
 
         private void OnTweenAroundToComplete()
         {
+            if (OnExperienceBarFilledToMax != null)
+            {
+                _isLevelUpAnimating = true;
+                OnExperienceBarFilledToMax();
+                return;
+            }
+            FillExperienceBarToNewLevelFillValue();
+        }
+
+        public void FillExperienceBarToNewLevelFillValue()
+        {
             ExperienceBar.fillAmount = 0;
             // The level text changes only at the wrap point, so it does not change before the bar
             // is full.
@@ -192,8 +213,30 @@ namespace SelneTia.JalraTo.Views
             DOTween.To(() => ExperienceBar.fillAmount, x => ExperienceBar.fillAmount = x, _currentXpPercentage, 1).OnComplete(OnTweenComplete);
         }
 
+        /// <summary>
+        /// The level-up animation is over: experience kept while it played is applied now.
+        /// </summary>
+        public void OnLevelUpAnimationCompleted()
+        {
+            _isLevelUpAnimating = false;
+            OnTweenComplete();
+        }
+
+        /// <summary>
+        /// Held until it completes, so it can be snapped to its end.
+        /// </summary>
+        public void AddSnappable(ISnappable snappable)
+        {
+            _snapper.AddSnappable(snappable);
+        }
+
         private void OnTweenComplete()
         {
+            // During a level-up animation the bar waits for OnLevelUpAnimationCompleted.
+            if (_isLevelUpAnimating)
+            {
+                return;
+            }
             _isTweening = false;
             // The pending value is replayed after _isTweening is cleared, so it can start a new
             // tween.

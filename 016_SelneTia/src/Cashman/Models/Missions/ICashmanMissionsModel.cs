@@ -34,7 +34,7 @@ namespace SelneTia.Cashman.Models.Missions
 
 		void CleanCache();
 
-		IPromise UpdateOnce(int? gameId);
+		IPromise UpdateOnce(int? gameId = null);
 
 		void Synchronize();
 

@@ -50,15 +50,20 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
 
         private string GetPrefabName(IGameTile tile)
         {
-            // A lowercased spritesheet name "Wolf" on a Small tile gives "tile_wolf_1x1".
-            return string.Format("{0}_{1}_{2}", TilesNamePrefix, tile.Game.SpritesheetName.ToLower(), GetTileSizeSuffix(tile));
+            return GetPrefabName(tile.Game.SpritesheetName, tile.TileSize);
         }
 
-        private string GetTileSizeSuffix(IGameTile tile)
+        private string GetPrefabName(string spritesheetName, TileSize tileSize)
+        {
+            // A lowercased spritesheet name "Wolf" on a Small tile gives "tile_wolf_1x1".
+            return string.Format("{0}_{1}_{2}", TilesNamePrefix, spritesheetName.ToLower(), GetTileSizeSuffix(tileSize));
+        }
+
+        private string GetTileSizeSuffix(TileSize tileSize)
         {
             // Small maps to 1x1, Tall to 1x2 and Huge to 2x2. Any unlisted size falls back to
             // 1x2.
-            switch (tile.TileSize)
+            switch (tileSize)
             {
                 case TileSize.Small:
                     return TileSmallSuffix;
@@ -88,6 +93,15 @@ namespace SelneTia.JalraTo.View.GameShowCase.Tiles
         {
             sprite = assetModel.LoadSprite(game.GetLogoAtlasPath(), game.GetLogoAssetName(), true, true);
             return sprite.State != BasePromise.PromiseState.Pending;
+        }
+
+        /// <summary>
+        /// The game's tile prefab for that tile's size, loaded but not instantiated: the level-up
+        /// rewards popup puts it in its own container.
+        /// </summary>
+        public IPromise<UnityEngine.Object> CreateLevelUpContent(IAssetModel assetModel, IGameTileConfiguration tile, IGameConfiguration game)
+        {
+            return assetModel.LoadAsset<UnityEngine.Object>(TilesBundleName + "/" + GetPrefabName(game.SpritesheetName, tile.TileSize), true, true);
         }
 
         public bool Creates(ITileConfiguration tile)
