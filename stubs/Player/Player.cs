@@ -35,6 +35,7 @@ namespace StandIn.Player
             Directory.CreateDirectory(Application.dataPath);
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.temporaryCachePath);
+            JavaPlugins.Install();
         }
 
         /// <summary>

@@ -63,6 +63,24 @@ namespace StandIn.Player
         }
 
         /// <summary>
+        /// An asset of that class (a ScriptableObject, woken as loaded, or another engine asset
+        /// such as an AudioMixer) with its default fields, found by Resources.Load at that path;
+        /// skipped with a warning when the class is missing.
+        /// </summary>
+        public static void Asset(string resourcePath, string fullName)
+        {
+            Type type = ScriptType(fullName);
+            if (type == null || !typeof(Object).IsAssignableFrom(type))
+            {
+                UnityEngine.Debug.LogWarning(string.Format("The asset {0} ({1}) has lost its script!", resourcePath, fullName));
+                return;
+            }
+            Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+            asset.name = System.IO.Path.GetFileName(resourcePath);
+            UnityEngine.Core.Engine.AddResource(resourcePath, asset);
+        }
+
+        /// <summary>
         /// The script of that class added to the object; null (and a warning) when the class is missing.
         /// </summary>
         public static Component Script(GameObject gameObject, string fullName)

@@ -72,10 +72,22 @@ namespace StandIn.Player
             { "ui/View_RestartToPreloader", "SelneTia.JalraTo.VisualStateMachine.RestartToPreloader" }
         };
 
+        // Assets the build keeps in Resources folders that are no text files: the device database
+        // lists no device of its own (every list empty); the audio mixer has the groups asked for.
+        private static readonly string[,] Assets =
+        {
+            { "Configuration/CustomDeviceInfoDatabase", "SelneTia.JalraTo.Data.DeviceInformation.CustomDeviceInfoDatabase" },
+            { "AudioMixer", "UnityEngine.Audio.AudioMixer" }
+        };
+
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
         // files in 016_SelneTia/Resources).
         private static void RegisterPrefabs()
         {
+            for (int i = 0; i < Assets.GetLength(0); i++)
+            {
+                SceneFile.Asset(Assets[i, 0], Assets[i, 1]);
+            }
             // ApplicationSettings.StateAssetContainer: each state's objects go under a copy of it.
             SceneFile.Prefab("Prefabs/EmptyStateAssetsContainer").AddComponent<RectTransform>();
             for (int i = 0; i < StateViews.GetLength(0); i++)

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Android bridge (Unity engine): AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaRunnable, AndroidJavaException,
-// AndroidJNI, AndroidJNIHelper, jvalue. As on a desktop player: no Java side answers, every call gives the type's default.
+// AndroidJNI, AndroidJNIHelper, jvalue. As on a desktop player: no Java side answers, every call gives the type's default, unless a stand-in
+// for the Java side of the build's plugins is set in AndroidJavaObject.JavaSide (the Player sets one).
 using System;
 
 namespace UnityEngine
@@ -21,26 +22,44 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
+        /// <summary>
+        /// The Java side: (class name, method name, arguments, return type) to the answer; null
+        /// answers give the type's default.
+        /// </summary>
+        public static Func<string, string, object[], Type, object> JavaSide;
+
+        private readonly string _className;
+
         public AndroidJavaObject(string className, params object[] args)
         {
+            _className = className;
         }
 
         public void Call(string methodName, params object[] args)
         {
+            Answer<object>(methodName, args);
         }
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Answer<ReturnType>(methodName, args);
         }
 
         public void CallStatic(string methodName, params object[] args)
         {
+            Answer<object>(methodName, args);
         }
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Answer<ReturnType>(methodName, args);
+        }
+
+        private ReturnType Answer<ReturnType>(string methodName, object[] args)
+        {
+            Func<string, string, object[], Type, object> javaSide = JavaSide;
+            object answer = javaSide == null ? null : javaSide(_className, methodName, args, typeof(ReturnType));
+            return answer == null ? default(ReturnType) : (ReturnType)answer;
         }
 
         public FieldType Get<FieldType>(string fieldName)

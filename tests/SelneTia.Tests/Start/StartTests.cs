@@ -38,6 +38,7 @@ namespace SelneTia.Tests.Start
 				_server.Stop();
 			}
 			Engine.Reset();
+			AndroidJavaObject.JavaSide = null;
 			Directory.Delete(_home, true);
 		}
 
