@@ -3,6 +3,7 @@ using System.Text.Json.Nodes;
 using SelneTia.Framework.Debugging;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
+using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
 using SelneTia.JalraTo.Data.DeviceInformation;
 using SelneTia.JalraTo.Mvp.Models;
@@ -53,6 +54,17 @@ namespace SelneTia.Tests.Rewards
                 var shown = wallet.DisplayBalance.Value;
                 presenter.DisplayWin();
                 Assert.Equal(shown + 5000, wallet.DisplayBalance.Value);
+
+                // Collected again before its interval is over: the server refuses, the player is
+                // shown the invalid-bonus error, and dismissing it reports the failure.
+                collected = null;
+                var errors = Object.FindObjectOfType<ApplicationModelLocator>().Get<ErrorModel>();
+                presenter.CollectBonus(() => collected = true, () => collected = false);
+                RewardServer.Frames(() => errors.Any());
+                Assert.True(errors.Peek().IsEqual(Error.InvalidBonus));
+                Assert.Null(collected);
+                errors.Pop().CallBack();
+                Assert.False(collected);
 
                 // The console's commands are static: the scene's register takes its own back out.
                 Object.Destroy(Object.FindObjectOfType<DebugCommandRegister>());
