@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.Integration.Routing;
+using SelneTia.Framework.Debug;
 using SelneTia.Framework.Debug.Commands;
+using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Presenters;
 using SelneTia.Framework.Utilities.DataRouting;
@@ -55,6 +58,13 @@ namespace SelneTia.Tests.Framework
 		public PresenterTests()
 		{
 			Engine.Reset();
+			// Presenters and debug commands keep the first locator and dispatcher they find in
+			// statics: start from none.
+			foreach (var cache in new[] { "_locator", "_dispatcherCache" })
+			{
+				typeof(PresenterBehaviour).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			typeof(DebugBehaviour).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			_main = new GameObject("Main");
 			_stateMachine = _main.AddComponent<VisualStateMachineBehaviour>();
 			_main.AddComponent<Dispatcher>();
@@ -69,7 +79,6 @@ namespace SelneTia.Tests.Framework
 
 		public void Dispose()
 		{
-			// Destroyed, so the presenters' shared lookups of the dispatcher start again.
 			UnityEngine.Object.DestroyImmediate(_main);
 			Engine.Reset();
 		}
