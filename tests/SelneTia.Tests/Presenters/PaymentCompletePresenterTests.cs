@@ -53,8 +53,7 @@ namespace SelneTia.Tests.Presenters
 		public PaymentCompletePresenterTests()
 		{
 			Engine.Reset();
-			// Presenters keep the first locator they find in a static: start from none.
-			typeof(PresenterBehaviour).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ForgetLocator();
 			_locator = new GameObject("Models").AddComponent<Locator>();
 			_locator.SetCoreTechContext(Statics.NoContext);
 			var coreTech = new GameObject("CoreTech");
@@ -66,6 +65,15 @@ namespace SelneTia.Tests.Presenters
 		public void Dispose()
 		{
 			Engine.Reset();
+			ForgetLocator();
+		}
+
+		/// <summary>
+		/// Presenters keep the first locator they find in a static: each test starts and ends with none.
+		/// </summary>
+		private static void ForgetLocator()
+		{
+			typeof(PresenterBehaviour).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		private static IPaymentsConsumedData Consumed(string json)
