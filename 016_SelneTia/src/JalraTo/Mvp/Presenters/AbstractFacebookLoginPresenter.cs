@@ -85,7 +85,7 @@ namespace JalraTo.Mvp.Presenters
             // When signing in facebook, quests are cleaned and regenerated, so we need to update the model with fresh data.
             MissionsModel.CleanCache();
             // Success is reported after the missions reload, whether or not it succeeds.
-            MissionsModel.UpdateOnce(null)
+            MissionsModel.UpdateOnce()
              .Finally(HandleSignedInToFacebook);
         }
 

@@ -108,7 +108,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         public void OnEnterState()
         {
-            _missionUpdate = MissionsModel.UpdateOnce(null)
+            _missionUpdate = MissionsModel.UpdateOnce()
                 .Then(OnMissionApiRequestSuccess)
                 .Fail(OnMissionApiRequestFail) as IPromise;
             
