@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Linq;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.CyleBex.Context;
@@ -16,7 +18,6 @@ using SelneTia.JalraTo.DataStrutures;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.Tests.Domains;
-using SelneTia.Tests.Rewards;
 using UnityEngine;
 using UnityEngine.Core;
 using StandIn.Server;
@@ -72,8 +73,25 @@ namespace SelneTia.Tests.StateMachine
 				context.Atlas.Version = "1.2.3";
 				FileManagerFactory.WipeAllPersistentData();
 				ApplicationConfigurationStorage.Instance.SetCoreTechContext(context);
-				IInitData init;
-				Assert.Null(RewardServer.Run(context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl), out init));
+				var init = context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl);
+				Exception error = null;
+				init.Fail(e => error = e);
+				Settle(init);
+				Assert.Null(error);
+			}
+
+			/// <summary>
+			/// Runs frames until the promise settles.
+			/// </summary>
+			public static void Settle(IBasePromise promise)
+			{
+				var watch = Stopwatch.StartNew();
+				while (promise.State == BasePromise.PromiseState.Pending)
+				{
+					Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
+					Engine.Frame(0.02f);
+					Thread.Sleep(2);
+				}
 			}
 
 			public void Dispose()
@@ -138,8 +156,7 @@ namespace SelneTia.Tests.StateMachine
 				Assert.Equal((int)AssetBundleDownloadPriority.SERVER - 129, inventory.GetItem("gametiles_alpha_atlas").GetDownloadPriority());
 
 				// The server's mission on game 3 becomes the current one: its tile takes the first slot.
-				var update = missions.UpdateOnce(null);
-				RewardServer.Frames(() => update.State != BasePromise.PromiseState.Pending);
+				MissionServer.Settle(missions.UpdateOnce(null));
 				missions.Synchronize();
 				Assert.True(missions.HasCurrentMission);
 				inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
