@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.Json.Nodes;
-using SelneTia.Framework.Debugging;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.Messages;
@@ -65,10 +64,6 @@ namespace SelneTia.Tests.Rewards
                 Assert.Null(collected);
                 errors.Pop().CallBack();
                 Assert.False(collected);
-
-                // The console's commands are static: the scene's register takes its own back out.
-                Object.Destroy(Object.FindObjectOfType<DebugCommandRegister>());
-                Engine.Frame(0.02f);
             }
         }
     }

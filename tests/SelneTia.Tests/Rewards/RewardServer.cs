@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -12,7 +11,6 @@ using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
-using SelneTia.Framework.Mvp.Models.Application.Impl;
 using StandIn.Server;
 using UnityEngine;
 using UnityEngine.Core;
@@ -33,7 +31,7 @@ namespace SelneTia.Tests.Rewards
         public RewardServer()
         {
             Engine.Reset();
-            ForgetProcessStatics();
+            ProcessStatics.Forget();
             Directory.CreateDirectory(_root);
             Server = new StandInServer(FreePort(), ServerData());
             Server.Start();
@@ -82,23 +80,8 @@ namespace SelneTia.Tests.Rewards
         {
             Server.Stop();
             Engine.Reset();
-            ForgetProcessStatics();
+            ProcessStatics.Forget();
             Directory.Delete(_root, true);
-        }
-
-        /// <summary>
-        /// The program keeps one locator, dispatcher and configuration a process, in statics that
-        /// outlive Engine.Reset (the locator's is held as an interface, so a destroyed one still
-        /// reads as set): each test's scene starts them anew, as a new process would.
-        /// </summary>
-        private static void ForgetProcessStatics()
-        {
-            const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-            typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
-            typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_dispatcherCache", flags).SetValue(null, null);
-            typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
-            typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
-            typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
         }
 
         private static string ServerData([CallerFilePath] string here = "")
