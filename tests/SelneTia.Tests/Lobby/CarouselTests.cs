@@ -83,8 +83,7 @@ namespace SelneTia.Tests.Lobby
 		public CarouselTests()
 		{
 			Engine.Reset();
-			// The presenters keep the first locator they find: this test's scene has its own.
-			typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ProcessStatics.Forget();
 			Directory.CreateDirectory(_root);
 			var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
 			var context = new CoreTechContext();
@@ -112,6 +111,7 @@ namespace SelneTia.Tests.Lobby
 			// The router's subscriptions are static: the models leave them as the locator goes.
 			UnityEngine.Object.DestroyImmediate(_locator.gameObject);
 			Engine.Reset();
+			ProcessStatics.Forget();
 			Directory.Delete(_root, true);
 		}
 
