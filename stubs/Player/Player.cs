@@ -1,7 +1,9 @@
 // Stands in for the Unity player: sets the paths a built player has, registers the build's scenes, loads scene 0 and runs frames, passing typed lines to the debug console.
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Selderen.Console;
 using UnityEngine;
 using UnityEngine.Core;
@@ -84,16 +86,23 @@ namespace StandIn.Player
         }
 
         /// <summary>
-        /// Frames until the condition holds or the seconds of game time have passed; whether it held.
+        /// Frames in real time, as the player runs them (the server answers in real time), until
+        /// the condition holds or the seconds have passed; whether it held.
         /// </summary>
         public bool RunUntil(Func<bool> condition, float seconds)
         {
-            for (float elapsed = 0f; elapsed < seconds; elapsed += FrameSeconds)
+            Stopwatch clock = Stopwatch.StartNew();
+            for (long frames = 1; clock.Elapsed.TotalSeconds < seconds; frames++)
             {
                 Frame();
                 if (condition())
                 {
                     return true;
+                }
+                double due = frames * FrameSeconds - clock.Elapsed.TotalSeconds;
+                if (due > 0)
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(due));
                 }
             }
             return condition();

@@ -25,6 +25,15 @@ namespace StandIn.Player
         private const string Locator = "SelneTia.JalraTo.Mvp.Models.ApplicationModelLocator";
         private const string ConfigurationModel = "SelneTia.Framework.Mvp.Models.Application.Impl.ApplicationConfigurationModel";
         private const string CommandRegister = "SelneTia.Framework.Debugging.DebugCommandRegister";
+        private const string AudioManager = "SelneTia.Framework.Audio.AudioManager";
+
+        // The models that are scene scripts (ModelBehaviour), which the locator gathers from its
+        // children; the models it creates and the lobby's presenters ask for them by class.
+        private static readonly string[] SceneModels =
+        {
+            "SelneTia.Framework.Mvp.Models.Assets.AssetModel",
+            "SelneTia.Framework.Mvp.Models.CrmModel"
+        };
 
         // Read by the models through the locator's GetCoreTechComponent (GetComponentInChildren).
         private static readonly string[] CoreTechComponents =
@@ -56,28 +65,30 @@ namespace StandIn.Player
         }
 
         // The views of the prefab-backed states (Resources/Vsm/StateMachineData: each state's
-        // Assets), each with its presenter on the root.
+        // Assets), each with its presenter on the root and the view bound to it beside it.
         private static readonly string[,] StateViews =
         {
-            { "ui/View_InitialLoader", "SelneTia.JalraTo.Mvp.Presenters.CashmanInitialLoader" },
-            { "ui/View_Permissions", "SelneTia.JalraTo.Mvp.Presenters.Permissions.PermissionsPresenter" },
-            { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter" },
-            { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter" },
-            { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter" },
-            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter" },
-            { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter" },
-            { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter" },
-            { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter" },
-            { "ui/View_Lobby", "SelneTia.JalraTo.Mvp.Presenters.Lobby.LobbyPresenter" },
-            { "ui/View_RestartToPreloader", "SelneTia.JalraTo.VisualStateMachine.RestartToPreloader" }
+            { "ui/View_InitialLoader", "SelneTia.JalraTo.Mvp.Presenters.CashmanInitialLoader", null },
+            { "ui/View_Permissions", "SelneTia.JalraTo.Mvp.Presenters.Permissions.PermissionsPresenter", null },
+            { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter", "SelneTia.JalraTo.Views.CashmanNativeDialogView" },
+            { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter", null },
+            { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter", null },
+            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", null },
+            { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter", null },
+            { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter", null },
+            { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter", "SelneTia.JalraTo.Views.Lobby3DSceneView" },
+            { "ui/View_Lobby", "SelneTia.JalraTo.Mvp.Presenters.Lobby.LobbyPresenter", "SelneTia.JalraTo.Mvp.Views.LobbyView" },
+            { "ui/View_RestartToPreloader", "SelneTia.JalraTo.VisualStateMachine.RestartToPreloader", null }
         };
 
         // Assets the build keeps in Resources folders that are no text files: the device database
-        // lists no device of its own (every list empty); the audio mixer has the groups asked for.
+        // lists no device of its own (every list empty); the audio mixer has the groups asked for;
+        // the state transitions' animator controller.
         private static readonly string[,] Assets =
         {
             { "Configuration/CustomDeviceInfoDatabase", "SelneTia.JalraTo.Data.DeviceInformation.CustomDeviceInfoDatabase" },
-            { "AudioMixer", "UnityEngine.Audio.AudioMixer" }
+            { "AudioMixer", "UnityEngine.Audio.AudioMixer" },
+            { "Animations/DefaultController", "UnityEngine.RuntimeAnimatorController" }
         };
 
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
@@ -95,6 +106,10 @@ namespace StandIn.Player
                 GameObject view = SceneFile.Prefab(StateViews[i, 0]);
                 view.AddComponent<RectTransform>();
                 SceneFile.Script(view, StateViews[i, 1]);
+                if (StateViews[i, 2] != null)
+                {
+                    SceneFile.Script(view, StateViews[i, 2]);
+                }
             }
         }
 
@@ -140,6 +155,13 @@ namespace StandIn.Player
             SceneFile.Script(locator, Locator);
             Component configuration = SceneFile.Script(locator, ConfigurationModel);
             SceneFile.Field(configuration, "_canvas", canvasComponent);
+            GameObject models = SceneFile.Child(locator, "Models");
+            foreach (string model in SceneModels)
+            {
+                SceneFile.Script(models, model);
+            }
+            Component audio = SceneFile.Script(models, AudioManager);
+            SceneFile.Field(audio, "AudioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
             GameObject coreTech = SceneFile.Child(locator, "CoreTech");
             foreach (string component in CoreTechComponents)
             {

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
@@ -22,7 +25,8 @@ namespace SelneTia.Tests.Start
 		private readonly string _project = Player.FindProject(AppContext.BaseDirectory);
 		private readonly string _home = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
 		private readonly List<string> _log = new List<string>();
-		private readonly int _port = FreePort();
+		// One port for the whole run: the configuration storage reads config.json once a process.
+		private static readonly int Port = FreePort();
 		private StandInServer _server;
 
 		public StartTests()
@@ -33,6 +37,7 @@ namespace SelneTia.Tests.Start
 		public void Dispose()
 		{
 			Application.logMessageReceived -= OnLog;
+			File.WriteAllLines("/tmp/starttest-" + DateTime.Now.Ticks + ".log", _log);
 			if (_server != null)
 			{
 				_server.Stop();
@@ -61,7 +66,7 @@ namespace SelneTia.Tests.Start
 
 		private void StartServer(bool refuseInstall)
 		{
-			_server = new StandInServer(_port, Path.Combine(_project, "stubs", "Server", "data"));
+			_server = new StandInServer(Port, Path.Combine(_project, "stubs", "Server", "data"));
 			_server.State.Settings["refuse_install"] = refuseInstall;
 			_server.Start();
 		}
@@ -75,32 +80,56 @@ namespace SelneTia.Tests.Start
 		}
 
 		[Fact]
-		public void Start_BootstrapperBuildsCoreTech_LoadsTheMainScene_AndATypedCommandAnswers()
+		public void Start_InstallsThenInits_TheInitDataReachesTheModels_AndATypedCommandAnswers()
 		{
 			StartServer(false);
 			Player player = StartPlayer();
 
-			// Scene 0's bootstrapper: the logger, CoreTechContext.Init's services, New Relic, then
-			// the main scene loaded additively and scene 0 unloaded.
-			Assert.True(player.RunUntil(() => SceneManager.GetSceneByName(Scenes.MainScene).isLoaded, 5f));
-			Assert.True(Logged("Initializing Atlas service"));
-			Assert.True(Logged("Initializing NewRelic service"));
-			player.RunUntil(() => !SceneManager.GetSceneByName(Scenes.BootstrapScene).isLoaded, 1f);
+			// Scene 0's bootstrapper builds CoreTech and loads the main scene; its state machine
+			// starts the application model, which installs (no token stored yet) and inits.
+			Assert.True(player.RunUntil(() => _server.State.Inits == 1, 15f));
+			Assert.Equal(1, _server.State.Installs);
 			Assert.False(SceneManager.GetSceneByName(Scenes.BootstrapScene).isLoaded);
 
-			// config.json enables the console; the main scene's DebugCommandRegister registered the commands.
-			player.Type("Storage PrintFreeSpace");
-			Assert.True(player.RunUntil(() => Logged("SpaceLeft: "), 1f));
+			// The wallet model holds the balance the server served; the console answers from it.
+			player.Type("User PrintServerBalance");
+			Assert.True(player.RunUntil(() => Logged("ServerBalance: " + _server.State.Balance), 2f));
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void Start_WhenTheInstallFails_ShowsTheConnectionErrorDialog(bool serverRefuses)
+		{
+			// Either the server refuses the install (an Atlas error) or nothing answers on the port.
+			if (serverRefuses)
+			{
+				StartServer(true);
+			}
+			Player player = StartPlayer();
+
+			Assert.True(player.RunUntil(() => Logged("Native dialog"), 15f));
+			Assert.True(Logged("Unable to connect to the server"));
+			Assert.True(_server == null || _server.State.Inits == 0);
 		}
 
 		private Player StartPlayer()
 		{
 			Engine.Reset();
+			// A start is a new process on a new install: the reachability singleton of an earlier one
+			// (still pinging that start's server) goes, and the stores it kept (the API token) are wiped.
+			typeof(PingConnectivity).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			FileManagerFactory.WipeAllPersistentData();
 			Player player = new Player(_project, _home);
-			string config = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config.json"));
+			string build = Application.streamingAssetsPath;
 			Application.streamingAssetsPath = Path.Combine(_home, "StreamingAssets");
 			Directory.CreateDirectory(Application.streamingAssetsPath);
-			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "config.json"), config.Replace("127.0.0.1:8780", "127.0.0.1:" + _port));
+			foreach (string file in Directory.GetFiles(build))
+			{
+				File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)));
+			}
+			string config = Path.Combine(Application.streamingAssetsPath, "config.json");
+			File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + Port));
 			player.Start();
 			return player;
 		}
