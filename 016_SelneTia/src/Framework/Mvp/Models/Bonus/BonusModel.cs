@@ -168,7 +168,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
         {
             // Each bonus is matched by its first interface in the order written here, so a bonus
             // that implements more than one of them only fills the first slot.
-            foreach (IBaseBonus bonus in initData.Bonuses)
+            foreach (IBonus bonus in initData.Bonuses)
             {
                 if (bonus is IManualOtherBonus)
                 {
