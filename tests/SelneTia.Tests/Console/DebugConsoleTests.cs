@@ -55,12 +55,7 @@ namespace SelneTia.Tests.Console
 		public DebugConsoleTests()
 		{
 			Engine.Reset();
-			// Commands registered by scenes of earlier tests (Engine.Reset drops objects without
-			// destroying them) are forgotten, as a new process would start without them.
-			foreach (object handler in CommandHandlers.Commands.Select(command => command.Target).Distinct().ToList())
-			{
-				CommandHandlers.UnregisterCommandHandlers(handler);
-			}
+			ProcessStatics.Forget();
 			Directory.CreateDirectory(_dataPath);
 			Application.persistentDataPath = _dataPath;
 			PlayerPrefs.DeleteKey(DebugConsole.RecentCommandsKey);
@@ -76,6 +71,7 @@ namespace SelneTia.Tests.Console
 			UnityEngine.Object.DestroyImmediate(_register.gameObject);
 			UnityEngine.Object.DestroyImmediate(_locator.gameObject);
 			Engine.Reset();
+			ProcessStatics.Forget();
 			Directory.Delete(_dataPath, true);
 		}
 

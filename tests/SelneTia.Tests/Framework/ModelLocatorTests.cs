@@ -48,6 +48,7 @@ namespace SelneTia.Tests.Framework
 		public ModelLocatorTests()
 		{
 			Engine.Reset();
+			ProcessStatics.Forget();
 			_locator = new GameObject("Models").AddComponent<Locator>();
 			_locator.SetCoreTechContext(Statics.NoContext);
 			var coreTech = new GameObject("CoreTech");
@@ -58,6 +59,7 @@ namespace SelneTia.Tests.Framework
 		public void Dispose()
 		{
 			Engine.Reset();
+			ProcessStatics.Forget();
 		}
 
 		internal static IPlayer Player(string accountId)

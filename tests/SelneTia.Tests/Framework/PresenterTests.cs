@@ -5,7 +5,6 @@ using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Debug;
 using SelneTia.Framework.Debug.Commands;
-using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Presenters;
 using SelneTia.Framework.Utilities.DataRouting;
@@ -58,12 +57,8 @@ namespace SelneTia.Tests.Framework
 		public PresenterTests()
 		{
 			Engine.Reset();
-			// Presenters and debug commands keep the first locator and dispatcher they find in
-			// statics: start from none.
-			foreach (var cache in new[] { "_locator", "_dispatcherCache" })
-			{
-				typeof(PresenterBehaviour).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			}
+			ProcessStatics.Forget();
+			// The debug commands keep the dispatcher they find in a static too: start from none.
 			typeof(DebugBehaviour).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			_main = new GameObject("Main");
 			_stateMachine = _main.AddComponent<VisualStateMachineBehaviour>();
@@ -81,6 +76,7 @@ namespace SelneTia.Tests.Framework
 		{
 			UnityEngine.Object.DestroyImmediate(_main);
 			Engine.Reset();
+			ProcessStatics.Forget();
 		}
 
 		[Fact]
