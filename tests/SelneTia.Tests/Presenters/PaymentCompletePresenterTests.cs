@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.CyleBex.Integration.Routing;
@@ -53,7 +52,7 @@ namespace SelneTia.Tests.Presenters
 		public PaymentCompletePresenterTests()
 		{
 			Engine.Reset();
-			ForgetLocator();
+			ProcessStatics.Forget();
 			_locator = new GameObject("Models").AddComponent<Locator>();
 			_locator.SetCoreTechContext(Statics.NoContext);
 			var coreTech = new GameObject("CoreTech");
@@ -65,15 +64,7 @@ namespace SelneTia.Tests.Presenters
 		public void Dispose()
 		{
 			Engine.Reset();
-			ForgetLocator();
-		}
-
-		/// <summary>
-		/// Presenters keep the first locator they find in a static: each test starts and ends with none.
-		/// </summary>
-		private static void ForgetLocator()
-		{
-			typeof(PresenterBehaviour).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ProcessStatics.Forget();
 		}
 
 		private static IPaymentsConsumedData Consumed(string json)
