@@ -1,17 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.CyleBex.Context;
-using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Infrastructure;
-using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle;
 using SelneTia.JalraTo.DataStrutures;
@@ -20,7 +15,6 @@ using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
 using SelneTia.Tests.Domains;
 using UnityEngine;
 using UnityEngine.Core;
-using StandIn.Server;
 using Xunit;
 
 namespace SelneTia.Tests.StateMachine
@@ -43,64 +37,7 @@ namespace SelneTia.Tests.StateMachine
 			}
 		}
 
-		/// <summary>
-		/// The backend context started on the server stand-in, whose missions list holds these missions.
-		/// </summary>
-		private sealed class MissionServer : IDisposable
-		{
-			private readonly string _root = Path.Combine(Path.GetTempPath(), "orderers-" + Guid.NewGuid().ToString("N"));
-			private readonly StandInServer _server;
-
-			public MissionServer(string missions, [CallerFilePath] string here = "")
-			{
-				Engine.Reset();
-				var data = Path.Combine(_root, "data");
-				Directory.CreateDirectory(data);
-				foreach (var file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data")))
-				{
-					File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-				}
-				File.WriteAllText(Path.Combine(data, "missions.json"), "{\"missions\": [" + missions.Replace('\'', '"') + "]}");
-				var listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				_server = new StandInServer(((IPEndPoint)listener.LocalEndpoint).Port, data);
-				listener.Stop();
-				_server.Start();
-
-				var context = new CoreTechContext();
-				var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
-				context.Init("Cashman", "1.2.3", EnvironmentType.Staging, _root, helper, helper);
-				context.Atlas.Version = "1.2.3";
-				FileManagerFactory.WipeAllPersistentData();
-				ApplicationConfigurationStorage.Instance.SetCoreTechContext(context);
-				var init = context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl);
-				Exception error = null;
-				init.Fail(e => error = e);
-				Settle(init);
-				Assert.Null(error);
-			}
-
-			/// <summary>
-			/// Runs frames until the promise settles.
-			/// </summary>
-			public static void Settle(IBasePromise promise)
-			{
-				var watch = Stopwatch.StartNew();
-				while (promise.State == BasePromise.PromiseState.Pending)
-				{
-					Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
-					Engine.Frame(0.02f);
-					Thread.Sleep(2);
-				}
-			}
-
-			public void Dispose()
-			{
-				_server.Stop();
-				Engine.Reset();
-				Directory.Delete(_root, true);
-			}
-		}
+		private readonly string _root = Path.Combine(Path.GetTempPath(), "orderers-" + Guid.NewGuid().ToString("N"));
 
 		public AssetBundleOrdererTests()
 		{
@@ -110,6 +47,24 @@ namespace SelneTia.Tests.StateMachine
 		public void Dispose()
 		{
 			Engine.Reset();
+			if (Directory.Exists(_root))
+			{
+				Directory.Delete(_root, true);
+			}
+		}
+
+		/// <summary>
+		/// The backend context as the bootstrapper builds it; server data reaches its services
+		/// through its router, as Atlas publishes each reply.
+		/// </summary>
+		private CoreTechContext Context()
+		{
+			Directory.CreateDirectory(_root);
+			var context = new CoreTechContext();
+			var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
+			context.Init("Cashman", "1.2.3", EnvironmentType.Staging, _root, helper, helper);
+			ApplicationConfigurationStorage.Instance.SetCoreTechContext(context);
+			return context;
 		}
 
 		private static AssetBundleInventory Inventory(params AssetBundleDownloadInfo[] items)
@@ -135,34 +90,34 @@ namespace SelneTia.Tests.StateMachine
 		[Fact]
 		public void GameTilesAreQueuedInLobbyOrder_TheCurrentMissionsGamesFirst_AtlasBeforeTexturesBeforeTheRest()
 		{
-			using (var server = new MissionServer("{'instance_id': 'm1', 'name': 'm1', 'start_time': {{now_s-1d}}, 'end_time': {{now_s+1d}}, 'game_assignment': 'list', 'game_ids': ['3']}"))
-			{
-				var missions = new GameObject("Models").AddComponent<MissionsLocator>().Get<ICashmanMissionsModel>();
-				var inventory = Inventory(
-					new AssetBundleDownloadInfo("gametiles_gamma"),
-					new AssetBundleDownloadInfo("gametiles_alpha_textures"),
-					new AssetBundleDownloadInfo("gametiles_alpha_atlas"),
-					new AssetBundleDownloadInfo("collectables_shared_atlas"));
-				inventory.SetPriorityOffset(500, new[] { "gametiles_alpha_atlas" });
-				var games = ServerData.Init("", new[] { "1, 'spritesheet_name': 'Alpha'", "2, 'spritesheet_name': 'beta'", "3, 'spritesheet_name': 'gamma'" }, DomainsData()).GamesConfiguration.Games;
-				var lobby = new[] { games[1], games[2], games[3] };
+			var context = Context();
+			var missions = new GameObject("Models").AddComponent<MissionsLocator>().Get<ICashmanMissionsModel>();
+			var inventory = Inventory(
+				new AssetBundleDownloadInfo("gametiles_gamma"),
+				new AssetBundleDownloadInfo("gametiles_alpha_textures"),
+				new AssetBundleDownloadInfo("gametiles_alpha_atlas"),
+				new AssetBundleDownloadInfo("collectables_shared_atlas"));
+			inventory.SetPriorityOffset(500, new[] { "gametiles_alpha_atlas" });
+			var init = ServerData.Init("", new[] { "1, 'spritesheet_name': 'Alpha'", "2, 'spritesheet_name': 'beta'", "3, 'spritesheet_name': 'gamma'" }, DomainsData());
+			var lobby = new[] { init.GamesConfiguration.Games[1], init.GamesConfiguration.Games[2], init.GamesConfiguration.Games[3] };
 
-				// No current mission: the lobby's order; a game with no bundle still takes its slot.
-				inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
-				Assert.Equal(new[] { "gametiles_alpha_atlas", "gametiles_alpha_textures", "gametiles_gamma", "collectables_shared_atlas" }, DownloadOrder(inventory));
-				// Slots 40 apart below the offset (-120, -80, -40); atlas -3, textures -2, else +1; -3 a name part.
-				Assert.Equal(new[] { -42, -128, -129, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
-				// An earlier offset is cleared.
-				Assert.Equal((int)AssetBundleDownloadPriority.SERVER - 129, inventory.GetItem("gametiles_alpha_atlas").GetDownloadPriority());
+			// No current mission: the lobby's order; a game with no bundle still takes its slot.
+			inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
+			Assert.Equal(new[] { "gametiles_alpha_atlas", "gametiles_alpha_textures", "gametiles_gamma", "collectables_shared_atlas" }, DownloadOrder(inventory));
+			// Slots 40 apart below the offset (-120, -80, -40); atlas -3, textures -2, else +1; -3 a name part.
+			Assert.Equal(new[] { -42, -128, -129, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+			// An earlier offset is cleared.
+			Assert.Equal((int)AssetBundleDownloadPriority.SERVER - 129, inventory.GetItem("gametiles_alpha_atlas").GetDownloadPriority());
 
-				// The server's mission on game 3 becomes the current one: its tile takes the first slot.
-				MissionServer.Settle(missions.UpdateOnce(null));
-				missions.Synchronize();
-				Assert.True(missions.HasCurrentMission);
-				inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
-				Assert.Equal(new[] { "gametiles_gamma", "gametiles_alpha_atlas", "gametiles_alpha_textures", "collectables_shared_atlas" }, DownloadOrder(inventory));
-				Assert.Equal(new[] { -122, -88, -89, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
-			}
+			// The server's mission on game 3 becomes the current one: its tile takes the first slot.
+			context.Router.Publish<IGamesConfiguration>(init.GamesConfiguration);
+			context.Router.Publish(ServerData.Read<IMissionsData>("{'missions': [{'instance_id': 'm1', 'name': 'm1', 'start_time': " + ServerData.Epoch(-60) +
+				", 'end_time': " + ServerData.Epoch(3600) + ", 'game_assignment': 'list', 'game_ids': ['3']}]}"));
+			missions.Synchronize();
+			Assert.True(missions.HasCurrentMission);
+			inventory.GameTilesOrderer.SetDownloadPriorityForTiles(lobby);
+			Assert.Equal(new[] { "gametiles_gamma", "gametiles_alpha_atlas", "gametiles_alpha_textures", "collectables_shared_atlas" }, DownloadOrder(inventory));
+			Assert.Equal(new[] { -122, -88, -89, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
 		}
 
 		[Fact]
