@@ -236,6 +236,11 @@ namespace StandIn.Server
         public JsonNode Body { get; set; }
         public IDictionary<string, string> Headers { get; private set; }
 
+        /// <summary>
+        /// A file's bytes, sent as they are instead of the body.
+        /// </summary>
+        public byte[] Bytes { get; set; }
+
         public static ServerReply NotFound(string path)
         {
             return new ServerReply(new JsonObject { ["error"] = "no such call: " + path }, 404);

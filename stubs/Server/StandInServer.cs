@@ -21,6 +21,7 @@ namespace StandIn.Server
         private readonly DataFiles _data;
         private readonly AtlasApi _atlas;
         private readonly CollectablesApi _collectables;
+        private readonly BundlesApi _bundles;
         private readonly FayeEndpoint _faye;
 
         public StandInServer(int port, string dataDirectory)
@@ -30,6 +31,7 @@ namespace StandIn.Server
             State = new ServerState(_data);
             _atlas = new AtlasApi(State, _data);
             _collectables = new CollectablesApi(State, _data);
+            _bundles = new BundlesApi(_data);
             _faye = new FayeEndpoint(State);
             _listener.Prefixes.Add(BaseUrl + "/");
             // The same port by name, so a host written as localhost is answered too.
@@ -99,12 +101,12 @@ namespace StandIn.Server
             {
                 var response = context.Response;
                 response.StatusCode = reply.Status;
-                response.ContentType = "application/json; charset=utf-8";
+                response.ContentType = reply.Bytes != null ? "application/octet-stream" : "application/json; charset=utf-8";
                 foreach (var header in reply.Headers)
                 {
                     response.Headers[header.Key] = header.Value;
                 }
-                var bytes = Encoding.UTF8.GetBytes(reply.Body == null ? "{}" : reply.Body.ToJsonString());
+                var bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Body == null ? "{}" : reply.Body.ToJsonString());
                 response.ContentLength64 = bytes.Length;
                 await response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
                 response.Close();
@@ -128,6 +130,10 @@ namespace StandIn.Server
             if (_collectables.Handles(request.Path))
             {
                 return _collectables.Handle(request);
+            }
+            if (_bundles.Handles(request.Path))
+            {
+                return _bundles.Handle(request);
             }
             switch (request.Path)
             {

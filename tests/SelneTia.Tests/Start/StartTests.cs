@@ -37,7 +37,6 @@ namespace SelneTia.Tests.Start
 		public void Dispose()
 		{
 			Application.logMessageReceived -= OnLog;
-			File.WriteAllLines("/tmp/starttest-" + DateTime.Now.Ticks + ".log", _log);
 			if (_server != null)
 			{
 				_server.Stop();
@@ -124,9 +123,11 @@ namespace SelneTia.Tests.Start
 			string build = Application.streamingAssetsPath;
 			Application.streamingAssetsPath = Path.Combine(_home, "StreamingAssets");
 			Directory.CreateDirectory(Application.streamingAssetsPath);
-			foreach (string file in Directory.GetFiles(build))
+			foreach (string file in Directory.GetFiles(build, "*", SearchOption.AllDirectories))
 			{
-				File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)));
+				string copy = Path.Combine(Application.streamingAssetsPath, Path.GetRelativePath(build, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
 			}
 			string config = Path.Combine(Application.streamingAssetsPath, "config.json");
 			File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + Port));
