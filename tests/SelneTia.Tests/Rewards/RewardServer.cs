@@ -31,6 +31,7 @@ namespace SelneTia.Tests.Rewards
         public RewardServer()
         {
             Engine.Reset();
+            ProcessStatics.Forget();
             Directory.CreateDirectory(_root);
             Server = new StandInServer(FreePort(), ServerData());
             Server.Start();
@@ -79,6 +80,7 @@ namespace SelneTia.Tests.Rewards
         {
             Server.Stop();
             Engine.Reset();
+            ProcessStatics.Forget();
             Directory.Delete(_root, true);
         }
 
