@@ -58,6 +58,11 @@ namespace SelneTia.Tests.Framework
 
 		public void Dispose()
 		{
+			// Destroyed, so its models leave the router, whose subscriptions outlive Engine.Reset.
+			if (_locator != null)
+			{
+				UnityEngine.Object.DestroyImmediate(_locator.gameObject);
+			}
 			Engine.Reset();
 			ProcessStatics.Forget();
 		}
