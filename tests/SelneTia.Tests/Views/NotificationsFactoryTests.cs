@@ -49,6 +49,8 @@ namespace SelneTia.Tests.Views
 
 		public void Dispose()
 		{
+			// The models leave the router's static subscriptions only when their locator is destroyed.
+			UnityEngine.Object.DestroyImmediate(_locator.gameObject);
 			Engine.Reset();
 			ProcessStatics.Forget();
 		}
