@@ -189,6 +189,50 @@ namespace SelneTia.Tests.Models
             Assert.Equal(7, wallet.ServerBalance.Value);
         }
 
+        /// <summary>
+        /// The server's CRM push, its image a file here; frames run until the offer's image is
+        /// downloaded and the CRM model holds it.
+        /// </summary>
+        private void PushCrm(ICashmanCrmModel crm)
+        {
+            var image = Path.Combine(_root, "offer_1.png");
+            File.WriteAllBytes(image, new byte[] { 137, 80, 78, 71 });
+            Publish<ICrm>(ServerFile("pushes/show_crm.json").Replace("http://127.0.0.1:8780/crm/offer_1.png", "file://" + image));
+            for (var frame = 0; frame < 500 && crm.Crm.Value == null; frame++)
+            {
+                Engine.Frame(0.02f);
+            }
+        }
+
+        [Fact]
+        public void CrmModelHoldsTheOfferTheServerPushed()
+        {
+            var crm = Model<ICashmanCrmModel>();
+            Init();
+
+            PushCrm(crm);
+
+            Assert.Equal("1", crm.Crm.Value.OfferId);
+            Assert.True(crm.IsValidCrm(crm.Crm.Value));
+        }
+
+        [Fact]
+        public void CrmInUseIsHeldUntilClearedAndOnlyTheCurrentOfferTakesActions()
+        {
+            var crm = Model<ICashmanCrmModel>();
+            Init();
+            PushCrm(crm);
+            var offer = crm.Crm.Value;
+
+            Assert.Same(offer, crm.GetCrmPayload());
+            Assert.False(crm.IsValidCrm(offer));
+            crm.ClearCrm();
+            Assert.True(crm.IsValidCrm(offer));
+
+            // Actions on an offer that is neither the current one nor a banner fail at once.
+            Assert.Equal(SelneTia.CyleBex.Core.Promises.BasePromise.PromiseState.Rejected, crm.ShownCrm(null).State);
+        }
+
         [Fact]
         public void CollectablesAlbumProgressFollowsTheItemsTheServerMarksCollected()
         {
