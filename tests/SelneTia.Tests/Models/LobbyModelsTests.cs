@@ -17,7 +17,6 @@ using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.Rest;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Collectables;
-using SelneTia.CyleBex.Integration.Routing;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 using SelneTia.JalraTo.Data.DeviceInformation;
@@ -33,7 +32,6 @@ using SelneTia.Tests.Domains;
 using StandIn.Player;
 using UnityEngine;
 using UnityEngine.Core;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace SelneTia.Tests.Models
