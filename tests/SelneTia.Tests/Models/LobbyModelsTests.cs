@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using System.Threading;
 using CodeTitans.JSon;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.Cashman.Models.PiggyBank;
@@ -115,6 +117,19 @@ namespace SelneTia.Tests.Models
                 .GetField("_instance", flags).SetValue(null, null);
         }
 
+        /// <summary>
+        /// Runs frames until done, for at most ten seconds (downloads finish on other threads).
+        /// </summary>
+        private static void Frames(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                Engine.Frame(0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
         private T Model<T>() where T : class, IModel
         {
             return _locator.Get<T>();
@@ -196,10 +211,7 @@ namespace SelneTia.Tests.Models
             var image = Path.Combine(_root, "offer_1.png");
             File.WriteAllBytes(image, new byte[] { 137, 80, 78, 71 });
             Publish<ICrm>(ServerFile("pushes/show_crm.json").Replace("http://127.0.0.1:8780/crm/offer_1.png", "file://" + image));
-            for (var frame = 0; frame < 500 && crm.Crm.Value == null; frame++)
-            {
-                Engine.Frame(0.02f);
-            }
+            Frames(() => crm.Crm.Value != null);
         }
 
         [Fact]
@@ -317,10 +329,7 @@ namespace SelneTia.Tests.Models
             manager.ConfigureAssetBundleFromCDN("file://" + cdn);
 
             var outcome = manager.InitializeMetafileManager();
-            for (var frame = 0; frame < 100 && outcome.State == SelneTia.CyleBex.Core.Promises.BasePromise.PromiseState.Pending; frame++)
-            {
-                Engine.Frame(0.02f);
-            }
+            Frames(() => outcome.State != SelneTia.CyleBex.Core.Promises.BasePromise.PromiseState.Pending);
 
             AssetBundlesMetafileManager metafiles = null;
             outcome.Then(result => metafiles = result);

@@ -22,7 +22,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
 {
     public static class AssetUtility
     {
-        private static IModelLocator modelLocator;
+        private static ModelLocator modelLocator;
         private static IAssetModel assetModel;
         /// <summary>
         /// Builds a GameObject named after the last dot-separated segment of the type name and
