@@ -98,14 +98,14 @@ namespace SelneTia.Tests.Models
         }
 
         /// <summary>
-        /// The program keeps one configuration, router table, collectables service and reply
-        /// splitter per process, in statics that outlive Engine.Reset: each test's scene starts them
-        /// anew, as a new process would.
+        /// Besides the statics all scene tests forget, the program keeps one router table,
+        /// collectables service and reply splitter per process, which outlive Engine.Reset: each
+        /// test's scene starts them anew, as a new process would.
         /// </summary>
         private static void ForgetProcessStatics()
         {
+            ProcessStatics.Forget();
             const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-            typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             // Every router shares one subscriber table, which would keep the models of earlier scenes.
             var routers = typeof(AtlasComponent).Assembly.GetType("SelneTia.CyleBex.Integration.Routing.Impl.DataRouterService")
                 .GetField("Routers", flags).GetValue(null);
