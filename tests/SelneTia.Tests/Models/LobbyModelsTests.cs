@@ -264,7 +264,7 @@ namespace SelneTia.Tests.Models
         public void MissionsModelShowsTheObjectivesOfTheCurrentMission()
         {
             var missions = Model<ICashmanMissionsModel>();
-            _context.Router.Publish(InitWith(""));
+            Init();
             // A lobby of one game, as a game update brings it.
             _context.Router.Publish(ServerData.Init("", new[] { "1" }, DomainsFile()).GamesConfiguration);
             Publish<IMissionsData>("{'missions': [{'instance_id': 'm1', 'name': 'm1', 'start_time': " + ServerData.Epoch(-60) +
@@ -339,14 +339,17 @@ namespace SelneTia.Tests.Models
         }
 
         /// <summary>
-        /// The init reply of the domain tests with the asset bundle root and reward multipliers the
-        /// server always sends, and this member added.
+        /// A path in the domain tests' folder, where ServerData finds its init reply.
         /// </summary>
         private static string DomainsFile([CallerFilePath] string here = "")
         {
             return Path.Combine(Path.GetDirectoryName(here), "..", "Domains", "ServerData.cs");
         }
 
+        /// <summary>
+        /// The init reply of the domain tests with the asset bundle root and reward multipliers the
+        /// server always sends, and this member added.
+        /// </summary>
         private static IInitData InitWith(string member, [CallerFilePath] string here = "")
         {
             var text = File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "Domains", "init.json"));
