@@ -63,6 +63,8 @@ namespace SelneTia.Tests.Presenters
 
 		public void Dispose()
 		{
+			// Destroyed, so its models leave the router (Engine.Reset sends no OnDestroy).
+			UnityEngine.Object.DestroyImmediate(_locator.gameObject);
 			Engine.Reset();
 			ProcessStatics.Forget();
 		}
