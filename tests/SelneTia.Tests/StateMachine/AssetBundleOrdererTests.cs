@@ -38,14 +38,22 @@ namespace SelneTia.Tests.StateMachine
 		}
 
 		private readonly string _root = Path.Combine(Path.GetTempPath(), "orderers-" + Guid.NewGuid().ToString("N"));
+		private GameObject _models;
 
 		public AssetBundleOrdererTests()
 		{
+			ProcessStatics.Forget();
 			Engine.Reset();
 		}
 
 		public void Dispose()
 		{
+			// Destroyed first, so its models leave the (static) data router before the next test.
+			if (_models != null)
+			{
+				UnityEngine.Object.DestroyImmediate(_models);
+			}
+			ProcessStatics.Forget();
 			Engine.Reset();
 			if (Directory.Exists(_root))
 			{
@@ -91,7 +99,8 @@ namespace SelneTia.Tests.StateMachine
 		public void GameTilesAreQueuedInLobbyOrder_TheCurrentMissionsGamesFirst_AtlasBeforeTexturesBeforeTheRest()
 		{
 			var context = Context();
-			var missions = new GameObject("Models").AddComponent<MissionsLocator>().Get<ICashmanMissionsModel>();
+			_models = new GameObject("Models");
+			var missions = _models.AddComponent<MissionsLocator>().Get<ICashmanMissionsModel>();
 			var inventory = Inventory(
 				new AssetBundleDownloadInfo("gametiles_gamma"),
 				new AssetBundleDownloadInfo("gametiles_alpha_textures"),
