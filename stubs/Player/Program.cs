@@ -8,10 +8,12 @@ using UnityEngine.Core;
 namespace StandIn.Player
 {
     /// <summary>
-    /// Usage: Player [--home DIR] [--fresh] [--seconds N]. The home folder (default: a folder in
-    /// the system's temporary folder) keeps the player's prefs, such as the API token, from one
-    /// start to the next; --fresh empties it first, as a new install. Runs until Ctrl+C, the end of
-    /// --seconds, or the program quitting.
+    /// Usage: Player [--home DIR] [--fresh] [--seconds N] [--streaming-assets DIR]. The home folder
+    /// (default: a folder in the system's temporary folder) keeps the player's prefs, such as the
+    /// API token, from one start to the next; --fresh empties it first, as a new install.
+    /// --streaming-assets reads the build's StreamingAssets (config.json ...) from another folder,
+    /// as a build made with other settings. Runs until Ctrl+C, the end of --seconds, or the
+    /// program quitting.
     /// </summary>
     public static class Program
     {
@@ -21,12 +23,17 @@ namespace StandIn.Player
         {
             string home = Path.Combine(Path.GetTempPath(), "selnetia-player");
             bool fresh = false;
+            string streamingAssets = null;
             float seconds = float.PositiveInfinity;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--home" && i + 1 < args.Length)
                 {
                     home = Path.GetFullPath(args[++i]);
+                }
+                else if (args[i] == "--streaming-assets" && i + 1 < args.Length)
+                {
+                    streamingAssets = Path.GetFullPath(args[++i]);
                 }
                 else if (args[i] == "--fresh")
                 {
@@ -39,7 +46,7 @@ namespace StandIn.Player
                 else
                 {
                     Console.Error.WriteLine("unknown argument: " + args[i]);
-                    Console.Error.WriteLine("usage: Player [--home DIR] [--fresh] [--seconds N]");
+                    Console.Error.WriteLine("usage: Player [--home DIR] [--fresh] [--seconds N] [--streaming-assets DIR]");
                     return 2;
                 }
             }
@@ -56,6 +63,10 @@ namespace StandIn.Player
             }
 
             Player player = new Player(project, home);
+            if (streamingAssets != null)
+            {
+                UnityEngine.Application.streamingAssetsPath = streamingAssets;
+            }
             Console.WriteLine("Player: project {0}, home {1}; type debug-console commands, Ctrl+C to quit", project, home);
 
             Console.CancelKeyPress += (sender, e) =>

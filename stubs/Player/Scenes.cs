@@ -91,10 +91,20 @@ namespace StandIn.Player
             { "Animations/DefaultController", "UnityEngine.RuntimeAnimatorController" }
         };
 
+        // UI prefabs the preloader caches before the lobby (ApplicationPreloaderPresenter.PrecacheAssets).
+        private static readonly string[] CachedViews =
+        {
+            "ui/View_Missions", "ui/View_GameInfo_Scroller", "ui/View_PiggyBank", "ui/UI_TapThePig", "ui/Landscape_Group", "ui/Portrait_Group"
+        };
+
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
         // files in 016_SelneTia/Resources).
         private static void RegisterPrefabs()
         {
+            foreach (string cached in CachedViews)
+            {
+                SceneFile.Prefab(cached).AddComponent<RectTransform>();
+            }
             for (int i = 0; i < Assets.GetLength(0); i++)
             {
                 SceneFile.Asset(Assets[i, 0], Assets[i, 1]);

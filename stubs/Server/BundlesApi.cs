@@ -1,5 +1,7 @@
-// Stands in for the game's asset bundle host (the init reply's assets.unity_asset_bundles_root): GET /bundles/<version>/<platform>/<file>.
+// Stands in for the game's asset hosts: the asset bundle host (the init reply's assets.unity_asset_bundles_root), GET /bundles/<version>/<platform>/<file>, and the package host of the init reply's common_assets, GET /assets/<name>.zip.
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -8,11 +10,13 @@ namespace StandIn.Server
     /// <summary>
     /// Metafiles.json (any version, any platform) is data/bundles/Metafiles.json: the bundles it
     /// lists, with hash, CRC and size. Each listed bundle answers with the bytes of its name, which
-    /// the engine opens as a bundle holding no assets; an unlisted file is not found.
+    /// the engine opens as a bundle holding no assets; an unlisted file is not found. A package
+    /// (/assets/NAME.zip) is a zip archive holding NAME.json, {}.
     /// </summary>
     public class BundlesApi
     {
         public const string Root = "/bundles/";
+        public const string Packages = "/assets/";
 
         private readonly DataFiles _data;
 
@@ -23,12 +27,18 @@ namespace StandIn.Server
 
         public bool Handles(string path)
         {
-            return path.StartsWith(Root, StringComparison.Ordinal);
+            return path.StartsWith(Root, StringComparison.Ordinal) || (path.StartsWith(Packages, StringComparison.Ordinal) && path.EndsWith(".zip", StringComparison.Ordinal));
         }
 
         public ServerReply Handle(ServerRequest request)
         {
             string file = request.Path.Substring(request.Path.LastIndexOf('/') + 1);
+            if (request.Path.StartsWith(Packages, StringComparison.Ordinal))
+            {
+                ServerReply package = new ServerReply(null);
+                package.Bytes = Package(Path.GetFileNameWithoutExtension(file));
+                return package;
+            }
             JsonObject metafiles = _data.LoadObject("bundles/Metafiles");
             if (file == "Metafiles.json")
             {
@@ -45,6 +55,21 @@ namespace StandIn.Server
                 }
             }
             return ServerReply.NotFound(request.Path);
+        }
+
+        private static byte[] Package(string name)
+        {
+            using (MemoryStream bytes = new MemoryStream())
+            {
+                using (ZipArchive zip = new ZipArchive(bytes, ZipArchiveMode.Create, true))
+                {
+                    using (StreamWriter entry = new StreamWriter(zip.CreateEntry(name + ".json").Open()))
+                    {
+                        entry.Write("{}");
+                    }
+                }
+                return bytes.ToArray();
+            }
         }
     }
 }

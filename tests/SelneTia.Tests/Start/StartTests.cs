@@ -1,57 +1,46 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using SelneTia.CyleBex.Infrastructure.FileManagement;
-using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
+using System.Threading;
 using StandIn.Player;
 using StandIn.Server;
-using UnityEngine;
-using UnityEngine.Core;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace SelneTia.Tests.Start
 {
 	/// <summary>
-	/// The start as the Player makes it (scene 0, the bootstrapper, scene 1), against the server
-	/// stand-in on a free port: config.json is the project's with atlasHost moved to that port.
+	/// The start as the README's command makes it: the Player program (scene 0, the bootstrapper,
+	/// scene 1) in a process of its own on a new install, against the server stand-in on a free
+	/// port; its StreamingAssets are the build's with config.json's atlasHost moved to that port.
 	/// </summary>
-	[Collection("Engine")]
 	public class StartTests : IDisposable
 	{
 		private readonly string _project = Player.FindProject(AppContext.BaseDirectory);
 		private readonly string _home = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
 		private readonly List<string> _log = new List<string>();
-		// One port for the whole run: the configuration storage reads config.json once a process.
-		private static readonly int Port = FreePort();
+		private readonly int _port = FreePort();
 		private StandInServer _server;
-
-		public StartTests()
-		{
-			Application.logMessageReceived += OnLog;
-		}
+		private Process _player;
 
 		public void Dispose()
 		{
-			Application.logMessageReceived -= OnLog;
+			if (_player != null)
+			{
+				if (!_player.HasExited)
+				{
+					_player.Kill();
+				}
+				_player.WaitForExit();
+				_player.Dispose();
+			}
 			if (_server != null)
 			{
 				_server.Stop();
 			}
-			Engine.Reset();
-			AndroidJavaObject.JavaSide = null;
 			Directory.Delete(_home, true);
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			lock (_log)
-			{
-				_log.Add(type + ": " + condition);
-			}
 		}
 
 		private static int FreePort()
@@ -65,9 +54,51 @@ namespace SelneTia.Tests.Start
 
 		private void StartServer(bool refuseInstall)
 		{
-			_server = new StandInServer(Port, Path.Combine(_project, "stubs", "Server", "data"));
+			_server = new StandInServer(_port, Path.Combine(_project, "stubs", "Server", "data"));
 			_server.State.Settings["refuse_install"] = refuseInstall;
 			_server.Start();
+		}
+
+		private void StartPlayer()
+		{
+			string build = Path.Combine(_project, "016_SelneTia", "StreamingAssets");
+			string streamingAssets = Path.Combine(_home, "StreamingAssets");
+			foreach (string file in Directory.GetFiles(build, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(streamingAssets, Path.GetRelativePath(build, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string config = Path.Combine(streamingAssets, "config.json");
+			File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + _port));
+
+			ProcessStartInfo start = new ProcessStartInfo("dotnet");
+			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			foreach (string argument in new[] { "--home", Path.Combine(_home, "Player"), "--streaming-assets", streamingAssets, "--seconds", "60" })
+			{
+				start.ArgumentList.Add(argument);
+			}
+			start.WorkingDirectory = _project;
+			start.UseShellExecute = false;
+			start.RedirectStandardInput = true;
+			start.RedirectStandardOutput = true;
+			start.RedirectStandardError = true;
+			_player = Process.Start(start);
+			_player.OutputDataReceived += OnLine;
+			_player.ErrorDataReceived += OnLine;
+			_player.BeginOutputReadLine();
+			_player.BeginErrorReadLine();
+		}
+
+		private void OnLine(object sender, DataReceivedEventArgs e)
+		{
+			if (e.Data != null)
+			{
+				lock (_log)
+				{
+					_log.Add(e.Data);
+				}
+			}
 		}
 
 		private bool Logged(string text)
@@ -78,21 +109,42 @@ namespace SelneTia.Tests.Start
 			}
 		}
 
+		private static bool WaitUntil(Func<bool> condition, double seconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < seconds)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				Thread.Sleep(50);
+			}
+			return condition();
+		}
+
 		[Fact]
 		public void Start_InstallsThenInits_TheInitDataReachesTheModels_AndATypedCommandAnswers()
 		{
 			StartServer(false);
-			Player player = StartPlayer();
+			StartPlayer();
 
 			// Scene 0's bootstrapper builds CoreTech and loads the main scene; its state machine
 			// starts the application model, which installs (no token stored yet) and inits.
-			Assert.True(player.RunUntil(() => _server.State.Inits == 1, 15f));
+			Assert.True(WaitUntil(() => _server.State.Inits == 1, 30));
 			Assert.Equal(1, _server.State.Installs);
-			Assert.False(SceneManager.GetSceneByName(Scenes.BootstrapScene).isLoaded);
 
 			// The wallet model holds the balance the server served; the console answers from it.
-			player.Type("User PrintServerBalance");
-			Assert.True(player.RunUntil(() => Logged("ServerBalance: " + _server.State.Balance), 2f));
+			Assert.True(WaitUntil(() => TypeAgain("User PrintServerBalance"), 10));
+		}
+
+		// The balance arrives a moment after init: the line is typed again until the model answers
+		// with the server's.
+		private bool TypeAgain(string line)
+		{
+			_player.StandardInput.WriteLine(line);
+			Thread.Sleep(200);
+			return Logged("ServerBalance: " + _server.State.Balance);
 		}
 
 		[Theory]
@@ -105,34 +157,11 @@ namespace SelneTia.Tests.Start
 			{
 				StartServer(true);
 			}
-			Player player = StartPlayer();
+			StartPlayer();
 
-			Assert.True(player.RunUntil(() => Logged("Native dialog"), 15f));
+			Assert.True(WaitUntil(() => Logged("Native dialog"), 30));
 			Assert.True(Logged("Unable to connect to the server"));
 			Assert.True(_server == null || _server.State.Inits == 0);
-		}
-
-		private Player StartPlayer()
-		{
-			Engine.Reset();
-			// A start is a new process on a new install: the reachability singleton of an earlier one
-			// (still pinging that start's server) goes, and the stores it kept (the API token) are wiped.
-			typeof(PingConnectivity).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			FileManagerFactory.WipeAllPersistentData();
-			Player player = new Player(_project, _home);
-			string build = Application.streamingAssetsPath;
-			Application.streamingAssetsPath = Path.Combine(_home, "StreamingAssets");
-			Directory.CreateDirectory(Application.streamingAssetsPath);
-			foreach (string file in Directory.GetFiles(build, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(Application.streamingAssetsPath, Path.GetRelativePath(build, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			string config = Path.Combine(Application.streamingAssetsPath, "config.json");
-			File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + Port));
-			player.Start();
-			return player;
 		}
 	}
 }
