@@ -124,7 +124,7 @@ namespace SelneTia.Tests.Start
 		}
 
 		[Fact]
-		public void Start_InstallsThenInits_TheInitDataReachesTheModels_AndATypedCommandAnswers()
+		public void Start_InstallsThenInits_TheInitDataReachesTheModels_ATypedCommandAnswers_AndTheLoginScreenOpens()
 		{
 			StartServer(false);
 			StartPlayer();
@@ -136,6 +136,10 @@ namespace SelneTia.Tests.Start
 
 			// The wallet model holds the balance the server served; the console answers from it.
 			Assert.True(WaitUntil(() => TypeAgain("User PrintServerBalance"), 10));
+
+			// The preloader then fetches the lobby's bundles and the GDK package from the server,
+			// asks for GDPR consent and, with no Facebook session, opens the login screen.
+			Assert.True(WaitUntil(() => Logged("Object loaded View_Login"), 30));
 		}
 
 		// The balance arrives a moment after init: the line is typed again until the model answers
