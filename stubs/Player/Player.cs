@@ -7,7 +7,9 @@ using System.Threading;
 using Selderen.Console;
 using UnityEngine;
 using UnityEngine.Core;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace StandIn.Player
 {
@@ -20,6 +22,12 @@ namespace StandIn.Player
     public class Player
     {
         public const float FrameSeconds = 1f / 30f;
+
+        /// <summary>
+        /// A typed line "tap NAME" is the user's tap on the active button of that name, not a
+        /// console line.
+        /// </summary>
+        public const string TapPrefix = "tap ";
 
         private readonly ConcurrentQueue<string> _typed = new ConcurrentQueue<string>();
 
@@ -80,7 +88,14 @@ namespace StandIn.Player
             string line;
             while (_typed.TryDequeue(out line))
             {
-                Submit(line);
+                if (line.StartsWith(TapPrefix, StringComparison.Ordinal))
+                {
+                    Tap(line.Substring(TapPrefix.Length).Trim());
+                }
+                else
+                {
+                    Submit(line);
+                }
             }
             Engine.Frame(FrameSeconds);
         }
@@ -106,6 +121,19 @@ namespace StandIn.Player
                 }
             }
             return condition();
+        }
+
+        // The click the event system delivers to the button under the finger.
+        private static void Tap(string name)
+        {
+            GameObject found = GameObject.Find(name);
+            Button button = found == null ? null : found.GetComponent<Button>();
+            if (button == null)
+            {
+                UnityEngine.Debug.LogWarning("No active button named " + name + " to tap");
+                return;
+            }
+            button.OnPointerClick(new PointerEventData(EventSystem.current));
         }
 
         // The console is the program's (made from the bootstrapper's prefab when config.json

@@ -2,6 +2,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace StandIn.Player
@@ -50,6 +51,22 @@ namespace StandIn.Player
         {
             GameObject child = Child(parent, name);
             return child.AddComponent<RectTransform>();
+        }
+
+        /// <summary>
+        /// A button under a parent whose click calls a method of a script, as its On Click entry.
+        /// </summary>
+        public static Button AddButton(GameObject parent, string name, Component target, string method)
+        {
+            RectTransform child = RectChild(parent, name);
+            Button button = child.gameObject.AddComponent<Button>();
+            if (target != null)
+            {
+                PersistentCall call = child.gameObject.AddComponent<PersistentCall>();
+                call.Target = target;
+                call.Method = method;
+            }
+            return button;
         }
 
         /// <summary>

@@ -16,6 +16,9 @@ namespace StandIn.Player
         public const string BootstrapScene = "Bootstrap";
         public const string MainScene = "Main";
 
+        // The scene the lobby3d asset bundle holds, loaded by name once the bundle is.
+        public const string Lobby3DScene = "lobby3d";
+
         // The scripts of the scenes, by class, as the scene files name them.
         private const string Bootstrapper = "SelneTia.JalraTo.Core.CashmanApplicationBootstrapper";
         private const string DebugConsole = "Selderen.Console.DebugConsole";
@@ -61,6 +64,7 @@ namespace StandIn.Player
         {
             Engine.AddScene(BootstrapScene, BuildBootstrap);
             Engine.AddScene(MainScene, BuildMain);
+            Engine.AddScene(Lobby3DScene, BuildLobby3D);
             RegisterPrefabs();
         }
 
@@ -73,7 +77,7 @@ namespace StandIn.Player
             { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter", "SelneTia.JalraTo.Views.CashmanNativeDialogView" },
             { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter", null },
             { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter", null },
-            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", null },
+            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", "SelneTia.HeartOfVegas.Views.SocialLoginView" },
             { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter", null },
             { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter", null },
             { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter", "SelneTia.JalraTo.Views.Lobby3DSceneView" },
@@ -118,9 +122,20 @@ namespace StandIn.Player
                 SceneFile.Script(view, StateViews[i, 1]);
                 if (StateViews[i, 2] != null)
                 {
-                    SceneFile.Script(view, StateViews[i, 2]);
+                    Component script = SceneFile.Script(view, StateViews[i, 2]);
+                    if (StateViews[i, 0] == "ui/View_Login")
+                    {
+                        LoginButtons(view, script);
+                    }
                 }
             }
+        }
+
+        // The login screen's two buttons, each calling its view's handler on a click.
+        private static void LoginButtons(GameObject prefab, Component view)
+        {
+            SceneFile.Field(view, "LoginAsGuestButton", SceneFile.AddButton(prefab, "LoginAsGuestButton", view, "OnLoginAsGuestPressed"));
+            SceneFile.Field(view, "LoginToFacebookButton", SceneFile.AddButton(prefab, "LoginToFacebookButton", view, "OnLoginToFacebookPressed"));
         }
 
         public static void BuildBootstrap()
@@ -138,6 +153,11 @@ namespace StandIn.Player
             SceneFile.Script(prefab, DebugConsole);
             SceneFile.Child(prefab, "Commands");
             return prefab;
+        }
+
+        public static void BuildLobby3D()
+        {
+            SceneFile.Root("Lobby3D");
         }
 
         public static void BuildMain()

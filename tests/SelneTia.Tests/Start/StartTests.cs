@@ -124,7 +124,7 @@ namespace SelneTia.Tests.Start
 		}
 
 		[Fact]
-		public void Start_InstallsThenInits_TheInitDataReachesTheModels_ATypedCommandAnswers_AndTheLoginScreenOpens()
+		public void Start_InstallsThenInits_TheInitDataReachesTheModels_ATypedCommandAnswers_AndAGuestReachesTheLobby()
 		{
 			StartServer(false);
 			StartPlayer();
@@ -140,6 +140,11 @@ namespace SelneTia.Tests.Start
 			// The preloader then fetches the lobby's bundles and the GDK package from the server,
 			// asks for GDPR consent and, with no Facebook session, opens the login screen.
 			Assert.True(WaitUntil(() => Logged("Object loaded View_Login"), 30));
+
+			// A tap on "play as guest" loads the 3D lobby's scene and opens the lobby.
+			_player.StandardInput.WriteLine(Player.TapPrefix + "LoginAsGuestButton");
+			Assert.True(WaitUntil(() => Logged("Object loaded View_Lobby3DPreloader"), 10));
+			Assert.True(WaitUntil(() => Logged("Object loaded View_Lobby (UnityEngine.GameObject)"), 10));
 		}
 
 		// The balance arrives a moment after init: the line is typed again until the model answers
