@@ -12,8 +12,10 @@ namespace StandIn.Player
     /// (default: a folder in the system's temporary folder) keeps the player's prefs, such as the
     /// API token, from one start to the next; --fresh empties it first, as a new install.
     /// --streaming-assets reads the build's StreamingAssets (config.json ...) from another folder,
-    /// as a build made with other settings. Runs until Ctrl+C, the end of --seconds, or the
-    /// program quitting.
+    /// as a build made with other settings. Each line typed goes to the debug console ("User
+    /// PrintServerBalance"), except "tap NAME", the user's tap on the active button of that name
+    /// ("tap LoginAsGuestButton" on the login screen). Runs until Ctrl+C, the end of --seconds, or
+    /// the program quitting.
     /// </summary>
     public static class Program
     {
@@ -67,7 +69,7 @@ namespace StandIn.Player
             {
                 UnityEngine.Application.streamingAssetsPath = streamingAssets;
             }
-            Console.WriteLine("Player: project {0}, home {1}; type debug-console commands, Ctrl+C to quit", project, home);
+            Console.WriteLine("Player: project {0}, home {1}; type debug-console commands or \"tap BUTTON\", Ctrl+C to quit", project, home);
 
             Console.CancelKeyPress += (sender, e) =>
             {
