@@ -145,6 +145,10 @@ namespace SelneTia.Tests.Start
 			_player.StandardInput.WriteLine(Player.TapPrefix + "LoginAsGuestButton");
 			Assert.True(WaitUntil(() => Logged("Object loaded View_Lobby3DPreloader"), 10));
 			Assert.True(WaitUntil(() => Logged("Object loaded View_Lobby (UnityEngine.GameObject)"), 10));
+
+			// The lobby's games are the server's (data/games.json).
+			_player.StandardInput.WriteLine("Game PrintGames");
+			Assert.True(WaitUntil(() => Logged("Games: Cash Falls, Gold Rush, Lucky Reels"), 5));
 		}
 
 		// The balance arrives a moment after init: the line is typed again until the model answers
