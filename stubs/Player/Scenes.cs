@@ -31,7 +31,9 @@ namespace StandIn.Player
         private const string AudioManager = "SelneTia.Framework.Audio.AudioManager";
 
         // The models that are scene scripts (ModelBehaviour), which the locator gathers from its
-        // children; the models it creates and the lobby's presenters ask for them by class.
+        // children; the models it creates and the lobby's presenters ask for them by class. They
+        // sit beside the CoreTech components, which a ModelBehaviour reads on its own object
+        // (AtlasComponent, DataRouterComponent; CrmModel its CrmComponent).
         private static readonly string[] SceneModels =
         {
             "SelneTia.Framework.Mvp.Models.Assets.AssetModel",
@@ -54,7 +56,8 @@ namespace StandIn.Player
             "SelneTia.CyleBex.Integration.Downloader.DownloaderComponent",
             "SelneTia.CyleBex.Integration.FileManagement.FileManagerComponent",
             "Elrorex.Gdk.GdkComponent",
-            "SelneTia.CyleBex.Integration.Device.AndroidDeviceUtils"
+            "SelneTia.CyleBex.Integration.Device.AndroidDeviceUtils",
+            "SelneTia.CyleBex.Integration.Crm.CrmComponent"
         };
 
         /// <summary>
@@ -185,18 +188,17 @@ namespace StandIn.Player
             SceneFile.Script(locator, Locator);
             Component configuration = SceneFile.Script(locator, ConfigurationModel);
             SceneFile.Field(configuration, "_canvas", canvasComponent);
-            GameObject models = SceneFile.Child(locator, "Models");
-            foreach (string model in SceneModels)
-            {
-                SceneFile.Script(models, model);
-            }
-            Component audio = SceneFile.Script(models, AudioManager);
-            SceneFile.Field(audio, "AudioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
             GameObject coreTech = SceneFile.Child(locator, "CoreTech");
             foreach (string component in CoreTechComponents)
             {
                 SceneFile.Script(coreTech, component);
             }
+            foreach (string model in SceneModels)
+            {
+                SceneFile.Script(coreTech, model);
+            }
+            Component audio = SceneFile.Script(coreTech, AudioManager);
+            SceneFile.Field(audio, "AudioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
 
             GameObject commands = SceneFile.Root("DebugCommandRegister");
             SceneFile.Script(commands, CommandRegister);
