@@ -16,6 +16,9 @@ namespace StandIn.Player
         public const string BootstrapScene = "Bootstrap";
         public const string MainScene = "Main";
 
+        // The scene the lobby3d asset bundle holds, loaded by name once the bundle is.
+        public const string Lobby3DScene = "lobby3d";
+
         // The scripts of the scenes, by class, as the scene files name them.
         private const string Bootstrapper = "SelneTia.JalraTo.Core.CashmanApplicationBootstrapper";
         private const string DebugConsole = "Selderen.Console.DebugConsole";
@@ -28,7 +31,9 @@ namespace StandIn.Player
         private const string AudioManager = "SelneTia.Framework.Audio.AudioManager";
 
         // The models that are scene scripts (ModelBehaviour), which the locator gathers from its
-        // children; the models it creates and the lobby's presenters ask for them by class.
+        // children; the models it creates and the lobby's presenters ask for them by class. They
+        // sit beside the CoreTech components, which a ModelBehaviour reads on its own object
+        // (AtlasComponent, DataRouterComponent; CrmModel its CrmComponent).
         private static readonly string[] SceneModels =
         {
             "SelneTia.Framework.Mvp.Models.Assets.AssetModel",
@@ -51,7 +56,8 @@ namespace StandIn.Player
             "SelneTia.CyleBex.Integration.Downloader.DownloaderComponent",
             "SelneTia.CyleBex.Integration.FileManagement.FileManagerComponent",
             "Elrorex.Gdk.GdkComponent",
-            "SelneTia.CyleBex.Integration.Device.AndroidDeviceUtils"
+            "SelneTia.CyleBex.Integration.Device.AndroidDeviceUtils",
+            "SelneTia.CyleBex.Integration.Crm.CrmComponent"
         };
 
         /// <summary>
@@ -61,6 +67,7 @@ namespace StandIn.Player
         {
             Engine.AddScene(BootstrapScene, BuildBootstrap);
             Engine.AddScene(MainScene, BuildMain);
+            Engine.AddScene(Lobby3DScene, BuildLobby3D);
             RegisterPrefabs();
         }
 
@@ -73,7 +80,7 @@ namespace StandIn.Player
             { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter", "SelneTia.JalraTo.Views.CashmanNativeDialogView" },
             { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter", null },
             { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter", null },
-            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", null },
+            { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", "SelneTia.HeartOfVegas.Views.SocialLoginView" },
             { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter", null },
             { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter", null },
             { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter", "SelneTia.JalraTo.Views.Lobby3DSceneView" },
@@ -91,10 +98,20 @@ namespace StandIn.Player
             { "Animations/DefaultController", "UnityEngine.RuntimeAnimatorController" }
         };
 
+        // UI prefabs the preloader caches before the lobby (ApplicationPreloaderPresenter.PrecacheAssets).
+        private static readonly string[] CachedViews =
+        {
+            "ui/View_Missions", "ui/View_GameInfo_Scroller", "ui/View_PiggyBank", "ui/UI_TapThePig", "ui/Landscape_Group", "ui/Portrait_Group"
+        };
+
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
         // files in 016_SelneTia/Resources).
         private static void RegisterPrefabs()
         {
+            foreach (string cached in CachedViews)
+            {
+                SceneFile.Prefab(cached).AddComponent<RectTransform>();
+            }
             for (int i = 0; i < Assets.GetLength(0); i++)
             {
                 SceneFile.Asset(Assets[i, 0], Assets[i, 1]);
@@ -108,9 +125,20 @@ namespace StandIn.Player
                 SceneFile.Script(view, StateViews[i, 1]);
                 if (StateViews[i, 2] != null)
                 {
-                    SceneFile.Script(view, StateViews[i, 2]);
+                    Component script = SceneFile.Script(view, StateViews[i, 2]);
+                    if (StateViews[i, 0] == "ui/View_Login")
+                    {
+                        LoginButtons(view, script);
+                    }
                 }
             }
+        }
+
+        // The login screen's two buttons, each calling its view's handler on a click.
+        private static void LoginButtons(GameObject prefab, Component view)
+        {
+            SceneFile.Field(view, "LoginAsGuestButton", SceneFile.AddButton(prefab, "LoginAsGuestButton", view, "OnLoginAsGuestPressed"));
+            SceneFile.Field(view, "LoginToFacebookButton", SceneFile.AddButton(prefab, "LoginToFacebookButton", view, "OnLoginToFacebookPressed"));
         }
 
         public static void BuildBootstrap()
@@ -128,6 +156,11 @@ namespace StandIn.Player
             SceneFile.Script(prefab, DebugConsole);
             SceneFile.Child(prefab, "Commands");
             return prefab;
+        }
+
+        public static void BuildLobby3D()
+        {
+            SceneFile.Root("Lobby3D");
         }
 
         public static void BuildMain()
@@ -155,18 +188,17 @@ namespace StandIn.Player
             SceneFile.Script(locator, Locator);
             Component configuration = SceneFile.Script(locator, ConfigurationModel);
             SceneFile.Field(configuration, "_canvas", canvasComponent);
-            GameObject models = SceneFile.Child(locator, "Models");
-            foreach (string model in SceneModels)
-            {
-                SceneFile.Script(models, model);
-            }
-            Component audio = SceneFile.Script(models, AudioManager);
-            SceneFile.Field(audio, "AudioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
             GameObject coreTech = SceneFile.Child(locator, "CoreTech");
             foreach (string component in CoreTechComponents)
             {
                 SceneFile.Script(coreTech, component);
             }
+            foreach (string model in SceneModels)
+            {
+                SceneFile.Script(coreTech, model);
+            }
+            Component audio = SceneFile.Script(coreTech, AudioManager);
+            SceneFile.Field(audio, "AudioMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer"));
 
             GameObject commands = SceneFile.Root("DebugCommandRegister");
             SceneFile.Script(commands, CommandRegister);
