@@ -1,17 +1,22 @@
+using System;
 using System.Collections;
 using System.Reflection;
 using Selderen.CommandHandlerSystem;
+using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
+using SelneTia.CyleBex.Infrastructure.Networking.WebClient;
+using SelneTia.CyleBex.Infrastructure.Routing;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 
 namespace SelneTia.Tests
 {
     /// <summary>
-    /// The program keeps one locator, dispatcher, configuration, console command list and network
-    /// state (the initial loader marks it down and pings on its own scene's scheduler) a process, in
-    /// statics that outlive Engine.Reset (the presenters hold the locator as an interface, so a
-    /// destroyed one still reads as set). Every test that builds the main scene or a locator calls
-    /// Forget in its constructor and Dispose, so its scene starts them anew, as a new process would.
+    /// The program keeps one locator, dispatcher, configuration, console command list, network state
+    /// (the initial loader marks it down and pings on its own scene's scheduler), count of requests
+    /// in flight (a request stopped by Engine.Reset keeps its slot) and data router table a process,
+    /// in statics that outlive Engine.Reset (the presenters hold the locator as an interface, so a
+    /// destroyed one still reads as set). Every test that builds the main scene, a locator or a
+    /// backend context calls Forget in its constructor and Dispose, as a new process would start.
     /// </summary>
     internal static class ProcessStatics
     {
@@ -24,7 +29,38 @@ namespace SelneTia.Tests
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
+            typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
+
+            // The data router's table is static too: handlers of scene objects Engine.Reset
+            // destroyed, and of the models of a destroyed locator, would throw when the next test's
+            // context publishes (and its init would never settle). Those go; the others stay.
+            const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
+            var routers = typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Routing.Impl.DataRouterService").GetField("Routers", flags).GetValue(null);
+            foreach (var router in new ArrayList(((IDictionary)typeof(RouterCollection).GetField("_collection", fields).GetValue(routers)).Values))
+            {
+                var actions = router.GetType().GetField("Actions", fields);
+                var handlers = (Delegate)actions.GetValue(router);
+                foreach (var handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+                {
+                    if (Destroyed(handler.Target))
+                    {
+                        actions.SetValue(router, Delegate.Remove((Delegate)actions.GetValue(router), handler));
+                    }
+                }
+            }
+        }
+
+        private static bool Destroyed(object owner)
+        {
+            var model = owner as SelneTia.Framework.Mvp.Model;
+            if (model != null)
+            {
+                owner = typeof(SelneTia.Framework.Mvp.Model).GetProperty("ModelLocator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(model)
+                    ?? typeof(SelneTia.Framework.Mvp.Model).GetField("Locator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(model);
+            }
+            var unityObject = owner as UnityEngine.Object;
+            return !ReferenceEquals(unityObject, null) && unityObject == null;
         }
     }
 }

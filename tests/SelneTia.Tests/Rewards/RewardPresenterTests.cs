@@ -37,7 +37,17 @@ namespace SelneTia.Tests.Rewards
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
             var port = FreePort();
-            _server = new StandInServer(port, Path.Combine(project, "stubs", "Server", "data"));
+            // The server's data with push (Faye) off: a push client left connecting to a stopped
+            // server would mark the network down for the tests after this one.
+            var data = Path.Combine(_home, "data");
+            Directory.CreateDirectory(data);
+            foreach (var file in Directory.GetFiles(Path.Combine(project, "stubs", "Server", "data")))
+            {
+                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            }
+            var init = Path.Combine(data, "init.json");
+            File.WriteAllText(init, File.ReadAllText(init).Replace("\"client_channel\": \"/users/1\",\n      \"enabled\": true", "\"client_channel\": \"/users/1\",\n      \"enabled\": false"));
+            _server = new StandInServer(port, data);
             _server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
             _server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
             _server.Start();
