@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
@@ -46,7 +47,7 @@ namespace SelneTia.Tests.Rewards
                 File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
             }
             var init = Path.Combine(data, "init.json");
-            File.WriteAllText(init, File.ReadAllText(init).Replace("\"client_channel\": \"/users/1\",\n      \"enabled\": true", "\"client_channel\": \"/users/1\",\n      \"enabled\": false"));
+            File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
             _server = new StandInServer(port, data);
             _server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
             _server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
