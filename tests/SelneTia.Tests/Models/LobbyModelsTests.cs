@@ -21,7 +21,6 @@ using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Collectables;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
-using SelneTia.JalraTo.Data.DeviceInformation;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Assets;
 using SelneTia.JalraTo.Mvp.Models.Assets.Bundle;
@@ -62,10 +61,8 @@ namespace SelneTia.Tests.Models
                 UnityEngine.Application.persistentDataPath, UnityEngine.Application.temporaryCachePath, Engine.ResourcesFolder,
                 UnityEngine.Application.platform, UnityEngine.Application.productName, UnityEngine.Application.version };
             new Player(Player.FindProject(Here()), _root);
-            // Build resources that 016_SelneTia/Resources does not hold; the asset and audio
-            // models read them before the locator reaches the models after them.
-            Engine.AddResource("Configuration/CustomDeviceInfoDatabase", ScriptableObject.CreateInstance<CustomDeviceInfoDatabase>());
-            Engine.AddResource("AudioMixer", new UnityEngine.Audio.AudioMixer());
+            // The build's scenes and the assets its Resources hold that are no text files.
+            Scenes.Register();
             var helper = new GameObject("CoreTechInternal").AddComponent<UnityHelper>();
             _context.Init("SelneTia", "1.2.7", EnvironmentType.Staging, _root, helper, helper);
             ApplicationConfigurationStorage.Instance.SetCoreTechContext(_context);
