@@ -22,18 +22,7 @@ namespace SelneTia.Framework.Mvp.Presenters
 
             this.ReportLoadingType(LoadType.Provider);
 
-            this.DownloadCommonAssets()
-                .Then(Lambda(() => outcome.Dispatch()))
-                .Fail(Lambda<Exception>(error =>
-                {
-                    this.DownloadAssetsExceptionHandler(error);
-                    outcome.ReportFail(error);
-                }))
-                .Progress(Lambda<float>(progress =>
-                {
-                    this.ReportDownloadProgress(progress);
-                    outcome.ReportProgress(progress);
-                }));
+            this.FollowDownload(this.DownloadCommonAssets(), outcome, () => outcome.Dispatch());
 
             return outcome;
         }
@@ -63,8 +52,17 @@ namespace SelneTia.Framework.Mvp.Presenters
             this.ReportLoadingType(LoadType.Game);
             this.ReportLoadingOfGame(game.DisplayName);
 
-            this.GdkAssetModel.LoadGameAsset(game, false)
-                .Then(Lambda(() => this.DownloadNextGame(outcome)))
+            this.FollowDownload(this.GdkAssetModel.LoadGameAsset(game, false), outcome, () => this.DownloadNextGame(outcome));
+        }
+
+        /// <summary>
+        /// Runs done when the download succeeds; its progress is shown and passed on to outcome, and a
+        /// failure shows the asset error and fails outcome.
+        /// </summary>
+        private void FollowDownload(IPromise download, IPromise outcome, Action done)
+        {
+            download
+                .Then(Lambda(done))
                 .Fail(Lambda<Exception>(error =>
                 {
                     this.DownloadAssetsExceptionHandler(error);
