@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -29,7 +26,7 @@ namespace SelneTia.Tests.Backend
     {
         private const string Version = "1.2.3";
         private readonly string _root = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
-        private readonly int _port = FreePort();
+        private readonly int _port = EngineLoop.FreePort();
         private StandInServer _server;
         private readonly CoreTechContext _context = new CoreTechContext();
 
@@ -59,50 +56,17 @@ namespace SelneTia.Tests.Backend
             return server;
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// Runs frames until the promise settles; its value, or the error it failed with.
-        /// </summary>
-        private static Exception Run<T>(IPromise<T> promise, out T value)
-        {
-            var result = default(T);
-            Exception error = null;
-            promise.Then(v => result = v).Fail(e => error = e);
-            Frames(() => promise.State != BasePromise.PromiseState.Pending);
-            value = result;
-            return error;
-        }
-
-        private static void Frames(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
-                Engine.Frame(0.02f);
-                Thread.Sleep(2);
-            }
-        }
-
         private IInitData StartSession()
         {
             IInitData init;
-            Assert.Null(Run(_context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl), out init));
+            Assert.Null(EngineLoop.Run(_context.Atlas.Init(EnvironmentType.Staging, _server.BaseUrl), out init));
             return init;
         }
 
         private Exception PlaceBet(long wager)
         {
             IBetPlacedData placed;
-            return Run(_context.Atlas.PlaceBet(new PlaceBetRequest { UserId = "1", GameId = 100, Wager = wager, Token = 1, SessionId = "s" }), out placed);
+            return EngineLoop.Run(_context.Atlas.PlaceBet(new PlaceBetRequest { UserId = "1", GameId = 100, Wager = wager, Token = 1, SessionId = "s" }), out placed);
         }
 
         [Fact]
@@ -187,7 +151,7 @@ namespace SelneTia.Tests.Backend
             Assert.Equal(BasePromise.PromiseState.Pending, consent.State);
 
             _server = StartServer();
-            Frames(() => consent.State != BasePromise.PromiseState.Pending);
+            EngineLoop.Frames(() => consent.State != BasePromise.PromiseState.Pending);
             Assert.Equal(BasePromise.PromiseState.Resolved, consent.State);
         }
     }

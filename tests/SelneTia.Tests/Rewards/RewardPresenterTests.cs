@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using SelneTia.Cashman.CashmanRewards.Models;
@@ -37,7 +35,7 @@ namespace SelneTia.Tests.Rewards
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
-            var port = FreePort();
+            var port = EngineLoop.FreePort();
             // The server's data with push (Faye) off: a push client left connecting to a stopped
             // server would mark the network down for the tests after this one.
             var data = Path.Combine(_home, "data");
@@ -74,15 +72,6 @@ namespace SelneTia.Tests.Rewards
             ProcessStatics.Forget();
             AndroidJavaObject.JavaSide = null;
             Directory.Delete(_home, true);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         [Fact]

@@ -1,13 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
-using System.Threading;
 using SelneTia.CyleBex.Context;
-using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
@@ -33,7 +28,7 @@ namespace SelneTia.Tests.Rewards
             Engine.Reset();
             ProcessStatics.Forget();
             Directory.CreateDirectory(_root);
-            Server = new StandInServer(FreePort(), ServerData());
+            Server = new StandInServer(EngineLoop.FreePort(), ServerData());
             Server.Start();
 
             var helper = new GameObject("UnityHelper").AddComponent<UnityHelper>();
@@ -49,31 +44,7 @@ namespace SelneTia.Tests.Rewards
         {
             Server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1, \"xp\": " + xp + "}");
             IInitData init;
-            Assert.Null(Run(Context.Atlas.Init(EnvironmentType.Staging, Server.BaseUrl), out init));
-        }
-
-        /// <summary>
-        /// Runs frames until the promise settles; its value, or the error it failed with.
-        /// </summary>
-        public static Exception Run<T>(IPromise<T> promise, out T value)
-        {
-            var result = default(T);
-            Exception error = null;
-            promise.Then(v => result = v).Fail(e => error = e);
-            Frames(() => promise.State != BasePromise.PromiseState.Pending);
-            value = result;
-            return error;
-        }
-
-        public static void Frames(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
-                Engine.Frame(0.02f);
-                Thread.Sleep(2);
-            }
+            Assert.Null(EngineLoop.Run(Context.Atlas.Init(EnvironmentType.Staging, Server.BaseUrl), out init));
         }
 
         public void Dispose()
@@ -87,15 +58,6 @@ namespace SelneTia.Tests.Rewards
         private static string ServerData([CallerFilePath] string here = "")
         {
             return Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data");
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using StandIn.Player;
 using StandIn.Server;
@@ -21,7 +19,7 @@ namespace SelneTia.Tests.Start
 		private readonly string _project = Player.FindProject(AppContext.BaseDirectory);
 		private readonly string _home = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
 		private readonly List<string> _log = new List<string>();
-		private readonly int _port = FreePort();
+		private readonly int _port = EngineLoop.FreePort();
 		private StandInServer _server;
 		private Process _player;
 
@@ -41,15 +39,6 @@ namespace SelneTia.Tests.Start
 				_server.Stop();
 			}
 			Directory.Delete(_home, true);
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 
 		private void StartServer(bool refuseInstall)
