@@ -11,7 +11,7 @@ namespace StandIn.Player
     /// CoreTech components and the scene models under the locator, the UI layers and the debug
     /// command register. Only objects: what they do is the program's.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string BootstrapScene = "Bootstrap";
         public const string MainScene = "Main";
@@ -120,18 +120,24 @@ namespace StandIn.Player
             SceneFile.Prefab("Prefabs/EmptyStateAssetsContainer").AddComponent<RectTransform>();
             for (int i = 0; i < StateViews.GetLength(0); i++)
             {
-                GameObject view = SceneFile.Prefab(StateViews[i, 0]);
-                view.AddComponent<RectTransform>();
-                SceneFile.Script(view, StateViews[i, 1]);
-                if (StateViews[i, 2] != null)
+                Component script = StateView(StateViews[i, 0], StateViews[i, 1], StateViews[i, 2]);
+                if (StateViews[i, 0] == "ui/View_Login")
                 {
-                    Component script = SceneFile.Script(view, StateViews[i, 2]);
-                    if (StateViews[i, 0] == "ui/View_Login")
-                    {
-                        LoginButtons(view, script);
-                    }
+                    LoginButtons(script.gameObject, script);
                 }
             }
+        }
+
+        /// <summary>
+        /// A state's prefab at that resource path: its presenter on the root and, when one is
+        /// named, the view bound to it beside it; the view (or null).
+        /// </summary>
+        public static Component StateView(string resourcePath, string presenter, string view)
+        {
+            GameObject prefab = SceneFile.Prefab(resourcePath);
+            prefab.AddComponent<RectTransform>();
+            SceneFile.Script(prefab, presenter);
+            return view == null ? null : SceneFile.Script(prefab, view);
         }
 
         // The login screen's two buttons, each calling its view's handler on a click.
