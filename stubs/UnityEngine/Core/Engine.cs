@@ -147,6 +147,18 @@ namespace UnityEngine.Core
                     Messages.Call(script, "LateUpdate");
                 }
             }
+            // The cameras render: the scripts beside each get OnPostRender (a native plug-in's
+            // render event is issued there).
+            foreach (Camera camera in Camera.allCameras)
+            {
+                foreach (MonoBehaviour script in camera.GetComponents<MonoBehaviour>())
+                {
+                    if (script._isEnabled && script._started && !script._destroyed)
+                    {
+                        Messages.Call(script, "OnPostRender");
+                    }
+                }
+            }
             DestroyDue();
             Coroutines.Resume(true);
             DestroyDue();

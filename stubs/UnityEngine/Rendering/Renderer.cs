@@ -1,5 +1,6 @@
-// Stands in for UnityEngine Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, TextMesh, SortingLayer, GL and StaticBatchingUtility: they keep what is set on them and draw nothing.
+// Stands in for UnityEngine Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, TextMesh, SortingLayer, GL and StaticBatchingUtility: they keep what is set on them and draw nothing (GL calls a native plug-in's render event).
 using System;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -139,11 +140,18 @@ namespace UnityEngine
 
     public static class GL
     {
+        private delegate void RenderingEvent(int eventId);
+
         /// <summary>
-        /// No render thread runs, so no native plugin event is issued.
+        /// No render thread runs: the native plug-in's render function is called at once, on the
+        /// main thread, in the frame that issues it.
         /// </summary>
         public static void IssuePluginEvent(IntPtr callback, int eventID)
         {
+            if (callback != IntPtr.Zero)
+            {
+                Marshal.GetDelegateForFunctionPointer<RenderingEvent>(callback)(eventID);
+            }
         }
 
         public static void InvalidateState()
