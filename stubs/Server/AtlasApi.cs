@@ -167,7 +167,7 @@ namespace StandIn.Server
 
         /// <summary>
         /// Sends the sections asked for: user_info, bonuses (bonus_types), jackpots,
-        /// game_categories, levels, uncollected_rewards, allocated_items.
+        /// game_categories, levels, uncollected_rewards, allocated_items, piggy_bank.
         /// </summary>
         private ServerReply GameUpdates(ServerRequest request)
         {
@@ -199,6 +199,10 @@ namespace StandIn.Server
             if (request.GetFlag("allocated_items"))
             {
                 reply["allocated_items"] = new JsonArray();
+            }
+            if (request.GetFlag("piggy_bank"))
+            {
+                reply["piggy_bank"] = _data.LoadObject("init")["piggy_bank"].DeepClone();
             }
             return Ok(reply);
         }
@@ -464,18 +468,84 @@ namespace StandIn.Server
 
         #endregion
 
-        #region Payments: a catalogue, never a payment
+        #region Payments: a catalogue; the billing stand-in's paid receipts credited once
+
+        /// <summary>
+        /// What the billing stand-in (UnityEngine.Purchasing) signs the receipt of a purchase a
+        /// test made paid with.
+        /// </summary>
+        private const string StandInSignature = "stand-in-billing";
 
         private ServerReply CreatePayment(ServerRequest request)
         {
-            _state.Record("payment refused: product " + request.Get("product_id"));
-            return Ok(new JsonObject { ["payment"] = PaymentRefusal() });
+            var payment = Verify(request);
+            if (payment == null)
+            {
+                _state.Record("payment refused: product " + request.Get("product_id"));
+                return Ok(new JsonObject { ["payment"] = PaymentRefusal() });
+            }
+            return Ok(new JsonObject { ["user"] = _state.UserCopy(), ["payment"] = payment });
         }
 
         private ServerReply ProcessUnconsumedPayments(ServerRequest request)
         {
-            _state.Record("unconsumed payment refused: product " + request.Get("product_id"));
-            return Ok(new JsonObject { ["payments"] = new JsonArray(new JsonObject { ["payment"] = PaymentRefusal() }) });
+            var payment = Verify(request);
+            if (payment == null)
+            {
+                _state.Record("unconsumed payment refused: product " + request.Get("product_id"));
+                return Ok(new JsonObject { ["payments"] = new JsonArray(new JsonObject { ["payment"] = PaymentRefusal() }) });
+            }
+            return Ok(new JsonObject { ["user"] = _state.UserCopy(), ["payments"] = new JsonArray(payment) });
+        }
+
+        /// <summary>
+        /// A receipt the billing stand-in signed, for a product of the catalogue or the piggy
+        /// bank, adds the product's coins to the balance the first time its transaction comes;
+        /// again, it is answered as awarded before (transaction_was). Any other receipt, and every
+        /// one while the setting refuse_payments is on, gets null.
+        /// </summary>
+        private JsonObject Verify(ServerRequest request)
+        {
+            var transactionId = request.Get("transaction_id");
+            var product = FindProduct(request.Get("product_id"));
+            var receipt = request.Get("receipt_data");
+            if (_state.SettingFlag("refuse_payments") || product == null || string.IsNullOrEmpty(transactionId)
+                || request.Get("receipt_signature") != StandInSignature || receipt == null || !receipt.Contains(transactionId))
+            {
+                return null;
+            }
+            var amount = ServerState.ToLong(product["game_amount"]);
+            var awarded = _state.Payments.Contains(transactionId);
+            if (!awarded)
+            {
+                _state.Payments.Add(transactionId);
+                _state.Balance += amount;
+                _state.Record("payment: " + transactionId + " product " + product["product_id"] + " +" + amount);
+            }
+            return new JsonObject
+            {
+                ["amount"] = amount,
+                ["currency"] = "coins",
+                ["transaction_id"] = transactionId,
+                ["product_id"] = product["product_id"].DeepClone(),
+                ["transaction_was"] = awarded
+            };
+        }
+
+        private JsonObject FindProduct(string productId)
+        {
+            var piggyBank = (JsonObject)_data.LoadObject("init")["piggy_bank"];
+            foreach (var catalog in new[] { _data.LoadObject("catalog")["catalog"], piggyBank == null ? null : piggyBank["catalog"] })
+            {
+                foreach (JsonObject product in catalog == null ? new JsonArray() : (JsonArray)catalog["products"])
+                {
+                    if ((string)product["product_id"] == productId)
+                    {
+                        return product;
+                    }
+                }
+            }
+            return null;
         }
 
         private static JsonObject PaymentRefusal()
@@ -483,7 +553,7 @@ namespace StandIn.Server
             return new JsonObject
             {
                 ["code"] = TransactionVerificationFailed,
-                ["message"] = "The stand-in server verifies no transaction"
+                ["message"] = "The stand-in server verifies no such transaction"
             };
         }
 

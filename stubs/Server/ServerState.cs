@@ -27,12 +27,13 @@ namespace StandIn.Server
             UncollectedRewards = (JsonArray)data.LoadObject("rewards")["uncollected_rewards"];
             AlbumStatuses = (JsonArray)data.LoadObject("collectables")["user_albums_status"];
             Events = new List<string>();
+            Payments = new HashSet<string>();
         }
 
         /// <summary>
         /// data/server.json, changed at run time by POST /debug/settings: refuse_install,
         /// install_refusal {status, code, message}, version (a block added to every Atlas reply),
-        /// account_status (replaces init's), faye_timeout_ms.
+        /// account_status (replaces init's), faye_timeout_ms, refuse_payments.
         /// </summary>
         public JsonObject Settings { get; private set; }
 
@@ -42,6 +43,11 @@ namespace StandIn.Server
         public List<int> Favourites { get; private set; }
         public JsonArray UncollectedRewards { get; private set; }
         public JsonArray AlbumStatuses { get; private set; }
+
+        /// <summary>
+        /// The transactions whose coins were added to the balance.
+        /// </summary>
+        public HashSet<string> Payments { get; private set; }
 
         /// <summary>
         /// What the client reported (log events, errors, device info, CRM actions ...), newest

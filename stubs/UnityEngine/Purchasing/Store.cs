@@ -91,6 +91,10 @@ namespace UnityEngine.Purchasing
         private static bool _paidForTest;
         private static readonly List<Product> _transactionLog = new List<Product>();
 
+        /// <summary>
+        /// After the store starts, the purchases still unfinished in its log (paid, never
+        /// confirmed) are handed to the listener again, as a store does at each start.
+        /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var products = new List<Product>();
@@ -99,6 +103,22 @@ namespace UnityEngine.Purchasing
                 products.Add(new Product(definition, new ProductMetadata(string.Empty, string.Empty, string.Empty, string.Empty, 0m)));
             }
             listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
+            foreach (var unfinished in _transactionLog.ToArray())
+            {
+                var product = products.Find(p => p.definition.id == unfinished.definition.id);
+                if (product == null)
+                {
+                    continue;
+                }
+                _transactionLog.Remove(unfinished);
+                product.transactionID = unfinished.transactionID;
+                product.receipt = unfinished.receipt;
+                _transactionLog.Add(product);
+                if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+                {
+                    _transactionLog.Remove(product);
+                }
+            }
         }
 
         /// <summary>
@@ -111,11 +131,27 @@ namespace UnityEngine.Purchasing
 
         /// <summary>
         /// For tests only: true makes the purchases that follow go through as paid, each with a
-        /// new transaction id and a receipt that says it came from this stand-in.
+        /// new transaction id and a receipt that says it came from this stand-in (Receipt).
         /// </summary>
         public static void SetPaidForTest(bool paid)
         {
             _paidForTest = paid;
+        }
+
+        /// <summary>
+        /// A receipt in the Google Play form (the purchase and its signature in the payload),
+        /// signed "stand-in-billing", the mark the server stand-in accepts.
+        /// </summary>
+        private static string Receipt(Product product)
+        {
+            var purchase = "{\"orderId\":\"" + product.transactionID + "\",\"productId\":\"" + product.definition.storeSpecificId + "\"}";
+            var payload = "{\"json\":" + Quote(purchase) + ",\"signature\":\"stand-in-billing\"}";
+            return "{\"Store\":\"GooglePlay\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":" + Quote(payload) + "}";
+        }
+
+        private static string Quote(string text)
+        {
+            return "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
         }
 
         private class ExtensionProvider : IExtensionProvider
@@ -153,7 +189,7 @@ namespace UnityEngine.Purchasing
                 }
 
                 product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                product.receipt = Receipt(product);
                 _transactionLog.Add(product);
                 // A purchase left Pending stays in the log until ConfirmPendingPurchase.
                 if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)

@@ -3,7 +3,7 @@ using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Domains.Purchasables;
+using SelneTia.CyleBex.Domain.ProductStore;
 using System;
 
 namespace SelneTia.JalraTo.VisualStateMachine

@@ -6,6 +6,7 @@ using SelneTia.CyleBex.Infrastructure.Payments;
 using SelneTia.CyleBex.Integration.Atlas;
 using SelneTia.CyleBex.Integration.Payments.Impl;
 using SelneTia.CyleBex.Integration.Routing;
+using SelneTia.Framework.Mvp.Models.Application.Impl;
 using System;
 using SelneTia.CyleBex.Core.Promises;
 using UnityEngine;
@@ -48,7 +49,14 @@ namespace SelneTia.CyleBex.Integration.Payments
 	                // assigned in the inspector.
 	                Router = Router ?? GetComponent<DataRouterComponent>();
 
-	                if (Component == null)
+	                // The backend context the bootstrapper stored already runs the program's
+	                // payments service (its store, ledger and app store): that one is handed on.
+	                var context = ApplicationConfigurationStorage.Instance.CoreTechContext;
+	                if (context != null)
+	                {
+	                    _service = context.Payments;
+	                }
+	                else if (Component == null)
 	                {
 	                    // Only the first component to run creates the service; the factory runs
 	                    // inside the shared singleton lookup, so Router must be resolved before

@@ -1,5 +1,5 @@
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
