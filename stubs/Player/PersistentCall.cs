@@ -1,6 +1,7 @@
 // Stands in for a persistent call of a UI event in a prefab or scene file (a button's On Click entry: target object and method), which Unity binds when it loads the object.
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace StandIn.Player
@@ -16,9 +17,8 @@ namespace StandIn.Player
 
         private void Awake()
         {
-            Component target = Target;
-            MethodInfo method = target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new System.Type[0], null);
-            GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+            MethodInfo method = Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new System.Type[0], null);
+            GetComponent<Button>().onClick.AddListener((UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), Target, method));
         }
     }
 }

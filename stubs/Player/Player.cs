@@ -123,7 +123,8 @@ namespace StandIn.Player
             return condition();
         }
 
-        // The click the event system delivers to the button under the finger.
+        // The click the event system delivers to the button under the finger; as Unity's event
+        // system, it logs an exception of a click handler and goes on.
         private static void Tap(string name)
         {
             GameObject found = GameObject.Find(name);
@@ -133,7 +134,14 @@ namespace StandIn.Player
                 UnityEngine.Debug.LogWarning("No active button named " + name + " to tap");
                 return;
             }
-            button.OnPointerClick(new PointerEventData(EventSystem.current));
+            try
+            {
+                button.OnPointerClick(new PointerEventData(EventSystem.current));
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
         }
 
         // The console is the program's (made from the bootstrapper's prefab when config.json

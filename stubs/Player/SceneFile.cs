@@ -54,12 +54,14 @@ namespace StandIn.Player
         }
 
         /// <summary>
-        /// A button under a parent whose click calls a method of a script, as its On Click entry.
+        /// A button under a parent whose click calls a method of a script, as its On Click entry;
+        /// its Image is its target graphic, as on a button made in the editor.
         /// </summary>
         public static Button AddButton(GameObject parent, string name, Component target, string method)
         {
             RectTransform child = RectChild(parent, name);
             Button button = child.gameObject.AddComponent<Button>();
+            button.targetGraphic = child.gameObject.AddComponent<Image>();
             if (target != null)
             {
                 PersistentCall call = child.gameObject.AddComponent<PersistentCall>();
