@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -9,8 +10,9 @@ namespace StandIn.Server
 {
     /// <summary>
     /// Metafiles.json (any version, any platform) is data/bundles/Metafiles.json: the bundles it
-    /// lists, with hash, CRC and size. Each listed bundle answers with the bytes of its name, which
-    /// the engine opens as a bundle holding no assets; an unlisted file is not found. A package
+    /// lists, with hash, CRC and size. Each listed bundle answers with its name and then the names
+    /// of its Assets, one a line, which the engine opens as a bundle holding those assets as blank
+    /// ones; an unlisted file is not found. A package
     /// (/assets/NAME.zip) is a zip archive holding NAME.json, {}.
     /// </summary>
     public class BundlesApi
@@ -50,7 +52,8 @@ namespace StandIn.Server
                 if (file == name || file == name + ".bundle")
                 {
                     ServerReply reply = new ServerReply(null);
-                    reply.Bytes = Encoding.UTF8.GetBytes(name);
+                    string assets = info["Assets"] == null ? string.Empty : string.Concat(((JsonArray)info["Assets"]).Select(asset => "\n" + (string)asset));
+                    reply.Bytes = Encoding.UTF8.GetBytes(name + assets);
                     return reply;
                 }
             }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
-// plain bundles. A bundle is opened from a file or from downloaded bytes and answers as an empty bundle (no assets), except that
-// its manifest asset is an empty manifest. As in Unity, a bundle of the same name cannot be open twice.
+// plain bundles. A bundle is opened from a file or from downloaded bytes: its name, then the names of the assets it holds, one a
+// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as an empty
+// manifest, and anything else as none. As in Unity, a bundle of the same name cannot be open twice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,7 @@ namespace UnityEngine
         private static readonly List<AssetBundle> _open = new List<AssetBundle>();
 
         private byte[] _bytes;
+        private string[] _assets;
 
         internal static AssetBundle Open(string name, byte[] bytes)
         {
@@ -26,6 +28,7 @@ namespace UnityEngine
             AssetBundle bundle = new AssetBundle();
             bundle.name = name;
             bundle._bytes = bytes;
+            bundle._assets = System.Text.Encoding.UTF8.GetString(bytes).Split('\n');
             _open.Add(bundle);
             return bundle;
         }
@@ -80,6 +83,12 @@ namespace UnityEngine
                 AssetBundleManifest manifest = new AssetBundleManifest();
                 manifest.name = name;
                 return manifest;
+            }
+            if (Array.IndexOf(_assets, name, 1) > 0 && !type.IsAbstract && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+            {
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+                return asset;
             }
             return null;
         }

@@ -396,9 +396,9 @@ namespace SelneTia.JalraTo.Audio
         protected virtual AudioClip GetAudioClip(string audioClipPath)
         {
             AudioClip audioClip = null;
-            // The result is returned synchronously, so a clip is found only when the load promise
-            // resolves during this call; a later resolve is lost and null is returned.
-            AssetModel.LoadAsset<AudioClip>(audioClipPath).Then(ac =>
+            // The result is returned synchronously, so the clip is loaded at once; a clip named
+            // without its bundle is in the audio bundle.
+            AssetModel.LoadAsset<AudioClip>(audioClipPath.Contains("/") ? audioClipPath : "audio/" + audioClipPath, false).Then(ac =>
             {
                 audioClip = ac;
             });
