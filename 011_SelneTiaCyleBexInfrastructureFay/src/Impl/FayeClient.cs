@@ -63,6 +63,8 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 		{
 			_url = url;
 			_retryCount = 0;
+			// One watchdog for the client, unarmed until Alive sets its due time.
+			_connectionWatchdog = new Timer( OnWatchdog, null, Timeout.Infinite, Timeout.Infinite );
 			TimeoutStrategy = new ExponentialEscalationStrategy( DefaultTimeout, DefaultClamp );
 			RetryStrategy = new InfiniteRetriesStrategy();
 		}
@@ -207,10 +209,12 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 		}
 
 		/// <summary>
-		/// A disconnect resets the retry counter and reconnects at once, with no wait.
+		/// A disconnect disarms the watchdog, resets the retry counter and reconnects at once, with
+		/// no wait.
 		/// </summary>
 		private void OnFayeDisconnected( object sender, BayeuxConnectionEventArgs args )
 		{
+			_connectionWatchdog.Change( Timeout.Infinite, Timeout.Infinite );
 			_connection = null;
 			_channelSubscription.Clear();
 			IsConnected = false;
@@ -220,11 +224,12 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 		}
 
 		/// <summary>
-		/// Only the Disconnected event is raised, and only if the client was connected;
-		/// reconnection is left to the pending deferred call.
+		/// The watchdog is disarmed; only the Disconnected event is raised, and only if the client
+		/// was connected; reconnection is left to the pending deferred call.
 		/// </summary>
 		private void OnFayeConnectionFailed( object sender, BayeuxConnectionEventArgs args )
 		{
+			_connectionWatchdog.Change( Timeout.Infinite, Timeout.Infinite );
 			_connection = null;
 			_channelSubscription.Clear();
 			if ( IsConnected )
@@ -268,9 +273,6 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 				switch ( command )
 				{
 					case Handshake:
-						// A new watchdog is created on each handshake, unarmed until Alive sets
-						// its due time.
-						_connectionWatchdog = new Timer( OnWatchdog, null, Timeout.Infinite, Timeout.Infinite );
 						Alive( message.Contains( AdviceId ) ? message[AdviceId] : null );
 						_connection.ClientID = message[ClientId].StringValue;
 						OnConnected();
