@@ -55,6 +55,7 @@ namespace StandIn.Player
             Component resumption = StateView("ui/View_PaymentResumption", "SelneTia.JalraTo.Mvp.Presenters.PaymentResumptionPresenter", "SelneTia.JalraTo.Views.PaymentResumptionView");
             SceneFile.AddButton(resumption.gameObject, "PaymentResumptionButton", resumption, "OnClickPaymentResumption");
 
+            PiggyBankDetail();
             LobbyShopParts(Resources.Load<GameObject>("ui/View_Lobby"));
         }
 
@@ -106,6 +107,117 @@ namespace StandIn.Player
                 GameObject button = SceneFile.RectChild(piggy, "PiggyBankButton").gameObject;
                 SceneFile.Field(view, "_buttonPiggyBank", SceneFile.Script(button, "SelneTia.JalraTo.UI.CashmanButton"));
             }
+        }
+
+        // The piggy bank's detail (the preloader caches its prefab as a plain one): the pig, its
+        // sparks, the coin burst and the container the view loads its UI group and tap hint into;
+        // the groups (landscape, portrait) and the hint link their parts by tag, and the
+        // animator controllers the view loads are blank.
+        private static void PiggyBankDetail()
+        {
+            GameObject prefab = Resources.Load<GameObject>("ui/View_PiggyBank");
+            SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.PiggyBankDetailPresenter");
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.PiggyBankDetailView");
+            SceneFile.Field(view, "_uiContainerTransform", SceneFile.RectChild(prefab, "UIContainer"));
+            SceneFile.Field(view, "_animator", SceneFile.RectChild(prefab, "UIAnimator").gameObject.AddComponent<Animator>());
+            GameObject pig = SceneFile.Child(prefab, "Piggy");
+            pig.SetActive(false);
+            SceneFile.Child(pig, "PiggyMesh").AddComponent<Collider>();
+            SceneFile.Field(view, "_piggyCharacter", pig);
+            SceneFile.Field(view, "_piggyAnimator", pig.AddComponent<Animator>());
+            ParticleSystem[] sparks = new ParticleSystem[3];
+            for (int i = 0; i < sparks.Length; i++)
+            {
+                sparks[i] = SceneFile.Child(pig, "Sparks" + (i + 1)).AddComponent<ParticleSystem>();
+            }
+            SceneFile.Field(view, "_sparkParticlesOnPiggy", sparks);
+            SceneFile.Field(view, "_coinTarget", SceneFile.RectChild(prefab, "CoinTarget"));
+            GameObject burst = SceneFile.RectChild(prefab, "CoinBurst").gameObject;
+            Component coinBurst = SceneFile.Script(burst, "SelneTia.JalraTo.Fx.CoinBurst");
+            SceneFile.Field(coinBurst, "ParticleSystem", burst.AddComponent<ParticleSystem>());
+            SceneFile.Field(view, "_coinBurst", coinBurst);
+            SceneFile.Field(view, "_pig", Pig(pig));
+
+            Linked(Resources.Load<GameObject>("ui/UI_TapThePig"), "Animator");
+            foreach (string group in new[] { "ui/Landscape_Group", "ui/Portrait_Group" })
+            {
+                GameObject ui = Resources.Load<GameObject>(group);
+                GameObject close = SceneFile.RectChild(ui, "CloseButtonContainer").gameObject;
+                Linked(ui, "Container", "BuyButton", "BallanceText", "PurchaseText", "BrokenPigBalanceText", "CollectButton", "DescriptionText", "CollectDescriptionText");
+                AddLink(ui, "CloseButton", SceneFile.AddButton(close, "CloseButton", null, null));
+            }
+            foreach (string controller in new[] { "ui/PiggyUI_Controller_Landscape", "ui/PiggyMesh_Controller", "ui/PiggyUI_Controller_Portrait", "ui/PiggyMesh_Controller_Portrait" })
+            {
+                SceneFile.Asset(controller, "UnityEngine.RuntimeAnimatorController");
+            }
+        }
+
+        // The view's pig: its particles, its colours for one level, and its materials.
+        private static object Pig(GameObject pig)
+        {
+            object data = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.PiggyData"));
+            System.Type colorType = SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.PiggyMeshColor");
+            System.Type shaderType = SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.PiggyShaderData");
+            object color = System.Activator.CreateInstance(colorType);
+            colorType.GetField("PigShaderInfo").SetValue(color, System.Activator.CreateInstance(shaderType));
+            colorType.GetField("HatShaderInfo").SetValue(color, System.Activator.CreateInstance(shaderType));
+            System.Array colors = System.Array.CreateInstance(colorType, 1);
+            colors.SetValue(color, 0);
+            SetField(data, "_piggytColors", colors);
+
+            object piggy = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.Piggy"));
+            SetField(piggy, "_piggyParticles", pig.AddComponent<ParticleSystem>());
+            SetField(piggy, "_piggyData", data);
+            SetField(piggy, "_pigMaterial", new Material((Shader)null));
+            SetField(piggy, "_pigHatMaterial", new Material((Shader)null));
+            SetField(piggy, "_touchParticlesEffect", Engine.CreateAsset("TouchParticles"));
+            return piggy;
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        }
+
+        // A prefab whose view finds its parts through a ComponentsReference by tag: an Animator
+        // for "Animator", a button for a name ending in Button, a TextMesh Pro text for one ending
+        // in Text, else a plain UI object.
+        private static void Linked(GameObject prefab, params string[] tags)
+        {
+            foreach (string tag in tags)
+            {
+                Component part;
+                if (tag == "Animator")
+                {
+                    Animator animator = SceneFile.RectChild(prefab, tag).gameObject.AddComponent<Animator>();
+                    animator.runtimeAnimatorController = new RuntimeAnimatorController();
+                    part = animator;
+                }
+                else if (tag.EndsWith("Button"))
+                {
+                    part = SceneFile.AddButton(prefab, tag, null, null);
+                }
+                else if (tag.EndsWith("Text"))
+                {
+                    part = SceneFile.RectChild(prefab, tag).gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                }
+                else
+                {
+                    part = SceneFile.RectChild(prefab, tag);
+                }
+                AddLink(prefab, tag, part);
+            }
+        }
+
+        private static void AddLink(GameObject prefab, string tag, Component part)
+        {
+            System.Type referenceType = SceneFile.ScriptType("SelneTia.JalraTo.Views.ComponentsReference");
+            Component reference = prefab.GetComponent(referenceType) ?? prefab.AddComponent(referenceType);
+            object link = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Views.ComponentLink"));
+            SetField(link, "Tag", tag);
+            SetField(link, "TagID", Animator.StringToHash(tag));
+            SetField(link, "Reference", part);
+            ((System.Collections.IList)referenceType.GetField("Links").GetValue(reference)).Add(link);
         }
 
         private static Text ShopText(GameObject parent, string name, string text)

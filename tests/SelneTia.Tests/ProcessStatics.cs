@@ -27,6 +27,9 @@ namespace SelneTia.Tests
             typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_dispatcherCache", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
+            // The views keep the locator too, and the payments keep one app store a process.
+            typeof(SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.CyleBex.Infrastructure.Payments.Factory).GetProperty("AppStore").SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);

@@ -37,9 +37,10 @@ namespace SelneTia.CyleBex.Integration.Payments.Impl
         /// </summary>
         public void RecordException(Exception exception)
         {
+            // An exception made and handed on, never thrown, has no stack trace.
             _newRelicService.RecordExceptionEvent(
                 exception.Message,
-                exception.StackTrace,
+                exception.StackTrace ?? string.Empty,
                 null,
                 AppStoreEventName);
         }

@@ -379,6 +379,8 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
         {
             Get<IWalletModel>().InitializeWallet();
             Get<IWalletModel>().SynchronizeDisplayBalance();
+            // The shop's wallet model (the balance bar and the payment screens) shows it too.
+            Get<Mvp.Models.IWalletModel>().SynchronizeDisplayBalance();
 
         }
 
