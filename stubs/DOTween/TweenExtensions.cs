@@ -5,11 +5,15 @@ namespace DG.Tweening
     {
         /// <summary>
         /// Stops the tween for good. With `complete` it first jumps to its end and calls its
-        /// completion; otherwise no completion is called.
+        /// completion; otherwise no completion is called. A tween never made (null) is let be, as
+        /// the callers kill a tween field before its first tween.
         /// </summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            t.DoKill(complete);
+            if (t != null)
+            {
+                t.DoKill(complete);
+            }
         }
 
         public static T Play<T>(this T t) where T : Tween

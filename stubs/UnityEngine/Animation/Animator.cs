@@ -1,17 +1,36 @@
-// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated.
+// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated, but the events of the clips its controller holds reach the object's scripts.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// A controller that no one can load is a blank one: it has no clips.
+    /// A controller that no one can load is a blank one: it has no clips. One that a scene file
+    /// holds has the clip of each state a trigger leads to (AddState); the state under "" is the
+    /// entry state, played when the animator first runs.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
+        private readonly Dictionary<string, AnimationClip> _states = new Dictionary<string, AnimationClip>();
+
         public AnimationClip[] animationClips
         {
-            get { return new AnimationClip[0]; }
+            get { return new List<AnimationClip>(_states.Values).ToArray(); }
+        }
+
+        /// <summary>
+        /// Not Unity's: what the controller's file holds, the clip of the state that a trigger leads to.
+        /// </summary>
+        public void AddState(string trigger, AnimationClip clip)
+        {
+            _states[trigger] = clip;
+        }
+
+        internal AnimationClip StateFor(string trigger)
+        {
+            AnimationClip clip;
+            _states.TryGetValue(trigger, out clip);
+            return clip;
         }
     }
 
@@ -43,6 +62,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        // Every animator made, until it is destroyed: the clock plays their states' events.
+        private static readonly List<Animator> _made = new List<Animator>();
+        private readonly List<KeyValuePair<float, string>> _dueEvents = new List<KeyValuePair<float, string>>();
+        private bool _entered;
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly HashSet<int> _triggers = new HashSet<int>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
@@ -51,6 +74,12 @@ namespace UnityEngine
         private readonly Dictionary<int, AnimatorControllerParameter> _parameters = new Dictionary<int, AnimatorControllerParameter>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public Animator()
+        {
+            _made.Add(this);
+            AnimatorClock.Create();
+        }
 
         public bool isInitialized
         {
@@ -92,10 +121,64 @@ namespace UnityEngine
             _parameters[StringToHash(name)] = new AnimatorControllerParameter { name = name, type = type };
         }
 
+        /// <summary>
+        /// A trigger that leads to a state of the controller plays that state's clip at once.
+        /// </summary>
         public void SetTrigger(string name)
         {
             Name(name, AnimatorControllerParameterType.Trigger);
             SetTrigger(StringToHash(name));
+            if (PlayState(name))
+            {
+                _triggers.Remove(StringToHash(name));
+            }
+        }
+
+        // The state's clip replaces what was playing: its events fall due at their times from now.
+        private bool PlayState(string trigger)
+        {
+            AnimationClip clip = runtimeAnimatorController == null ? null : runtimeAnimatorController.StateFor(trigger);
+            if (clip == null)
+            {
+                return false;
+            }
+            _dueEvents.Clear();
+            foreach (AnimationEvent animationEvent in clip.events)
+            {
+                _dueEvents.Add(new KeyValuePair<float, string>(Time.time + animationEvent.time, animationEvent.functionName));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Once a frame: an animator that runs for the first time enters its entry state; the
+        /// events due go, as Unity sends them, to every script on the animator's object that has
+        /// the function. A disabled animator or inactive object holds its events.
+        /// </summary>
+        internal static void Advance()
+        {
+            _made.RemoveAll(animator => !IsAlive(animator));
+            foreach (Animator animator in _made.ToArray())
+            {
+                if (!animator.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                if (!animator._entered)
+                {
+                    animator._entered = true;
+                    animator.PlayState("");
+                }
+                while (animator._dueEvents.Count > 0 && animator._dueEvents[0].Key <= Time.time && animator.isActiveAndEnabled)
+                {
+                    string function = animator._dueEvents[0].Value;
+                    animator._dueEvents.RemoveAt(0);
+                    foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
+                    {
+                        Core.Messages.Call(script, function);
+                    }
+                }
+            }
         }
 
         public void SetTrigger(int id)
@@ -162,6 +245,7 @@ namespace UnityEngine
             _bools.Clear();
             _triggers.Clear();
             _layerStates.Clear();
+            _dueEvents.Clear();
         }
 
         public void StopPlayback()
@@ -171,6 +255,30 @@ namespace UnityEngine
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             return null;
+        }
+    }
+
+    /// <summary>
+    /// On a hidden object that outlives scene loads: advances the animators every frame.
+    /// </summary>
+    internal class AnimatorClock : MonoBehaviour
+    {
+        private static AnimatorClock _instance;
+
+        internal static void Create()
+        {
+            if (_instance != null)
+            {
+                return;
+            }
+            GameObject holder = new GameObject("[Animator]");
+            DontDestroyOnLoad(holder);
+            _instance = holder.AddComponent<AnimatorClock>();
+        }
+
+        private void Update()
+        {
+            Animator.Advance();
         }
     }
 

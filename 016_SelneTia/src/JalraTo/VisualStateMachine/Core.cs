@@ -202,6 +202,8 @@ namespace SelneTia.JalraTo.VisualStateMachine
             {
                 var onExitStateHandlers = fromState.GetComponentsInChildren<IExitStateHandler>(true);
                 Array.ForEach(onExitStateHandlers, c => { c.OnExitState(); });
+                // The Framework generation's presenters and views on a state hear of it too.
+                Array.ForEach(fromState.GetComponentsInChildren<Framework.StateMachine.IExitStateHandler>(true), c => { c.OnExitState(); });
             }
         }
 
@@ -349,6 +351,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
             {
                 var onEnterStateHandlers = toState.GetComponentsInChildren<IEnterStateHandler>(true);
                 Array.ForEach(onEnterStateHandlers, c => { c.OnEnterState(); });
+                Array.ForEach(toState.GetComponentsInChildren<Framework.StateMachine.IEnterStateHandler>(true), c => { c.OnEnterState(); });
             }
         }
 
@@ -375,6 +378,9 @@ namespace SelneTia.JalraTo.VisualStateMachine
 
             var views = toState.GetComponentsInChildren<BasicViewBehaviour>(true);
             InvokeMethodFromInterfaceOnAll(views, typeof (IInitializeStateHandler<>), OnInitializeState, parameters);
+
+            InvokeMethodFromInterfaceOnAll(toState.GetComponentsInChildren<Framework.Mvp.PresenterBehaviour>(true), typeof (Framework.StateMachine.IInitializeStateHandler<>), OnInitializeState, parameters);
+            InvokeMethodFromInterfaceOnAll(toState.GetComponentsInChildren<Framework.Mvp.BasicViewBehaviour>(true), typeof (Framework.StateMachine.IInitializeStateHandler<>), OnInitializeState, parameters);
         }
         
         private void InvokeMethodFromInterfaceOnAll(object[] targets, Type interfaceType, string methodName, object[] parameters)

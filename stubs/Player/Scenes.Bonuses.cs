@@ -1,0 +1,125 @@
+// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups), with the objects, scripts and fields they would hold.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace StandIn.Player
+{
+    public static partial class Scenes
+    {
+        // The wheel's segment colours, one for each SegmentType but MAX.
+        private const int SegmentTypes = 6;
+
+        /// <summary>
+        /// The bonus screens' prefabs: each state's view and the prefabs its views load.
+        /// </summary>
+        private static void RegisterBonusPrefabs()
+        {
+            DailyWheel();
+            Component collect = StateView("ui/View_DailyWheelCollect", "SelneTia.JalraTo.CashmanRewards.Presenters.DailyWheelCollectPresenter", "SelneTia.JalraTo.CashmanRewards.Views.DailyWheelCollectView");
+            SceneFile.Field(collect, "PopupCoinWon", WinPopup("ui/DailyWheel_CoinsWonBonus", "DailyWheelCoinsWon"));
+            SceneFile.Field(collect, "PopupJackPot", WinPopup("ui/DailyWheel_JackpotWon", "DailyWheelJackpotWon"));
+            WheelSegment();
+        }
+
+        // The wheel: the spin button, the jackpot text, the wheel that turns with its segments and
+        // ticker, and the animator whose entry clip makes it ready to spin and whose spin clip turns it.
+        private static void DailyWheel()
+        {
+            Component view = StateView("ui/View_DailyWheel", "SelneTia.JalraTo.CashmanRewards.Presenters.DailyWheelRewardPresenter", "SelneTia.JalraTo.CashmanRewards.Views.DailyWheelRewardView");
+            GameObject prefab = view.gameObject;
+            SceneFile.Script(prefab, "SelneTia.JalraTo.CashmanRewards.Views.DailyWheelAnimation");
+            Animated(prefab, "=AnimationEventReadyToSpin", "Spin=AnimationEventPreSpin StartSpinningWheel", "FadeOut=AnimationEventFadeOut");
+
+            RectTransform wheel = SceneFile.RectChild(prefab, "Wheel");
+            RectTransform segments = SceneFile.RectChild(wheel.gameObject, "Segments");
+            Component ticker = SceneFile.Script(SceneFile.RectChild(prefab, "Ticker").gameObject, "WheelTicker");
+            Component wheelComponent = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Components.WheelComponent");
+            SceneFile.Field(wheelComponent, "Wheel", wheel);
+            SceneFile.Field(wheelComponent, "_ticker", ticker);
+            SceneFile.Field(wheelComponent, "_segmentsContainer", segments);
+
+            SceneFile.Field(view, "SpinTheWheelButton", SceneFile.AddButton(prefab, "SpinTheWheelButton", null, null));
+            SceneFile.Field(view, "JackpotText", SceneFile.RectChild(prefab, "JackpotText").gameObject.AddComponent<Text>());
+            SceneFile.Field(view, "_wheelTicker", ticker);
+        }
+
+        // One of the wheel's segments, which the wheel copies for each prize.
+        private static void WheelSegment()
+        {
+            GameObject prefab = SceneFile.Prefab("ui/wheelsegment");
+            prefab.AddComponent<RectTransform>();
+            Component segment = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Components.WheelSegment");
+            foreach (string image in new[] { "_image", "_gradientImage", "_selectedImage" })
+            {
+                SceneFile.Field(segment, image, SceneFile.RectChild(prefab, image).gameObject.AddComponent<Image>());
+            }
+            SceneFile.Field(segment, "_textField", SceneFile.RectChild(prefab, "Value").gameObject.AddComponent<Text>());
+            SceneFile.Field(segment, "_jackpotText", SceneFile.RectChild(prefab, "Jackpot"));
+            SceneFile.Field(segment, "_segmentanimator", prefab.AddComponent<Animator>());
+            List<Color> colours = new List<Color>();
+            for (int i = 0; i < SegmentTypes; i++)
+            {
+                colours.Add(Color.white);
+            }
+            SceneFile.Field(segment, "_segmentColours", colours);
+            SceneFile.Field(segment, "_segmentHighlightColours", new List<Color>(colours));
+        }
+
+        // A win popup of the wheel's collect message: the prize text that counts up, the collect
+        // button, the coin burst that ends it and the animator; coin piles are art, so none.
+        private static GameObject WinPopup(string resourcePath, string name)
+        {
+            GameObject prefab = SceneFile.Prefab(resourcePath);
+            prefab.AddComponent<RectTransform>();
+            SceneFile.Script(prefab, "SelneTia.JalraTo.CashmanRewards.Presenters." + name + "Presenter");
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.CashmanRewards.Views." + name + "View");
+            SceneFile.Field(view, "TextPrizeValue", SceneFile.RectChild(prefab, "TextPrizeValue").gameObject.AddComponent<Text>());
+            SceneFile.Field(view, "ButtonCollect", SceneFile.AddButton(prefab, "ButtonCollect", null, null));
+            SceneFile.Field(view, "Animator", prefab.AddComponent<Animator>());
+            SceneFile.Field(view, "CoinBurst", CoinBurst(prefab));
+            if (name == "DailyWheelCoinsWon")
+            {
+                Component piles = SceneFile.Script(SceneFile.RectChild(prefab, "CoinPile").gameObject, "SelneTia.JalraTo.Fx.CoinPileContainer");
+                SceneFile.Field(piles, "CoinPile", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Fx.CoinPileRange"), 0));
+                SceneFile.Field(view, "CoinPileContainer", piles);
+            }
+            return prefab;
+        }
+
+        // Coins flying to the balance for a second.
+        private static Component CoinBurst(GameObject parent)
+        {
+            GameObject burst = SceneFile.RectChild(parent, "CoinBurst").gameObject;
+            ParticleSystem particles = burst.AddComponent<ParticleSystem>();
+            Component coinBurst = SceneFile.Script(burst, "SelneTia.JalraTo.Fx.CoinBurst");
+            SceneFile.Field(coinBurst, "ParticleSystem", particles);
+            SceneFile.Field(coinBurst, "Duration", 1f);
+            return coinBurst;
+        }
+
+        /// <summary>
+        /// The animator of a prefab's art, as far as the code hears of it: each state as
+        /// "Trigger=Event Event…" (the entry state with no trigger), its clip sending the events
+        /// half a second apart.
+        /// </summary>
+        private static void Animated(GameObject target, params string[] states)
+        {
+            Animator animator = target.GetComponent<Animator>() ?? target.AddComponent<Animator>();
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            foreach (string state in states)
+            {
+                string[] parts = state.Split('=');
+                List<AnimationEvent> events = new List<AnimationEvent>();
+                foreach (string function in parts[1].Split(' '))
+                {
+                    events.Add(new AnimationEvent { functionName = function, time = 0.5f * (events.Count + 1) });
+                }
+                AnimationClip clip = new AnimationClip();
+                clip.events = events.ToArray();
+                controller.AddState(parts[0], clip);
+            }
+            animator.runtimeAnimatorController = controller;
+        }
+    }
+}
