@@ -20,6 +20,45 @@ namespace StandIn.Player
             SceneFile.Field(collect, "PopupCoinWon", WinPopup("ui/DailyWheel_CoinsWonBonus", "DailyWheelCoinsWon"));
             SceneFile.Field(collect, "PopupJackPot", WinPopup("ui/DailyWheel_JackpotWon", "DailyWheelJackpotWon"));
             WheelSegment();
+            BonusPopup("ui/View_ManualBonus", "SelneTia.JalraTo.Presenters.ManualBonusPresenter", "SelneTia.JalraTo.Views.ManualBonusView", true);
+            BonusPopup("ui/View_FacebookConnectBonus", "SelneTia.JalraTo.Presenters.FacebookConnectBonusPresenter", "SelneTia.JalraTo.Views.FacebookConnectBonusView", false);
+            CoinsAwarded();
+        }
+
+        // A bonus popup: the collect button, the notification text where the view shows one, and
+        // the rewards view (made from the prefab its PrefabReference names) that plays each reward.
+        private static void BonusPopup(string resourcePath, string presenter, string view, bool notification)
+        {
+            Component popup = StateView(resourcePath, presenter, view);
+            GameObject prefab = popup.gameObject;
+            SceneFile.Field(popup, "CollectButton", SceneFile.AddButton(prefab, "CollectButton", null, null));
+            if (notification)
+            {
+                SceneFile.Field(popup, "notification", SceneFile.RectChild(prefab, "Notification").gameObject.AddComponent<Text>());
+            }
+            GameObject rewards = UnityEngine.Core.Engine.CreateAsset("Rewards");
+            rewards.AddComponent<RectTransform>();
+            SceneFile.Script(rewards, "SelneTia.JalraTo.Mvp.Views.Rewards.RewardsView");
+            Component reference = SceneFile.Script(prefab, "SelneTia.Framework.Utilities.PrefabReference");
+            SceneFile.Field(reference, "Prefab", rewards);
+        }
+
+        // The coins a reward gives, as the rewards view plays them: the description, the coin burst
+        // its component reference names, and the animator whose start clip ends the reward's start.
+        private static void CoinsAwarded()
+        {
+            GameObject prefab = SceneFile.Prefab("UI/Prefabs/Rewards/Components/RewardPopup_CoinsAwarded");
+            prefab.AddComponent<RectTransform>();
+            Animated(prefab, "InitCoinReward=InitAnimationCompleted");
+            SceneFile.RectChild(prefab, "Text_Description").gameObject.AddComponent<Text>();
+            CoinPile(prefab);
+            Component burst = CoinBurst(prefab);
+            Component links = SceneFile.Script(burst.gameObject, "SelneTia.JalraTo.Views.ComponentsReference");
+            object link = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Views.ComponentLink"));
+            link.GetType().GetField("Tag").SetValue(link, "coinBurst");
+            link.GetType().GetField("Reference").SetValue(link, burst);
+            System.Collections.IList list = (System.Collections.IList)links.GetType().GetField("Links").GetValue(links);
+            list.Add(link);
         }
 
         // The wheel: the spin button, the jackpot text, the wheel that turns with its segments and
@@ -67,7 +106,7 @@ namespace StandIn.Player
         }
 
         // A win popup of the wheel's collect message: the prize text that counts up, the collect
-        // button, the coin burst that ends it and the animator; coin piles are art, so none.
+        // button, the coin burst that ends it, the animator and the coin pile.
         private static GameObject WinPopup(string resourcePath, string name)
         {
             GameObject prefab = SceneFile.Prefab(resourcePath);
@@ -80,11 +119,17 @@ namespace StandIn.Player
             SceneFile.Field(view, "CoinBurst", CoinBurst(prefab));
             if (name == "DailyWheelCoinsWon")
             {
-                Component piles = SceneFile.Script(SceneFile.RectChild(prefab, "CoinPile").gameObject, "SelneTia.JalraTo.Fx.CoinPileContainer");
-                SceneFile.Field(piles, "CoinPile", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Fx.CoinPileRange"), 0));
-                SceneFile.Field(view, "CoinPileContainer", piles);
+                SceneFile.Field(view, "CoinPileContainer", CoinPile(prefab));
             }
             return prefab;
+        }
+
+        // Where the coin pile of the prize would stand: piles are art, so no range has one.
+        private static Component CoinPile(GameObject parent)
+        {
+            Component piles = SceneFile.Script(SceneFile.RectChild(parent, "CoinPile").gameObject, "SelneTia.JalraTo.Fx.CoinPileContainer");
+            SceneFile.Field(piles, "CoinPile", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Fx.CoinPileRange"), 0));
+            return piles;
         }
 
         // Coins flying to the balance for a second.

@@ -303,16 +303,21 @@ namespace StandIn.Server
                     return Error(BonusOfTheGivenTypeDoesntExist, "Bonus of the given type doesn't exist: " + type);
                 }
                 var id = (int)ServerState.ToLong(bonus["id"]);
-                if (IsWaiting(id))
+                var prize = WonPrize(bonus);
+                var amount = prize == null ? ServerState.ToLong(bonus["amount"]) : PrizeValue(prize);
+                if (IsWaiting(id) || amount == 0)
                 {
                     return Error(ChangesCantBeApplied, "Bonus " + type + " is not ready to collect");
                 }
-                var prize = WonPrize(bonus);
-                var amount = prize == null ? ServerState.ToLong(bonus["amount"]) : PrizeValue(prize);
                 _state.Balance += amount;
                 bonus["collected_amount"] = amount;
                 var interval = (int)ServerState.ToLong(bonus["recurrence_interval"]);
                 _bonusReadyAt[id] = DateTime.UtcNow.AddSeconds(interval);
+                if (interval == 0)
+                {
+                    // A one-off bonus is paid once: nothing is left to collect.
+                    bonus["amount"] = 0;
+                }
                 _state.Record("bonus collected: " + type + " +" + amount);
             }
             var rendered = RenderBonuses(types);

@@ -169,6 +169,7 @@ namespace StandIn.Server
                 data = _data.Load("pushes/" + (string)body["push"]);
             }
             GiveTriggeredBox(data as JsonObject);
+            GrantPushedBonuses(data as JsonObject);
             var delivered = _faye.Push(channel, data);
             State.Record("debug push on " + channel + " to " + delivered + " client(s)");
             return new ServerReply(new JsonObject { ["channel"] = channel, ["delivered"] = delivered });
@@ -191,6 +192,31 @@ namespace StandIn.Server
                     var boxes = (JsonObject)status["unopened_boxes"];
                     var tier = ServerState.ToLong(data["tier_id"]).ToString();
                     boxes[tier] = (boxes.ContainsKey(tier) ? ServerState.ToLong(boxes[tier]) : 0) + 1;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A "bonuses_updated" push also grants the bonuses it carries: the player's bonus of each
+        /// type takes the pushed amount, which a collect then pays.
+        /// </summary>
+        private void GrantPushedBonuses(JsonObject data)
+        {
+            if (data == null || (string)data["event"] != "bonuses_updated")
+            {
+                return;
+            }
+            lock (State)
+            {
+                foreach (JsonObject pushed in (JsonArray)data["bonuses"])
+                {
+                    foreach (JsonObject bonus in State.Bonuses)
+                    {
+                        if ((string)bonus["type"] == (string)pushed["type"] && pushed["amount"] != null)
+                        {
+                            bonus["amount"] = pushed["amount"].DeepClone();
+                        }
+                    }
                 }
             }
         }

@@ -24,9 +24,9 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.ComponentViews.Concrete
             Animator.SetTrigger("CollectReward");
 
             CoinBurst coinBurst = GetCoinBurst();
-            // The burst, not the animator, signals collection end through
+            // The burst, not the animator, signals collection end through the base
             // CollectAnimationComplete.
-            coinBurst.Go(CollectAnimationComplete);
+            coinBurst.Go(base.CollectAnimationComplete);
         }
 
         /// <summary>
@@ -47,7 +47,8 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.ComponentViews.Concrete
         }
 
         /// <summary>
-        /// Overridden empty, so this view never raises CollectAnimationCompleteAction.
+        /// Overridden empty, so the animator's collect event never raises
+        /// CollectAnimationCompleteAction; the coin burst raises it.
         /// </summary>
         public override void CollectAnimationComplete()
         {
@@ -56,7 +57,8 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.ComponentViews.Concrete
 
         /// <summary>
         /// Builds the pile from the first coin reward in the list; throws on a null list, a missing
-        /// container or no coin reward.
+        /// container or no coin reward. The popup is still hidden here, so its inactive children
+        /// are searched too.
         /// </summary>
         public void PrepareCoinPile(List<Reward> rewards)
         {
@@ -65,7 +67,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.ComponentViews.Concrete
                 throw new Exception(this + " rewards supplied are null.");
             }
 
-            CoinPileContainer coinPileContainer = GetComponentInChildren<CoinPileContainer>();
+            CoinPileContainer coinPileContainer = GetComponentInChildren<CoinPileContainer>(true);
 
             if (coinPileContainer == null)
             {
