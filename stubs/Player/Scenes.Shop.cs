@@ -1,4 +1,4 @@
-// Stands in for the build's shop prefabs: the shop's gate and loader, the shop with its product row, the payment screens, the piggy bank's detail, and the lobby's balance bar (buy coins) and piggy-bank button.
+// Stands in for the build's shop prefabs: the shop's gate and loader, the shop with its product row, the payment screens, the allocated item's claim, the piggy bank's detail, and the lobby's balance bar (buy coins) and piggy-bank button.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Core;
@@ -10,20 +10,21 @@ namespace StandIn.Player
         private const string BalanceBar = "BalanceBar";
         private const string PiggyBankProgress = "PiggyBankProgress";
 
-        // The states that are only a presenter: the shop's gate, its loader, and the step before
-        // a purchase.
+        // The states that show nothing of their own: the shop's gate, its loader, the step before
+        // a purchase, and the claim of a CRM offer's allocated item.
         private static readonly string[,] ShopSteps =
         {
-            { "ui/View_ShopGate", "SelneTia.JalraTo.VisualStateMachine.GateNode" },
-            { "ui/View_ShopLoader", "SelneTia.JalraTo.VisualStateMachine.ShopLoader" },
-            { "ui/View_PaymentBuyProduct", "SelneTia.JalraTo.VisualStateMachine.PaymentBuyProduct" }
+            { "ui/View_ShopEntry", "SelneTia.JalraTo.VisualStateMachine.GateNode", null },
+            { "ui/View_ShopLoad", "SelneTia.JalraTo.VisualStateMachine.ShopLoader", null },
+            { "ui/View_PaymentBuyProduct", "SelneTia.JalraTo.VisualStateMachine.PaymentBuyProduct", null },
+            { "ui/View_AllocatingItem", "SelneTia.Framework.Mvp.Presenters.Crm.AllocatingItemPresenter", "SelneTia.Framework.Mvp.Views.Crm.AllocatingItemView" }
         };
 
         private static void RegisterShop()
         {
             for (int i = 0; i < ShopSteps.GetLength(0); i++)
             {
-                StateView(ShopSteps[i, 0], ShopSteps[i, 1], null);
+                StateView(ShopSteps[i, 0], ShopSteps[i, 1], ShopSteps[i, 2]);
             }
 
             // The shop: the view builds a row of the product prefab per catalogue product under
@@ -49,10 +50,10 @@ namespace StandIn.Player
             }
 
             Component already = StateView("ui/View_PaymentAlreadyComplete", "SelneTia.JalraTo.Mvp.Presenters.PaymentAlreadyCompletePresenter", "SelneTia.JalraTo.Views.PaymentAlreadyCompleteView");
-            SceneFile.Field(already, "BalanceText", ShopText(already.gameObject, "BalanceText", "Your balance is {balance value}"));
+            SceneFile.Field(already, "BalanceText", ShopText(already.gameObject, "PaymentAlreadyCompleteBalanceText", "Your balance is {balance value}"));
             SceneFile.Field(already, "ButtonContinue", SceneFile.AddButton(already.gameObject, "PaymentAlreadyCompleteContinueButton", null, null));
 
-            Component resumption = StateView("ui/View_PaymentResumption", "SelneTia.JalraTo.Mvp.Presenters.PaymentResumptionPresenter", "SelneTia.JalraTo.Views.PaymentResumptionView");
+            Component resumption = StateView("ui/View_PaymentResume", "SelneTia.JalraTo.Mvp.Presenters.PaymentResumptionPresenter", "SelneTia.JalraTo.Views.PaymentResumptionView");
             SceneFile.AddButton(resumption.gameObject, "PaymentResumptionButton", resumption, "OnClickPaymentResumption");
 
             PiggyBankDetail();
@@ -111,15 +112,15 @@ namespace StandIn.Player
 
         // The piggy bank's detail (the preloader caches its prefab as a plain one): the pig, its
         // sparks, the coin burst and the container the view loads its UI group and tap hint into;
-        // the groups (landscape, portrait) and the hint link their parts by tag, and the
-        // animator controllers the view loads are blank.
+        // the groups (landscape, portrait) and the hint link their parts by tag; of the animator
+        // controllers the view loads, the UI's shows the close button once loaded.
         private static void PiggyBankDetail()
         {
             GameObject prefab = Resources.Load<GameObject>("ui/View_PiggyBank");
             SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.PiggyBankDetailPresenter");
             Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.PiggyBankDetailView");
             SceneFile.Field(view, "_uiContainerTransform", SceneFile.RectChild(prefab, "UIContainer"));
-            SceneFile.Field(view, "_animator", SceneFile.RectChild(prefab, "UIAnimator").gameObject.AddComponent<Animator>());
+            SceneFile.Field(view, "_animator", prefab.AddComponent<Animator>());
             GameObject pig = SceneFile.Child(prefab, "Piggy");
             pig.SetActive(false);
             SceneFile.Child(pig, "PiggyMesh").AddComponent<Collider>();
@@ -132,10 +133,7 @@ namespace StandIn.Player
             }
             SceneFile.Field(view, "_sparkParticlesOnPiggy", sparks);
             SceneFile.Field(view, "_coinTarget", SceneFile.RectChild(prefab, "CoinTarget"));
-            GameObject burst = SceneFile.RectChild(prefab, "CoinBurst").gameObject;
-            Component coinBurst = SceneFile.Script(burst, "SelneTia.JalraTo.Fx.CoinBurst");
-            SceneFile.Field(coinBurst, "ParticleSystem", burst.AddComponent<ParticleSystem>());
-            SceneFile.Field(view, "_coinBurst", coinBurst);
+            SceneFile.Field(view, "_coinBurst", CoinBurst(prefab));
             SceneFile.Field(view, "_pig", Pig(pig));
 
             Linked(Resources.Load<GameObject>("ui/UI_TapThePig"), "Animator");
@@ -146,7 +144,16 @@ namespace StandIn.Player
                 Linked(ui, "Container", "BuyButton", "BallanceText", "PurchaseText", "BrokenPigBalanceText", "CollectButton", "DescriptionText", "CollectDescriptionText");
                 AddLink(ui, "CloseButton", SceneFile.AddButton(close, "CloseButton", null, null));
             }
-            foreach (string controller in new[] { "ui/PiggyUI_Controller_Landscape", "ui/PiggyMesh_Controller", "ui/PiggyUI_Controller_Portrait", "ui/PiggyMesh_Controller_Portrait" })
+            // The UI's controllers: once loaded, the close button is shown.
+            foreach (string controller in new[] { "ui/PiggyUI_Controller_Landscape", "ui/PiggyUI_Controller_Portrait" })
+            {
+                RuntimeAnimatorController ui = new RuntimeAnimatorController();
+                AnimationClip loaded = new AnimationClip();
+                loaded.events = new[] { new AnimationEvent { functionName = "SetCloseButtonEnable", time = 0.5f } };
+                ui.AddState("UI_LoadComplete", loaded);
+                Engine.AddResource(controller, ui);
+            }
+            foreach (string controller in new[] { "ui/PiggyMesh_Controller", "ui/PiggyMesh_Controller_Portrait" })
             {
                 SceneFile.Asset(controller, "UnityEngine.RuntimeAnimatorController");
             }

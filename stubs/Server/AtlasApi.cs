@@ -489,7 +489,7 @@ namespace StandIn.Server
                 _state.Record("payment refused: product " + request.Get("product_id"));
                 return Ok(new JsonObject { ["payment"] = PaymentRefusal() });
             }
-            return Ok(new JsonObject { ["user"] = _state.UserCopy(), ["payment"] = payment });
+            return PaymentReply(new JsonObject { ["user"] = _state.UserCopy(), ["payment"] = payment });
         }
 
         private ServerReply ProcessUnconsumedPayments(ServerRequest request)
@@ -500,21 +500,29 @@ namespace StandIn.Server
                 _state.Record("unconsumed payment refused: product " + request.Get("product_id"));
                 return Ok(new JsonObject { ["payments"] = new JsonArray(new JsonObject { ["payment"] = PaymentRefusal() }) });
             }
-            return Ok(new JsonObject { ["user"] = _state.UserCopy(), ["payments"] = new JsonArray(payment) });
+            return PaymentReply(new JsonObject { ["user"] = _state.UserCopy(), ["payments"] = new JsonArray(payment) });
+        }
+
+        /// <summary>
+        /// While the setting lose_payment_replies is on, a payment is made but its reply is lost
+        /// (an internal server error reaches the client).
+        /// </summary>
+        private ServerReply PaymentReply(JsonObject body)
+        {
+            return _state.SettingFlag("lose_payment_replies") ? new ServerReply(new JsonObject(), 500) : Ok(body);
         }
 
         /// <summary>
         /// A receipt the billing stand-in signed, for a product of the catalogue or the piggy
         /// bank, adds the product's coins to the balance the first time its transaction comes;
-        /// again, it is answered as awarded before (transaction_was). Any other receipt, and every
-        /// one while the setting refuse_payments is on, gets null.
+        /// again, it is answered as awarded before (transaction_was). Any other receipt gets null.
         /// </summary>
         private JsonObject Verify(ServerRequest request)
         {
             var transactionId = request.Get("transaction_id");
             var product = FindProduct(request.Get("product_id"));
             var receipt = request.Get("receipt_data");
-            if (_state.SettingFlag("refuse_payments") || product == null || string.IsNullOrEmpty(transactionId)
+            if (product == null || string.IsNullOrEmpty(transactionId)
                 || request.Get("receipt_signature") != StandInSignature || receipt == null || !receipt.Contains(transactionId))
             {
                 return null;

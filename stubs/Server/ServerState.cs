@@ -33,7 +33,7 @@ namespace StandIn.Server
         /// <summary>
         /// data/server.json, changed at run time by POST /debug/settings: refuse_install,
         /// install_refusal {status, code, message}, version (a block added to every Atlas reply),
-        /// account_status (replaces init's), faye_timeout_ms, refuse_payments.
+        /// account_status (replaces init's), faye_timeout_ms, lose_payment_replies.
         /// </summary>
         public JsonObject Settings { get; private set; }
 

@@ -77,6 +77,11 @@ namespace UnityEngine.Purchasing
             get { return _products.ToArray(); }
         }
 
+        internal void Add(Product product)
+        {
+            _products.Add(product);
+        }
+
         /// <summary>
         /// Null when no product has that id.
         /// </summary>

@@ -23,6 +23,7 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
+        void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback);
     }
 
     public interface IStoreListener
@@ -212,6 +213,21 @@ namespace UnityEngine.Purchasing
             public void ConfirmPendingPurchase(Product product)
             {
                 _transactionLog.Remove(product);
+            }
+
+            /// <summary>
+            /// The products asked for later are listed too, with empty store data.
+            /// </summary>
+            public void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback)
+            {
+                foreach (var definition in additionalProducts)
+                {
+                    if (products.WithID(definition.id) == null)
+                    {
+                        products.Add(new Product(definition, new ProductMetadata(string.Empty, string.Empty, string.Empty, string.Empty, 0m)));
+                    }
+                }
+                successCallback();
             }
         }
     }

@@ -30,7 +30,7 @@ namespace SelneTia.Framework.Mvp.Models
         IPromise LoadCatalog(ICatalogData catalog, string specialProductId = null);
 
         IPromise<IPaymentTransaction> Purchase(IStoreProduct product);
-        IPromise<IPaymentTransaction> Purchase(string productId, ICatalogData catalog, string offerId = null);
+        IPromise<IPaymentTransaction> Purchase(IProduct product, ICatalog catalog, string offerId = null);
 
         IPromise<IResumeResult> Resume();
 

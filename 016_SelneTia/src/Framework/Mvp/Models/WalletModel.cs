@@ -156,9 +156,9 @@ namespace SelneTia.Framework.Mvp.Models
             return PaymentsComponent.Purchase(storeProduct);
         }
 
-        public IPromise<IPaymentTransaction> Purchase(string productId, ICatalogData catalog, string offerId = null)
+        public IPromise<IPaymentTransaction> Purchase(IProduct product, ICatalog catalog, string offerId = null)
         {
-            return PaymentsComponent.Purchase(productId, catalog, offerId);
+            return PaymentsComponent.Purchase(product, catalog, null, offerId);
         }
 
         public IPromise<IResumeResult> Resume()

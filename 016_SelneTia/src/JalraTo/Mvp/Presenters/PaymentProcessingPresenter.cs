@@ -26,14 +26,14 @@ namespace SelneTia.JalraTo.Mvp.Presenters
     /// Runs either a new purchase or a resumption. Which one depends on whether an initialize
     /// payload arrived before entering the state.
     /// </summary>
-    public class PaymentProcessingPresenter : PresenterBehaviour, IEnterStateHandler, IInitializeStateHandler<IStoreProduct>, IInitializeStateHandler<Tuple<string, ICatalogData, string>>
+    public class PaymentProcessingPresenter : PresenterBehaviour, IEnterStateHandler, IInitializeStateHandler<IStoreProduct>, IInitializeStateHandler<Tuple<IProduct, ICatalog, string>>
 	{
 		private delegate IPromise<IPaymentTransaction> ExecutePurchasePayment();
 
 		private ExecutePurchasePayment _executePurchasePayment;
 
 		private IStoreProduct _payloadFromShop;
-		private Tuple<string, ICatalogData, string> _payloadFromCrm;
+		private Tuple<IProduct, ICatalog, string> _payloadFromCrm;
 		
 		private IPaymentTransaction paymentTransaction;
 
@@ -64,7 +64,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 			_executePurchasePayment = PurchaseFromShop;
 		}
 		
-		public void OnInitializeState(Tuple<string, ICatalogData, string> payload)
+		public void OnInitializeState(Tuple<IProduct, ICatalog, string> payload)
 		{
 			_payloadFromCrm = payload;
 			_executePurchasePayment = PurchaseFromCrm;

@@ -10,7 +10,7 @@ namespace SelneTia.CyleBex.Infrastructure.Payments.Impl
 {
     /// <summary>
     /// The device's store through Unity IAP. The first RequestProducts starts the store with those
-    /// products. A purchase is verified by the server (the verifier) before the store is told it is
+    /// products; later ones fetch the products it does not list yet. A purchase is verified by the server (the verifier) before the store is told it is
     /// done; a purchase the store brings that nobody asked for (one left from an earlier run, or
     /// one approved later) waits for Resume. Every stage of a payment is raised as an event.
     /// </summary>
@@ -59,7 +59,20 @@ namespace SelneTia.CyleBex.Infrastructure.Payments.Impl
             if (_controller != null)
             {
                 var outcome = new Promise<ICollection<IAppStoreProduct>>();
-                outcome.Dispatch(Products(productIds));
+                // The products of a catalog loaded later (the piggy bank's, an offer's) are
+                // fetched from the store first.
+                var additional = new HashSet<ProductDefinition>(productIds
+                    .Where(id => _controller.products.WithID(id) == null)
+                    .Select(id => new ProductDefinition(id, id, UnityEngine.Purchasing.ProductType.Consumable)));
+                if (additional.Count == 0)
+                {
+                    outcome.Dispatch(Products(productIds));
+                }
+                else
+                {
+                    _controller.FetchAdditionalProducts(additional, () => outcome.Dispatch(Products(productIds)),
+                        reason => outcome.ReportFail(new AppStoreException(reason)));
+                }
                 return outcome;
             }
             if (_initialization != null)
