@@ -8,14 +8,16 @@ namespace StandIn.Player
     /// <summary>
     /// The plugin classes the start calls: the app's version (common.Utilities), the disk figures
     /// of the folder asked about (DiskUtils) and the native dialogs (common.DialogManager), which
-    /// print what they show; nobody answers them. Any other class or method gives the type's
-    /// default, as a Java call that returns nothing.
+    /// print what they show and are answered by a typed line (AnswerDialog). Any other class or
+    /// method gives the type's default, as a Java call that returns nothing.
     /// </summary>
     public static class JavaPlugins
     {
         private const string Utilities = "com.selnetia.android.common.Utilities";
         private const string DiskUtils = "com.selnetia.android.DiskUtils";
         private const string DialogManager = "com.selnetia.android.common.DialogManager";
+        // The object the dialog plugin sends its answers to (UnitySendMessage), by its name.
+        private const string DialogReceiver = "CashmanNativeDialogModel";
 
         private static int _lastDialogId;
 
@@ -94,6 +96,23 @@ namespace StandIn.Player
             _lastDialogId++;
             UnityEngine.Debug.Log(string.Format("Native dialog {0} ({1}): {2}", _lastDialogId, method, string.Join(" | ", Array.ConvertAll(args ?? new object[0], arg => Convert.ToString(arg)))));
             return _lastDialogId;
+        }
+
+        /// <summary>
+        /// The user's press on a native dialog's button, "submit" (decide or close) or "cancel",
+        /// for the dialog of that id (the last one shown when none is given): the plugin sends
+        /// OnSubmit or OnCancel with the id to the dialog's receiving object.
+        /// </summary>
+        public static void AnswerDialog(string button, string id)
+        {
+            string method = button == "submit" ? "OnSubmit" : button == "cancel" ? "OnCancel" : null;
+            GameObject receiver = GameObject.Find(DialogReceiver);
+            if (method == null || receiver == null)
+            {
+                UnityEngine.Debug.LogWarning(method == null ? "A dialog is answered with submit or cancel" : "No " + DialogReceiver + " object receives the dialog's answer");
+                return;
+            }
+            receiver.SendMessage(method, id ?? _lastDialogId.ToString());
         }
     }
 }

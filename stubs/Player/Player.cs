@@ -29,7 +29,13 @@ namespace StandIn.Player
         /// </summary>
         public const string TapPrefix = "tap ";
 
+        /// <summary>
+        /// The PlayerPrefs key where the Android side hands over the link that opened the app.
+        /// </summary>
+        private const string LaunchUrl = "launchUrl";
+
         private readonly ConcurrentQueue<string> _typed = new ConcurrentQueue<string>();
+        private bool _paused;
 
         public Player(string project, string home)
         {
@@ -81,7 +87,8 @@ namespace StandIn.Player
         }
 
         /// <summary>
-        /// One frame: the lines typed since the last one go to the console, then the engine runs.
+        /// One frame: the lines typed since the last one go to the console, then the engine runs,
+        /// unless the app is paused (in the background, where Android runs no frames).
         /// </summary>
         public void Frame()
         {
@@ -92,12 +99,15 @@ namespace StandIn.Player
                 {
                     Tap(line.Substring(TapPrefix.Length).Trim());
                 }
-                else
+                else if (!Host(line.Trim().Split(' ')))
                 {
                     Submit(line);
                 }
             }
-            Engine.Frame(FrameSeconds);
+            if (!_paused)
+            {
+                Engine.Frame(FrameSeconds);
+            }
         }
 
         /// <summary>
@@ -141,6 +151,52 @@ namespace StandIn.Player
             catch (Exception e)
             {
                 UnityEngine.Debug.LogException(e);
+            }
+        }
+
+        // The host's part of a typed line: "pause" leaves the app and "resume" returns to it;
+        // "link URL" opens it with a link, its query handed over in PlayerPrefs as Android does;
+        // "dialog submit|cancel [ID]" presses a native dialog's button. False for any other line.
+        private bool Host(string[] words)
+        {
+            switch (words[0])
+            {
+                case "pause":
+                    Pause(true);
+                    return true;
+                case "resume":
+                    Pause(false);
+                    return true;
+                case "link":
+                    Pause(true);
+                    string link = words.Length > 1 ? words[1] : string.Empty;
+                    PlayerPrefs.SetString(LaunchUrl, link.Substring(link.IndexOf('?') + 1));
+                    Pause(false);
+                    return true;
+                case "dialog":
+                    JavaPlugins.AnswerDialog(words.Length > 1 ? words[1] : null, words.Length > 2 ? words[2] : null);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        // Android's order: focus goes before the pause and comes back after the resume.
+        private void Pause(bool paused)
+        {
+            if (_paused == paused)
+            {
+                return;
+            }
+            _paused = paused;
+            if (paused)
+            {
+                Engine.Focus(false);
+            }
+            Engine.Pause(paused);
+            if (!paused)
+            {
+                Engine.Focus(true);
             }
         }
 

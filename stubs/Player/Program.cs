@@ -13,9 +13,13 @@ namespace StandIn.Player
     /// API token, from one start to the next; --fresh empties it first, as a new install.
     /// --streaming-assets reads the build's StreamingAssets (config.json ...) from another folder,
     /// as a build made with other settings. Each line typed goes to the debug console ("User
-    /// PrintServerBalance"), except "tap NAME", the user's tap on the active button of that name
-    /// ("tap LoginAsGuestButton" on the login screen). Runs until Ctrl+C, the end of --seconds, or
-    /// the program quitting.
+    /// PrintServerBalance", "\"State Machine\" EnterShop": a group with a space in quotes),
+    /// except the user's and the host's lines: "tap NAME", the user's tap on the active button of
+    /// that name ("tap LoginAsGuestButton" on the login screen); "pause" and "resume", leaving and
+    /// returning to the app (OnApplicationPause); "link URL", opening the app with a link (its
+    /// query in PlayerPrefs launchUrl, as Android hands it over); "dialog submit|cancel [ID]",
+    /// pressing a native dialog's button (the last one shown when no ID is given). Runs until
+    /// Ctrl+C, the end of --seconds, or the program quitting.
     /// </summary>
     public static class Program
     {
@@ -69,7 +73,7 @@ namespace StandIn.Player
             {
                 UnityEngine.Application.streamingAssetsPath = streamingAssets;
             }
-            Console.WriteLine("Player: project {0}, home {1}; type debug-console commands or \"tap BUTTON\", Ctrl+C to quit", project, home);
+            Console.WriteLine("Player: project {0}, home {1}; type debug-console commands, \"tap BUTTON\", \"pause\", \"resume\", \"link URL\" or \"dialog submit|cancel [ID]\", Ctrl+C to quit", project, home);
 
             Console.CancelKeyPress += (sender, e) =>
             {

@@ -64,7 +64,7 @@ namespace StandIn.Server
                 { "/api/age/validate", ValidateAge },
                 { "/api/facebook/connect", r => Error(FailedToConnectSocialAccount, "The stand-in server connects no social account") },
                 { "/api/deactivate_platform_account", r => Reported(r, new JsonObject { ["deactivated"] = true }) },
-                { "/api/mobile_payload", r => Reported(r, new JsonObject()) },
+                { "/api/mobile_payload", r => Reported(r, new JsonObject { ["user"] = _state.UserCopy() }) },
                 { "/api/log_events", r => Reported(r, new JsonObject()) },
                 { "/api/log_errors", r => Reported(r, new JsonObject()) },
                 { "/api/device", r => Reported(r, new JsonObject()) },

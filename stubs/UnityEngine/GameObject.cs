@@ -212,6 +212,16 @@ namespace UnityEngine
             return result.ToArray();
         }
 
+        // Calls the method of that name on every script of the object, as Unity's SendMessage
+        // (and a native plugin's UnitySendMessage) does; an exception is logged.
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+            {
+                Messages.Call(script, methodName, value);
+            }
+        }
+
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
