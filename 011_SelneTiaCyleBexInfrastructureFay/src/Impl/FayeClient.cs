@@ -225,7 +225,8 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 
 		/// <summary>
 		/// The watchdog is disarmed; only the Disconnected event is raised, and only if the client
-		/// was connected; reconnection is left to the pending deferred call.
+		/// was connected; reconnection is left to the pending deferred call, or starts here when
+		/// none is pending because the connection had been made.
 		/// </summary>
 		private void OnFayeConnectionFailed( object sender, BayeuxConnectionEventArgs args )
 		{
@@ -238,6 +239,10 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 				OnDisconnected();
 			}
 			OnConnectionFailed( args );
+			if ( _deferredCall == null )
+			{
+				TryConnect();
+			}
 		}
 
 		private void DeliverMessageToSubscribers( string channel, IJSonObject value )

@@ -1,11 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using System.Threading;
 using SelneTia.CyleBex.Infrastructure.Faye;
 using SelneTia.CyleBex.Infrastructure.Jobs;
+using SelneTia.CyleBex.Infrastructure.Reconnect;
 using StandIn.Server;
 using UnityEngine.Core;
 using Xunit;
@@ -21,7 +21,8 @@ namespace SelneTia.Tests.Infrastructure
     {
         private const int HoldMs = 300;
         private const string Channel = "/lobby";
-        private readonly StandInServer _server;
+        private readonly int _port = EngineLoop.FreePort();
+        private StandInServer _server;
         private readonly IFayeClient _client;
         private int _handshakes;
         private int _received;
@@ -32,8 +33,8 @@ namespace SelneTia.Tests.Infrastructure
             Engine.Reset();
             SelneTia.CyleBex.Infrastructure.Factory.Initialise(Scheduler.Instance);
             _server = StartServer();
-            _server.State.Settings["faye_timeout_ms"] = HoldMs;
             _client = Factory.Create(_server.BaseUrl + "/faye");
+            _client.TimeoutStrategy = new ExponentialEscalationStrategy(0.2, 1);
             _client.Connected += (sender, args) => Interlocked.Increment(ref _handshakes);
             _client.Subscribe(Channel, json => Interlocked.Increment(ref _received));
         }
@@ -46,9 +47,10 @@ namespace SelneTia.Tests.Infrastructure
             Engine.Reset();
         }
 
-        private static StandInServer StartServer([CallerFilePath] string here = "")
+        private StandInServer StartServer([CallerFilePath] string here = "")
         {
-            var server = new StandInServer(EngineLoop.FreePort(), Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data"));
+            var server = new StandInServer(_port, Path.Combine(Path.GetDirectoryName(here), "../../../stubs/Server/data"));
+            server.State.Settings["faye_timeout_ms"] = HoldMs;
             server.Start();
             return server;
         }
@@ -63,17 +65,26 @@ namespace SelneTia.Tests.Infrastructure
             // left to drop it (and make a third handshake).
             _client.Stop();
             _client.Start();
-            WaitFor(() => _handshakes == 2);
+            EngineLoop.Frames(() => _handshakes == 2);
             WaitForPush();
             Thread.Sleep(6 * HoldMs);
             Assert.Equal(2, _handshakes);
             WaitForPush();
 
+            // The server goes away and comes back: no watchdog fires on the failed connection,
+            // and the client's retries connect it again.
+            _server.Stop();
+            EngineLoop.Frames(() => !_client.IsRunning);
+            Thread.Sleep(6 * HoldMs);
+            _server = StartServer();
+            EngineLoop.Frames(() => _handshakes == 3);
+            WaitForPush();
+
             // Stopped for good: no watchdog fires on the dropped connection.
             _client.Stop();
-            WaitFor(() => !_client.IsRunning);
+            EngineLoop.Frames(() => !_client.IsRunning);
             Thread.Sleep(6 * HoldMs);
-            Assert.Equal(2, _handshakes);
+            Assert.Equal(3, _handshakes);
             Assert.False(_client.IsRunning);
         }
 
@@ -81,18 +92,8 @@ namespace SelneTia.Tests.Infrastructure
         private void WaitForPush()
         {
             var before = _received;
-            WaitFor(() => _server.Faye.Push(Channel, new JsonObject()) > 0);
-            WaitFor(() => _received > before);
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "no answer in time");
-                Thread.Sleep(50);
-            }
+            EngineLoop.Frames(() => _server.Faye.Push(Channel, new JsonObject()) > 0);
+            EngineLoop.Frames(() => _received > before);
         }
     }
 }
