@@ -148,6 +148,7 @@ namespace StandIn.Player
             foreach (string controller in new[] { "ui/PiggyUI_Controller_Landscape", "ui/PiggyUI_Controller_Portrait" })
             {
                 RuntimeAnimatorController ui = new RuntimeAnimatorController();
+                ui.name = System.IO.Path.GetFileName(controller);
                 AnimationClip loaded = new AnimationClip();
                 loaded.events = new[] { new AnimationEvent { functionName = "SetCloseButtonEnable", time = 0.5f } };
                 ui.AddState("UI_LoadComplete", loaded);
