@@ -55,7 +55,7 @@ namespace StandIn.Player
         }
 
         // The figures of the drive that holds the folder asked about (the persistent data folder
-        // when none is named).
+        // when none is named), on a device with no secondary or USB storage.
         private static object AnswerDiskUtils(string method, object[] args)
         {
             string path = args != null && args.Length > 0 && args[0] is string ? (string)args[0] : Application.persistentDataPath;
@@ -74,6 +74,9 @@ namespace StandIn.Player
                     return Application.persistentDataPath;
                 case "getDownloadCacheDirectoryPath":
                     return Application.temporaryCachePath;
+                case "getRawSecondaryStoragePaths":
+                case "getExternalUSBPaths":
+                    return new string[0];
                 default:
                     return null;
             }

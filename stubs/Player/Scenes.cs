@@ -126,6 +126,7 @@ namespace StandIn.Player
                     LoginButtons(script.gameObject, script);
                 }
             }
+            RegisterSettings();
         }
 
         /// <summary>

@@ -1,7 +1,9 @@
 // Stand-in for Unity's Android bridge (Unity engine): AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaRunnable, AndroidJavaException,
 // AndroidJNI, AndroidJNIHelper, jvalue. As on a desktop player: no Java side answers, every call gives the type's default, unless a stand-in
-// for the Java side of the build's plugins is set in AndroidJavaObject.JavaSide (the Player sets one).
+// for the Java side of the build's plugins is set in AndroidJavaObject.JavaSide (the Player sets one); a Java object it answers (an array) comes
+// wrapped in an AndroidJavaObject whose raw object AndroidJNIHelper converts back.
 using System;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -29,6 +31,7 @@ namespace UnityEngine
         public static Func<string, string, object[], Type, object> JavaSide;
 
         private readonly string _className;
+        private object _javaObject;
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -59,6 +62,10 @@ namespace UnityEngine
         {
             Func<string, string, object[], Type, object> javaSide = JavaSide;
             object answer = javaSide == null ? null : javaSide(_className, methodName, args, typeof(ReturnType));
+            if (answer != null && typeof(ReturnType) == typeof(AndroidJavaObject) && !(answer is AndroidJavaObject))
+            {
+                answer = new AndroidJavaObject(answer.GetType().FullName) { _javaObject = answer };
+            }
             return answer == null ? default(ReturnType) : (ReturnType)answer;
         }
 
@@ -74,7 +81,7 @@ namespace UnityEngine
 
         public IntPtr GetRawObject()
         {
-            return IntPtr.Zero;
+            return _javaObject == null ? IntPtr.Zero : GCHandle.ToIntPtr(GCHandle.Alloc(_javaObject));
         }
 
         public IntPtr GetRawClass()
@@ -124,7 +131,7 @@ namespace UnityEngine
 
         public static ArrayType ConvertFromJNIArray<ArrayType>(IntPtr array)
         {
-            return default(ArrayType);
+            return array == IntPtr.Zero ? default(ArrayType) : (ArrayType)GCHandle.FromIntPtr(array).Target;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace SelneTia.CyleBex.Infrastructure
 		private const string FbLoggingOutKey = "fb_logging_out";
 
 		private string _apiToken;
-		private Platform _platform;
+		private Platform _platform = Platform.Invalid;
 		private EnvironmentType? _environment;
 		private IDeviceDataProvider _device;
 		

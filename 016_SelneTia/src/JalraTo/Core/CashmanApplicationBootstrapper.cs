@@ -37,7 +37,7 @@ namespace SelneTia.JalraTo.Core
 		{ 
 			if (ApplicationConfigurationStorage.Instance.DebugConsoleEnabled && DebugConsolePrefab != null)
 			{
-            	Instantiate(DebugConsolePrefab);
+            	global::JalraTo.Debug.Commands.DebugConsoleManager.Create(Instantiate(DebugConsolePrefab));
 			}
 		}
 

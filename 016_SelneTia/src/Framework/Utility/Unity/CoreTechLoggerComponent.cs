@@ -33,6 +33,7 @@ namespace SelneTia.Framework.Utility.Unity
 			Logger.Instance.AddLogTarget( new ConsoleLogTarget() );
 			Logger.Instance.AddLogTarget( new NativeLogTarget() );
 			Logger.Instance.AddLogTarget( BufferedLogTarget.Instance );
+			Logger.Instance.AddLogTarget( new SelneTia.CyleBex.Integration.Logging.AtlasErrorLogTarget() );
 
 			// Keeps scheduler job logging from flooding the targets just added.
 			Scheduler.VerboseLog = false;

@@ -40,6 +40,7 @@ namespace JalraTo.Debug.Commands
             _consoleScriptTarget.AddComponent<FakeInstantRewardDebugCommand>();
             _consoleScriptTarget.AddComponent<FakeTurboRewardDebugCommand>();
             _consoleScriptTarget.AddComponent<DeleteAllGameZipsDebugCommand>();
+            _consoleScriptTarget.AddComponent<OpenSettingsDebugCommand>();
         }
     }
 }
