@@ -6,6 +6,7 @@ using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Infrastructure.Networking.Reachability.Impl;
 using SelneTia.CyleBex.Infrastructure.Networking.WebClient;
 using SelneTia.CyleBex.Infrastructure.Routing;
+using SelneTia.CyleBex.Integration.Logging;
 using SelneTia.Framework.Mvp.Models.Application.Impl;
 
 namespace SelneTia.Tests
@@ -31,6 +32,12 @@ namespace SelneTia.Tests
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
+            // Errors logged for the server wait in statics too, for an initialized Atlas client (a
+            // flag never cleared), one request at a time.
+            typeof(ErrorLoggingService).GetField("_currentLogRequest", flags).SetValue(null, null);
+            var errors = typeof(ErrorLoggingService).GetField("_logQueue", flags).GetValue(null);
+            errors.GetType().GetMethod("Clear").Invoke(errors, null);
+            typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Atlas.Impl.AtlasService").GetProperty("IsClientInitialized").SetValue(null, false);
 
             // The data router's table is static too: handlers of scene objects Engine.Reset
             // destroyed, and of the models of a destroyed locator, would throw when the next test's
