@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Core;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 namespace StandIn.Player
 {
@@ -24,7 +23,7 @@ namespace StandIn.Player
         public const float FrameSeconds = 1f / 30f;
 
         /// <summary>
-        /// A typed line "tap NAME" is the user's tap on the active button of that name, not a
+        /// A typed line "tap NAME" is the user's tap on the active button (or toggle) of that name, not a
         /// console line.
         /// </summary>
         public const string TapPrefix = "tap ";
@@ -128,10 +127,10 @@ namespace StandIn.Player
         private static void Tap(string name)
         {
             GameObject found = GameObject.Find(name);
-            Button button = found == null ? null : found.GetComponent<Button>();
+            IPointerClickHandler button = found == null ? null : found.GetComponent<IPointerClickHandler>();
             if (button == null)
             {
-                UnityEngine.Debug.LogWarning("No active button named " + name + " to tap");
+                UnityEngine.Debug.LogWarning("No active button or toggle named " + name + " to tap");
                 return;
             }
             try
