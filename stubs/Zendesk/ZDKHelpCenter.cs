@@ -2,7 +2,7 @@
 namespace ZendeskSDK
 {
     /// <summary>
-    /// No help centre screen exists; the last options asked for are kept.
+    /// No help centre screen exists: a request to show it is printed and its options kept.
     /// </summary>
     public static class ZDKHelpCenter
     {
@@ -55,12 +55,19 @@ namespace ZendeskSDK
 
         public static void ShowHelpCenter(ShowOptions options)
         {
-            _lastOptions = options;
+            Show(options);
         }
 
         public static void ShowHelpCenter(HelpCenterOptions options)
         {
+            Show(options);
+        }
+
+        // Printed, as the Player prints the native dialogs.
+        private static void Show(object options)
+        {
             _lastOptions = options;
+            UnityEngine.Debug.Log("Zendesk help centre shown (" + options.GetType().Name + ")");
         }
     }
 
