@@ -2,7 +2,7 @@ using SelneTia.JalraTo.Mvp.Presenters;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.Framework.Audio;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.StateMachine;
 using SelneTia.Framework.Utility.Timer;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Gdk;
 using SelneTia.Framework.Mvp.Models.User;
-using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.StateMachine;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using UnityEngine;

@@ -10,7 +10,7 @@ using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Facebook;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.User;
-using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

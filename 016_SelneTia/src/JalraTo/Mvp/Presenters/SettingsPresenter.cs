@@ -9,7 +9,7 @@ using SelneTia.Framework.Mvp.Models.Facebook;
 using SelneTia.Framework.Mvp.Models.Native;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.Mvp.Models.Zendesk;
-using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.StateMachine;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
