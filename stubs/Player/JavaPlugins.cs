@@ -16,6 +16,7 @@ namespace StandIn.Player
         private const string Utilities = "com.selnetia.android.common.Utilities";
         private const string DiskUtils = "com.selnetia.android.DiskUtils";
         private const string DialogManager = "com.selnetia.android.common.DialogManager";
+        private const string BuildVersion = "android.os.Build$VERSION";
 
         private static int _lastDialogId;
 
@@ -34,6 +35,9 @@ namespace StandIn.Player
                     return AnswerDiskUtils(method, args);
                 case DialogManager:
                     return AnswerDialogManager(method, args);
+                case BuildVersion:
+                    // The device's API level (a static field, read as a call is answered).
+                    return method == "SDK_INT" ? (object)28 : null;
                 default:
                     return null;
             }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Android bridge (Unity engine): AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaRunnable, AndroidJavaException,
-// AndroidJNI, AndroidJNIHelper, jvalue. As on a desktop player: no Java side answers, every call gives the type's default, unless a stand-in
+// AndroidJNI, AndroidJNIHelper, jvalue. As on a desktop player: no Java side answers, every call or static field gives the type's default, unless a stand-in
 // for the Java side of the build's plugins is set in AndroidJavaObject.JavaSide (the Player sets one); a Java object it answers (an array) comes
 // wrapped in an AndroidJavaObject whose raw object AndroidJNIHelper converts back.
 using System;
@@ -76,7 +76,7 @@ namespace UnityEngine
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            return default(FieldType);
+            return Answer<FieldType>(fieldName, new object[0]);
         }
 
         public IntPtr GetRawObject()
