@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Debugging;
+using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Audio;
 using SelneTia.JalraTo.VisualStateMachine;
 using StandIn.Player;
 using StandIn.Server;
@@ -120,6 +122,39 @@ namespace SelneTia.Tests.Settings
         public SettingsTests(LobbyStart start)
         {
             _start = start;
+        }
+
+        [Fact]
+        public void FromTheLobbyTheSettingsOpen_MusicToggles_SupportAndTheTermsOpen_FacebookCancels_AndCloseReturns()
+        {
+            var audio = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<CashmanAudioModel>();
+            _start.Player.Type("tap SettingsButton");
+            Assert.True(_start.Player.RunUntil(() => _start.State == "Settings", 5f));
+
+            _start.Player.Type("tap MusicMute");
+            Assert.True(_start.Player.RunUntil(() => audio.MutedMusic.Value, 5f));
+
+            // Support and a link each leave the app; the buttons wait for the return.
+            _start.Player.Type("tap SupportButton");
+            Assert.True(_start.Player.RunUntil(() => _start.Logged("Zendesk help centre shown"), 5f));
+            Engine.Pause(true);
+            Engine.Pause(false);
+            _start.Player.Type("tap TermsAndConditionsButton");
+            Assert.True(_start.Player.RunUntil(() => _start.Logged("Application.OpenURL: http://127.0.0.1:" + _start.Port + "/terms"), 5f));
+            Engine.Pause(true);
+            Engine.Pause(false);
+
+            // Closed with the music changed: the audio event reports it off.
+            _start.Player.Type("tap SettingsCloseButton");
+            Assert.True(_start.Player.RunUntil(() => _start.State == "Lobby" && _start.Recorded("/api/log_events", "\"action_type\":\"audio\"", "\"item_id\":\"0\""), 10f));
+
+            // Opened from the console this time. Nobody can log in to Facebook here: the log-in from
+            // the settings cancels back to the lobby.
+            _start.Player.Type("DebugOpenSettings");
+            Assert.True(_start.Player.RunUntil(() => _start.State == "Settings", 5f));
+            _start.Player.Type("tap SignInWithFacebookButton");
+            Assert.True(_start.Player.RunUntil(() => _start.Logged("SettingsFacebookLoginPresenter)] Facebook Exception: [Facebook Exception: Was Cancelled]") && _start.State == "Lobby", 10f));
+            audio.MutedMusic.Value = false;
         }
 
         [Fact]
