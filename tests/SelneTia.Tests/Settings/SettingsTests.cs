@@ -166,6 +166,18 @@ namespace SelneTia.Tests.Settings
         }
 
         [Fact]
+        public void TheAppOpenedWithALinkSendsTheLinksPayload_LessTheAppsFlyerParameters()
+        {
+            // As Android hands a link over: its parameters under launchUrl, and the app resumes.
+            PlayerPrefs.SetString("launchUrl", "campaign=spring&af_dp=selnetia%3A%2F%2Flobby");
+            Engine.Pause(true);
+            Engine.Pause(false);
+
+            Assert.True(_start.Player.RunUntil(() => _start.Recorded("/api/mobile_payload", "payload[campaign]=spring"), 10f));
+            Assert.False(_start.Recorded("af_dp"));
+        }
+
+        [Fact]
         public void TheConsoleCommandsRunOnTheDevice_AndTheLoyaltyPrintsReadTheServersProgress()
         {
             // A device with no secondary or USB storage.
