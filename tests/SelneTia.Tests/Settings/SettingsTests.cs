@@ -20,7 +20,8 @@ namespace SelneTia.Tests.Settings
     /// <summary>
     /// The program as the Player starts it, in this process, against the server stand-in on a free
     /// port (push off, so no push client outlives it), on a new install: a guest taps into the
-    /// lobby once, and every test goes on from there and leaves the lobby as it found it.
+    /// lobby once and collects the day's wheel, and every test goes on from there and leaves the
+    /// lobby as it found it.
     /// </summary>
     public class LobbyStart : IDisposable
     {
@@ -49,7 +50,10 @@ namespace SelneTia.Tests.Settings
 
             Assert.True(Player.RunUntil(() => Logged("Object loaded View_Login"), 60f));
             Player.Type("tap LoginAsGuestButton");
-            Assert.True(Player.RunUntil(() => State == "Lobby", 20f));
+            // The lobby opens with the day's wheel: once its win is collected, the lobby takes taps.
+            Assert.True(Player.RunUntil(() => GameObject.Find("TextPrizeValue") != null && GameObject.Find("TextPrizeValue").GetComponent<UnityEngine.UI.Text>().text.StartsWith("@"), 60f));
+            Player.Type("tap ButtonCollect");
+            Assert.True(Player.RunUntil(() => State == "Lobby" && Logged("Executing Action: [Execute Method method=EnterStateComplete"), 20f));
         }
 
         public int Port { get; private set; }
