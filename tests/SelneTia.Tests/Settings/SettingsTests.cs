@@ -141,12 +141,12 @@ namespace SelneTia.Tests.Settings
             // Support and a link each leave the app; the buttons wait for the return.
             _start.Player.Type("tap SupportButton");
             Assert.True(_start.Player.RunUntil(() => _start.Logged("Zendesk help centre shown"), 5f));
-            Engine.Pause(true);
-            Engine.Pause(false);
+            _start.Player.Type("pause");
+            _start.Player.Type("resume");
             _start.Player.Type("tap TermsAndConditionsButton");
             Assert.True(_start.Player.RunUntil(() => _start.Logged("Application.OpenURL: http://127.0.0.1:" + _start.Port + "/terms"), 5f));
-            Engine.Pause(true);
-            Engine.Pause(false);
+            _start.Player.Type("pause");
+            _start.Player.Type("resume");
 
             // Closed with the music changed: the audio event reports it off.
             _start.Player.Type("tap SettingsCloseButton");
@@ -172,10 +172,7 @@ namespace SelneTia.Tests.Settings
         [Fact]
         public void TheAppOpenedWithALinkSendsTheLinksPayload_LessTheAppsFlyerParameters()
         {
-            // As Android hands a link over: its parameters under launchUrl, and the app resumes.
-            PlayerPrefs.SetString("launchUrl", "campaign=spring&af_dp=selnetia%3A%2F%2Flobby");
-            Engine.Pause(true);
-            Engine.Pause(false);
+            _start.Player.Type("link selnetia://open?campaign=spring&af_dp=selnetia%3A%2F%2Flobby");
 
             Assert.True(_start.Player.RunUntil(() => _start.Recorded("/api/mobile_payload", "payload[campaign]=spring"), 10f));
             Assert.False(_start.Recorded("af_dp"));
