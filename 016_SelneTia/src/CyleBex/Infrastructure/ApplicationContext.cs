@@ -16,7 +16,7 @@ namespace SelneTia.CyleBex.Infrastructure
 		private const string FbLoggingOutKey = "fb_logging_out";
 
 		private string _apiToken;
-		private Platform _platform = Platform.Invalid;
+		private Platform _platform;
 		private EnvironmentType? _environment;
 		private IDeviceDataProvider _device;
 		
@@ -49,9 +49,9 @@ namespace SelneTia.CyleBex.Infrastructure
 		{
 			get
 			{
-				// Detection runs only while the value is Invalid. On a runtime that matches no
-				// branch, it stays Invalid and detection repeats on each read.
-				if (_platform == Platform.Invalid)
+				// Detection runs only while the value is Unknown. On a runtime that matches no
+				// branch, it stays Unknown and detection repeats on each read.
+				if (_platform == Platform.Unknown)
 				{
 					if (UnityEngine.Application.platform == RuntimePlatform.Android) 
 					{ 
