@@ -28,6 +28,8 @@ namespace SelneTia.Tests
             typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_dispatcherCache", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
+            typeof(SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.JalraTo.VisualStateMachine.Connections.StateConnectionBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
