@@ -23,8 +23,8 @@ namespace StandIn.Player
         public const float FrameSeconds = 1f / 30f;
 
         /// <summary>
-        /// A typed line "tap NAME" is the user's tap on the active button (or toggle) of that name, not a
-        /// console line.
+        /// A typed line "tap NAME" is the user's tap on the active button (or toggle) of that name,
+        /// not a console line.
         /// </summary>
         public const string TapPrefix = "tap ";
 
