@@ -1,5 +1,5 @@
 using SelneTia.Framework.Mvp;
-using SelneTia.JalraTo.StateMachine;
+using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {

@@ -10,7 +10,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.User;
-using SelneTia.JalraTo.StateMachine;
+using SelneTia.Framework.StateMachine;
 using SelneTia.Framework.VisualStateMachine;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

@@ -10,9 +10,10 @@ namespace SelneTia.CyleBex.Infrastructure.Payments.Impl
 {
     /// <summary>
     /// The device's store through Unity IAP. The first RequestProducts starts the store with those
-    /// products; later ones fetch the products it does not list yet. A purchase is verified by the server (the verifier) before the store is told it is
-    /// done; a purchase the store brings that nobody asked for (one left from an earlier run, or
-    /// one approved later) waits for Resume. Every stage of a payment is raised as an event.
+    /// products; later ones fetch the products it does not list yet. A purchase is verified by the
+    /// server (the verifier) before the store is told it is done; a purchase the store brings that
+    /// nobody asked for (one left from an earlier run, or one approved later) waits for Resume.
+    /// Every stage of a payment is raised as an event.
     /// </summary>
     internal class AppStore : IAppStore, IStoreListener
     {
