@@ -23,6 +23,81 @@ namespace StandIn.Player
             BonusPopup("ui/View_ManualBonus", "SelneTia.JalraTo.Presenters.ManualBonusPresenter", "SelneTia.JalraTo.Views.ManualBonusView", true);
             BonusPopup("ui/View_FacebookConnectBonus", "SelneTia.JalraTo.Presenters.FacebookConnectBonusPresenter", "SelneTia.JalraTo.Views.FacebookConnectBonusView", false);
             CoinsAwarded();
+            Navigation();
+            RewardsPopup();
+            CoinRewardPopup();
+        }
+
+        // The lobby's navigation bar: the buttons to the high-roller room and back, each in its
+        // container, and the rewards button.
+        private static void Navigation()
+        {
+            GameObject lobby = Resources.Load<GameObject>("ui/View_Lobby");
+            GameObject bar = SceneFile.Child(lobby, "Navigation");
+            bar.AddComponent<RectTransform>();
+            SceneFile.Script(bar, "SelneTia.JalraTo.Mvp.Presenters.NavigationPresenter");
+            Component view = SceneFile.Script(bar, "SelneTia.JalraTo.View.Lobby.NavigationView");
+            foreach (string room in new[] { "HighRoller", "Lobby" })
+            {
+                GameObject container = SceneFile.RectChild(bar, room + "ButtonContainer").gameObject;
+                SceneFile.Field(view, room + "ButtonContainer", container);
+                SceneFile.Field(view, room + "Button", SceneFile.AddButton(container, room + "Button", view, room == "Lobby" ? "GoToLobbyFromHighRoller" : "GoToHighRollerFromLobby"));
+            }
+            SceneFile.Field(view, "CashmanRewardsButton", SceneFile.AddButton(bar, "CashmanRewardsButton", null, null));
+        }
+
+        // The rewards popup: the close button and the daily wheel, instant and turbo rewards, each
+        // with its presenter, its collect button and jackpot value, the model it loads and the
+        // collect action set in the prefab (the wheel's opens the wheel, the others collect).
+        private static void RewardsPopup()
+        {
+            Component popup = StateView("ui/View_CashmanRewardsPopup", "SelneTia.JalraTo.Mvp.Presenters.Rewards.RewardsPopup.CashmanRewardsPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Rewards.CashmanRewardsPopupView");
+            GameObject prefab = popup.gameObject;
+            CanvasGroup canvasGroup = prefab.AddComponent<CanvasGroup>();
+            Component loader = prefab.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.UI.GameObjectLoader"));
+            SceneFile.Field(loader, "QueueLoadedCallback", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.UI.QueueLoadedCallback")));
+            SceneFile.Field(popup, "CloseButton", SceneFile.AddButton(prefab, "CloseButton", null, null));
+            System.Collections.IList rewards = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.Rewards.RewardsPopup.GenericRewardView")));
+            foreach (string type in new[] { "DailyWheel", "InstantBonus", "TurboBonus" })
+            {
+                GameObject reward = SceneFile.RectChild(prefab, type + "Reward").gameObject;
+                Component presenter = SceneFile.Script(reward, "SelneTia.JalraTo.CashmanRewards.Presenters.CashmanRewardPresenter");
+                SceneFile.Field(presenter, "_presenterRewardType", type);
+                Component view = SceneFile.Script(reward, "SelneTia.JalraTo.Mvp.Views.Rewards.RewardsPopup." + (type == "DailyWheel" ? "GenericRewardView" : "RewardView"));
+                SceneFile.Field(view, "_popupCanvasGroup", canvasGroup);
+                SceneFile.Field(view, "RewardModelPrefabPath", "ui/CashmanRewardModel");
+                SceneFile.Field(view, "_rewardModelContainer", SceneFile.RectChild(reward, "ModelContainer"));
+                GameObject collect = SceneFile.AddButton(reward, type + "CollectButton", null, null).gameObject;
+                Component button = SceneFile.Script(collect, "SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Rewards.Components.CollectRewardButton");
+                SceneFile.Field(button, "_collectAvailableNotice", SceneFile.Child(collect, "CollectAvailable"));
+                SceneFile.Field(button, "_countdownText", SceneFile.RectChild(collect, "Countdown").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+                SceneFile.Field(view, "CollectRewardButton", button);
+                GameObject jackpot = SceneFile.RectChild(reward, "JackpotValue").gameObject;
+                jackpot.AddComponent<TMPro.TextMeshProUGUI>();
+                SceneFile.Field(view, "JackpotValueDisplay", SceneFile.Script(jackpot, "SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Rewards.Components.JackpotValueDisplay"));
+                UnityEngine.Events.UnityEvent collectAction = new UnityEngine.Events.UnityEvent();
+                collectAction.AddPersistentListener(type == "DailyWheel" ? popup.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.Rewards.RewardsPopup.CashmanRewardsPopupPresenter")) : view, type == "DailyWheel" ? "OpenDailyWheelReward" : "CollectReward");
+                SceneFile.Field(view, "_collectAction", collectAction);
+                rewards.Add(view);
+            }
+            SceneFile.Field(popup, "_rewards", rewards);
+
+            // The reward's model: its animator's collect clip selects the reward.
+            GameObject model = SceneFile.Prefab("ui/CashmanRewardModel");
+            model.AddComponent<RectTransform>();
+            Animated(model, "ToRegularCollect=OnRewardSelected");
+            Component modelView = SceneFile.Script(model, "SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Rewards.Components.RewardModelView");
+            SceneFile.Field(modelView, "_meshAnimator", SceneFile.Child(model, "Mesh").AddComponent<Animator>());
+        }
+
+        // The coins a collected reward gave, counted up band by band: its animator starts the
+        // count, steps through the multiplier bands and closes (at once when there is one band).
+        private static void CoinRewardPopup()
+        {
+            Component view = StateView("ui/View_CoinRewardPopup", "SelneTia.JalraTo.Mvp.Presenters.Rewards.CoinRewardPopup.CoinRewardPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Rewards.CoinRewardPopup.CoinRewardPopupView");
+            SceneFile.Field(view, "RewardText", SceneFile.RectChild(view.gameObject, "RewardText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            SceneFile.Field(view, "MultiplierText", SceneFile.RectChild(view.gameObject, "MultiplierText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            Animated(view.gameObject, "=BeginShowingCoinCountText UpdateMultiplierText UpdateMultiplierText UpdateMultiplierText", "SkipMultiplier=OnCloseAnimationCompleted", "ToClose=OnCloseAnimationCompleted");
         }
 
         // A bonus popup: the collect button, the notification text where the view shows one, and

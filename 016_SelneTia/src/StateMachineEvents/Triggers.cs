@@ -172,6 +172,7 @@ namespace StateMachineEvents
         BackToInitialLoader,
         BackToPermissions,
         BackToNativeDialogue,
-        BackToGDPR
+        BackToGDPR,
+        BackToCoinRewardPopup
     }
 }

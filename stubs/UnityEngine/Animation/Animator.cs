@@ -6,8 +6,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// A controller that no one can load is a blank one: it has no clips. One that a scene file
-    /// holds has the clip of each state a trigger leads to (AddState); the state under "" is the
-    /// entry state, played when the animator first runs.
+    /// holds has the clip of each state a trigger (or a bool set true) leads to (AddState); the
+    /// state under "" is the entry state, played when the animator first runs.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -19,7 +19,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Not Unity's: what the controller's file holds, the clip of the state that a trigger leads to.
+        /// Not Unity's: what the controller's file holds, the clip of the state that a trigger or bool leads to.
         /// </summary>
         public void AddState(string trigger, AnimationClip clip)
         {
@@ -196,10 +196,17 @@ namespace UnityEngine
             _triggers.Remove(id);
         }
 
+        /// <summary>
+        /// A bool set true that leads to a state of the controller plays that state's clip at once.
+        /// </summary>
         public void SetBool(string name, bool value)
         {
             Name(name, AnimatorControllerParameterType.Bool);
             SetBool(StringToHash(name), value);
+            if (value)
+            {
+                PlayState(name);
+            }
         }
 
         public void SetBool(int id, bool value)

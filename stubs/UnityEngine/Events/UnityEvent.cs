@@ -1,26 +1,53 @@
-// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event whose runtime listeners are called in order on Invoke.
+// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event whose persistent calls (set by a scene or prefab file) and then runtime listeners are called in order on Invoke.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
     [Serializable]
     public abstract class UnityEventBase
     {
-        // Listeners set in the editor are not here (no scene files): the event has none.
+        // The calls set in the editor, as the scene or prefab file holds them: target and method.
+        private List<Object> _persistentTargets = new List<Object>();
+        private List<string> _persistentMethods = new List<string>();
+
         public int GetPersistentEventCount()
         {
-            return 0;
+            return _persistentTargets.Count;
         }
 
         public Object GetPersistentTarget(int index)
         {
-            return null;
+            return _persistentTargets[index];
         }
 
         public string GetPersistentMethodName(int index)
         {
-            return null;
+            return _persistentMethods[index];
+        }
+
+        /// <summary>
+        /// Not Unity's at run time (the editor's UnityEventTools): a call the scene file sets, a
+        /// method of the target taking no argument.
+        /// </summary>
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            _persistentTargets.Add(target);
+            _persistentMethods.Add(methodName);
+        }
+
+        protected void InvokePersistent()
+        {
+            for (int i = 0; i < _persistentTargets.Count; i++)
+            {
+                Object target = _persistentTargets[i];
+                if (target != null)
+                {
+                    target.GetType().GetMethod(_persistentMethods[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
+                        .Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                }
+            }
         }
 
         public abstract void RemoveAllListeners();
@@ -54,6 +81,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in Calls.ToArray())
             {
                 call();
