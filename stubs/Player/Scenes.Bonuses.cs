@@ -69,7 +69,10 @@ namespace StandIn.Player
                 SceneFile.Field(view, "_rewardModelContainer", SceneFile.RectChild(reward, "ModelContainer"));
                 GameObject collect = SceneFile.AddButton(reward, type + "CollectButton", null, null).gameObject;
                 Component button = SceneFile.Script(collect, "SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Rewards.Components.CollectRewardButton");
-                SceneFile.Field(button, "_collectAvailableNotice", SceneFile.Child(collect, "CollectAvailable"));
+                // The notice that the reward can be collected, shown once the reward's bonus is known.
+                GameObject notice = SceneFile.Child(collect, type + "CollectAvailable");
+                notice.SetActive(false);
+                SceneFile.Field(button, "_collectAvailableNotice", notice);
                 SceneFile.Field(button, "_countdownText", SceneFile.RectChild(collect, "Countdown").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
                 SceneFile.Field(view, "CollectRewardButton", button);
                 GameObject jackpot = SceneFile.RectChild(reward, "JackpotValue").gameObject;

@@ -18,7 +18,9 @@ namespace SelneTia.CyleBex.Context
 	{
 		public static IFayeService CreateService(IDataRouterService router, IAnalyticsEventService analytics, IUnityLifecycle unityLifecycle, IUserService user)
 		{
-			FayeService service = new FayeService(router, analytics, user);
+			// Kept as the process's push service, which the scene's FayeComponent reads, so one
+			// client takes each push.
+			FayeService service = CoreTechSingleton.GetOrAddSingletonObject(() => new FayeService(router, analytics, user));
 
 			unityLifecycle.OnUpdate += () => 
 			{

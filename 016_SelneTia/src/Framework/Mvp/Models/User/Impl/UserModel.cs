@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.Framework.Mvp.Models.Level;
 
 namespace SelneTia.Framework.Mvp.Models.User.Impl
 {
@@ -36,11 +37,38 @@ namespace SelneTia.Framework.Mvp.Models.User.Impl
         protected override void Initialize()
         {
             CoreTechContext.Router.Subscribe<IPlayer>(OnPlayerData);
+            CoreTechContext.Router.Subscribe<ILevelUpBonusNotification>(OnLevelUp);
         }
 
         protected override void Dispose()
         {
             CoreTechContext.Router.Unsubscribe<IPlayer>(OnPlayerData);
+            CoreTechContext.Router.Unsubscribe<ILevelUpBonusNotification>(OnLevelUp);
+        }
+
+        /// <summary>
+        /// A level-up push names the level the player reached: the experience, which the level-up
+        /// models read, moves to the start of that level.
+        /// </summary>
+        private void OnLevelUp(ILevelUpBonusNotification levelUp)
+        {
+            ILevel level;
+            if (levelUp.Level > _userExperience.Value.Level && Get<ILevelModel>().TryGetLevel(levelUp.Level, out level))
+            {
+                _userExperience.Value = new LevelExperience(level.Xp, levelUp.Level);
+            }
+        }
+
+        private class LevelExperience : IPlayerExperience
+        {
+            public LevelExperience(long xp, int level)
+            {
+                Xp = xp;
+                Level = level;
+            }
+
+            public long Xp { get; private set; }
+            public int Level { get; private set; }
         }
 
         private void OnPlayerData(IPlayer user)

@@ -1,0 +1,116 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using JalraTo.Mvp.Models.LevelUp;
+using SelneTia.Framework.Mvp.Models.Bonus;
+using SelneTia.Framework.Mvp.Models.Messages;
+using SelneTia.Framework.Mvp.Models.User;
+using UnityEngine;
+using Xunit;
+
+namespace SelneTia.Tests.Bonuses
+{
+    /// <summary>
+    /// The lobby's bonus screens from the start (LobbyOnServer), each from the lobby and back: the
+    /// daily wheel it opens on entry, a manual bonus a push grants, a reward of the rewards popup,
+    /// a level-up push; then a collect the server refuses. The server's player starts with 50000.
+    /// </summary>
+    [Collection("Engine")]
+    public class BonusScreensTests : IClassFixture<LobbyOnServer>
+    {
+        private readonly LobbyOnServer _lobby;
+
+        public BonusScreensTests(LobbyOnServer lobby)
+        {
+            _lobby = lobby;
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
+        }
+
+        [Fact]
+        public void TheWheelTheLobbyOpensSpinsAndItsCollectRaisesTheServerAndShownBalancesByThePrize_AndIsNotOfferedAgain()
+        {
+            // The wheel pays its first prize; the lobby's queue went on to turn the UI back on.
+            Assert.Equal(1000, _lobby.WheelPrize);
+            Assert.Equal(_lobby.BalanceBeforeWheel + 1000, _lobby.BalanceAfterWheel);
+            Assert.Equal(_lobby.ShownBeforeWheel + 1000, _lobby.ShownAfterWheel);
+
+            // Back in the lobby from the rewards popup, the collected wheel does not open again.
+            _lobby.Tap("CashmanRewardsButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CashmanRewardsPopup"), 10f));
+            _lobby.Tap("CloseButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+            _lobby.Player.RunUntil(() => _lobby.Shows("DailyWheelRewardPopup"), 3f);
+            Assert.False(_lobby.Shows("DailyWheelRewardPopup"));
+        }
+
+        [Fact]
+        public void AManualBonusPushOpensItsPopup_WhoseCollectRaisesBothBalances_AndTheCollectedBonusIsNotOfferedAgain()
+        {
+            var before = _lobby.Server.State.Balance;
+            _lobby.Push("manual_bonus");
+            _lobby.Tap("CollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 15f));
+            Assert.Equal(before + 2500, _lobby.Server.State.Balance);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.Wallet.DisplayBalance.Value);
+
+            // Nothing is left of it to collect, on the server or in the model the lobby reads.
+            Assert.Equal(0, StandIn.Server.ServerState.ToLong(ServerBonus("manual_other_bonus")["amount"]));
+            Assert.Null(_lobby.Locator.Get<BonusModel>().ManualOtherBonus.Value);
+        }
+
+        [Fact]
+        public void ARewardCollectedFromTheRewardsPopupShowsItsCoins_RaisesBothBalances_AndIsNotReadyAgain()
+        {
+            var before = _lobby.Server.State.Balance;
+            _lobby.Tap("CashmanRewardsButton");
+            // The instant reward is ready: its notice shows once the popup has its model.
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("InstantBonusCollectAvailable") != null, 15f));
+            _lobby.Tap("InstantBonusCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CoinRewardPopup"), 15f));
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CoinRewardPopup"), 15f));
+            Assert.Equal(before + 500, _lobby.Server.State.Balance);
+            // Back in the rewards popup, its presenters show the server's balance (on the wallet
+            // model they read, not the one the lobby's balance bar reads).
+            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
+            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
+            Assert.Null(GameObject.Find("InstantBonusCollectAvailable"));
+            _lobby.Tap("CloseButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void ALevelUpPushRaisesTheLevelTheLevelUpModelsRead()
+        {
+            _lobby.Push("level_up");
+            var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Locator.Get<IUserModel>().UserExperience.Value.Level == 2, 10f));
+            // The level and the xp the level starts at; the levels gained are the model's to reward.
+            Assert.Equal(1000, _lobby.Locator.Get<IUserModel>().UserExperience.Value.Xp);
+            Assert.True(levelUp.IsPending);
+        }
+
+        [Fact]
+        public void ACollectTheServerRefusesLeavesTheServerAndShownBalances()
+        {
+            // The server withdraws the pushed bonus before the player collects it.
+            _lobby.Push("manual_bonus");
+            lock (_lobby.Server.State)
+            {
+                ServerBonus("manual_other_bonus")["amount"] = 0;
+            }
+            var before = _lobby.Server.State.Balance;
+            var errors = _lobby.Locator.Get<ErrorModel>();
+            Assert.True(_lobby.Player.RunUntil(() => errors.Any(), 15f));
+            Assert.True(errors.Peek().IsEqual(Error.InvalidBonus));
+            errors.Pop().CallBack();
+            _lobby.Tap("CollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 15f));
+            Assert.Equal(before, _lobby.Server.State.Balance);
+            Assert.Equal(before, _lobby.Wallet.DisplayBalance.Value);
+        }
+
+        private JsonObject ServerBonus(string type)
+        {
+            return _lobby.Server.State.Bonuses.Cast<JsonObject>().Single(bonus => (string)bonus["type"] == type);
+        }
+    }
+}
