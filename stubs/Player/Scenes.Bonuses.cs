@@ -33,8 +33,12 @@ namespace StandIn.Player
         private static void Navigation()
         {
             GameObject lobby = Resources.Load<GameObject>("ui/View_Lobby");
-            GameObject bar = SceneFile.Child(lobby, "Navigation");
-            bar.AddComponent<RectTransform>();
+            Transform found = lobby.transform.Find("Navigation");
+            GameObject bar = found != null ? found.gameObject : SceneFile.RectChild(lobby, "Navigation").gameObject;
+            if (bar.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.View.Lobby.NavigationView")) != null)
+            {
+                return;
+            }
             SceneFile.Script(bar, "SelneTia.JalraTo.Mvp.Presenters.NavigationPresenter");
             Component view = SceneFile.Script(bar, "SelneTia.JalraTo.View.Lobby.NavigationView");
             foreach (string room in new[] { "HighRoller", "Lobby" })
@@ -159,6 +163,33 @@ namespace StandIn.Player
             SceneFile.Field(view, "SpinTheWheelButton", SceneFile.AddButton(prefab, "SpinTheWheelButton", null, null));
             SceneFile.Field(view, "JackpotText", SceneFile.RectChild(prefab, "JackpotText").gameObject.AddComponent<Text>());
             SceneFile.Field(view, "_wheelTicker", ticker);
+            SceneFile.Field(view, "Popup_MultiplierBar", MultiplierBar(prefab, view));
+        }
+
+        // The wheel's multiplier bar: its presenter, the fill and its shine, the level marks made
+        // from a mark prefab, and the particles that follow the fill as the multiplier drains.
+        private static Component MultiplierBar(GameObject wheel, Component wheelView)
+        {
+            GameObject bar = SceneFile.RectChild(wheel, "MultiplierBar").gameObject;
+            Component view = SceneFile.Script(bar, "SelneTia.JalraTo.CashmanRewards.Views.RewardsMultiplierView");
+            SceneFile.Field(view, "FillMask", SceneFile.RectChild(bar, "Fill").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "LevelsContainer", SceneFile.RectChild(bar, "Levels"));
+            SceneFile.Field(view, "LoadbarBackground", SceneFile.RectChild(bar, "Background"));
+            SceneFile.Field(view, "FillTopShine", SceneFile.RectChild(bar, "TopShine"));
+            SceneFile.Field(view, "ParticleMagicContainer", SceneFile.RectChild(bar, "ParticleMagic").gameObject);
+            SceneFile.Field(view, "ParticleWheelMagicContainer", SceneFile.RectChild(wheel, "ParticleWheelMagic").gameObject);
+            SceneFile.Field(view, "ParticleSystemMultiBar", SceneFile.RectChild(bar, "Particles").gameObject.AddComponent<ParticleSystem>());
+            SceneFile.Field(view, "ParticleCollider", SceneFile.RectChild(bar, "ParticleCollider"));
+            SceneFile.Field(view, "_dailyWheelRewardView", wheelView);
+
+            GameObject mark = UnityEngine.Core.Engine.CreateAsset("MultiplierValue");
+            mark.AddComponent<RectTransform>();
+            mark.AddComponent<Animator>();
+            SceneFile.RectChild(mark, "Label").gameObject.AddComponent<Text>();
+            SceneFile.RectChild(mark, "Mark").gameObject.AddComponent<Image>();
+            SceneFile.RectChild(mark, "Container_SpacerElement");
+            SceneFile.Field(view, "MultiplierValuePrefab", mark);
+            return view;
         }
 
         // One of the wheel's segments, which the wheel copies for each prize.
