@@ -29,6 +29,7 @@ namespace SelneTia.Tests
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Mvp.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.VisualStateMachine.Connections.StateConnectionBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
