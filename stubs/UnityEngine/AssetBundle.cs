@@ -17,24 +17,11 @@ namespace UnityEngine
 
         internal static AssetBundle Open(string name, byte[] bytes)
         {
-            string error;
-            AssetBundle bundle = TryOpen(name, bytes, out error);
-            if (error != null)
-            {
-                Debug.LogError(error);
-            }
-            return bundle;
-        }
-
-        // The bundle, or null and Unity's error when one of that name is open.
-        internal static AssetBundle TryOpen(string name, byte[] bytes, out string error)
-        {
-            error = null;
             foreach (AssetBundle open in _open)
             {
                 if (open.name == name)
                 {
-                    error = string.Format("The AssetBundle '{0}' can't be loaded because another AssetBundle with the same files is already loaded.", name);
+                    Debug.LogError(string.Format("The AssetBundle '{0}' can't be loaded because another AssetBundle with the same files is already loaded.", name));
                     return null;
                 }
             }

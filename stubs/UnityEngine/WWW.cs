@@ -24,9 +24,7 @@ namespace UnityEngine
         // From the cache when that version is there, else downloaded into it.
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
         {
-            UnityWebRequest request = UnityWebRequest.GetAssetBundle(url, hash, 0u);
-            ((DownloadHandlerAssetBundle)request.downloadHandler).KeepsError = true;
-            return new WWW(request);
+            return new WWW(UnityWebRequest.GetAssetBundle(url, hash, 0u));
         }
 
         public static string UnEscapeURL(string s)
@@ -58,9 +56,7 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                DownloadHandlerAssetBundle handler = _request.downloadHandler as DownloadHandlerAssetBundle;
-                string error = handler != null && handler.Error != null ? handler.Error : _request.error;
-                return string.IsNullOrEmpty(error) ? null : error;
+                return string.IsNullOrEmpty(_request.error) ? null : _request.error;
             }
         }
 
@@ -89,11 +85,6 @@ namespace UnityEngine
                 DownloadHandlerAssetBundle handler = _request.downloadHandler as DownloadHandlerAssetBundle;
                 if (handler != null)
                 {
-                    // As in Unity, reading a download that failed logs its error.
-                    if (handler.Error != null)
-                    {
-                        Debug.LogError("You are trying to load data from a www stream which had the following error when downloading.\n" + handler.Error);
-                    }
                     return handler.assetBundle;
                 }
                 byte[] data = bytes;

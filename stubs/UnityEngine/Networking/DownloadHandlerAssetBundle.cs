@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Networking.DownloadHandlerAssetBundle (Unity engine): the downloaded bytes become an AssetBundle,
-// kept in (and taken from) Caching when a version is given. For a WWW, a bundle that cannot be opened is the download's error.
+// kept in (and taken from) Caching when a version is given.
 namespace UnityEngine.Networking
 {
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
@@ -8,10 +8,6 @@ namespace UnityEngine.Networking
         private readonly Hash128 _hash;
         private readonly bool _cached;
         private AssetBundle _assetBundle;
-
-        // Set by WWW: the bundle's error is kept for it instead of logged.
-        internal bool KeepsError;
-        internal string Error;
 
         public DownloadHandlerAssetBundle(string url, uint crc)
         {
@@ -44,7 +40,7 @@ namespace UnityEngine.Networking
             {
                 return false;
             }
-            Open(bytes);
+            _assetBundle = AssetBundle.Open(_name, bytes);
             return true;
         }
 
@@ -54,13 +50,8 @@ namespace UnityEngine.Networking
             {
                 Caching.Write(_name, _hash, body);
             }
-            Open(body);
+            _assetBundle = AssetBundle.Open(_name, body);
             base.Deliver(body, url);
-        }
-
-        private void Open(byte[] bytes)
-        {
-            _assetBundle = KeepsError ? AssetBundle.TryOpen(_name, bytes, out Error) : AssetBundle.Open(_name, bytes);
         }
 
         protected override byte[] GetData()
