@@ -347,15 +347,8 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
            
             InitializePayments();
             
-            // Payments are initialized even for a blocked account; only the outcome differs.
-            if (data.AccountStatus != null && data.AccountStatus.Blocked)
-            {
-                outcome.ReportFail(new AccountStatusException(data.AccountStatus));
-            }
-            else
-            {
-                outcome.Dispatch();
-            }
+            // A blocked account starts up too: the preloader reads its status and shows it.
+            outcome.Dispatch();
         }
         
         public IEnumerable<IAbTest> AbTesting { get; protected set; }
