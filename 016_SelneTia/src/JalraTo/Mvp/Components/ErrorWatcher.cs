@@ -6,12 +6,12 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models.ApplicationConfiguration;
 using SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader;
 using SelneTia.Framework.Mvp.Models.Messages;
-using static SelneTia.Framework.Mvp.Models.Messages.Error;
+using static SelneTia.Framework.Mvp.Models.Errors.Error;
 using UnityEngine;
 
 namespace SelneTia.JalraTo.Mvp.Components
 {
-    public class ErrorWatcher : PresenterBehaviour
+    public class ErrorWatcher : SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour
     {
         private NewRelicComponent _newRelicComponent;
 

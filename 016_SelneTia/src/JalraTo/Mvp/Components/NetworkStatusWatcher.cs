@@ -6,7 +6,7 @@ using UnityEngine;
 namespace SelneTia.JalraTo.Mvp.Components
 {
     [RequireComponent(typeof(NetworkReachabilityComponent))]
-    public class NetworkStatusWatcher : PresenterBehaviour
+    public class NetworkStatusWatcher : SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour
     {
         [SerializeField]
         private RectTransform _messageLayer;
@@ -50,10 +50,7 @@ namespace SelneTia.JalraTo.Mvp.Components
         {
             Log.Debug(this, string.Format("Network Available? {0}", isNetworkAvailable));
 
-            // The error model is told first, and only then are the dismissed or displayed notices
-            // sent.
-            ErrorModel.NetworkReachabilityChanged(isNetworkAvailable);
-
+            // The error model follows the reachability itself; it is only told of the notice.
             if (isNetworkAvailable)
             {
                 ErrorModel.NotifyErrorDismissed();

@@ -32,6 +32,11 @@ namespace SelneTia.JalraTo.Mvp.Components
 
         private JackpotsModel JackpotsModel => Locator.Get<JackpotsModel>();
 
+        // Restarts are asked for, and the flows kept, on the program's models, not the base's.
+        private new SelneTia.JalraTo.Mvp.Models.Application.ICashmanApplicationModel ApplicationModel => Locator.Get<SelneTia.JalraTo.Mvp.Models.Application.ICashmanApplicationModel>();
+
+        private new SelneTia.JalraTo.Mvp.Models.ApplicationFlowModel ApplicationFlowModel => Locator.Get<SelneTia.JalraTo.Mvp.Models.ApplicationFlowModel>();
+
         private DateTime _backgroundTime;
 
         private NetworkReachabilityComponent _networkMonitor;
