@@ -1,17 +1,21 @@
-// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated.
+// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated, but a trigger that names a clip of the controller sends the clip's events.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// A controller that no one can load is a blank one: it has no clips.
+    /// A controller that no one can load is a blank one: it has no clips. A prefab's controller
+    /// lists its clips, each named after the trigger that plays it.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
+        private AnimationClip[] _clips = new AnimationClip[0];
+
         public AnimationClip[] animationClips
         {
-            get { return new AnimationClip[0]; }
+            get { return _clips; }
+            set { _clips = value ?? new AnimationClip[0]; }
         }
     }
 
@@ -96,6 +100,34 @@ namespace UnityEngine
         {
             Name(name, AnimatorControllerParameterType.Trigger);
             SetTrigger(StringToHash(name));
+            PlayClip(name);
+        }
+
+        // The controller's clip named after the trigger plays in no time: its events reach the
+        // object's scripts on the next frame, as Unity sends them when the clip passes them.
+        private void PlayClip(string name)
+        {
+            if (runtimeAnimatorController == null)
+            {
+                return;
+            }
+            foreach (AnimationClip clip in runtimeAnimatorController.animationClips)
+            {
+                if (clip.name != name)
+                {
+                    continue;
+                }
+                foreach (AnimationEvent animationEvent in clip.events)
+                {
+                    foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                    {
+                        if (Core.Messages.Find(script.GetType(), animationEvent.functionName, 0) != null)
+                        {
+                            script.Invoke(animationEvent.functionName, 0f);
+                        }
+                    }
+                }
+            }
         }
 
         public void SetTrigger(int id)
