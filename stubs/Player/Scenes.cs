@@ -79,10 +79,10 @@ namespace StandIn.Player
             { "ui/View_Permissions", "SelneTia.JalraTo.Mvp.Presenters.Permissions.PermissionsPresenter", null },
             { "ui/View_NativeDialogue", "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter", "SelneTia.JalraTo.Views.CashmanNativeDialogView" },
             { "ui/View_Preloader", "SelneTia.JalraTo.Mvp.Presenters.ApplicationPreloaderPresenter", null },
-            { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter", null },
+            { "ui/View_GDPR", "SelneTia.JalraTo.Mvp.Presenters.GDPR.GDPRPresenter", "SelneTia.JalraTo.Mvp.Views.GDPR.GDPRView" },
             { "ui/View_Login", "SelneTia.JalraTo.Mvp.Presenters.SocialLoginPresenter", "SelneTia.HeartOfVegas.Views.SocialLoginView" },
-            { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter", null },
-            { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter", null },
+            { "ui/View_UserBlocked", "SelneTia.JalraTo.Mvp.Presenters.UserBlockedPresenter", "SelneTia.JalraTo.Mvp.Views.UserBlockedView" },
+            { "ui/View_ForcedUpdate", "SelneTia.JalraTo.View.ForcedUpdate.ForcedUpdatePresenter", "SelneTia.JalraTo.Mvp.Views.ForcedUpdateView" },
             { "ui/View_Lobby3DPreloader", "SelneTia.JalraTo.Mvp.Presenters.Lobby3DScenePresenter", "SelneTia.JalraTo.Views.Lobby3DSceneView" },
             { "ui/View_Lobby", "SelneTia.JalraTo.Mvp.Presenters.Lobby.LobbyPresenter", "SelneTia.JalraTo.Mvp.Views.LobbyView" },
             { "ui/View_RestartToPreloader", "SelneTia.JalraTo.VisualStateMachine.RestartToPreloader", null }
@@ -126,6 +126,7 @@ namespace StandIn.Player
                     LoginButtons(script.gameObject, script);
                 }
             }
+            GatePrefabs();
         }
 
         /// <summary>
@@ -208,6 +209,7 @@ namespace StandIn.Player
 
             GameObject commands = SceneFile.Root("DebugCommandRegister");
             SceneFile.Script(commands, CommandRegister);
+            Watchers(coreTech, messageLayer);
         }
     }
 }
