@@ -60,7 +60,8 @@ namespace StandIn.Server
                 { "/api/missions/list", r => Ok(_data.LoadObject("missions")) },
                 { "/api/rewards/list", ListRewards },
                 { "/api/rewards/collect", CollectRewards },
-                { "/api/gdpr/consent_status", r => Ok(_data.LoadObject("gdpr")) },
+                { "/api/gdpr/consent_status", ConsentStatus },
+                { "/gdpr/consent", ConsentForm },
                 { "/api/age/validate", ValidateAge },
                 { "/api/facebook/connect", r => Error(FailedToConnectSocialAccount, "The stand-in server connects no social account") },
                 { "/api/deactivate_platform_account", r => Reported(r, new JsonObject { ["deactivated"] = true }) },
@@ -541,6 +542,33 @@ namespace StandIn.Server
                 _state.Record("reward collected: " + reward.ToJsonString());
             }
             return Ok(new JsonObject { ["collected_rewards"] = collected, ["user"] = _state.UserCopy() });
+        }
+
+        /// <summary>
+        /// The setting "gdpr_consent_required" asks for consent until the consent form records it.
+        /// </summary>
+        private ServerReply ConsentStatus(ServerRequest request)
+        {
+            var status = _data.LoadObject("gdpr");
+            if (_state.SettingFlag("gdpr_consent_required"))
+            {
+                status["consent_required"] = true;
+            }
+            return Ok(status);
+        }
+
+        /// <summary>
+        /// The consent form (gdpr.json's consent_form_url): the browser opens it with a GET and
+        /// posts the player's agreement to it, which records the consent.
+        /// </summary>
+        private ServerReply ConsentForm(ServerRequest request)
+        {
+            if (request.Method == "POST")
+            {
+                _state.Settings["gdpr_consent_required"] = false;
+                _state.Record("gdpr consent given on the consent form");
+            }
+            return Ok(new JsonObject { ["consent_required"] = _state.SettingFlag("gdpr_consent_required") });
         }
 
         private ServerReply ValidateAge(ServerRequest request)

@@ -32,7 +32,7 @@ namespace StandIn.Server
         /// <summary>
         /// data/server.json, changed at run time by POST /debug/settings: refuse_install,
         /// install_refusal {status, code, message}, version (a block added to every Atlas reply),
-        /// account_status (replaces init's), faye_timeout_ms.
+        /// account_status (replaces init's), gdpr_consent_required, faye_timeout_ms.
         /// </summary>
         public JsonObject Settings { get; private set; }
 

@@ -12,8 +12,8 @@ namespace StandIn.Server
     /// POST /debug/push {channel, data} or {channel, push: NAME} (data/pushes/NAME.json) sends a
     /// Faye message, the channel defaulting to the client channel that init lists, and answers
     /// {delivered: n}; POST /debug/settings {...} changes data/server.json's settings while it runs
-    /// (refuse_install, install_refusal, version, account_status, faye_timeout_ms); GET /debug/state
-    /// shows the state.
+    /// (refuse_install, install_refusal, version, account_status, gdpr_consent_required,
+    /// faye_timeout_ms); GET /debug/state shows the state.
     /// </summary>
     public class StandInServer
     {
