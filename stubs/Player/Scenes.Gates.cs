@@ -13,7 +13,6 @@ namespace StandIn.Player
         private const string RestartWatcher = "SelneTia.JalraTo.Mvp.Components.RestartWatcher";
         private const string InputBlocker = "SelneTia.JalraTo.Core.Components.UI.InputBlocker";
 
-
         // The network-loss screen (the NetworkLoss state's asset and the watcher's alert): blank art.
         private const string NetworkLossView = "ui/View_NetworkLoss";
 
