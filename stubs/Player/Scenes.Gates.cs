@@ -32,10 +32,7 @@ namespace StandIn.Player
             Component gdpr = View("ui/View_GDPR");
             SceneFile.Field(gdpr, "_text", AddText<TextMeshProUGUI>(gdpr.gameObject, "GDPRText"));
             SceneFile.Field(gdpr, "_continueButton", SceneFile.AddButton(gdpr.gameObject, "GDPRContinueButton", null, null));
-            gdpr.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController
-            {
-                animationClips = new[] { Clip("ScaleIn", "OnPopupScaleInComplete"), Clip("ScaleOut", "OnPopupScaleOutComplete") }
-            };
+            Animated(gdpr.gameObject, "ScaleIn=OnPopupScaleInComplete", "ScaleOut=OnPopupScaleOutComplete");
 
             SceneFile.Prefab(NetworkLossView).AddComponent<RectTransform>();
         }
@@ -56,12 +53,6 @@ namespace StandIn.Player
         private static T AddText<T>(GameObject parent, string name) where T : Component
         {
             return SceneFile.RectChild(parent, name).gameObject.AddComponent<T>();
-        }
-
-        // A clip of an animator controller whose end calls a method of the object's scripts.
-        private static AnimationClip Clip(string name, string endEvent)
-        {
-            return new AnimationClip { name = name, events = new[] { new AnimationEvent { functionName = endEvent } } };
         }
 
         // The watchers on the object of the CoreTech components (RestartWatcher needs its
