@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Mvp.Models;
@@ -21,9 +23,11 @@ namespace SelneTia.Tests.Gates
     public class GatesStart : IDisposable
     {
         private readonly string _home = Path.Combine(Path.GetTempPath(), "gates-" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> _log = new List<string>();
 
         public GatesStart(string settings)
         {
+            Application.logMessageReceived += OnLog;
             Engine.Reset();
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
@@ -57,6 +61,25 @@ namespace SelneTia.Tests.Gates
             return Player.RunUntil(() => State == state && GameObject.Find(objectName) != null, 30f);
         }
 
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            lock (_log)
+            {
+                _log.Add(condition);
+            }
+        }
+
+        /// <summary>
+        /// How many lines of the program's log hold that text.
+        /// </summary>
+        public int Logged(string text)
+        {
+            lock (_log)
+            {
+                return _log.Count(line => line.Contains(text));
+            }
+        }
+
         public static string Text(string objectName)
         {
             var shown = GameObject.Find(objectName);
@@ -66,6 +89,7 @@ namespace SelneTia.Tests.Gates
 
         public void Dispose()
         {
+            Application.logMessageReceived -= OnLog;
             Server.Stop();
             Engine.Reset();
             ProcessStatics.Forget();
@@ -91,6 +115,54 @@ namespace SelneTia.Tests.Gates
                 start.Player.Type(Player.TapPrefix + "UserBlockedQuitButton");
                 Assert.True(start.Player.RunUntil(() => Engine.QuitRequested, 10f));
             }
+        }
+
+        [Fact]
+        public void ARequiredVersionShowsTheUpdateDialog_ItsChoiceOpensTheUpgradeAndTheStartChecksAgain()
+        {
+            using (var start = new GatesStart("{\"version\": {\"required\": {\"version\": \"1.1.0\", \"upgrade_url\": \"https://store.example/selnetia\", \"message\": \"A new version is out\"}}}"))
+            {
+                Assert.True(start.Player.RunUntil(() => start.Logged("UPDATE REQUIRED | A new version is out") == 1, 30f));
+                Assert.Equal("NativeDialogue", start.State);
+
+                start.Player.Type("dialog submit");
+                Assert.True(start.Player.RunUntil(() => start.Logged("UPDATE REQUIRED") == 2, 30f));
+                Assert.Equal(1, start.Logged("Application.OpenURL: https://store.example/selnetia"));
+                Assert.Equal(2, start.Server.State.Installs);
+                Assert.Equal(0, start.Server.State.Inits);
+            }
+        }
+
+        [Fact]
+        public void ConsentRequired_TheFormOpensFromThePopup_ReturnedWithoutConsentItAsksAgain_WithConsentTheLoginShows()
+        {
+            using (var start = new GatesStart("{\"gdpr_consent_required\": true}"))
+            {
+                var form = start.Server.BaseUrl + "/gdpr/consent";
+                Assert.True(ConsentAsked(start));
+                Assert.Equal("We use your data to run the game.", GatesStart.Text("GDPRText"));
+                start.Player.Type(Player.TapPrefix + "GDPRContinueButton");
+                Assert.True(start.Player.RunUntil(() => start.Logged("Application.OpenURL: " + form) == 1, 10f));
+
+                // Back from the browser with no consent given: the program's check asks again.
+                start.Player.Type("pause");
+                start.Player.Type("resume");
+                Assert.True(ConsentAsked(start));
+                start.Player.Type(Player.TapPrefix + "GDPRContinueButton");
+                Assert.True(start.Player.RunUntil(() => start.Logged("Application.OpenURL: " + form) == 2, 10f));
+
+                // The player agrees on the form, as the browser posts it, and returns.
+                start.Player.Type("pause");
+                Assert.True(new System.Net.Http.HttpClient().PostAsync(form, new System.Net.Http.StringContent("agree=1")).Result.IsSuccessStatusCode);
+                start.Player.Type("resume");
+                Assert.True(start.Shows("Login", "LoginAsGuestButton"));
+            }
+        }
+
+        // The consent popup is up once its continue button can be pressed (the end of its scale-in).
+        private static bool ConsentAsked(GatesStart start)
+        {
+            return start.Player.RunUntil(() => start.State == "GDPR" && GameObject.Find("GDPRContinueButton") != null && GameObject.Find("GDPRContinueButton").GetComponent<Button>().interactable, 30f);
         }
     }
 
