@@ -39,14 +39,22 @@ namespace SelneTia.Tests
             var routers = typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Routing.Impl.DataRouterService").GetField("Routers", flags).GetValue(null);
             foreach (var router in new ArrayList(((IDictionary)typeof(RouterCollection).GetField("_collection", fields).GetValue(routers)).Values))
             {
-                var actions = router.GetType().GetField("Actions", fields);
-                var handlers = (Delegate)actions.GetValue(router);
-                foreach (var handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+                DropDestroyed(router.GetType().GetField("Actions", fields), router);
+            }
+            // So is the log's: the error watcher of a destroyed scene would take the next test's
+            // logged errors for its own.
+            DropDestroyed(typeof(UnityEngine.Application).GetField("logMessageReceived", flags), null);
+        }
+
+        // Takes the handlers of destroyed owners off a delegate field.
+        private static void DropDestroyed(FieldInfo field, object owner)
+        {
+            var handlers = (Delegate)field.GetValue(owner);
+            foreach (var handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+            {
+                if (Destroyed(handler.Target))
                 {
-                    if (Destroyed(handler.Target))
-                    {
-                        actions.SetValue(router, Delegate.Remove((Delegate)actions.GetValue(router), handler));
-                    }
+                    field.SetValue(owner, Delegate.Remove((Delegate)field.GetValue(owner), handler));
                 }
             }
         }

@@ -111,9 +111,12 @@ namespace SelneTia.Tests.StateMachine
 			var path = Path.Combine(Engine.ResourcesFolder, "Vsm", "StateMachineData.json");
 			using (var data = JsonDocument.Parse(File.ReadAllText(path)))
 			{
-				var states = data.RootElement.GetProperty("States").EnumerateArray().Select(state => state.GetProperty("Name").GetString()).ToList();
-				var names = data.RootElement.GetProperty("Transitions").EnumerateArray().Select(link => link.GetProperty("Name").GetString())
-					// The link entered from any state gives every state a way back named after it.
+				var links = data.RootElement.GetProperty("Transitions").EnumerateArray().ToList();
+				var joined = links.Where(link => link.GetProperty("FromId").GetInt32() != -1).SelectMany(link => new[] { link.GetProperty("FromId").GetInt32(), link.GetProperty("ToId").GetInt32() }).ToList();
+				var states = data.RootElement.GetProperty("States").EnumerateArray().Where(state => joined.Contains(state.GetProperty("CanvasId").GetInt32())).Select(state => state.GetProperty("Name").GetString()).ToList();
+				var names = links.Select(link => link.GetProperty("Name").GetString())
+					// The link entered from any state gives every state that a link between two
+					// states joins a way back named after it (one entered only from any state has none).
 					.Concat(states.Select(state => "BackTo" + state));
 
 				Triggers parsed;
