@@ -16,6 +16,7 @@ namespace StandIn.Player
         private const string Utilities = "com.selnetia.android.common.Utilities";
         private const string DiskUtils = "com.selnetia.android.DiskUtils";
         private const string DialogManager = "com.selnetia.android.common.DialogManager";
+        private const string BuildVersion = "android.os.Build$VERSION";
         // The object the dialog plugin sends its answers to (UnitySendMessage), by its name.
         private const string DialogReceiver = "CashmanNativeDialogModel";
 
@@ -36,6 +37,9 @@ namespace StandIn.Player
                     return AnswerDiskUtils(method, args);
                 case DialogManager:
                     return AnswerDialogManager(method, args);
+                case BuildVersion:
+                    // The device's API level (a static field, read as a call is answered).
+                    return method == "SDK_INT" ? (object)28 : null;
                 default:
                     return null;
             }
@@ -57,7 +61,7 @@ namespace StandIn.Player
         }
 
         // The figures of the drive that holds the folder asked about (the persistent data folder
-        // when none is named).
+        // when none is named), on a device with no secondary or USB storage.
         private static object AnswerDiskUtils(string method, object[] args)
         {
             string path = args != null && args.Length > 0 && args[0] is string ? (string)args[0] : Application.persistentDataPath;
@@ -76,6 +80,9 @@ namespace StandIn.Player
                     return Application.persistentDataPath;
                 case "getDownloadCacheDirectoryPath":
                     return Application.temporaryCachePath;
+                case "getRawSecondaryStoragePaths":
+                case "getExternalUSBPaths":
+                    return new string[0];
                 default:
                     return null;
             }

@@ -127,6 +127,7 @@ namespace StandIn.Player
                 }
             }
             RegisterBonusPrefabs();
+            RegisterSettings();
             GatePrefabs();
         }
 
