@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Errors;
@@ -36,22 +35,11 @@ namespace SelneTia.Tests.Shop
             Engine.Reset();
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
-            var project = Player.FindProject(AppContext.BaseDirectory);
-            // The server's data with push (Faye) off: a push client left connecting to a stopped
-            // server would mark the network down for the tests after this one.
-            var data = Path.Combine(_home, "data");
-            Copy(Path.Combine(project, "stubs", "Server", "data"), data);
-            var init = Path.Combine(data, "init.json");
-            File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
-            _server = new StandInServer(EngineLoop.FreePort(), data);
+            _server = EngineLoop.Server(Path.Combine(_home, "data"));
             // No bonus waits: the lobby opens no bonus screen over itself.
             _server.State.Bonuses.Clear();
             _server.Start();
-
-            _player = new Player(project, _home);
-            Application.streamingAssetsPath = Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
-            var config = Path.Combine(Application.streamingAssetsPath, "config.json");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("http://127.0.0.1:8780", _server.BaseUrl));
+            _player = EngineLoop.StartPlayer(_home, _server);
             ToTheLobby();
             Assert.True(_player.RunUntil(InLobby, 10f));
         }
@@ -67,21 +55,9 @@ namespace SelneTia.Tests.Shop
             Directory.Delete(_home, true);
         }
 
-        private static string Copy(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return to;
-        }
-
-        // The program started and a guest's way into the lobby.
+        // A guest's way into the lobby from the start.
         private void ToTheLobby()
         {
-            _player.Start();
             Assert.True(_player.RunUntil(() => GameObject.Find("LoginAsGuestButton") != null, 40f));
             Tap("LoginAsGuestButton");
             Assert.True(_player.RunUntil(() => GameObject.Find("BuyCoinsButton") != null, 20f));
@@ -96,6 +72,7 @@ namespace SelneTia.Tests.Shop
             ProcessStatics.Forget();
             _player = new Player(Player.FindProject(AppContext.BaseDirectory), _home);
             Application.streamingAssetsPath = streamingAssets;
+            _player.Start();
             ToTheLobby();
         }
 
@@ -113,12 +90,21 @@ namespace SelneTia.Tests.Shop
         // The lobby entered again with nothing over it, its buttons usable.
         private static bool InLobby()
         {
-            return GameObject.Find("PopupLayer").transform.childCount == 0 && IsUsable("BuyCoinsButton");
+            return GameObject.Find("PopupLayer").transform.childCount == 0 && GameObject.Find("MessageLayer").transform.childCount == 0
+                && IsUsable("BuyCoinsButton");
         }
 
         private ICashmanErrorModel Errors
         {
             get { return _locator.Get<ICashmanErrorModel>(); }
+        }
+
+        // The error alert shown with that error, and continued as the player does.
+        private void ContinueAfter(Error error)
+        {
+            Assert.True(_player.RunUntil(() => IsUsable("ErrorContinueButton"), 10f));
+            Assert.True(Errors.Peek().IsEqual(error));
+            Tap("ErrorContinueButton");
         }
 
         [Fact]
@@ -130,18 +116,14 @@ namespace SelneTia.Tests.Shop
             var rows = GameObject.Find("ShopContainer").GetComponentsInChildren<ShopProductView>();
             Assert.Equal(new[] { "10,000", "60,000" }, rows.Select(row => row.ItemName.text));
 
-            // The billing stand-in answers unpaid: the program posts its payment-failed error, and
-            // nothing reaches the server.
+            // The billing stand-in answers unpaid: the program shows its payment-failed error,
+            // nothing reaches the server, and continuing leaves the shop for the lobby.
             Tap("BuyButton");
-            Assert.True(_player.RunUntil(() => Errors.Any(), 10f));
-            Assert.True(Errors.Peek().IsEqual(PaymentError.PaymentFailed));
+            ContinueAfter(PaymentError.PaymentFailed);
+            Assert.True(_player.RunUntil(InLobby, 10f));
             Assert.Equal(50000, _server.State.Balance);
             Assert.Equal(50000, wallet.ServerBalance.Value);
             Assert.Equal(50000, wallet.DisplayBalance.Value);
-
-            // Dismissed, the error leaves the shop for the lobby.
-            Errors.Pop().CallBack();
-            Assert.True(_player.RunUntil(InLobby, 10f));
         }
 
         [Fact]
@@ -158,9 +140,7 @@ namespace SelneTia.Tests.Shop
             // Breaking it is a purchase: unpaid here, it fails and the detail is back.
             Assert.True(IsUsable("BuyButton"));
             Tap("BuyButton");
-            Assert.True(_player.RunUntil(() => Errors.Any(), 10f));
-            Assert.True(Errors.Peek().IsEqual(PaymentError.PaymentFailed));
-            Errors.Pop().CallBack();
+            ContinueAfter(PaymentError.PaymentFailed);
             Assert.True(_player.RunUntil(() => IsUsable("CloseButton"), 10f));
             Tap("CloseButton");
             Assert.True(_player.RunUntil(InLobby, 10f));
@@ -200,15 +180,14 @@ namespace SelneTia.Tests.Shop
             // open at the store, the player is told it was not delivered.
             _server.State.Settings["lose_payment_replies"] = true;
             BuyTheFirstProduct();
-            Assert.True(_player.RunUntil(() => Errors.Any(), 10f));
-            Assert.True(Errors.Peek().IsEqual(PaymentError.PaymentNotConsumed));
+            ContinueAfter(PaymentError.PaymentNotConsumed);
             Assert.Equal(70000, _server.State.Balance);
             Assert.Equal(60000, wallet.DisplayBalance.Value);
             _server.State.Settings["lose_payment_replies"] = false;
 
-            // At the next start the store hands the open purchase over again and the lobby
-            // resumes it: the server answers it was awarded before, so the program shows the
-            // balance as it is, and the coins are not added a second time.
+            // The app is closed. At the next start the store hands the open purchase over again
+            // and the lobby resumes it: the server answers it was awarded before, so the program
+            // shows the balance as it is, and the coins are not added a second time.
             Restart();
             Assert.True(_player.RunUntil(() => IsUsable("PaymentResumptionButton"), 10f));
             Tap("PaymentResumptionButton");
