@@ -126,6 +126,7 @@ namespace StandIn.Player
                     LoginButtons(script.gameObject, script);
                 }
             }
+            RegisterGames();
         }
 
         /// <summary>
@@ -167,6 +168,7 @@ namespace StandIn.Player
         public static void BuildLobby3D()
         {
             SceneFile.Root("Lobby3D");
+            LobbyCarouselScene();
         }
 
         public static void BuildMain()

@@ -264,12 +264,15 @@ namespace StandIn.Server
                 return Error(InsufficientBalance, "Insufficient balance");
             }
             _state.Balance -= wager;
+            _state.Record("bet placed: " + wager);
             return Ok(new JsonObject { ["user"] = _state.UserCopy() });
         }
 
         private ServerReply SettleBet(ServerRequest request)
         {
-            _state.Balance += GdkParam(request, "win");
+            var win = GdkParam(request, "win");
+            _state.Balance += win;
+            _state.Record("bet settled: " + win);
             return Ok(new JsonObject());
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
-// plain bundles. A bundle is opened from a file or from downloaded bytes and answers as an empty bundle (no assets), except that
-// its manifest asset is an empty manifest. As in Unity, a bundle of the same name cannot be open twice.
+// plain bundles. A bundle is opened from a file or from downloaded bytes and answers with the assets the player registered for its
+// name (Engine.AddBundleAsset; none by default), and its manifest asset is an empty manifest. As in Unity, a bundle of the same name
+// cannot be open twice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,7 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private static readonly List<AssetBundle> _open = new List<AssetBundle>();
+        private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
         private byte[] _bytes;
 
@@ -33,6 +35,13 @@ namespace UnityEngine
         internal static void Reset()
         {
             _open.Clear();
+            _assets.Clear();
+        }
+
+        // The asset a bundle of that name (its file name without ".bundle") holds under that name.
+        internal static void Register(string bundle, string name, Object asset)
+        {
+            _assets[bundle + "/" + name] = asset;
         }
 
         public static AssetBundle LoadFromFile(string path)
@@ -81,7 +90,9 @@ namespace UnityEngine
                 manifest.name = name;
                 return manifest;
             }
-            return null;
+            Object asset;
+            _assets.TryGetValue((this.name.EndsWith(".bundle") ? this.name.Substring(0, this.name.Length - 7) : this.name) + "/" + name, out asset);
+            return asset != null && type.IsInstanceOfType(asset) ? asset : null;
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object

@@ -1,5 +1,6 @@
 // Part of the UnityEngine stand-in (Unity engine): the one frame loop and the registry of live objects. The Player (or a test) drives it:
-//   Engine.ResourcesFolder, Engine.AddResource(path, asset) and Engine.CreateAsset(name) feed Resources.Load and prefabs;
+//   Engine.ResourcesFolder, Engine.AddResource(path, asset), Engine.AddBundleAsset(bundle, name, asset) and Engine.CreateAsset(name)
+//   feed Resources.Load, bundles and prefabs;
 //   Application's paths, version and platform, and Screen's size, have setters;
 //   Engine.AddScene(name, build) registers the scenes by build index; SceneManager.LoadScene builds them;
 //   Engine.Build(action) makes objects whose scripts wake (Awake, OnEnable) only when the action is over, as a scene load does;
@@ -97,6 +98,12 @@ namespace UnityEngine.Core
         public static void AddResource(string path, Object asset)
         {
             Resources.Register(path, asset);
+        }
+
+        // An asset that a downloaded bundle of that name answers by its name.
+        public static void AddBundleAsset(string bundle, string name, Object asset)
+        {
+            AssetBundle.Register(bundle, name, asset);
         }
 
         // A prefab held as an asset (for Resources or an AssetBundle): never in a scene, never

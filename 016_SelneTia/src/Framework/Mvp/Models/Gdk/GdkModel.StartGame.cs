@@ -1,4 +1,3 @@
-using System;
 using SelneTia.CyleBex.Core.Promises;
 
 namespace SelneTia.Framework.Mvp.Models.Gdk
@@ -9,27 +8,23 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
     public abstract partial class GdkModel
     {
         /// <summary>
-        /// Starts the jackpots of the current game at its current total bet, then creates the game.
-        /// The promise resolves once the game has loaded, or has entered recovery.
+        /// Selects the current game on the server (its session and round token), makes sure its
+        /// package is downloaded and unpacked, and starts its jackpots at the current bet. The
+        /// promise resolves then, with the package's progress; CreateGame creates the game.
         /// </summary>
         public virtual IPromise StartGame()
         {
             var outcome = new Promise();
-            Action<LoadingStatus> onLoadingStatusChanged = null;
-            onLoadingStatusChanged = status =>
-            {
-                if (status == LoadingStatus.Started)
-                {
-                    return;
-                }
-
-                LoadingStatusChanged -= onLoadingStatusChanged;
-                outcome.Dispatch();
-            };
-            LoadingStatusChanged += onLoadingStatusChanged;
-
-            JackpotsModel.StartGame(CurrentGame, GameModel.CurrentBetConfiguration.CurrentTotalBet);
-            CreateGame();
+            GameModel.StartGame()
+                .Then(() => GdkAssetModel.LoadGameAsset(CurrentGame)
+                    .Then(() =>
+                    {
+                        JackpotsModel.StartGame(CurrentGame, JackpotsBet);
+                        outcome.Dispatch();
+                    })
+                    .Fail(outcome.ReportFail)
+                    .Progress(outcome.ReportProgress))
+                .Fail(outcome.ReportFail);
 
             return outcome;
         }

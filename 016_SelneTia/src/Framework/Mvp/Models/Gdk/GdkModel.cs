@@ -12,6 +12,7 @@ using SelneTia.Framework.Mvp.Models.Analytics;
 using SelneTia.Framework.Mvp.Models.Application;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
+using IJackpotsModel = SelneTia.Framework.Mvp.Models.Jackpots.Impl.IJackpotsModel;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.Framework.Mvp.Models.User;
 using SelneTia.Framework.Utilities.DataRouting;
@@ -370,6 +371,11 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 
         private long ServerBalance => WalletModel.ServerBalance.Value;
 
+        /// <summary>
+        /// The current bet as the jackpots model reads it: the total bet and its coin (line) bet.
+        /// </summary>
+        private Game.Data.IBetConfiguration JackpotsBet => new Game.Data.Impl.BetConfiguration(CurrentGame, UserModel.UserExperience.Value.Level, GameModel.CurrentBetConfiguration.CurrentTotalBet);
+
         private string GameVariation => CurrentGame.Variation;
 
         /// <summary>
@@ -381,7 +387,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
             get
             {
                 IJackpotGameDecorator jackpotGame;
-                if (JackpotsModel.HasJackpotGame(GameModel.CurrentGame.Value, out jackpotGame) && (jackpotGame.HasLightningLink()
+                if (JackpotsModel.TryGetJackpotGame(GameModel.CurrentGame.Value, out jackpotGame) && (jackpotGame.HasLightningLink()
                     || jackpotGame.HasJackpotsOfType(JackpotTemplateType.Gsap)
                     || jackpotGame.HasJackpotsOfType(JackpotTemplateType.Jackpot)))
                 {
@@ -488,8 +494,8 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 
         private void OnCurrentBetChanged(long totalBet)
         {
-            JackpotsModel.CurrentBetChanged(GameModel.CurrentGame.Value, totalBet);
             GameModel.CurrentBetChanged(totalBet);
+            JackpotsModel.CurrentBetChanged(GameModel.CurrentGame.Value, JackpotsBet);
             Gdk.UpdateJackpotLevels(GetInGameJackpotValues);
         }
 

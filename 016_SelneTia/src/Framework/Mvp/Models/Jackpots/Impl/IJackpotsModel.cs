@@ -26,6 +26,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 		void StartGame(IGameConfiguration game, IBetConfiguration bet);
 		bool CurrentBetChanged(IGameConfiguration game, IBetConfiguration bet);
 		void StopGame();
+		IPromise TriggerInGameJackpotWin(Elrorex.Gdk.Payload.JackpotTriggeredPayload payload);
 
 		bool HasJackpotWins<T>() where T : IJackpotWin;
 		ICollection<T> GetJackpotWins<T>() where T : IJackpotWin;

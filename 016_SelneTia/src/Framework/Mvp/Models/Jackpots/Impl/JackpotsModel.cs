@@ -249,6 +249,15 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 			_currentTotalBet = long.MaxValue;
 		}
 
+		/// <summary>
+		/// Reports a jackpot the game triggered to the server (the jackpot win call); the wins it
+		/// answers reach the player's wins through the jackpots service.
+		/// </summary>
+		public IPromise TriggerInGameJackpotWin(Elrorex.Gdk.Payload.JackpotTriggeredPayload payload)
+		{
+			return new PromiseWrapper<IJackpotsWinData>(CoreTechContext.Jackpots.JackpotsWinCall(payload.Level, payload.Wager, payload.Token, payload.SessionId, payload.Signature));
+		}
+
 		public bool TryGetInGameJackpotTiers(IGameConfiguration game, long totalBet, out IEnumerable<IJackpotTierDecorator> tiers)
 		{
 			// The lookup goes through the registered IJackpotsModel, which may be a different

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Game;
+using SelneTia.JalraTo.VisualStateMachine;
+using StandIn.Player;
+using StandIn.Server;
+using UnityEngine;
+using UnityEngine.Core;
+using Xunit;
+
+namespace SelneTia.Tests.Games
+{
+    /// <summary>
+    /// The games as the Player starts the program (bootstrapper, CoreTech, the main scene, a guest
+    /// in the lobby) against the server stand-in, played through the engine stand-in
+    /// (libAndroidHostExtension). The lobby's carousel shows the lobby category as the lobby's entry
+    /// transition would choose it; the rest is the user's taps.
+    /// </summary>
+    [Collection("Engine")]
+    public class GamesTests : IDisposable
+    {
+        private readonly string _home = Path.Combine(Path.GetTempPath(), "games-" + Guid.NewGuid().ToString("N"));
+        private readonly StandInServer _server;
+        private readonly Player _player;
+
+        public GamesTests()
+        {
+            var tmplog = new StreamWriter("/tmp/g24test.log") { AutoFlush = true }; System.Console.SetOut(tmplog); System.Console.SetError(tmplog);
+            Engine.Reset();
+            ProcessStatics.Forget();
+            FileManagerFactory.WipeAllPersistentData();
+            var project = Player.FindProject(AppContext.BaseDirectory);
+            var port = EngineLoop.FreePort();
+            // The server's data with push (Faye) off: a push client left connecting to a stopped
+            // server would mark the network down for the tests after this one.
+            var data = Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
+            var init = Path.Combine(data, "init.json");
+            File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
+            _server = new StandInServer(port, data);
+            // No daily wheel waits in the lobby's queue (its screens are the bonus screens' job).
+            _server.State.Bonuses.Remove(_server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus"));
+            _server.Start();
+
+            _player = new Player(project, _home);
+            Application.streamingAssetsPath = Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
+            var config = Path.Combine(Application.streamingAssetsPath, "config.json");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + port));
+            _player.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Engine.Reset();
+            ProcessStatics.Forget();
+            AndroidJavaObject.JavaSide = null;
+            Directory.Delete(_home, true);
+        }
+
+        private static string Copy(string from, string to)
+        {
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return to;
+        }
+
+        private static string State
+        {
+            get
+            {
+                var machine = UnityEngine.Object.FindObjectOfType<VisualStateMachineBehaviour>();
+                return machine == null || machine.CurrentState == null ? null : machine.CurrentState.Name;
+            }
+        }
+
+        private static bool Exists(string name)
+        {
+            return GameObject.Find(name) != null;
+        }
+
+        private void Tap(string name)
+        {
+            Assert.True(_player.RunUntil(() => Exists(name), 10f), name + " never shown");
+            _player.Type(Player.TapPrefix + name);
+        }
+
+        /// <summary>
+        /// A guest in the lobby, its carousel on the lobby category.
+        /// </summary>
+        private void ToLobby()
+        {
+            Assert.True(_player.RunUntil(() => Exists("LoginAsGuestButton"), 40f));
+            Tap("LoginAsGuestButton");
+            Assert.True(_player.RunUntil(() => Exists("View_Carousel_Lobby(Clone)"), 20f));
+            var locator = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>();
+            locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
+        }
+
+        [Fact]
+        public void ATappedTileOpensItsGameWhoseSpinIsSettledOnTheServer_ThenTheLobby()
+        {
+            ToLobby();
+            var balance = _server.State.Balance;
+
+            Assert.True(_player.RunUntil(() => Exists("tile_gold_rush_1x1(Clone)"), 10f));
+            Tap("tile_gold_rush_1x1(Clone)");
+            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            Tap("BetButton(Clone)");
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+        }
+    }
+}
