@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
-// plain bundles. A bundle is opened from a file or from downloaded bytes and answers with the assets the player registered for its
-// name (Engine.AddBundleAsset; none by default), and its manifest asset is an empty manifest. As in Unity, a bundle of the same name
-// cannot be open twice.
+// plain bundles. A bundle is opened from a file or from downloaded bytes: its name, then the names of the assets it holds, one a
+// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as an empty
+// manifest, an asset the player registered for the bundle (Engine.AddBundleAsset: a prefab) as that asset, and anything else as
+// none. As in Unity, a bundle of the same name cannot be open twice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +12,10 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private static readonly List<AssetBundle> _open = new List<AssetBundle>();
-        private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Object> _registered = new Dictionary<string, Object>();
 
         private byte[] _bytes;
+        private string[] _assets;
 
         internal static AssetBundle Open(string name, byte[] bytes)
         {
@@ -28,6 +30,7 @@ namespace UnityEngine
             AssetBundle bundle = new AssetBundle();
             bundle.name = name;
             bundle._bytes = bytes;
+            bundle._assets = System.Text.Encoding.UTF8.GetString(bytes).Split('\n');
             _open.Add(bundle);
             return bundle;
         }
@@ -35,13 +38,13 @@ namespace UnityEngine
         internal static void Reset()
         {
             _open.Clear();
-            _assets.Clear();
+            _registered.Clear();
         }
 
         // The asset a bundle of that name (its file name without ".bundle") holds under that name.
         internal static void Register(string bundle, string name, Object asset)
         {
-            _assets[bundle + "/" + name] = asset;
+            _registered[bundle + "/" + name] = asset;
         }
 
         public static AssetBundle LoadFromFile(string path)
@@ -90,9 +93,19 @@ namespace UnityEngine
                 manifest.name = name;
                 return manifest;
             }
-            Object asset;
-            _assets.TryGetValue((this.name.EndsWith(".bundle") ? this.name.Substring(0, this.name.Length - 7) : this.name) + "/" + name, out asset);
-            return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+            Object registered;
+            _registered.TryGetValue((this.name.EndsWith(".bundle") ? this.name.Substring(0, this.name.Length - 7) : this.name) + "/" + name, out registered);
+            if (registered != null && type.IsInstanceOfType(registered))
+            {
+                return registered;
+            }
+            if (Array.IndexOf(_assets, name, 1) > 0 && !type.IsAbstract && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+            {
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+                return asset;
+            }
+            return null;
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
