@@ -31,7 +31,6 @@ namespace SelneTia.Tests.Games
 
         public GamesTests()
         {
-            var tmplog = new StreamWriter("/tmp/g24test.log") { AutoFlush = true }; System.Console.SetOut(tmplog); System.Console.SetError(tmplog);
             Engine.Reset();
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
@@ -117,6 +116,28 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
             Tap("BetButton(Clone)");
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+
+            // The engine's spin button is on its debug panel, which the console shows.
+            _player.Type("ToggleGDKDebugger");
+            Tap("Spin");
+            Assert.True(_player.RunUntil(() => Recorded("bet settled: ") != null, 10f));
+            var wager = long.Parse(Recorded("bet placed: "));
+            var win = long.Parse(Recorded("bet settled: "));
+            Assert.True(wager > 0);
+            Assert.Equal(balance - wager + win, _server.State.Balance);
+
+            Tap("HomeButton");
+            Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        // The value of the last event the server recorded with that start, or null.
+        private string Recorded(string start)
+        {
+            lock (_server.State)
+            {
+                var line = _server.State.Events.LastOrDefault(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal));
+                return line == null ? null : line.Substring(9 + start.Length);
+            }
         }
     }
 }

@@ -379,6 +379,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
             var views = toState.GetComponentsInChildren<BasicViewBehaviour>(true);
             InvokeMethodFromInterfaceOnAll(views, typeof (IInitializeStateHandler<>), OnInitializeState, parameters);
 
+            InvokeMethodFromInterfaceOnAll(presenters, typeof (Framework.StateMachine.IInitializeStateHandler<>), OnInitializeState, parameters);
             InvokeMethodFromInterfaceOnAll(toState.GetComponentsInChildren<Framework.Mvp.PresenterBehaviour>(true), typeof (Framework.StateMachine.IInitializeStateHandler<>), OnInitializeState, parameters);
             InvokeMethodFromInterfaceOnAll(toState.GetComponentsInChildren<Framework.Mvp.BasicViewBehaviour>(true), typeof (Framework.StateMachine.IInitializeStateHandler<>), OnInitializeState, parameters);
         }
