@@ -11,6 +11,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/stat.h>
 
 typedef void (*EventCallback)(const char *name, const char *values);
 
@@ -125,24 +126,41 @@ static void move_bet(long long index)
 	raise_stake_changed();
 }
 
-/* createGame and restartGame: the game is (re)made from the configuration and loads over the next frames. */
+/* The string value of "key" in a JSON text (no escapes), copied into value; empty when absent. */
+static void text(const char *json, const char *key, char *value, int size)
+{
+	const char *at = member(json, key);
+	int length = 0;
+
+	if (at != NULL && *at == '"')
+	{
+		at++;
+		while (at[length] != '\0' && at[length] != '"' && length < size - 1)
+			length++;
+	}
+	snprintf(value, size, "%.*s", length, length > 0 ? at : "");
+}
+
+/*
+ * createGame and restartGame: the game is (re)made from the configuration and loads over the next
+ * frames. Its recovery data lives in the recovery location, made if missing; the stand-in writes
+ * none, so a session that asks to restore a round (wasBrokenRestore false) gets a recovery that
+ * enters and fails, its data unreadable, before the game loads.
+ */
 static void load(const char *configuration)
 {
-	const char *session_id = member(configuration, "sessionId");
-	int length = 0;
+	char recovery_location[512];
+	const char *restore = member(configuration, "wasBrokenRestore");
 
 	game.running = 1;
 	game.paused = 0;
 	game.waiting_for_jackpot = 0;
 	game.balance = number(configuration, "balance", 0);
 	game.token = number(configuration, "roundToken", 0);
-	if (session_id != NULL && *session_id == '"')
-	{
-		session_id++;
-		while (session_id[length] != '\0' && session_id[length] != '"' && length < (int)sizeof game.session_id - 1)
-			length++;
-	}
-	snprintf(game.session_id, sizeof game.session_id, "%.*s", length, length > 0 ? session_id : "");
+	text(configuration, "sessionId", game.session_id, sizeof game.session_id);
+	text(configuration, "recoveryLocation", recovery_location, sizeof recovery_location);
+	if (recovery_location[0] != '\0')
+		mkdir(recovery_location, 0755);
 	game.bet_count = numbers(member(configuration, "availableBetLevels"), game.bets, MAX_BETS);
 	game.min_bet = (int)number(configuration, "minBetLevel", 0);
 	game.max_bet = (int)number(configuration, "maxBetLevel", game.bet_count - 1);
@@ -153,6 +171,11 @@ static void load(const char *configuration)
 	game.jackpot_levels = numbers(member(configuration, "levels"), NULL, MAX_BETS);
 
 	event_count = 0;
+	if (restore != NULL && strncmp(restore, "false", 5) == 0)
+	{
+		raise_event("recoveryStatus", "{\"status\":1,\"data\":\"\",\"flags\":0}");
+		raise_event("recoveryStatus", "{\"status\":-2,\"data\":\"\",\"flags\":0}");
+	}
 	raise_event("loading", "{\"percentage\":0.5}");
 	raise_event("loading", "{\"percentage\":1.0}");
 	raise_event("loaded", "{\"success\":true}");

@@ -117,7 +117,10 @@ namespace StandIn.Player
             RectTransform showCase = SceneFile.RectChild(placeHolder, name);
             SceneFile.Script(showCase.gameObject, "SelneTia.JalraTo.Geometry.EllipticalPath");
             Component behaviour = SceneFile.Script(showCase.gameObject, "SelneTia.JalraTo.Carousel.CashManShowCaseBehaviour");
-            SceneFile.Field(behaviour, "AnimationMaskValue", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Carousel.Generic.ShowCaseAnimationMask")));
+            // The showcase shows itself (no tween) each time its tiles have loaded.
+            object mask = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Carousel.Generic.ShowCaseAnimationMask"));
+            mask.GetType().GetProperty("Value").SetValue(mask, 3);
+            SceneFile.Field(behaviour, "AnimationMaskValue", mask);
             return showCase;
         }
 

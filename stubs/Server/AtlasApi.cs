@@ -231,6 +231,7 @@ namespace StandIn.Server
             configuration["id"] = ServerState.ToLong(game["id"]).ToString();
             configuration["game_id"] = ServerState.ToLong(game["game_id"]).ToString();
             configuration["game_session_token"] = Guid.NewGuid().ToString("N");
+            configuration["apply_recover"] = _state.RoundOpen;
             return Ok(selected);
         }
 
@@ -264,6 +265,7 @@ namespace StandIn.Server
                 return Error(InsufficientBalance, "Insufficient balance");
             }
             _state.Balance -= wager;
+            _state.RoundOpen = true;
             _state.Record("bet placed: " + wager);
             return Ok(new JsonObject { ["user"] = _state.UserCopy() });
         }
@@ -272,6 +274,7 @@ namespace StandIn.Server
         {
             var win = GdkParam(request, "win");
             _state.Balance += win;
+            _state.RoundOpen = false;
             _state.Record("bet settled: " + win);
             return Ok(new JsonObject());
         }

@@ -49,6 +49,12 @@ namespace StandIn.Server
         /// </summary>
         public List<string> Events { get; private set; }
 
+        /// <summary>
+        /// A round whose bet was placed and not yet settled: the next game selected is asked to
+        /// recover it (select_game's apply_recover).
+        /// </summary>
+        public bool RoundOpen { get; set; }
+
         public int Installs { get; set; }
         public int Inits { get; set; }
 

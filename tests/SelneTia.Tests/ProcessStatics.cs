@@ -11,7 +11,8 @@ using SelneTia.Framework.Mvp.Models.Application.Impl;
 namespace SelneTia.Tests
 {
     /// <summary>
-    /// The program keeps one locator, dispatcher, configuration, console command list, network state
+    /// The program keeps one locator (presenters', views', scene commands'), dispatcher,
+    /// configuration, console command list, engine game, network state
     /// (the initial loader marks it down and pings on its own scene's scheduler), count of requests
     /// in flight (a request stopped by Engine.Reset keeps its slot) and data router table a process,
     /// in statics that outlive Engine.Reset (the presenters hold the locator as an interface, so a
@@ -27,10 +28,19 @@ namespace SelneTia.Tests
             typeof(SelneTia.Framework.Mvp.PresenterBehaviour).GetField("_dispatcherCache", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.Mvp.Presenters.PresenterBehaviour).GetField("dispatcherCache", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Mvp.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_dispatcher", flags).SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
+            // The engine's one game and its input switch: a game a test left running is made anew
+            // (after the component's own, as the newest game is the one the engine calls back).
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Elrorex.Gdk.GdkComponent).TypeHandle);
+            typeof(Elrorex.Gdk.GdkComponent).GetField("Game", flags).SetValue(null, new Elrorex.Gdk.GdkGame());
+            typeof(Elrorex.Gdk.GdkComponent).GetField("_isInputEnabled", flags).SetValue(null, false);
 
             // The data router's table is static too: handlers of scene objects Engine.Reset
             // destroyed, and of the models of a destroyed locator, would throw when the next test's

@@ -7,6 +7,10 @@ using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Game;
+using SelneTia.JalraTo.Mvp.Models.Message;
+using SelneTia.JalraTo.Mvp.Models.Notifications;
+using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
+using SelneTia.JalraTo.View.GameShowCase;
 using SelneTia.JalraTo.VisualStateMachine;
 using StandIn.Player;
 using StandIn.Server;
@@ -94,7 +98,7 @@ namespace SelneTia.Tests.Games
         }
 
         /// <summary>
-        /// A guest in the lobby, its carousel on the lobby category.
+        /// A guest in the lobby, its carousel shown on the lobby category and taking taps.
         /// </summary>
         private void ToLobby()
         {
@@ -103,6 +107,8 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => Exists("View_Carousel_Lobby(Clone)"), 20f));
             var locator = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>();
             locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
+            var carousel = UnityEngine.Object.FindObjectOfType<GameShowCaseLobbyPresenter>();
+            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
         }
 
         [Fact]
@@ -111,7 +117,6 @@ namespace SelneTia.Tests.Games
             ToLobby();
             var balance = _server.State.Balance;
 
-            Assert.True(_player.RunUntil(() => Exists("tile_gold_rush_1x1(Clone)"), 10f));
             Tap("tile_gold_rush_1x1(Clone)");
             Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
             Tap("BetButton(Clone)");
@@ -127,6 +132,56 @@ namespace SelneTia.Tests.Games
             Assert.Equal(balance - wager + win, _server.State.Balance);
 
             Tap("HomeButton");
+            Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        [Fact]
+        public void AnotherPlayersJackpotWinIsNoticed()
+        {
+            ToLobby();
+            var notifications = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<ICashmanNotificationsModel>();
+            CashmanJackpotWinNotification notice = null;
+            notifications.Subscribe<CashmanJackpotWinNotification>(n => notice = n);
+
+            _player.Type("Jackpots SingleWinJackpot");
+
+            Assert.True(_player.RunUntil(() => notice != null, 10f));
+            Assert.Equal(1, notice.WinInfoNotification.WinInfo.GameId);
+        }
+
+        /// <summary>
+        /// A level-locked game's tile does not open it; a round the server saw placed and never
+        /// settled makes the next game recover it, which fails (the engine holds no recovery data)
+        /// and the game goes on; a bet the server refuses for the balance ends the game on the
+        /// program's balance error, back to the lobby, the balance unmoved.
+        /// </summary>
+        [Fact]
+        public void LockedGameRecoveryAndBalanceRules()
+        {
+            ToLobby();
+            Tap("tile_lucky_reels_1x1(Clone)");
+            Assert.False(_player.RunUntil(() => State != "Lobby", 3f), "state " + State);
+
+            _server.State.RoundOpen = true;
+            Tap("tile_wild_wolf_1x1(Clone)");
+            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            Tap("BetButton(Clone)");
+            Assert.True(_player.RunUntil(() => State == "GameRecoveryEntered", 20f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "GameRecoveryFailed", 10f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
+
+            // The balance is spent elsewhere: the game still holds the old one and spins.
+            _server.State.Balance = 0;
+            _player.Type("ToggleGDKDebugger");
+            Tap("Spin");
+            var errors = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<ICashmanErrorModel>();
+            Assert.True(_player.RunUntil(() => errors.Any(), 10f));
+            Assert.Equal(GameError.InvalidBalance.Description, errors.Peek().Description);
+            Assert.Null(Recorded("bet placed: "));
+            Assert.Equal(0, _server.State.Balance);
+
+            // Dismissed, it goes back to the lobby.
+            errors.Pop().CallBack();
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
@@ -162,7 +163,9 @@ namespace SelneTia.CyleBex.Integration.Jackpots.v2.Impl
                 _manager.Update(data.GamesConfiguration.Games.Values);
             }
 
-            if (data.JackpotsUpdate != null)
+            // A reply without jackpots still reads as an (empty) update: only one that carries
+            // jackpot statuses updates them, else every jackpot would be dropped.
+            if (data.JackpotsUpdate != null && data.JackpotsUpdate.Jackpots.Any())
             {
                 // The final true versus the false after play is a flag for the manager; it marks
                 // this as a general jackpot update rather than one that follows a spin.
