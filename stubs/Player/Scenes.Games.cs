@@ -1,4 +1,4 @@
-// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby), the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload, download-warning, unlocked-unavailable and jackpot-win prefabs, and the game bundle's scene.
+// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby) and the 3D lobby's carousel place holder and camera, the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload and download-warning prefabs, and the game bundle's scene.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Core;
@@ -31,7 +31,20 @@ namespace StandIn.Player
             StateView("ui/View_RecoveryEntered", Presenters + "Recovery.RecoveryEnteredPresenter", "SelneTia.JalraTo.Mvp.Views.Recovery.RecoveryEnteredView");
             StateView("ui/View_RecoveryFailed", Presenters + "Recovery.RecoveryFailedPresenter", "SelneTia.JalraTo.Mvp.Views.Recovery.RecoveryFailedView");
             StateView("ui/View_GameFastReload", Presenters + "GameFastReloadPresenter", "SelneTia.JalraTo.Mvp.Views.GameFastReloadView");
+            DownloadWarning(StateView("ui/View_GameDownloadWarning", Presenters + "GameDownloadWarningPresenter", "SelneTia.JalraTo.Views.GameDownloadWarningView"));
             Engine.AddScene(GameScene, BuildGameScene);
+        }
+
+        // The warning before a big game downloads off Wi-Fi: its texts, and the buttons that go back or on.
+        private static void DownloadWarning(Component view)
+        {
+            GameObject prefab = view.gameObject;
+            SceneFile.Field(view, "CloseButton", SceneFile.AddButton(prefab, "CloseButton", null, null));
+            SceneFile.Field(view, "ContinueButton", SceneFile.AddButton(prefab, "ContinueButton", null, null));
+            foreach (string text in new[] { "Title", "Description", "ButtonText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, text).gameObject.AddComponent<Text>());
+            }
         }
 
         // The game screen and its top bar, whose home button goes back to the lobby.
