@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Mvp.Models;
@@ -40,20 +39,13 @@ namespace SelneTia.Tests.Games
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
             var port = EngineLoop.FreePort();
-            // The server's data with push (Faye) off: a push client left connecting to a stopped
-            // server would mark the network down for the tests after this one.
-            var data = Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
-            var init = Path.Combine(data, "init.json");
-            File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
-            _server = new StandInServer(port, data);
+            _server = new StandInServer(port, EngineLoop.ServerDataWithoutPush(project, _home));
             // No daily wheel waits in the lobby's queue (its screens are the bonus screens' job).
             _server.State.Bonuses.Remove(_server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus"));
             _server.Start();
 
             _player = new Player(project, _home);
-            Application.streamingAssetsPath = Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
-            var config = Path.Combine(Application.streamingAssetsPath, "config.json");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + port));
+            EngineLoop.StreamingAssetsFor(port, _home);
             _player.Start();
         }
 
@@ -64,17 +56,6 @@ namespace SelneTia.Tests.Games
             ProcessStatics.Forget();
             AndroidJavaObject.JavaSide = null;
             Directory.Delete(_home, true);
-        }
-
-        private static string Copy(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return to;
         }
 
         private static string State
@@ -166,8 +147,8 @@ namespace SelneTia.Tests.Games
             Tap("tile_wild_wolf_1x1(Clone)");
             Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
             Tap("BetButton(Clone)");
-            Assert.True(_player.RunUntil(() => State == "GameRecoveryEntered", 20f), "state " + State);
-            Assert.True(_player.RunUntil(() => State == "GameRecoveryFailed", 10f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "RecoveryEntered", 20f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "RecoveryFailed", 10f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
 
             // The balance is spent elsewhere: the game still holds the old one and spins.

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
@@ -36,32 +35,14 @@ namespace SelneTia.Tests.Rewards
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
             var port = EngineLoop.FreePort();
-            // The server's data with push (Faye) off: a push client left connecting to a stopped
-            // server would mark the network down for the tests after this one.
-            var data = Path.Combine(_home, "data");
-            Directory.CreateDirectory(data);
-            foreach (var file in Directory.GetFiles(Path.Combine(project, "stubs", "Server", "data")))
-            {
-                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-            }
-            var init = Path.Combine(data, "init.json");
-            File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
-            _server = new StandInServer(port, data);
+            _server = new StandInServer(port, EngineLoop.ServerDataWithoutPush(project, _home));
             _server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
             _server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
             _server.Start();
 
             // The build's settings, with config.json pointing at this server.
             _player = new Player(project, _home);
-            var build = Application.streamingAssetsPath;
-            Application.streamingAssetsPath = Path.Combine(_home, "StreamingAssets");
-            Directory.CreateDirectory(Application.streamingAssetsPath);
-            foreach (var file in Directory.GetFiles(build))
-            {
-                File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)));
-            }
-            var config = Path.Combine(Application.streamingAssetsPath, "config.json");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + port));
+            EngineLoop.StreamingAssetsFor(port, _home);
             _player.Start();
         }
 
