@@ -1,21 +1,18 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.CyleBex.DataContracts;
-using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
-using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
 using SelneTia.JalraTo.View.GameShowCase;
 using SelneTia.JalraTo.VisualStateMachine;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
-using UnityEngine.Core;
 using Xunit;
+using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
 
 namespace SelneTia.Tests.Games
 {
@@ -28,34 +25,21 @@ namespace SelneTia.Tests.Games
     [Collection("Engine")]
     public class GamesTests : IDisposable
     {
-        private readonly string _home = Path.Combine(Path.GetTempPath(), "games-" + Guid.NewGuid().ToString("N"));
+        private readonly InProcessStart _start;
         private readonly StandInServer _server;
         private readonly Player _player;
 
         public GamesTests()
         {
-            Engine.Reset();
-            ProcessStatics.Forget();
-            FileManagerFactory.WipeAllPersistentData();
-            var project = Player.FindProject(AppContext.BaseDirectory);
-            var port = EngineLoop.FreePort();
-            _server = new StandInServer(port, EngineLoop.ServerDataWithoutPush(project, _home));
             // No daily wheel waits in the lobby's queue (its screens are the bonus screens' job).
-            _server.State.Bonuses.Remove(_server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus"));
-            _server.Start();
-
-            _player = new Player(project, _home);
-            EngineLoop.StreamingAssetsFor(port, _home);
-            _player.Start();
+            _start = new InProcessStart("games", state => state.Bonuses.Remove(state.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")));
+            _server = _start.Server;
+            _player = _start.Player;
         }
 
         public void Dispose()
         {
-            _server.Stop();
-            Engine.Reset();
-            ProcessStatics.Forget();
-            AndroidJavaObject.JavaSide = null;
-            Directory.Delete(_home, true);
+            _start.Dispose();
         }
 
         private static string State

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
@@ -11,7 +9,6 @@ using SelneTia.JalraTo.Mvp.Models;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
-using UnityEngine.Core;
 using Xunit;
 
 namespace SelneTia.Tests.Rewards
@@ -24,35 +21,24 @@ namespace SelneTia.Tests.Rewards
     [Collection("Engine")]
     public class RewardPresenterTests : IDisposable
     {
-        private readonly string _home = Path.Combine(Path.GetTempPath(), "rewards-" + Guid.NewGuid().ToString("N"));
+        private readonly InProcessStart _start;
         private readonly StandInServer _server;
         private readonly Player _player;
 
         public RewardPresenterTests()
         {
-            Engine.Reset();
-            ProcessStatics.Forget();
-            FileManagerFactory.WipeAllPersistentData();
-            var project = Player.FindProject(AppContext.BaseDirectory);
-            var port = EngineLoop.FreePort();
-            _server = new StandInServer(port, EngineLoop.ServerDataWithoutPush(project, _home));
-            _server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
-            _server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
-            _server.Start();
-
-            // The build's settings, with config.json pointing at this server.
-            _player = new Player(project, _home);
-            EngineLoop.StreamingAssetsFor(port, _home);
-            _player.Start();
+            _start = new InProcessStart("rewards", state =>
+            {
+                state.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
+                state.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
+            });
+            _server = _start.Server;
+            _player = _start.Player;
         }
 
         public void Dispose()
         {
-            _server.Stop();
-            Engine.Reset();
-            ProcessStatics.Forget();
-            AndroidJavaObject.JavaSide = null;
-            Directory.Delete(_home, true);
+            _start.Dispose();
         }
 
         [Fact]
