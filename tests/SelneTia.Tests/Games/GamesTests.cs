@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.JalraTo.Mvp.Models.Message;
@@ -11,6 +13,7 @@ using SelneTia.JalraTo.VisualStateMachine;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
+using UnityEngine.Core;
 using Xunit;
 using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
 
@@ -25,21 +28,29 @@ namespace SelneTia.Tests.Games
     [Collection("Engine")]
     public class GamesTests : IDisposable
     {
-        private readonly InProcessStart _start;
+        private readonly string _home = Path.Combine(Path.GetTempPath(), "games-" + Guid.NewGuid().ToString("N"));
         private readonly StandInServer _server;
         private readonly Player _player;
 
         public GamesTests()
         {
+            Engine.Reset();
+            ProcessStatics.Forget();
+            FileManagerFactory.WipeAllPersistentData();
+            _server = EngineLoop.Server(Path.Combine(_home, "data"));
             // No daily wheel waits in the lobby's queue (its screens are the bonus screens' job).
-            _start = new InProcessStart("games", state => state.Bonuses.Remove(state.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")));
-            _server = _start.Server;
-            _player = _start.Player;
+            _server.State.Bonuses.Remove(_server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus"));
+            _server.Start();
+            _player = EngineLoop.StartPlayer(_home, _server);
         }
 
         public void Dispose()
         {
-            _start.Dispose();
+            _server.Stop();
+            Engine.Reset();
+            ProcessStatics.Forget();
+            AndroidJavaObject.JavaSide = null;
+            Directory.Delete(_home, true);
         }
 
         private static string State

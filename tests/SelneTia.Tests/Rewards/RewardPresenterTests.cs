@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.Cashman.CashmanRewards.Models;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Messages;
 using SelneTia.JalraTo.CashmanRewards.Presenters;
@@ -9,6 +11,7 @@ using SelneTia.JalraTo.Mvp.Models;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
+using UnityEngine.Core;
 using Xunit;
 
 namespace SelneTia.Tests.Rewards
@@ -21,24 +24,29 @@ namespace SelneTia.Tests.Rewards
     [Collection("Engine")]
     public class RewardPresenterTests : IDisposable
     {
-        private readonly InProcessStart _start;
+        private readonly string _home = Path.Combine(Path.GetTempPath(), "rewards-" + Guid.NewGuid().ToString("N"));
         private readonly StandInServer _server;
         private readonly Player _player;
 
         public RewardPresenterTests()
         {
-            _start = new InProcessStart("rewards", state =>
-            {
-                state.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
-                state.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
-            });
-            _server = _start.Server;
-            _player = _start.Player;
+            Engine.Reset();
+            ProcessStatics.Forget();
+            FileManagerFactory.WipeAllPersistentData();
+            _server = EngineLoop.Server(Path.Combine(_home, "data"));
+            _server.State.User["reward_multiplier_info"] = JsonNode.Parse("{\"multiplier\": 1.5, \"xp\": 3000}");
+            _server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus")["won_prize"] = 4;
+            _server.Start();
+            _player = EngineLoop.StartPlayer(_home, _server);
         }
 
         public void Dispose()
         {
-            _start.Dispose();
+            _server.Stop();
+            Engine.Reset();
+            ProcessStatics.Forget();
+            AndroidJavaObject.JavaSide = null;
+            Directory.Delete(_home, true);
         }
 
         [Fact]
