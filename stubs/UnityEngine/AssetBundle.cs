@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
 // plain bundles. A bundle is opened from a file or from downloaded bytes: its name, then the names of the assets it holds, one a
-// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as an empty
-// manifest, an asset the player registered for the bundle (Engine.AddBundleAsset: a prefab) as that asset, and anything else as
-// none. As in Unity, a bundle of the same name cannot be open twice.
+// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as a manifest
+// of the bundles the manifest bundle names after its own name (those with a variant, "name.hd"), an asset the player registered
+// for the bundle (Engine.AddBundleAsset: a prefab) as that asset, and anything else as none. As in Unity, a bundle of the same
+// name cannot be open twice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +92,7 @@ namespace UnityEngine
             {
                 AssetBundleManifest manifest = new AssetBundleManifest();
                 manifest.name = name;
+                manifest._bundles = _assets;
                 return manifest;
             }
             Object registered;
@@ -166,9 +168,11 @@ namespace UnityEngine
 
     public class AssetBundleManifest : Object
     {
+        internal string[] _bundles = new string[0];
+
         public string[] GetAllAssetBundlesWithVariant()
         {
-            return new string[0];
+            return Array.FindAll(_bundles, bundle => bundle.Contains("."));
         }
 
         public Hash128 GetAssetBundleHash(string assetBundleName)

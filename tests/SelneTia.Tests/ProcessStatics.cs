@@ -51,8 +51,10 @@ namespace SelneTia.Tests
             typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Atlas.Impl.AtlasService").GetProperty("IsClientInitialized").SetValue(null, false);
 
             // The data router's table is static too: handlers of scene objects Engine.Reset
-            // destroyed, and of the models of a destroyed locator, would throw when the next test's
-            // context publishes (and its init would never settle). Those go; the others stay.
+            // destroyed, of the models of a destroyed locator, and of the services of the destroyed
+            // backend context (its jackpots would tick a destroyed lobby's tickers) would throw when
+            // the next test's context publishes (and its init would never settle). Those go; the
+            // others (the process-wide ones) stay.
             const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
             var routers = typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Routing.Impl.DataRouterService").GetField("Routers", flags).GetValue(null);
             foreach (var router in new ArrayList(((IDictionary)typeof(RouterCollection).GetField("_collection", fields).GetValue(routers)).Values))
@@ -79,6 +81,10 @@ namespace SelneTia.Tests
 
         private static bool Destroyed(object owner)
         {
+            if (owner != null && ("" + owner.GetType().Namespace).StartsWith("SelneTia.CyleBex.Integration.", StringComparison.Ordinal) && owner.GetType().Name.EndsWith("Service", StringComparison.Ordinal))
+            {
+                return true;
+            }
             var model = owner as SelneTia.Framework.Mvp.Model;
             if (model != null)
             {

@@ -87,14 +87,22 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
         }
 
+        // The tile tapped, its game's info shown with its logo (the user reads it before playing).
+        private void OpenGameInfo(string tile)
+        {
+            Tap(tile);
+            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            var logo = GameObject.Find("Logo").GetComponent<UnityEngine.UI.Image>();
+            Assert.True(_player.RunUntil(() => logo.sprite != null, 10f));
+        }
+
         [Fact]
         public void ATappedTileOpensItsGameWhoseSpinIsSettledOnTheServer_ThenTheLobby()
         {
             ToLobby();
             var balance = _server.State.Balance;
 
-            Tap("tile_gold_rush_1x1(Clone)");
-            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            OpenGameInfo("tile_gold_rush_1x1(Clone)");
             Tap("BetButton(Clone)");
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
 
@@ -125,22 +133,26 @@ namespace SelneTia.Tests.Games
             Assert.Equal(1, notice.WinInfoNotification.WinInfo.GameId);
         }
 
-        /// <summary>
-        /// A level-locked game's tile does not open it; a round the server saw placed and never
-        /// settled makes the next game recover it, which fails (the engine holds no recovery data)
-        /// and the game goes on; a bet the server refuses for the balance ends the game on the
-        /// program's balance error, back to the lobby, the balance unmoved.
-        /// </summary>
         [Fact]
-        public void LockedGameRecoveryAndBalanceRules()
+        public void ALevelLockedGamesTileDoesNotOpenIt()
         {
             ToLobby();
             Tap("tile_lucky_reels_1x1(Clone)");
             Assert.False(_player.RunUntil(() => State != "Lobby", 3f), "state " + State);
+        }
 
+        /// <summary>
+        /// A round the server saw placed and never settled makes the next game recover it, which
+        /// fails (the engine holds no recovery data) and the game goes on; a bet the server refuses
+        /// for the balance ends the game on the program's balance error, back to the lobby, the
+        /// balance unmoved.
+        /// </summary>
+        [Fact]
+        public void AFailedRecoveryGoesOnToTheGame_ARefusedBalanceBackToTheLobby()
+        {
+            ToLobby();
             _server.State.RoundOpen = true;
-            Tap("tile_wild_wolf_1x1(Clone)");
-            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            OpenGameInfo("tile_wild_wolf_1x1(Clone)");
             Tap("BetButton(Clone)");
             Assert.True(_player.RunUntil(() => State == "RecoveryEntered", 20f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "RecoveryFailed", 10f), "state " + State);
@@ -157,7 +169,7 @@ namespace SelneTia.Tests.Games
             Assert.Equal(0, _server.State.Balance);
 
             // Dismissed, it goes back to the lobby.
-            errors.Pop().CallBack();
+            Tap("ErrorContinueButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
         }
 
