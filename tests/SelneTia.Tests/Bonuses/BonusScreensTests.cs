@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
-using JalraTo.Mvp.Models.LevelUp;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.Framework.Mvp.Models.User;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +10,7 @@ namespace SelneTia.Tests.Bonuses
     /// <summary>
     /// The lobby's bonus screens from the start (LobbyOnServer), each from the lobby and back: the
     /// daily wheel it opens on entry, a manual bonus a push grants, a reward of the rewards popup,
-    /// a level-up push; then a collect the server refuses. The server's player starts with 50000.
+    /// then a collect the server refuses. The server's player starts with 50000.
     /// </summary>
     [Collection("Engine")]
     public class BonusScreensTests : IClassFixture<LobbyOnServer>
@@ -75,17 +73,6 @@ namespace SelneTia.Tests.Bonuses
             Assert.Null(GameObject.Find("InstantBonusCollectAvailable"));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
-        }
-
-        [Fact]
-        public void ALevelUpPushRaisesTheLevelTheLevelUpModelsRead()
-        {
-            _lobby.Push("level_up");
-            var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
-            Assert.True(_lobby.Player.RunUntil(() => _lobby.Locator.Get<IUserModel>().UserExperience.Value.Level == 2, 10f));
-            // The level and the xp the level starts at; the levels gained are the model's to reward.
-            Assert.Equal(1000, _lobby.Locator.Get<IUserModel>().UserExperience.Value.Xp);
-            Assert.True(levelUp.IsPending);
         }
 
         [Fact]

@@ -66,11 +66,13 @@ namespace SelneTia.Framework.Mvp
             }
         }
 
-        protected AudioManager AudioManager
+        // The program's audio model, which the newer views play through too, so both generations
+        // share its clips, bundle and mute settings.
+        protected JalraTo.Mvp.Models.Audio.CashmanAudioModel AudioManager
         {
             get
             {
-                return Locator.Get<AudioManager>();
+                return Locator.Get<JalraTo.Mvp.Models.Audio.CashmanAudioModel>();
             }
         }
 
