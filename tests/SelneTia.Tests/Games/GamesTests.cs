@@ -1,0 +1,186 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.Infrastructure.FileManagement;
+using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Game;
+using SelneTia.JalraTo.Mvp.Models.Message;
+using SelneTia.JalraTo.Mvp.Models.Notifications;
+using SelneTia.JalraTo.View.GameShowCase;
+using SelneTia.JalraTo.VisualStateMachine;
+using StandIn.Player;
+using StandIn.Server;
+using UnityEngine;
+using UnityEngine.Core;
+using Xunit;
+using GameError = SelneTia.Framework.Mvp.Models.Errors.GameError;
+
+namespace SelneTia.Tests.Games
+{
+    /// <summary>
+    /// The games as the Player starts the program (bootstrapper, CoreTech, the main scene, a guest
+    /// in the lobby) against the server stand-in, played through the engine stand-in
+    /// (libAndroidHostExtension). The lobby's carousel shows the lobby category as the lobby's entry
+    /// transition would choose it; the rest is the user's taps.
+    /// </summary>
+    [Collection("Engine")]
+    public class GamesTests : IDisposable
+    {
+        private readonly string _home = Path.Combine(Path.GetTempPath(), "games-" + Guid.NewGuid().ToString("N"));
+        private readonly StandInServer _server;
+        private readonly Player _player;
+
+        public GamesTests()
+        {
+            Engine.Reset();
+            ProcessStatics.Forget();
+            FileManagerFactory.WipeAllPersistentData();
+            _server = EngineLoop.Server(Path.Combine(_home, "data"));
+            // No daily wheel waits in the lobby's queue (its screens are the bonus screens' job).
+            _server.State.Bonuses.Remove(_server.State.Bonuses.Cast<JsonObject>().Single(b => (string)b["type"] == "daily_reward_bonus"));
+            _server.Start();
+            _player = EngineLoop.StartPlayer(_home, _server);
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Engine.Reset();
+            ProcessStatics.Forget();
+            AndroidJavaObject.JavaSide = null;
+            Directory.Delete(_home, true);
+        }
+
+        private static string State
+        {
+            get
+            {
+                var machine = UnityEngine.Object.FindObjectOfType<VisualStateMachineBehaviour>();
+                return machine == null || machine.CurrentState == null ? null : machine.CurrentState.Name;
+            }
+        }
+
+        private static bool Exists(string name)
+        {
+            return GameObject.Find(name) != null;
+        }
+
+        private void Tap(string name)
+        {
+            Assert.True(_player.RunUntil(() => Exists(name), 10f), name + " never shown");
+            _player.Type(Player.TapPrefix + name);
+        }
+
+        /// <summary>
+        /// A guest in the lobby, its carousel shown on the lobby category and taking taps.
+        /// </summary>
+        private void ToLobby()
+        {
+            Assert.True(_player.RunUntil(() => Exists("LoginAsGuestButton"), 40f));
+            Tap("LoginAsGuestButton");
+            Assert.True(_player.RunUntil(() => Exists("View_Carousel_Lobby(Clone)"), 20f));
+            var locator = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>();
+            locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
+            var carousel = UnityEngine.Object.FindObjectOfType<GameShowCaseLobbyPresenter>();
+            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
+        }
+
+        // The tile tapped, its game's info shown with its logo (the user reads it before playing).
+        private void OpenGameInfo(string tile)
+        {
+            Tap(tile);
+            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f));
+            var logo = GameObject.Find("Logo").GetComponent<UnityEngine.UI.Image>();
+            Assert.True(_player.RunUntil(() => logo.sprite != null, 10f));
+        }
+
+        [Fact]
+        public void ATappedTileOpensItsGameWhoseSpinIsSettledOnTheServer_ThenTheLobby()
+        {
+            ToLobby();
+            var balance = _server.State.Balance;
+
+            OpenGameInfo("tile_gold_rush_1x1(Clone)");
+            Tap("BetButton(Clone)");
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+
+            // The engine's spin button is on its debug panel, which the console shows.
+            _player.Type("ToggleGDKDebugger");
+            Tap("Spin");
+            Assert.True(_player.RunUntil(() => Recorded("bet settled: ") != null, 10f));
+            var wager = long.Parse(Recorded("bet placed: "));
+            var win = long.Parse(Recorded("bet settled: "));
+            Assert.True(wager > 0);
+            Assert.Equal(balance - wager + win, _server.State.Balance);
+
+            Tap("HomeButton");
+            Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        [Fact]
+        public void AnotherPlayersJackpotWinIsNoticed()
+        {
+            ToLobby();
+            var notifications = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<ICashmanNotificationsModel>();
+            CashmanJackpotWinNotification notice = null;
+            notifications.Subscribe<CashmanJackpotWinNotification>(n => notice = n);
+
+            _player.Type("Jackpots SingleWinJackpot");
+
+            Assert.True(_player.RunUntil(() => notice != null, 10f));
+            Assert.Equal(1, notice.WinInfoNotification.WinInfo.GameId);
+        }
+
+        [Fact]
+        public void ALevelLockedGamesTileDoesNotOpenIt()
+        {
+            ToLobby();
+            Tap("tile_lucky_reels_1x1(Clone)");
+            Assert.False(_player.RunUntil(() => State != "Lobby", 3f), "state " + State);
+        }
+
+        /// <summary>
+        /// A round the server saw placed and never settled makes the next game recover it, which
+        /// fails (the engine holds no recovery data) and the game goes on; a bet the server refuses
+        /// for the balance ends the game on the program's balance error, back to the lobby, the
+        /// balance unmoved.
+        /// </summary>
+        [Fact]
+        public void AFailedRecoveryGoesOnToTheGame_ARefusedBalanceBackToTheLobby()
+        {
+            ToLobby();
+            _server.State.RoundOpen = true;
+            OpenGameInfo("tile_wild_wolf_1x1(Clone)");
+            Tap("BetButton(Clone)");
+            Assert.True(_player.RunUntil(() => State == "RecoveryEntered", 20f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "RecoveryFailed", 10f), "state " + State);
+            Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
+
+            // The balance is spent elsewhere: the game still holds the old one and spins.
+            _server.State.Balance = 0;
+            _player.Type("ToggleGDKDebugger");
+            Tap("Spin");
+            var errors = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<ICashmanErrorModel>();
+            Assert.True(_player.RunUntil(() => errors.Any(), 10f));
+            Assert.Equal(GameError.InvalidBalance.Description, errors.Peek().Description);
+            Assert.Null(Recorded("bet placed: "));
+            Assert.Equal(0, _server.State.Balance);
+
+            // Dismissed, it goes back to the lobby.
+            Tap("ErrorContinueButton");
+            Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        // The value of the last event the server recorded with that start, or null.
+        private string Recorded(string start)
+        {
+            lock (_server.State)
+            {
+                var line = _server.State.Events.LastOrDefault(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal));
+                return line == null ? null : line.Substring(9 + start.Length);
+            }
+        }
+    }
+}
