@@ -129,6 +129,7 @@ namespace StandIn.Player
             RegisterBonusPrefabs();
             RegisterSettings();
             GatePrefabs();
+            RegisterGames();
             RegisterShop();
         }
 
@@ -171,6 +172,7 @@ namespace StandIn.Player
         public static void BuildLobby3D()
         {
             SceneFile.Root("Lobby3D");
+            LobbyCarouselScene();
         }
 
         public static void BuildMain()

@@ -236,6 +236,7 @@ namespace StandIn.Server
             configuration["id"] = ServerState.ToLong(game["id"]).ToString();
             configuration["game_id"] = ServerState.ToLong(game["game_id"]).ToString();
             configuration["game_session_token"] = Guid.NewGuid().ToString("N");
+            configuration["apply_recover"] = _state.RoundOpen;
             return Ok(selected);
         }
 
@@ -269,12 +270,17 @@ namespace StandIn.Server
                 return Error(InsufficientBalance, "Insufficient balance");
             }
             _state.Balance -= wager;
+            _state.RoundOpen = true;
+            _state.Record("bet placed: " + wager);
             return Ok(new JsonObject { ["user"] = _state.UserCopy() });
         }
 
         private ServerReply SettleBet(ServerRequest request)
         {
-            _state.Balance += GdkParam(request, "win");
+            var win = GdkParam(request, "win");
+            _state.Balance += win;
+            _state.RoundOpen = false;
+            _state.Record("bet settled: " + win);
             return Ok(new JsonObject());
         }
 

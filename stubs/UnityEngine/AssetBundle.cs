@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.AssetBundle, AssetBundleRequest, AssetBundleCreateRequest and AssetBundleManifest (Unity engine):
 // plain bundles. A bundle is opened from a file or from downloaded bytes: its name, then the names of the assets it holds, one a
-// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as an empty
-// manifest, and anything else as none. As in Unity, a bundle of the same name cannot be open twice.
+// line; an asset it holds loads as a blank asset of the type asked (a silent AudioClip ...), its manifest asset as a manifest
+// of the bundles the manifest bundle names after its own name (those with a variant, "name.hd"), an asset the player registered
+// for the bundle (Engine.AddBundleAsset: a prefab) as that asset, and anything else as none. As in Unity, a bundle of the same
+// name cannot be open twice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +13,7 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private static readonly List<AssetBundle> _open = new List<AssetBundle>();
+        private static readonly Dictionary<string, Object> _registered = new Dictionary<string, Object>();
 
         private byte[] _bytes;
         private string[] _assets;
@@ -36,6 +39,13 @@ namespace UnityEngine
         internal static void Reset()
         {
             _open.Clear();
+            _registered.Clear();
+        }
+
+        // The asset a bundle of that name (its file name without ".bundle") holds under that name.
+        internal static void Register(string bundle, string name, Object asset)
+        {
+            _registered[bundle + "/" + name] = asset;
         }
 
         public static AssetBundle LoadFromFile(string path)
@@ -82,7 +92,14 @@ namespace UnityEngine
             {
                 AssetBundleManifest manifest = new AssetBundleManifest();
                 manifest.name = name;
+                manifest._bundles = _assets;
                 return manifest;
+            }
+            Object registered;
+            _registered.TryGetValue((this.name.EndsWith(".bundle") ? this.name.Substring(0, this.name.Length - 7) : this.name) + "/" + name, out registered);
+            if (registered != null && type.IsInstanceOfType(registered))
+            {
+                return registered;
             }
             if (Array.IndexOf(_assets, name, 1) > 0 && !type.IsAbstract && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
             {
@@ -151,9 +168,11 @@ namespace UnityEngine
 
     public class AssetBundleManifest : Object
     {
+        internal string[] _bundles = new string[0];
+
         public string[] GetAllAssetBundlesWithVariant()
         {
-            return new string[0];
+            return Array.FindAll(_bundles, bundle => bundle.Contains("."));
         }
 
         public Hash128 GetAssetBundleHash(string assetBundleName)

@@ -12,7 +12,8 @@ using SelneTia.Framework.Mvp.Models.Application.Impl;
 namespace SelneTia.Tests
 {
     /// <summary>
-    /// The program keeps one locator, dispatcher, configuration, console command list, network state
+    /// The program keeps one locator (presenters', views', scene commands'), dispatcher,
+    /// configuration, console command list, engine game, network state
     /// (the initial loader marks it down and pings on its own scene's scheduler), count of requests
     /// in flight (a request stopped by Engine.Reset keeps its slot) and data router table a process,
     /// in statics that outlive Engine.Reset (the presenters hold the locator as an interface, so a
@@ -31,12 +32,19 @@ namespace SelneTia.Tests
             typeof(SelneTia.JalraTo.Mvp.Views.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.Framework.Mvp.BasicViewBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.JalraTo.VisualStateMachine.Connections.StateConnectionBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_locator", flags).SetValue(null, null);
+            typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_dispatcher", flags).SetValue(null, null);
             // The payments keep one app store a process.
             typeof(SelneTia.CyleBex.Infrastructure.Payments.Factory).GetProperty("AppStore").SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
+            // The engine's one game and its input switch: a game a test left running is made anew
+            // (after the component's own, as the newest game is the one the engine calls back).
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Elrorex.Gdk.GdkComponent).TypeHandle);
+            typeof(Elrorex.Gdk.GdkComponent).GetField("Game", flags).SetValue(null, new Elrorex.Gdk.GdkGame());
+            typeof(Elrorex.Gdk.GdkComponent).GetField("_isInputEnabled", flags).SetValue(null, false);
             // Errors logged for the server wait in statics too, for an initialized Atlas client (a
             // flag never cleared), one request at a time.
             typeof(ErrorLoggingService).GetField("_currentLogRequest", flags).SetValue(null, null);
@@ -45,8 +53,10 @@ namespace SelneTia.Tests
             typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Atlas.Impl.AtlasService").GetProperty("IsClientInitialized").SetValue(null, false);
 
             // The data router's table is static too: handlers of scene objects Engine.Reset
-            // destroyed, and of the models of a destroyed locator, would throw when the next test's
-            // context publishes (and its init would never settle). Those go; the others stay.
+            // destroyed, of the models of a destroyed locator, and of the services of the destroyed
+            // backend context (its jackpots would tick a destroyed lobby's tickers) would throw when
+            // the next test's context publishes (and its init would never settle). Those go; the
+            // others (the process-wide ones) stay.
             const BindingFlags fields = BindingFlags.Instance | BindingFlags.NonPublic;
             var routers = typeof(CoreTechContext).Assembly.GetType("SelneTia.CyleBex.Integration.Routing.Impl.DataRouterService").GetField("Routers", flags).GetValue(null);
             foreach (var router in new ArrayList(((IDictionary)typeof(RouterCollection).GetField("_collection", fields).GetValue(routers)).Values))
@@ -73,6 +83,10 @@ namespace SelneTia.Tests
 
         private static bool Destroyed(object owner)
         {
+            if (owner != null && ("" + owner.GetType().Namespace).StartsWith("SelneTia.CyleBex.Integration.", StringComparison.Ordinal) && owner.GetType().Name.EndsWith("Service", StringComparison.Ordinal))
+            {
+                return true;
+            }
             var model = owner as SelneTia.Framework.Mvp.Model;
             if (model != null)
             {
