@@ -173,6 +173,7 @@ namespace StateMachineEvents
         BackToPermissions,
         BackToNativeDialogue,
         BackToGDPR,
-        BackToCoinRewardPopup
+        BackToCoinRewardPopup,
+        BackToPiggyBank
     }
 }
