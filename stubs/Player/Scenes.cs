@@ -130,6 +130,7 @@ namespace StandIn.Player
             RegisterSettings();
             GatePrefabs();
             RegisterGames();
+            RegisterShop();
         }
 
         /// <summary>

@@ -34,6 +34,8 @@ namespace SelneTia.Tests
             typeof(SelneTia.JalraTo.VisualStateMachine.Connections.StateConnectionBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_locator", flags).SetValue(null, null);
             typeof(SelneTia.Framework.Debug.DebugBehaviour).GetField("_dispatcher", flags).SetValue(null, null);
+            // The payments keep one app store a process.
+            typeof(SelneTia.CyleBex.Infrastructure.Payments.Factory).GetProperty("AppStore").SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
