@@ -10,7 +10,7 @@ using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.JalraTo.StateMachine;
+using SelneTia.Framework.StateMachine;
 using UnityEngine;
 using System.Linq;
 

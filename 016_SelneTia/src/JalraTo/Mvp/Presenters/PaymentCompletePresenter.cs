@@ -5,7 +5,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Loyalty;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.JalraTo.StateMachine;
+using SelneTia.Framework.StateMachine;
 using PaymentError = SelneTia.Framework.Mvp.Models.Errors.PaymentError;
 
 namespace SelneTia.JalraTo.Mvp.Presenters

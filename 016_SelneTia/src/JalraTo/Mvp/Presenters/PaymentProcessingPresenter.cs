@@ -9,7 +9,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Messages;
-using SelneTia.JalraTo.StateMachine;
+using SelneTia.Framework.StateMachine;
 using UnityEngine;
 using System.Collections;
 using SelneTia.CyleBex.Core.Logging;
