@@ -1,4 +1,4 @@
-// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups), with the objects, scripts and fields they would hold.
+// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup), with the objects, scripts and fields they would hold.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,6 +26,7 @@ namespace StandIn.Player
             Navigation();
             RewardsPopup();
             CoinRewardPopup();
+            JackpotPopup();
         }
 
         // The lobby's navigation bar: the buttons to the high-roller room and back, each in its
@@ -85,6 +86,10 @@ namespace StandIn.Player
                 UnityEngine.Events.UnityEvent collectAction = new UnityEngine.Events.UnityEvent();
                 collectAction.AddPersistentListener(type == "DailyWheel" ? popup.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.Rewards.RewardsPopup.CashmanRewardsPopupPresenter")) : view, type == "DailyWheel" ? "OpenDailyWheelReward" : "CollectReward");
                 SceneFile.Field(view, "_collectAction", collectAction);
+                // What a vault prize's popup loads: the jackpot's text and the reward model's clips.
+                SceneFile.Field(view, "_jackpotUiPrefabPath", "ui/CashmanRewardJackpotWonUi");
+                SceneFile.Field(view, "_rewardModelAnimatorPath", "Animations/CashmanRewardJackpotModel");
+                SceneFile.Field(view, "_rewardModelMeshAnimatorPath", "Animations/CashmanRewardJackpotModelMesh");
                 rewards.Add(view);
             }
             SceneFile.Field(popup, "_rewards", rewards);
@@ -105,6 +110,29 @@ namespace StandIn.Player
             SceneFile.Field(view, "RewardText", SceneFile.RectChild(view.gameObject, "RewardText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
             SceneFile.Field(view, "MultiplierText", SceneFile.RectChild(view.gameObject, "MultiplierText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
             Animated(view.gameObject, "=BeginShowingCoinCountText UpdateMultiplierText UpdateMultiplierText UpdateMultiplierText", "SkipMultiplier=OnCloseAnimationCompleted", "ToClose=OnCloseAnimationCompleted");
+        }
+
+        // A vault prize's popup (the rewards popup's ToVaultCollectPopup): the containers of the
+        // reward model and the jackpot text it loads, the collect button, the multiplier text, and
+        // the animator whose entry clip counts the prize up band by band and waits for the collect.
+        private static void JackpotPopup()
+        {
+            Component view = StateView("ui/View_CashmanRewardJackpotPopup", "SelneTia.JalraTo.Mvp.Presenters.Rewards.Jackpots.CashmanRewardJackpotPopupPresenter", "SelneTia.JalraTo.CashmanRewards.Views.Jackpots.CashmanRewardJackpotWinPopupView");
+            GameObject prefab = view.gameObject;
+            Component loader = prefab.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.UI.GameObjectLoader"));
+            SceneFile.Field(loader, "QueueLoadedCallback", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.UI.QueueLoadedCallback")));
+            SceneFile.Field(view, "_rewardModelContainer", SceneFile.RectChild(prefab, "ModelContainer").gameObject);
+            SceneFile.Field(view, "_jackpotUiContainer", SceneFile.RectChild(prefab, "JackpotUiContainer").gameObject);
+            SceneFile.Field(view, "_collectButton", SceneFile.AddButton(prefab, "JackpotCollectButton", null, null));
+            SceneFile.Field(view, "MultiplierText", SceneFile.RectChild(prefab, "MultiplierText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            Animated(prefab, "ToEntry=BeginShowingCoinCountText UpdateMultiplierText UpdateMultiplierText UpdateMultiplierText", "SkipMultiplier=", "ToCollect=", "ToClose=OnCloseAnimationCompleted");
+
+            GameObject jackpotUi = SceneFile.Prefab("ui/CashmanRewardJackpotWonUi");
+            jackpotUi.AddComponent<RectTransform>();
+            Component wonUi = SceneFile.Script(jackpotUi, "SelneTia.JalraTo.CashmanRewards.Views.Jackpots.CashmanRewardJackpotWonUiView");
+            SceneFile.Field(wonUi, "_rewardText", SceneFile.RectChild(jackpotUi, "RewardText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            UnityEngine.Core.Engine.AddResource("Animations/CashmanRewardJackpotModel", new RuntimeAnimatorController());
+            UnityEngine.Core.Engine.AddResource("Animations/CashmanRewardJackpotModelMesh", new RuntimeAnimatorController());
         }
 
         // A bonus popup: the collect button, the notification text where the view shows one, and
@@ -254,8 +282,8 @@ namespace StandIn.Player
 
         /// <summary>
         /// The animator of a prefab's art, as far as the code hears of it: each state as
-        /// "Trigger=Event Event…" (the entry state with no trigger), its clip sending the events
-        /// half a second apart.
+        /// "Trigger=Event Event…" (the entry state with no trigger, a state that waits with no
+        /// event), its clip sending the events half a second apart.
         /// </summary>
         private static void Animated(GameObject target, params string[] states)
         {
@@ -265,7 +293,7 @@ namespace StandIn.Player
             {
                 string[] parts = state.Split('=');
                 List<AnimationEvent> events = new List<AnimationEvent>();
-                foreach (string function in parts[1].Split(' '))
+                foreach (string function in parts[1].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     events.Add(new AnimationEvent { functionName = function, time = 0.5f * (events.Count + 1) });
                 }

@@ -10,7 +10,7 @@ namespace SelneTia.Tests.Bonuses
     /// <summary>
     /// The lobby's bonus screens from the start (LobbyOnServer), each from the lobby and back: the
     /// daily wheel it opens on entry, a manual bonus a push grants, a reward of the rewards popup,
-    /// then a collect the server refuses. The server's player starts with 50000.
+    /// a vault prize and its popup, then a collect the server refuses. The server's player starts with 50000.
     /// </summary>
     [Collection("Engine")]
     public class BonusScreensTests : IClassFixture<LobbyOnServer>
@@ -71,6 +71,25 @@ namespace SelneTia.Tests.Bonuses
             var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
             Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             Assert.Null(GameObject.Find("InstantBonusCollectAvailable"));
+            _lobby.Tap("CloseButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void AVaultPrizeCollectedFromTheRewardsPopupOpensItsVaultPopup_WhoseCollectShowsTheRaisedBalance()
+        {
+            // The turbo reward's prize is a vault: the server pays it on the collect, the vault
+            // popup counts it up, and its collect goes back to the rewards popup.
+            var before = _lobby.Server.State.Balance;
+            _lobby.Tap("CashmanRewardsButton");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TurboBonusCollectAvailable") != null, 15f));
+            _lobby.Tap("TurboBonusCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CashmanRewardJackpotPopup"), 15f));
+            Assert.Equal(before + 2000, _lobby.Server.State.Balance);
+            _lobby.Tap("JackpotCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CashmanRewardJackpotPopup") && _lobby.Shows("CashmanRewardsPopup"), 15f));
+            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
+            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
         }

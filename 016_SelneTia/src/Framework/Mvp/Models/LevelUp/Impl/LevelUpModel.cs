@@ -49,6 +49,11 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
         {
             var gdkModel = Get<IGdkModel>();
             IGameConfiguration game = gdkModel.CurrentGame;
+            // Outside a game (in the lobby) there is no bet range, so no bet is unlocked.
+            if (game == null)
+            {
+                return false;
+            }
             IBetConfiguration previous = new BetConfiguration(game, previousLevel);
             IBetConfiguration current = new BetConfiguration(game, currentLevel);
             // True when the higher level allows a higher max bet in the current game.
