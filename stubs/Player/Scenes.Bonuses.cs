@@ -1,4 +1,4 @@
-// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup), with the objects, scripts and fields they would hold.
+// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup, the level-up popup), with the objects, scripts and fields they would hold.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +27,7 @@ namespace StandIn.Player
             RewardsPopup();
             CoinRewardPopup();
             JackpotPopup();
+            LevelUpPopup();
         }
 
         // The lobby's navigation bar: the buttons to the high-roller room and back, each in its
@@ -146,11 +147,37 @@ namespace StandIn.Player
             {
                 SceneFile.Field(popup, "notification", SceneFile.RectChild(prefab, "Notification").gameObject.AddComponent<Text>());
             }
+            RewardsReference(prefab);
+        }
+
+        // The prefab reference to the rewards view (made from the prefab it names) that plays each reward.
+        private static void RewardsReference(GameObject prefab)
+        {
             GameObject rewards = UnityEngine.Core.Engine.CreateAsset("Rewards");
             rewards.AddComponent<RectTransform>();
             SceneFile.Script(rewards, "SelneTia.JalraTo.Mvp.Views.Rewards.RewardsView");
             Component reference = SceneFile.Script(prefab, "SelneTia.Framework.Utilities.PrefabReference");
             SceneFile.Field(reference, "Prefab", rewards);
+        }
+
+        // The level-up popup a game opens when a spin finds a new level (its LevelUp): the rewards
+        // view that plays each reward, the level reached, and the collect and play buttons, each
+        // in the frame the view shows and hides, with the label it writes.
+        private static void LevelUpPopup()
+        {
+            GameObject prefab = SceneFile.Prefab("ui/View_LevelUp");
+            prefab.AddComponent<RectTransform>();
+            // The view finds the rewards view's reference on its wake.
+            RewardsReference(prefab);
+            SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.LevelUpPresenter");
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.LevelUpView");
+            foreach (string name in new[] { "CollectButton", "PlayButton" })
+            {
+                Button button = SceneFile.AddButton(SceneFile.RectChild(prefab, name + "Frame").gameObject, "LevelUp" + name, null, null);
+                SceneFile.RectChild(button.gameObject, "Label").gameObject.AddComponent<Text>();
+                SceneFile.Field(view, name, button);
+            }
+            SceneFile.Field(view, "LevelReachedText", SceneFile.RectChild(prefab, "LevelReachedText").gameObject.AddComponent<Text>());
         }
 
         // The coins a reward gives, as the rewards view plays them: the description, the coin burst

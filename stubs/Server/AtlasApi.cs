@@ -303,6 +303,24 @@ namespace StandIn.Server
 
         #region Bonuses
 
+        /// <summary>
+        /// A "level_up" push is the server's level-up: the player is at the pushed level and is
+        /// paid its reward, as the push tells the client.
+        /// </summary>
+        public void LevelUp(JsonObject push)
+        {
+            if (push == null || (string)push["event"] != "level_up")
+            {
+                return;
+            }
+            lock (_state)
+            {
+                _state.User["level"] = ServerState.ToLong(push["level"]);
+                _state.Balance += ServerState.ToLong(push["reward"]);
+                _state.Record("level up: " + push["level"] + " +" + push["reward"]);
+            }
+        }
+
         private ServerReply CollectBonuses(ServerRequest request)
         {
             var types = request.GetList("bonus_type");

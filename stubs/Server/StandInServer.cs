@@ -170,6 +170,7 @@ namespace StandIn.Server
             }
             GiveTriggeredBox(data as JsonObject);
             GrantPushedBonuses(data as JsonObject);
+            _atlas.LevelUp(data as JsonObject);
             var delivered = _faye.Push(channel, data);
             State.Record("debug push on " + channel + " to " + delivered + " client(s)");
             return new ServerReply(new JsonObject { ["channel"] = channel, ["delivered"] = delivered });

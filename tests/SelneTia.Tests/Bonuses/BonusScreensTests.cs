@@ -1,5 +1,8 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using JalraTo.Mvp.Models.LevelUp;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Messages;
 using UnityEngine;
@@ -92,6 +95,32 @@ namespace SelneTia.Tests.Bonuses
             Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void ALevelUpPushedInTheLobbyOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid()
+        {
+            var before = _lobby.Server.State.Balance;
+            _lobby.Push("level_up");
+            var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
+            Assert.True(_lobby.Player.RunUntil(() => levelUp.CurrentLevelUpReward != null, 10f));
+            // Outside a game no bet is unlocked; the reward is level 2's coins, paid by the server.
+            Assert.False(levelUp.CurrentLevelUpReward.HasUnlockedBet);
+            Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
+            Assert.Equal(before + 5000, _lobby.Server.State.Balance);
+
+            // The game, once entered, finds the level-up waiting and opens its popup.
+            _lobby.Locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
+            _lobby.Tap("tile_gold_rush_1x1(Clone)");
+            _lobby.Tap("BetButton(Clone)");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 30f));
+            _lobby.Tap("LevelUpCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("LevelUp"), 15f));
+            Assert.Equal(before + 5000, _lobby.Server.State.Balance);
+            Assert.Equal(before + 5000, _lobby.Wallet.DisplayBalance.Value);
+
+            _lobby.Tap("HomeButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
         }
 
         [Fact]

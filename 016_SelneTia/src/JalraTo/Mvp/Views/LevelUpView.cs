@@ -119,7 +119,7 @@ namespace SelneTia.JalraTo.Mvp.Views
 
         private void SetButtonContinueText(RewardType rewardType)
         {
-            Text collectButtonText = CollectButton.GetComponentInChildren<Text>();
+            Text collectButtonText = CollectButton.GetComponentInChildren<Text>(true);
 
             switch (rewardType)
             {
@@ -138,8 +138,8 @@ namespace SelneTia.JalraTo.Mvp.Views
 
         private void SetButtonPlayGameOrHLRGame()
         {
-            Text buttonText = CollectButton.GetComponentInChildren<Text>();
-            Text playButtonText = PlayButton.GetComponentInChildren<Text>();
+            Text buttonText = CollectButton.GetComponentInChildren<Text>(true);
+            Text playButtonText = PlayButton.GetComponentInChildren<Text>(true);
 
             buttonText.text = Translate(Localization.TranslationKeys.REWARD_COMPONENT_GAME_UNLOCK_BUTTON_CONTINUE_TEXT);
             // A different Play text is used only for the first game unlocked in a category.
