@@ -304,8 +304,8 @@ namespace StandIn.Server
         #region Bonuses
 
         /// <summary>
-        /// A "level_up" push is the server's level-up: the player is at the pushed level and is
-        /// paid its reward, as the push tells the client.
+        /// A "level_up" push is the server's level-up: the player is at the start of the pushed
+        /// level (the xp init's levels give it) and is paid its reward, as the push tells the client.
         /// </summary>
         public void LevelUp(JsonObject push)
         {
@@ -315,6 +315,13 @@ namespace StandIn.Server
             }
             lock (_state)
             {
+                foreach (JsonObject level in (JsonArray)_data.LoadObject("init")["levels"])
+                {
+                    if (ServerState.ToLong(level["number"]) == ServerState.ToLong(push["level"]))
+                    {
+                        _state.User["xp"] = ServerState.ToLong(level["xp"]);
+                    }
+                }
                 _state.User["level"] = ServerState.ToLong(push["level"]);
                 _state.Balance += ServerState.ToLong(push["reward"]);
                 _state.Record("level up: " + push["level"] + " +" + push["reward"]);

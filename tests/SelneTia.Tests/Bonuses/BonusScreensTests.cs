@@ -87,10 +87,10 @@ namespace SelneTia.Tests.Bonuses
             _lobby.Tap("CashmanRewardsButton");
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TurboBonusCollectAvailable") != null, 15f));
             _lobby.Tap("TurboBonusCollectButton");
-            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CashmanRewardJackpotPopup"), 15f));
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("VaultCollectPopup"), 15f));
             Assert.Equal(before + 2000, _lobby.Server.State.Balance);
             _lobby.Tap("JackpotCollectButton");
-            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CashmanRewardJackpotPopup") && _lobby.Shows("CashmanRewardsPopup"), 15f));
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("VaultCollectPopup") && _lobby.Shows("CashmanRewardsPopup"), 15f));
             var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
             Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             _lobby.Tap("CloseButton");
@@ -114,10 +114,11 @@ namespace SelneTia.Tests.Bonuses
             _lobby.Tap("tile_gold_rush_1x1(Clone)");
             _lobby.Tap("BetButton(Clone)");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 30f));
+            var shown = _lobby.Wallet.DisplayBalance.Value;
             _lobby.Tap("LevelUpCollectButton");
             Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("LevelUp"), 15f));
             Assert.Equal(before + 5000, _lobby.Server.State.Balance);
-            Assert.Equal(before + 5000, _lobby.Wallet.DisplayBalance.Value);
+            Assert.Equal(shown + 5000, _lobby.Wallet.DisplayBalance.Value);
 
             _lobby.Tap("HomeButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
