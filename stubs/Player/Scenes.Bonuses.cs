@@ -160,9 +160,10 @@ namespace StandIn.Player
             SceneFile.Field(reference, "Prefab", rewards);
         }
 
-        // The level-up popup a game opens when a spin finds a new level (its LevelUp): the rewards
-        // view that plays each reward, the level reached, and the collect and play buttons, each
-        // in the frame the view shows and hides, with the label it writes.
+        // The level-up popup a game opens when it finds a level-up waiting, as it is entered or
+        // after a spin (its LevelUp): the rewards view that plays each reward, the level reached,
+        // and the collect and play buttons, each in the frame the view shows and hides, with the
+        // label it writes.
         private static void LevelUpPopup()
         {
             GameObject prefab = SceneFile.Prefab("ui/View_LevelUp");
