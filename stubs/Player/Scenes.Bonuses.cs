@@ -1,4 +1,4 @@
-// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups), with the objects, scripts and fields they would hold.
+// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup, the level-up popup), with the objects, scripts and fields they would hold.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,6 +26,8 @@ namespace StandIn.Player
             Navigation();
             RewardsPopup();
             CoinRewardPopup();
+            JackpotPopup();
+            LevelUpPopup();
         }
 
         // The lobby's navigation bar: the buttons to the high-roller room and back, each in its
@@ -85,6 +87,10 @@ namespace StandIn.Player
                 UnityEngine.Events.UnityEvent collectAction = new UnityEngine.Events.UnityEvent();
                 collectAction.AddPersistentListener(type == "DailyWheel" ? popup.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Presenters.Rewards.RewardsPopup.CashmanRewardsPopupPresenter")) : view, type == "DailyWheel" ? "OpenDailyWheelReward" : "CollectReward");
                 SceneFile.Field(view, "_collectAction", collectAction);
+                // What a vault prize's popup loads: the jackpot's text and the reward model's clips.
+                SceneFile.Field(view, "_jackpotUiPrefabPath", "ui/CashmanRewardJackpotWonUi");
+                SceneFile.Field(view, "_rewardModelAnimatorPath", "Animations/CashmanRewardJackpotModel");
+                SceneFile.Field(view, "_rewardModelMeshAnimatorPath", "Animations/CashmanRewardJackpotModelMesh");
                 rewards.Add(view);
             }
             SceneFile.Field(popup, "_rewards", rewards);
@@ -107,6 +113,29 @@ namespace StandIn.Player
             Animated(view.gameObject, "=BeginShowingCoinCountText UpdateMultiplierText UpdateMultiplierText UpdateMultiplierText", "SkipMultiplier=OnCloseAnimationCompleted", "ToClose=OnCloseAnimationCompleted");
         }
 
+        // A vault prize's popup (the rewards popup's ToVaultCollectPopup): the containers of the
+        // reward model and the jackpot text it loads, the collect button, the multiplier text, and
+        // the animator whose entry clip counts the prize up band by band and waits for the collect.
+        private static void JackpotPopup()
+        {
+            Component view = StateView("ui/View_CashmanRewardJackpotPopup", "SelneTia.JalraTo.Mvp.Presenters.Rewards.Jackpots.CashmanRewardJackpotPopupPresenter", "SelneTia.JalraTo.CashmanRewards.Views.Jackpots.CashmanRewardJackpotWinPopupView");
+            GameObject prefab = view.gameObject;
+            Component loader = prefab.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.UI.GameObjectLoader"));
+            SceneFile.Field(loader, "QueueLoadedCallback", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.UI.QueueLoadedCallback")));
+            SceneFile.Field(view, "_rewardModelContainer", SceneFile.RectChild(prefab, "ModelContainer").gameObject);
+            SceneFile.Field(view, "_jackpotUiContainer", SceneFile.RectChild(prefab, "JackpotUiContainer").gameObject);
+            SceneFile.Field(view, "_collectButton", SceneFile.AddButton(prefab, "JackpotCollectButton", null, null));
+            SceneFile.Field(view, "MultiplierText", SceneFile.RectChild(prefab, "MultiplierText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            Animated(prefab, "ToEntry=BeginShowingCoinCountText UpdateMultiplierText UpdateMultiplierText UpdateMultiplierText", "SkipMultiplier=", "ToCollect=", "ToClose=OnCloseAnimationCompleted");
+
+            GameObject jackpotUi = SceneFile.Prefab("ui/CashmanRewardJackpotWonUi");
+            jackpotUi.AddComponent<RectTransform>();
+            Component wonUi = SceneFile.Script(jackpotUi, "SelneTia.JalraTo.CashmanRewards.Views.Jackpots.CashmanRewardJackpotWonUiView");
+            SceneFile.Field(wonUi, "_rewardText", SceneFile.RectChild(jackpotUi, "RewardText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            UnityEngine.Core.Engine.AddResource("Animations/CashmanRewardJackpotModel", new RuntimeAnimatorController());
+            UnityEngine.Core.Engine.AddResource("Animations/CashmanRewardJackpotModelMesh", new RuntimeAnimatorController());
+        }
+
         // A bonus popup: the collect button, the notification text where the view shows one, and
         // the rewards view (made from the prefab its PrefabReference names) that plays each reward.
         private static void BonusPopup(string resourcePath, string presenter, string view, bool notification)
@@ -118,11 +147,38 @@ namespace StandIn.Player
             {
                 SceneFile.Field(popup, "notification", SceneFile.RectChild(prefab, "Notification").gameObject.AddComponent<Text>());
             }
+            RewardsReference(prefab);
+        }
+
+        // The prefab reference to the rewards view (made from the prefab it names) that plays each reward.
+        private static void RewardsReference(GameObject prefab)
+        {
             GameObject rewards = UnityEngine.Core.Engine.CreateAsset("Rewards");
             rewards.AddComponent<RectTransform>();
             SceneFile.Script(rewards, "SelneTia.JalraTo.Mvp.Views.Rewards.RewardsView");
             Component reference = SceneFile.Script(prefab, "SelneTia.Framework.Utilities.PrefabReference");
             SceneFile.Field(reference, "Prefab", rewards);
+        }
+
+        // The level-up popup a game opens when it finds a level-up waiting, as it is entered or
+        // after a spin (its LevelUp): the rewards view that plays each reward, the level reached,
+        // and the collect and play buttons, each in the frame the view shows and hides, with the
+        // label it writes.
+        private static void LevelUpPopup()
+        {
+            GameObject prefab = SceneFile.Prefab("ui/View_LevelUp");
+            prefab.AddComponent<RectTransform>();
+            // The view finds the rewards view's reference on its wake.
+            RewardsReference(prefab);
+            SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.LevelUpPresenter");
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.LevelUpView");
+            foreach (string name in new[] { "CollectButton", "PlayButton" })
+            {
+                Button button = SceneFile.AddButton(SceneFile.RectChild(prefab, name + "Frame").gameObject, "LevelUp" + name, null, null);
+                SceneFile.RectChild(button.gameObject, "Label").gameObject.AddComponent<Text>();
+                SceneFile.Field(view, name, button);
+            }
+            SceneFile.Field(view, "LevelReachedText", SceneFile.RectChild(prefab, "LevelReachedText").gameObject.AddComponent<Text>());
         }
 
         // The coins a reward gives, as the rewards view plays them: the description, the coin burst
@@ -254,8 +310,8 @@ namespace StandIn.Player
 
         /// <summary>
         /// The animator of a prefab's art, as far as the code hears of it: each state as
-        /// "Trigger=Event Event…" (the entry state with no trigger), its clip sending the events
-        /// half a second apart.
+        /// "Trigger=Event Event…" (the entry state with no trigger, a state that waits with no
+        /// event), its clip sending the events half a second apart.
         /// </summary>
         private static void Animated(GameObject target, params string[] states)
         {
@@ -265,7 +321,7 @@ namespace StandIn.Player
             {
                 string[] parts = state.Split('=');
                 List<AnimationEvent> events = new List<AnimationEvent>();
-                foreach (string function in parts[1].Split(' '))
+                foreach (string function in parts[1].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     events.Add(new AnimationEvent { functionName = function, time = 0.5f * (events.Count + 1) });
                 }

@@ -1,5 +1,8 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using JalraTo.Mvp.Models.LevelUp;
+using SelneTia.CyleBex.DataContracts;
+using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Messages;
 using UnityEngine;
@@ -10,7 +13,7 @@ namespace SelneTia.Tests.Bonuses
     /// <summary>
     /// The lobby's bonus screens from the start (LobbyOnServer), each from the lobby and back: the
     /// daily wheel it opens on entry, a manual bonus a push grants, a reward of the rewards popup,
-    /// then a collect the server refuses. The server's player starts with 50000.
+    /// a vault prize and its popup, then a collect the server refuses. The server's player starts with 50000.
     /// </summary>
     [Collection("Engine")]
     public class BonusScreensTests : IClassFixture<LobbyOnServer>
@@ -73,6 +76,52 @@ namespace SelneTia.Tests.Bonuses
             Assert.Null(GameObject.Find("InstantBonusCollectAvailable"));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void AVaultPrizeCollectedFromTheRewardsPopupOpensItsVaultPopup_WhoseCollectShowsTheRaisedBalance()
+        {
+            // The turbo reward's prize is a vault: the server pays it on the collect, the vault
+            // popup counts it up, and its collect goes back to the rewards popup.
+            var before = _lobby.Server.State.Balance;
+            _lobby.Tap("CashmanRewardsButton");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TurboBonusCollectAvailable") != null, 15f));
+            _lobby.Tap("TurboBonusCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("VaultCollectPopup"), 15f));
+            Assert.Equal(before + 2000, _lobby.Server.State.Balance);
+            _lobby.Tap("JackpotCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("VaultCollectPopup") && _lobby.Shows("CashmanRewardsPopup"), 15f));
+            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
+            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
+            _lobby.Tap("CloseButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void ALevelUpPushedInTheLobbyOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid()
+        {
+            var before = _lobby.Server.State.Balance;
+            _lobby.Push("level_up");
+            var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
+            Assert.True(_lobby.Player.RunUntil(() => levelUp.CurrentLevelUpReward != null, 10f));
+            // Outside a game no bet is unlocked; the reward is level 2's coins, paid by the server.
+            Assert.False(levelUp.CurrentLevelUpReward.HasUnlockedBet);
+            Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
+            Assert.Equal(before + 5000, _lobby.Server.State.Balance);
+
+            // The game, once entered, finds the level-up waiting and opens its popup.
+            _lobby.Locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
+            _lobby.Tap("tile_gold_rush_1x1(Clone)");
+            _lobby.Tap("BetButton(Clone)");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 30f));
+            var shown = _lobby.Wallet.DisplayBalance.Value;
+            _lobby.Tap("LevelUpCollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("LevelUp"), 15f));
+            Assert.Equal(before + 5000, _lobby.Server.State.Balance);
+            Assert.Equal(shown + 5000, _lobby.Wallet.DisplayBalance.Value);
+
+            _lobby.Tap("HomeButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
         }
 
         [Fact]
