@@ -131,6 +131,7 @@ namespace StandIn.Player
             GatePrefabs();
             RegisterGames();
             RegisterShop();
+            RegisterCrm();
         }
 
         /// <summary>

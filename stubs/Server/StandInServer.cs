@@ -22,6 +22,7 @@ namespace StandIn.Server
         private readonly AtlasApi _atlas;
         private readonly CollectablesApi _collectables;
         private readonly BundlesApi _bundles;
+        private readonly CrmApi _crm;
         private readonly FayeEndpoint _faye;
 
         public StandInServer(int port, string dataDirectory)
@@ -32,6 +33,7 @@ namespace StandIn.Server
             _atlas = new AtlasApi(State, _data);
             _collectables = new CollectablesApi(State, _data);
             _bundles = new BundlesApi(_data);
+            _crm = new CrmApi(dataDirectory);
             _faye = new FayeEndpoint(State);
             _listener.Prefixes.Add(BaseUrl + "/");
             // The same port by name, so a host written as localhost is answered too.
@@ -134,6 +136,10 @@ namespace StandIn.Server
             if (_bundles.Handles(request.Path))
             {
                 return _bundles.Handle(request);
+            }
+            if (_crm.Handles(request.Path))
+            {
+                return _crm.Handle(request);
             }
             switch (request.Path)
             {

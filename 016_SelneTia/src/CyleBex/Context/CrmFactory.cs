@@ -32,7 +32,9 @@ namespace SelneTia.CyleBex.Context
 			_router = router;
 
 			CrmManager model = new CrmManager (time, new global::SelneTia.CyleBex.Integration.Crm.Impl.CrmCache (new FileFactory (), rootPath));
-			_crmService = new SelneTia.CyleBex.Integration.Crm.Impl.CrmService (model, atlas, router, downloader, adsLoader, crmIframeLoader, analytics);
+			// Kept as the process's CRM service, which the scene's CrmComponent reads, so one queue
+			// takes each offer.
+			_crmService = CoreTechSingleton.GetOrAddSingletonObject (() => new SelneTia.CyleBex.Integration.Crm.Impl.CrmService (model, atlas, router, downloader, adsLoader, crmIframeLoader, analytics));
 			
 			// Wiring happens only once per process. A later call with payments still replaces
 			// _crmService but adds no new subscriptions, so duplicate Purchased handlers cannot
