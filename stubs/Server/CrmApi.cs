@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace StandIn.Server
 {
@@ -14,17 +15,23 @@ namespace StandIn.Server
     public class CrmApi
     {
         public const string Root = "/crm/";
+        public const string ActionPath = "/api/crm/action";
+        public const string Clicked = "clicked";
         public const int ImageWidth = 600;
         public const int ImageHeight = 400;
 
         private static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
 
+        private readonly DataFiles _data;
         private readonly string _directory;
+        private readonly ServerState _state;
         private byte[] _image;
 
-        public CrmApi(string dataDirectory)
+        public CrmApi(DataFiles data, string dataDirectory, ServerState state)
         {
+            _data = data;
             _directory = dataDirectory;
+            _state = state;
         }
 
         public bool Handles(string path)
@@ -41,6 +48,51 @@ namespace StandIn.Server
             ServerReply reply = new ServerReply(null);
             reply.Bytes = _image ?? (_image = BlankPng(ImageWidth, ImageHeight));
             return reply;
+        }
+
+        /// <summary>
+        /// An offer's action logged (POST /api/crm/action, which the Atlas calls then record and
+        /// answer with the user): taking (clicked) an offer of coins that a push sent pays the
+        /// target's coins_amount once for its token; any other action or offer pays nothing.
+        /// </summary>
+        public void PayOffer(ServerRequest request)
+        {
+            if (request.Get("event_type") != Clicked)
+            {
+                return;
+            }
+            JsonObject target = PushedTarget(request.Get("offer_id"));
+            if (target == null || (string)target["type"] != "coins" || target["coins_amount"] == null)
+            {
+                return;
+            }
+            lock (_state)
+            {
+                if (_state.Payments.Add("crm:" + (string)target["token"]))
+                {
+                    _state.Balance += ServerState.ToLong(target["coins_amount"]);
+                    _state.Record("crm offer " + request.Get("offer_id") + " paid " + target["coins_amount"]);
+                }
+            }
+        }
+
+        // The target of the offer a push (data/pushes) sent with that offer id, or null.
+        private JsonObject PushedTarget(string offerId)
+        {
+            string pushes = Path.Combine(_directory, "pushes");
+            if (offerId == null || !Directory.Exists(pushes))
+            {
+                return null;
+            }
+            foreach (string file in Directory.GetFiles(pushes, "*.json"))
+            {
+                JsonObject push = _data.Load("pushes/" + Path.GetFileNameWithoutExtension(file)) as JsonObject;
+                if (push != null && (string)push["offer_id"] == offerId && push["delivery_method"] is JsonObject)
+                {
+                    return push["delivery_method"]["target"] as JsonObject;
+                }
+            }
+            return null;
         }
 
         // Whether a data file (the init reply, a push, crm_images.json) names the image (as

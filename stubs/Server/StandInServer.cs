@@ -33,7 +33,7 @@ namespace StandIn.Server
             _atlas = new AtlasApi(State, _data);
             _collectables = new CollectablesApi(State, _data);
             _bundles = new BundlesApi(_data);
-            _crm = new CrmApi(dataDirectory);
+            _crm = new CrmApi(_data, dataDirectory, State);
             _faye = new FayeEndpoint(State);
             _listener.Prefixes.Add(BaseUrl + "/");
             // The same port by name, so a host written as localhost is answered too.
@@ -124,6 +124,10 @@ namespace StandIn.Server
             if (request.Path == FayeEndpoint.Path)
             {
                 return await _faye.Handle(request);
+            }
+            if (request.Path == CrmApi.ActionPath)
+            {
+                _crm.PayOffer(request);
             }
             if (_atlas.Handles(request.Path))
             {
