@@ -7,7 +7,7 @@ namespace StandIn.Player
 {
     public static partial class Scenes
     {
-        private const string SpecialOfferButton = "SpecialOfferButton";
+        private const string SpecialOffer = "SpecialOffer";
 
         // The offer popups the CRM state's factory loads (JalraTo CrmFactory's paths), each with
         // its presenter and view.
@@ -103,11 +103,11 @@ namespace StandIn.Player
         // buttons' listeners.
         private static void LobbySpecialOffer(GameObject lobby)
         {
-            if (lobby.transform.Find(SpecialOfferButton) != null)
+            if (lobby.transform.Find(SpecialOffer) != null)
             {
                 return;
             }
-            GameObject offer = SceneFile.RectChild(lobby, SpecialOfferButton).gameObject;
+            GameObject offer = SceneFile.RectChild(lobby, SpecialOffer).gameObject;
             SceneFile.Script(offer, "SelneTia.JalraTo.Mvp.Presenters.Crms.Banners.SpecialOfferButtonPresenter");
             Component view = SceneFile.Script(offer, "SelneTia.JalraTo.Mvp.Views.Crms.Banners.SpecialOfferButtonView");
             foreach (string kind in new[] { "specialOffer", "deal" })
