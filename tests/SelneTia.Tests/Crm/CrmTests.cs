@@ -173,6 +173,34 @@ namespace SelneTia.Tests.Crm
         }
 
         [Fact]
+        public void ASpecialOfferPutsItsButtonOnTheLobby_WhichOpensTheOffer_AndItsShop()
+        {
+            Assert.False(IsUsable("SpecialOfferButton"));
+            _player.Type("Crms SpecialOffer");
+            Tap("SpecialOfferButton");
+            ShownImage();
+            Tap("CrmImageButton");
+            Assert.True(_player.RunUntil(() => IsUsable("ShopCloseButton"), 20f));
+            Tap("ShopCloseButton");
+            Assert.True(_player.RunUntil(InLobby, 20f));
+            Assert.True(Logs("crm action: clicked offer debug_special_offer"));
+            NoErrorLogged();
+        }
+
+        [Fact]
+        public void AProductOfferLeadsToItsPurchase_RefusedAsUnpaid()
+        {
+            _player.Type("Crms Product");
+            Tap("CrmOptionButton(Clone)");
+            Assert.True(_player.RunUntil(() => IsUsable("ErrorContinueButton"), 20f));
+            Assert.True(_locator.Get<ICashmanErrorModel>().Peek().IsEqual(SelneTia.Framework.Mvp.Models.Errors.PaymentError.PaymentFailed));
+            Tap("ErrorContinueButton");
+            Assert.True(_player.RunUntil(InLobby, 20f));
+            Assert.Equal(50000, _server.State.Balance);
+            NoErrorLogged();
+        }
+
+        [Fact]
         public void ARewardedAdWithNoAdAvailableEndsInTheNoAdsError_AndTheBalanceStays()
         {
             // An offer of a rewarded video: with no ad to show, the program tells the player so,
