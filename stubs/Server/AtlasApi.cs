@@ -65,7 +65,7 @@ namespace StandIn.Server
                 { "/api/age/validate", ValidateAge },
                 { "/api/facebook/connect", r => Error(FailedToConnectSocialAccount, "The stand-in server connects no social account") },
                 { "/api/deactivate_platform_account", r => Reported(r, new JsonObject { ["deactivated"] = true }) },
-                { "/api/mobile_payload", r => Reported(r, new JsonObject { ["user"] = _state.UserCopy() }) },
+                { "/api/mobile_payload", MobilePayload },
                 { "/api/log_events", r => Reported(r, new JsonObject()) },
                 { "/api/log_errors", r => Reported(r, new JsonObject()) },
                 { "/api/device", r => Reported(r, new JsonObject()) },
@@ -706,6 +706,20 @@ namespace StandIn.Server
         #endregion
 
         #region Replies
+
+        // A mobile payload answered with the user and, for a link's campaign that data/promotions.json holds, its
+        // promotion's CRM offer.
+        private ServerReply MobilePayload(ServerRequest request)
+        {
+            var reply = new JsonObject { ["user"] = _state.UserCopy() };
+            var campaign = request.Get("payload[campaign]");
+            var promotions = _data.LoadObject("promotions");
+            if (campaign != null && promotions.ContainsKey(campaign))
+            {
+                reply["crm"] = promotions[campaign].DeepClone();
+            }
+            return Reported(request, reply);
+        }
 
         private ServerReply Reported(ServerRequest request, JsonObject body)
         {
