@@ -1,4 +1,4 @@
-// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby) and the 3D lobby's carousel place holder and camera, the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload and download-warning prefabs, and the game bundle's scene.
+// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby) and the 3D lobby's carousel place holder and camera, the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload, download-warning and single jackpot win prefabs, and the game bundle's scene.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Core;
@@ -32,6 +32,7 @@ namespace StandIn.Player
             StateView("ui/View_RecoveryFailed", Presenters + "Recovery.RecoveryFailedPresenter", "SelneTia.JalraTo.Mvp.Views.Recovery.RecoveryFailedView");
             StateView("ui/View_GameFastReload", Presenters + "GameFastReloadPresenter", "SelneTia.JalraTo.Mvp.Views.GameFastReloadView");
             DownloadWarning(StateView("ui/View_GameDownloadWarning", Presenters + "GameDownloadWarningPresenter", "SelneTia.JalraTo.Views.GameDownloadWarningView"));
+            JackpotWinPopup(StateView("ui/View_JackpotWinPopup", Presenters + "Jackpots.Wins.SingleJackpotWinPresenter", "SelneTia.JalraTo.Mvp.Views.Jackpots.Wins.SingleJackpotWin.Control.SingleJackpotWinView"));
             Engine.AddScene(GameScene, BuildGameScene);
         }
 
@@ -45,6 +46,20 @@ namespace StandIn.Player
             {
                 SceneFile.Field(view, text, SceneFile.RectChild(prefab, text).gameObject.AddComponent<Text>());
             }
+        }
+
+        // The single jackpot win popup over the game: the art whose clip shows the won value, the
+        // value counting up, the collect button and the coin burst that flies to the balance.
+        private static void JackpotWinPopup(Component view)
+        {
+            GameObject prefab = view.gameObject;
+            GameObject art = SceneFile.RectChild(prefab, "Art").gameObject;
+            SceneFile.Script(art, "SelneTia.JalraTo.CashmanRewards.Views.Jackpots.SingleJackpotWin.Art.SingleJackPotViewAnimationEvents");
+            Animated(art, "=RewardValueTextAppears");
+            SceneFile.Field(view, "CoinsText", SceneFile.RectChild(prefab, "CoinsText").gameObject.AddComponent<Text>());
+            SceneFile.Field(view, "Collectbutton", SceneFile.AddButton(prefab, "JackpotCollectButton", null, null));
+            SceneFile.Field(view, "CoinTarget", SceneFile.RectChild(prefab, "CoinTarget"));
+            CoinBurst(prefab);
         }
 
         // The game screen and its top bar, whose home button goes back to the lobby.

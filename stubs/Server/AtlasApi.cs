@@ -29,11 +29,13 @@ namespace StandIn.Server
         private readonly Dictionary<string, Func<ServerRequest, ServerReply>> _routes;
         private readonly Dictionary<int, DateTime> _bonusReadyAt = new Dictionary<int, DateTime>();
         private int _nextJackpotWinId = 1000;
+        private readonly SingleJackpots _singleJackpots;
 
         public AtlasApi(ServerState state, DataFiles data)
         {
             _state = state;
             _data = data;
+            _singleJackpots = new SingleJackpots(state, data);
             _routes = new Dictionary<string, Func<ServerRequest, ServerReply>>
             {
                 { "/api/install", Install },
@@ -281,7 +283,13 @@ namespace StandIn.Server
             _state.Balance += win;
             _state.RoundOpen = false;
             _state.Record("bet settled: " + win);
-            return Ok(new JsonObject());
+            var reply = new JsonObject();
+            var jackpotWins = _singleJackpots.Settle(request.GetInt("game_id", -1), GdkParam(request, "wager"), ref _nextJackpotWinId);
+            if (jackpotWins.Count > 0)
+            {
+                reply["jackpots_wins"] = jackpotWins;
+            }
+            return Ok(reply);
         }
 
         /// <summary>

@@ -87,6 +87,10 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
         }
 
+        // The first bet button of the game info in the scroller's centre (the tapped tile's game;
+        // its neighbours' infos stand hidden beside it).
+        private const string CentreBetButton = "GameInfo 1/BetButtons/BetButton(Clone)";
+
         // The tile tapped, its game's info shown with its logo (the user reads it before playing).
         private void OpenGameInfo(string tile)
         {
@@ -103,7 +107,7 @@ namespace SelneTia.Tests.Games
             var balance = _server.State.Balance;
 
             OpenGameInfo("tile_gold_rush_1x1(Clone)");
-            Tap("BetButton(Clone)");
+            Tap(CentreBetButton);
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
 
             // The engine's spin button is on its debug panel, which the console shows.
@@ -117,6 +121,38 @@ namespace SelneTia.Tests.Games
 
             Tap("HomeButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        /// <summary>
+        /// Cash Falls is joined to the server's single jackpot, which every tenth qualifying bet
+        /// settled wins: the popup over the game shows it, its collect button has the server pay
+        /// it, and the game goes on.
+        /// </summary>
+        [Fact]
+        public void AJackpotWinInTheGameIsShownAndPaid()
+        {
+            _server.State.Balance = 1000000;
+            ToLobby();
+            var balance = _server.State.Balance;
+            OpenGameInfo("tile_cash_falls_1x1(Clone)");
+            Tap("GameInfo 1/JackpotBetButtons/Buttons/JackpotBetButton(Clone)");
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+            _player.Type("ToggleGDKDebugger");
+            for (int spin = 1; spin <= 10; spin++)
+            {
+                Tap("Spin");
+                Assert.True(_player.RunUntil(() => Count("bet settled: ") == spin, 10f), "spin " + spin);
+            }
+
+            Assert.True(_player.RunUntil(() => State == "JackpotWinPopup", 10f), "state " + State);
+            var shown = GameObject.Find("CoinsText").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_player.RunUntil(() => shown.text != null && shown.text.Replace(",", "").EndsWith("125000"), 10f), "shown " + shown.text);
+            Assert.Null(Recorded("jackpot collected: "));
+            Tap("JackpotCollectButton");
+            Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
+            var jackpot = long.Parse(Recorded("jackpot collected: ").Split('+')[1]);
+            Assert.Equal(125000, jackpot);
+            Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: ") + jackpot, _server.State.Balance);
         }
 
         [Fact]
@@ -153,7 +189,7 @@ namespace SelneTia.Tests.Games
             ToLobby();
             _server.State.RoundOpen = true;
             OpenGameInfo("tile_wild_wolf_1x1(Clone)");
-            Tap("BetButton(Clone)");
+            Tap(CentreBetButton);
             Assert.True(_player.RunUntil(() => State == "RecoveryEntered", 20f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "RecoveryFailed", 10f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
@@ -171,6 +207,22 @@ namespace SelneTia.Tests.Games
             // Dismissed, it goes back to the lobby.
             Tap("ErrorContinueButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        private int Count(string start)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Events.Count(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal));
+            }
+        }
+
+        private long Sum(string start)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Events.Where(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal)).Sum(e => long.Parse(e.Substring(9 + start.Length)));
+            }
         }
 
         // The value of the last event the server recorded with that start, or null.
