@@ -134,6 +134,11 @@ namespace SelneTia.Tests.Games
             _server.State.Balance = 1000000;
             ToLobby();
             var balance = _server.State.Balance;
+            // Its tile's ticker counts the jackpot up from its starting fund towards its value.
+            Assert.True(_player.RunUntil(() => Exists("tile_cash_falls_1x1(Clone)"), 10f));
+            var ticker = GameObject.Find("tile_cash_falls_1x1(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "Text");
+            long ticked = 0;
+            Assert.True(_player.RunUntil(() => long.TryParse((ticker.text ?? "").Replace(",", ""), out ticked) && ticked >= 100000 && ticked <= 125000, 10f), "ticker " + ticker.text);
             OpenGameInfo("tile_cash_falls_1x1(Clone)");
             Tap("GameInfo 1/JackpotBetButtons/Buttons/JackpotBetButton(Clone)");
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
