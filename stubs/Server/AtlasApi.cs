@@ -29,13 +29,13 @@ namespace StandIn.Server
         private readonly Dictionary<string, Func<ServerRequest, ServerReply>> _routes;
         private readonly Dictionary<int, DateTime> _bonusReadyAt = new Dictionary<int, DateTime>();
         private int _nextJackpotWinId = 1000;
-        private readonly SingleJackpots _singleJackpots;
+        private readonly GameJackpots _gameJackpots;
 
         public AtlasApi(ServerState state, DataFiles data)
         {
             _state = state;
             _data = data;
-            _singleJackpots = new SingleJackpots(state, data);
+            _gameJackpots = new GameJackpots(state, data);
             _routes = new Dictionary<string, Func<ServerRequest, ServerReply>>
             {
                 { "/api/install", Install },
@@ -284,7 +284,7 @@ namespace StandIn.Server
             _state.RoundOpen = false;
             _state.Record("bet settled: " + win);
             var reply = new JsonObject();
-            var jackpotWins = _singleJackpots.Settle(request.GetInt("game_id", -1), GdkParam(request, "wager"), ref _nextJackpotWinId);
+            var jackpotWins = _gameJackpots.Settle(request.GetInt("game_id", -1), GdkParam(request, "wager"), ref _nextJackpotWinId);
             if (jackpotWins.Count > 0)
             {
                 reply["jackpots_wins"] = jackpotWins;
@@ -451,19 +451,11 @@ namespace StandIn.Server
         /// </summary>
         private ServerReply JackpotWin(ServerRequest request)
         {
-            var tier = request.GetInt("gdk_params[tier_position]", 0);
-            var jackpots = (JsonArray)_data.LoadObject("jackpots")["jackpots"];
-            var jackpot = (JsonObject)jackpots[Math.Min(Math.Max(tier, 0), jackpots.Count - 1)];
-            var win = new JsonObject
+            var win = _gameJackpots.InGameWin(request.GetInt("game_id", -1), request.GetInt("gdk_params[tier_position]", 0), request.Get("gdk_params[gdk_session_id]"), ref _nextJackpotWinId);
+            if (win == null)
             {
-                ["win_id"] = _nextJackpotWinId++,
-                ["type"] = "single",
-                ["template_id"] = jackpot["template_id"].DeepClone(),
-                ["value"] = jackpot["value"].DeepClone(),
-                ["collected"] = false
-            };
-            _state.JackpotWins.Add(win);
-            _state.Record("jackpot won: " + win.ToJsonString());
+                return Error(SomeParamRequired, "No in-game jackpot of the game at that tier");
+            }
             var reply = new JsonObject { ["user"] = _state.UserCopy(), ["jackpots_wins"] = new JsonArray(win.DeepClone()) };
             AddJackpots(reply);
             return Ok(reply);

@@ -91,6 +91,9 @@ namespace SelneTia.Tests.Games
         // its neighbours' infos stand hidden beside it).
         private const string CentreBetButton = "GameInfo 1/BetButtons/BetButton(Clone)";
 
+        // The same of a game with jackpots (Cash Falls, Gold Rush): its bets are jackpot bets.
+        private const string CentreJackpotBetButton = "GameInfo 1/JackpotBetButtons/Buttons/JackpotBetButton(Clone)";
+
         // The tile tapped, its game's info shown with its logo (the user reads it before playing).
         private void OpenGameInfo(string tile)
         {
@@ -107,7 +110,7 @@ namespace SelneTia.Tests.Games
             var balance = _server.State.Balance;
 
             OpenGameInfo("tile_gold_rush_1x1(Clone)");
-            Tap(CentreBetButton);
+            Tap(CentreJackpotBetButton);
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
 
             // The engine's spin button is on its debug panel, which the console shows.
@@ -121,6 +124,20 @@ namespace SelneTia.Tests.Games
 
             Tap("HomeButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        // The game of the tile opened on its first jackpot bet and spun ten times, each bet settled.
+        private void PlayTenSpins(string tile)
+        {
+            OpenGameInfo(tile);
+            Tap(CentreJackpotBetButton);
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+            _player.Type("ToggleGDKDebugger");
+            for (int spin = 1; spin <= 10; spin++)
+            {
+                Tap("Spin");
+                Assert.True(_player.RunUntil(() => Count("bet settled: ") == spin, 10f), "spin " + spin);
+            }
         }
 
         /// <summary>
@@ -139,15 +156,7 @@ namespace SelneTia.Tests.Games
             var ticker = GameObject.Find("tile_cash_falls_1x1(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "Text");
             long ticked = 0;
             Assert.True(_player.RunUntil(() => long.TryParse((ticker.text ?? "").Replace(",", ""), out ticked) && ticked >= 100000 && ticked <= 125000, 10f), "ticker " + ticker.text);
-            OpenGameInfo("tile_cash_falls_1x1(Clone)");
-            Tap("GameInfo 1/JackpotBetButtons/Buttons/JackpotBetButton(Clone)");
-            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
-            _player.Type("ToggleGDKDebugger");
-            for (int spin = 1; spin <= 10; spin++)
-            {
-                Tap("Spin");
-                Assert.True(_player.RunUntil(() => Count("bet settled: ") == spin, 10f), "spin " + spin);
-            }
+            PlayTenSpins("tile_cash_falls_1x1(Clone)");
 
             Assert.True(_player.RunUntil(() => State == "JackpotWinPopup", 10f), "state " + State);
             var shown = GameObject.Find("CoinsText").GetComponent<UnityEngine.UI.Text>();
@@ -158,6 +167,24 @@ namespace SelneTia.Tests.Games
             var jackpot = long.Parse(Recorded("jackpot collected: ").Split('+')[1]);
             Assert.Equal(125000, jackpot);
             Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: ") + jackpot, _server.State.Balance);
+        }
+
+        /// <summary>
+        /// Gold Rush has in-game (lightning link) jackpot levels, one of which the engine triggers
+        /// on its tenth spin: the jackpot win call has the server win it, the engine collects it
+        /// and the server pays it before the round settles.
+        /// </summary>
+        [Fact]
+        public void AnInGameJackpotTheEngineTriggersIsWonAndPaid()
+        {
+            _server.State.Balance = 1000000;
+            ToLobby();
+            var balance = _server.State.Balance;
+            PlayTenSpins("tile_gold_rush_1x1(Clone)");
+
+            Assert.Equal(12000, long.Parse(Recorded("jackpot collected: ").Split('+')[1]));
+            Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: ") + 12000, _server.State.Balance);
+            Assert.Equal("Game", State);
         }
 
         [Fact]

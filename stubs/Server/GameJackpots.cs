@@ -1,16 +1,16 @@
-// Stands in for the game's server's single (bolt-on) jackpots: a settled bet of a game joined to a single jackpot template (data/games.json) that qualifies for it (min_wager..max_wager, data/jackpots.json) counts towards the template's "win_every_bets"; the bet that completes the count wins the jackpot's value, kept uncollected in the user's wins until /api/jackpots/collect.
+// Stands in for the game's server's jackpots won in games: a single (bolt-on) jackpot is won by a settled bet of a game joined to its template (data/games.json) that qualifies for it (min_wager..max_wager, data/jackpots.json) and completes the template's count "win_every_bets"; an in-game (sap, wap, fixed) jackpot is won at the tier the game reports (/api/jackpots/win). A win is kept uncollected in the user's wins until /api/jackpots/collect pays it.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace StandIn.Server
 {
-    public class SingleJackpots
+    public class GameJackpots
     {
         private readonly ServerState _state;
         private readonly DataFiles _data;
         private readonly Dictionary<long, long> _qualifyingBets = new Dictionary<long, long>();
 
-        public SingleJackpots(ServerState state, DataFiles data)
+        public GameJackpots(ServerState state, DataFiles data)
         {
             _state = state;
             _data = data;
@@ -58,6 +58,52 @@ namespace StandIn.Server
                 }
             }
             return wins;
+        }
+
+        /// <summary>
+        /// The win of the tier the game reports of its in-game jackpot, or null when the game has
+        /// no in-game jackpot with that tier.
+        /// </summary>
+        public JsonObject InGameWin(int gameId, int tierPosition, string session, ref int nextWinId)
+        {
+            var jackpots = _data.LoadObject("jackpots");
+            foreach (JsonObject template in (JsonArray)jackpots["jackpots_templates"])
+            {
+                var id = ServerState.ToLong(template["id"]);
+                var type = (string)template["jackpot_template_type"];
+                if ((type != "sap" && type != "wap" && type != "fixed") || !Joined(gameId, id))
+                {
+                    continue;
+                }
+                foreach (JsonObject jackpot in (JsonArray)jackpots["jackpots"])
+                {
+                    if (ServerState.ToLong(jackpot["template_id"]) != id || jackpot["instances"] == null)
+                    {
+                        continue;
+                    }
+                    foreach (JsonObject tier in (JsonArray)jackpot["instances"])
+                    {
+                        if (ServerState.ToLong(tier["tier_position"]) == tierPosition)
+                        {
+                            var win = new JsonObject
+                            {
+                                ["win_id"] = nextWinId++,
+                                ["type"] = type,
+                                ["template_id"] = id,
+                                ["value"] = tier["value"].DeepClone(),
+                                ["collected"] = false,
+                                ["game_id"] = gameId,
+                                ["tier_position"] = tierPosition,
+                                ["gdk_session_id"] = session
+                            };
+                            _state.JackpotWins.Add(win);
+                            _state.Record("jackpot won: " + win.ToJsonString());
+                            return win;
+                        }
+                    }
+                }
+            }
+            return null;
         }
 
         // Whether a game of any category lists the template among its jackpots.
