@@ -87,6 +87,13 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
         }
 
+        // The first bet button of the game info in the scroller's centre (the tapped tile's game;
+        // its neighbours' infos stand hidden beside it).
+        private const string CentreBetButton = "GameInfo 1/BetButtons/BetButton(Clone)";
+
+        // The same of a game with jackpots (Cash Falls, Gold Rush): its bets are jackpot bets.
+        private const string CentreJackpotBetButton = "GameInfo 1/JackpotBetButtons/Buttons/JackpotBetButton(Clone)";
+
         // The tile tapped, its game's info shown with its logo (the user reads it before playing).
         private void OpenGameInfo(string tile)
         {
@@ -103,7 +110,7 @@ namespace SelneTia.Tests.Games
             var balance = _server.State.Balance;
 
             OpenGameInfo("tile_gold_rush_1x1(Clone)");
-            Tap("BetButton(Clone)");
+            Tap(CentreJackpotBetButton);
             Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
 
             // The engine's spin button is on its debug panel, which the console shows.
@@ -117,6 +124,67 @@ namespace SelneTia.Tests.Games
 
             Tap("HomeButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        // The game of the tile opened on its first jackpot bet and spun ten times, each bet settled.
+        private void PlayTenSpins(string tile)
+        {
+            OpenGameInfo(tile);
+            Tap(CentreJackpotBetButton);
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+            _player.Type("ToggleGDKDebugger");
+            for (int spin = 1; spin <= 10; spin++)
+            {
+                Tap("Spin");
+                Assert.True(_player.RunUntil(() => Count("bet settled: ") == spin, 10f), "spin " + spin);
+            }
+        }
+
+        /// <summary>
+        /// Cash Falls is joined to the server's single jackpot, which every tenth qualifying bet
+        /// settled wins: the popup over the game shows it, its collect button has the server pay
+        /// it, and the game goes on.
+        /// </summary>
+        [Fact]
+        public void AJackpotWinInTheGameIsShownAndPaid()
+        {
+            _server.State.Balance = 1000000;
+            ToLobby();
+            var balance = _server.State.Balance;
+            // Its tile's ticker counts the jackpot up from its starting fund towards its value.
+            Assert.True(_player.RunUntil(() => Exists("tile_cash_falls_1x1(Clone)"), 10f));
+            var ticker = GameObject.Find("tile_cash_falls_1x1(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>(true).Single(t => t.name == "Text");
+            long ticked = 0;
+            Assert.True(_player.RunUntil(() => long.TryParse((ticker.text ?? "").Replace(",", ""), out ticked) && ticked >= 100000 && ticked <= 125000, 10f), "ticker " + ticker.text);
+            PlayTenSpins("tile_cash_falls_1x1(Clone)");
+
+            Assert.True(_player.RunUntil(() => State == "JackpotWinPopup", 10f), "state " + State);
+            var shown = GameObject.Find("CoinsText").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(_player.RunUntil(() => shown.text != null && shown.text.Replace(",", "").EndsWith("125000"), 10f), "shown " + shown.text);
+            Assert.Null(Recorded("jackpot collected: "));
+            Tap("JackpotCollectButton");
+            Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
+            var jackpot = long.Parse(Recorded("jackpot collected: ").Split('+')[1]);
+            Assert.Equal(125000, jackpot);
+            Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: ") + jackpot, _server.State.Balance);
+        }
+
+        /// <summary>
+        /// Gold Rush has in-game (lightning link) jackpot levels, one of which the engine triggers
+        /// on its tenth spin: the jackpot win call has the server win it, the engine collects it
+        /// and the server pays it before the round settles.
+        /// </summary>
+        [Fact]
+        public void AnInGameJackpotTheEngineTriggersIsWonAndPaid()
+        {
+            _server.State.Balance = 1000000;
+            ToLobby();
+            var balance = _server.State.Balance;
+            PlayTenSpins("tile_gold_rush_1x1(Clone)");
+
+            Assert.Equal(12000, long.Parse(Recorded("jackpot collected: ").Split('+')[1]));
+            Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: ") + 12000, _server.State.Balance);
+            Assert.Equal("Game", State);
         }
 
         [Fact]
@@ -153,7 +221,7 @@ namespace SelneTia.Tests.Games
             ToLobby();
             _server.State.RoundOpen = true;
             OpenGameInfo("tile_wild_wolf_1x1(Clone)");
-            Tap("BetButton(Clone)");
+            Tap(CentreBetButton);
             Assert.True(_player.RunUntil(() => State == "RecoveryEntered", 20f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "RecoveryFailed", 10f), "state " + State);
             Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
@@ -171,6 +239,22 @@ namespace SelneTia.Tests.Games
             // Dismissed, it goes back to the lobby.
             Tap("ErrorContinueButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+        }
+
+        private int Count(string start)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Events.Count(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal));
+            }
+        }
+
+        private long Sum(string start)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Events.Where(e => e.Substring(9).StartsWith(start, StringComparison.Ordinal)).Sum(e => long.Parse(e.Substring(9 + start.Length)));
+            }
         }
 
         // The value of the last event the server recorded with that start, or null.
