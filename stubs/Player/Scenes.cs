@@ -101,7 +101,7 @@ namespace StandIn.Player
         // UI prefabs the preloader caches before the lobby (ApplicationPreloaderPresenter.PrecacheAssets).
         private static readonly string[] CachedViews =
         {
-            "ui/View_Missions", "ui/View_GameInfo_Scroller", "ui/View_PiggyBank", "ui/UI_TapThePig", "ui/Landscape_Group", "ui/Portrait_Group"
+            "ui/View_GameInfo_Scroller", "ui/View_PiggyBank", "ui/UI_TapThePig", "ui/Landscape_Group", "ui/Portrait_Group"
         };
 
         // The prefabs the build keeps in Resources folders (the settings assets beside them are
@@ -131,6 +131,7 @@ namespace StandIn.Player
             GatePrefabs();
             RegisterGames();
             RegisterShop();
+            RegisterCollectables();
         }
 
         /// <summary>

@@ -140,22 +140,27 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        private readonly List<Type> _requiring = new List<Type>();
+
         public Component AddComponent(Type componentType)
         {
             if (componentType == typeof(Transform))
             {
                 return _transform;
             }
+            // Two scripts that require each other are both added once.
+            _requiring.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                 {
-                    if (required != null && !required.IsAbstract && !required.IsInterface && GetComponent(required) == null)
+                    if (required != null && !required.IsAbstract && !required.IsInterface && GetComponent(required) == null && !_requiring.Contains(required))
                     {
                         AddComponent(required);
                     }
                 }
             }
+            _requiring.Remove(componentType);
             Component component = CreateComponent(componentType);
             if (component is Transform)
             {

@@ -64,7 +64,7 @@ namespace UnityEngine
     {
         // Every animator made, until it is destroyed: the clock plays their states' events.
         private static readonly List<Animator> _made = new List<Animator>();
-        private readonly List<KeyValuePair<float, string>> _dueEvents = new List<KeyValuePair<float, string>>();
+        private readonly List<KeyValuePair<float, AnimationEvent>> _dueEvents = new List<KeyValuePair<float, AnimationEvent>>();
         private bool _entered;
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly HashSet<int> _triggers = new HashSet<int>();
@@ -145,7 +145,7 @@ namespace UnityEngine
             _dueEvents.Clear();
             foreach (AnimationEvent animationEvent in clip.events)
             {
-                _dueEvents.Add(new KeyValuePair<float, string>(Time.time + animationEvent.time, animationEvent.functionName));
+                _dueEvents.Add(new KeyValuePair<float, AnimationEvent>(Time.time + animationEvent.time, animationEvent));
             }
             return true;
         }
@@ -171,11 +171,21 @@ namespace UnityEngine
                 }
                 while (animator._dueEvents.Count > 0 && animator._dueEvents[0].Key <= Time.time && animator.isActiveAndEnabled)
                 {
-                    string function = animator._dueEvents[0].Value;
+                    AnimationEvent due = animator._dueEvents[0].Value;
                     animator._dueEvents.RemoveAt(0);
                     foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
                     {
-                        Core.Messages.Call(script, function);
+                        // An event with a parameter calls the function taking one, an enum's by its name.
+                        System.Reflection.MethodInfo method = due.stringParameter == null ? null : Core.Messages.Find(script.GetType(), due.functionName, 1);
+                        if (method == null)
+                        {
+                            Core.Messages.Call(script, due.functionName);
+                        }
+                        else
+                        {
+                            System.Type type = method.GetParameters()[0].ParameterType;
+                            Core.Messages.Call(script, due.functionName, type.IsEnum ? System.Enum.Parse(type, due.stringParameter) : (object)due.stringParameter);
+                        }
                     }
                 }
             }

@@ -222,6 +222,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             ((IPromise)Chain.Chain(StartApplication)
                 .Chain(StartFacebook)
                 .Chain(SignInToFacebook)
+                .Chain(UpdateCollectablesSupportingAssetCleanUp)
                 .Chain(DownloadLobbyAssets)
                 .Chain(DownloadProviderAssets)
                 .Chain(DownloadGameAssets)

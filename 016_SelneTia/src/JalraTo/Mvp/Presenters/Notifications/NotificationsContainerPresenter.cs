@@ -1,6 +1,7 @@
 using System;
 using CodeTitans.JSon;
 using SelneTia.JalraTo.Core;
+using SelneTia.JalraTo.Mvp.Models.Notifications;
 using SelneTia.JalraTo.Mvp.Views.Jackpots;
 using SelneTia.JalraTo.Mvp.Views.Notifications.Factory;
 using SelneTia.CyleBex.Core.Promises;
@@ -51,6 +52,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 		{
 			get { return Locator.Get<NotificationModel>(); }
 		}
+		protected virtual ICashmanNotificationsModel CashmanNotificationsModel
+		{
+			get { return Locator.Get<ICashmanNotificationsModel>(); }
+		}
 
 		/// <summary>
 		/// Subscriptions are paired with OnDisable so a disabled presenter receives no model events
@@ -62,6 +67,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 			NotificationModel.JackpotEligibilityNotificationReceived += OnJackpotEligibilityNofiticationReceived;
 			NotificationModel.JackpotDisabledNotificationReceived += OnJackpotDisabledNofiticationReceived;
 			NotificationModel.BonusWinNotificationReceived += OnBonusWinNotificationReceived;
+			CashmanNotificationsModel.Subscribe<CashmanJackpotWinNotification>(OnJackpotWinQueued);
+			CashmanNotificationsModel.Subscribe<BonusWinNotification>(OnBonusWinQueued);
 		}
 		public void OnDisable()
 		{
@@ -69,7 +76,19 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 			NotificationModel.JackpotEligibilityNotificationReceived -= OnJackpotEligibilityNofiticationReceived;
 			NotificationModel.JackpotDisabledNotificationReceived -= OnJackpotDisabledNofiticationReceived;
 			NotificationModel.BonusWinNotificationReceived -= OnBonusWinNotificationReceived;
+			CashmanNotificationsModel.Unsubscribe<CashmanJackpotWinNotification>(OnJackpotWinQueued);
+			CashmanNotificationsModel.Unsubscribe<BonusWinNotification>(OnBonusWinQueued);
+		}
 
+		// The lobby and the game queue their notifications into the Cashman notifications model.
+		private void OnJackpotWinQueued(CashmanJackpotWinNotification notification)
+		{
+			OnJackpotWinNofiticationReceived(notification.WinInfoNotification);
+		}
+
+		private void OnBonusWinQueued(BonusWinNotification notification)
+		{
+			OnBonusWinNotificationReceived(notification.RewardBonusWinInfo);
 		}
 
 		/// <summary>
@@ -157,7 +176,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 			return GameModel.GetGameById(gameId);
 		}
 
-		public BindableProperty<bool> NotificationsAreEnabled { get { return NotificationModel.IsEnabled; } }
+		public BindableProperty<bool> NotificationsAreEnabled { get { return CashmanNotificationsModel.AreNotificationsEnabled; } }
 
 		/// <summary>
 		/// Fixed cap on how many notifications the container shows at once.

@@ -1,0 +1,258 @@
+// Stands in for the build's prefabs of the lobby's missions (the bar and the missions screen with its objectives), its notifications (the banner container and queue) and the collectables feature (the gate, the loaders, the screens and their popups), with the objects, scripts and fields they would hold.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace StandIn.Player
+{
+    public static partial class Scenes
+    {
+        private const string MissionsView = "ui/View_Missions";
+        private const string ObjectiveIcons = "ui/MissionObjectiveIconConfigurationDatabase";
+
+        /// <summary>
+        /// The missions', notifications' and collectables' prefabs, and the lobby's parts of them.
+        /// </summary>
+        private static void RegisterCollectables()
+        {
+            GameObject lobby = Resources.Load<GameObject>("ui/View_Lobby");
+            MissionsBar(lobby);
+            Missions();
+            LobbyNotifications(lobby);
+        }
+
+        // The lobby's missions button: its progress bars and label, and the animator its states play.
+        private static void MissionsBar(GameObject lobby)
+        {
+            GameObject bar = SceneFile.RectChild(lobby, "MissionsBar").gameObject;
+            bar.AddComponent<Animator>();
+            SceneFile.Script(bar, "SelneTia.JalraTo.Mvp.Views.CashmanMissionProgressAnimationManager");
+            SceneFile.Script(bar, "SelneTia.JalraTo.Mvp.Presenters.CashmanMissionProgressPresenter");
+            Component view = SceneFile.Script(bar, "SelneTia.JalraTo.Mvp.Views.CashmanMissionProgressView");
+            SceneFile.Field(view, "_missionProgressBars", new[] { SceneFile.RectChild(bar, "MissionsProgress").gameObject.AddComponent<Image>() });
+            SceneFile.Field(view, "_buttonMissions", SceneFile.AddButton(bar, "MissionsButton", null, null));
+            SceneFile.Field(view, "_labelText", SceneFile.RectChild(bar, "MissionsLabel").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_labelShadowText", SceneFile.RectChild(bar, "MissionsLabelShadow").gameObject.AddComponent<TextMeshProUGUI>());
+        }
+
+        // The missions screen: the mission's progress, time and texts, the scroll list its
+        // objectives are made in, its rewards, the collect and close buttons, and the animator
+        // whose clips tell the view each state has played.
+        private static void Missions()
+        {
+            Component view = StateView(MissionsView, "SelneTia.JalraTo.Mvp.Presenters.CashmanMissionPresenter", "SelneTia.JalraTo.Mvp.Views.CashmanMissionView");
+            GameObject prefab = view.gameObject;
+            SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.CashmanMissionAnimationManager");
+            Clips(prefab, "LOADED=AnimationEventCallBack:LOADED", "COLLECT=AnimationEventCallBack:COLLECT", "COLLECT_OPEN=AnimationEventCallBack:COLLECT_OPEN",
+                "COLLECT_CLOSE=AnimationEventCallBack:COLLECT_CLOSE", "COLLECTED=CashmanAnimationTriggerCoinBurstIfRequired AnimationEventCallBack:COLLECTED");
+            SceneFile.Field(view, "_missionProgress", SceneFile.RectChild(prefab, "MissionProgress").gameObject.AddComponent<Image>());
+            foreach (string text in new[] { "_missionProgressText", "_missionTimeLeftText", "_missionsDescriptionText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, text.Substring(1)).gameObject.AddComponent<TextMeshProUGUI>());
+            }
+            SceneFile.Field(view, "_collectButton", SceneFile.AddButton(prefab, "MissionCollectButton", null, null));
+            SceneFile.Field(view, "_buttonClose", SceneFile.AddButton(prefab, "MissionCloseButton", null, null));
+            SceneFile.Field(view, "_missionObjective", MissionObjective());
+            SceneFile.Field(view, "_scrollListContoller", ScrollList(prefab, "Objectives"));
+            SceneFile.Field(view, "_coinRewardsContainer", SceneFile.RectChild(prefab, "CoinRewards").gameObject);
+            GameObject gameRewards = SceneFile.RectChild(prefab, "GameRewards").gameObject;
+            SceneFile.Field(view, "_gameRewardContainers", new[] { SceneFile.RectChild(gameRewards, "GameReward").gameObject });
+            SceneFile.Field(view, "_qualifyingGameContainerPrefab", GameContainer("QualifyingGame"));
+            SceneFile.Field(view, "_rewardGameContainerPrefab", GameContainer("RewardGame"));
+            GameObject qualifying = SceneFile.RectChild(prefab, "QualifyingGames").gameObject;
+            SceneFile.Field(view, "_qualifyingMainContainer", qualifying);
+            SceneFile.Field(view, "_qualifyingContainer", SceneFile.RectChild(qualifying, "Games").gameObject);
+            GameObject coinReward = SceneFile.RectChild(prefab, "MissionCoinReward").gameObject;
+            coinReward.AddComponent<TextMeshProUGUI>();
+            SceneFile.Field(view, "_missionCoinRewardTextObject", coinReward);
+            SceneFile.Field(view, "_coinBurst", CoinBurst(prefab));
+            SceneFile.Field(view, "_loadingCullGroup", SceneFile.Script(SceneFile.RectChild(prefab, "Loading").gameObject, "SelneTia.JalraTo.UI.CullGroup"));
+            SceneFile.Field(view, "_uiRootCanvasGroup", prefab.AddComponent<CanvasGroup>());
+
+            // The objectives' icons by objective type: none of the stand-in's art.
+            SceneFile.Asset(ObjectiveIcons, "SelneTia.JalraTo.Data.Jackpot2D.MissionObjectiveIconConfigurationDatabase");
+            Set(Resources.Load<ScriptableObject>(ObjectiveIcons), "ObjectiveIcons", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Missions.MissionObjectiveIconTuple"), 0));
+        }
+
+        // One objective of the missions screen: its icon, text, progress fill, reward, percentage,
+        // the collect button of a completed objective and the mark of a collected one; the
+        // objects each of its states shows.
+        private static GameObject MissionObjective()
+        {
+            GameObject prefab = UnityEngine.Core.Engine.CreateAsset("MissionObjective");
+            prefab.AddComponent<RectTransform>();
+            SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Presenters.CashmanMissionObjectivePresenter");
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.CashmanMissionObjectiveView");
+            SceneFile.Field(view, "_objectiveTypeSprite", SceneFile.RectChild(prefab, "ObjectiveIcon").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_objectiveText", SceneFile.RectChild(prefab, "ObjectiveText").gameObject.AddComponent<TextMeshProUGUI>());
+            GameObject fill = SceneFile.RectChild(prefab, "ObjectiveProgress").gameObject;
+            Image[] parts = new Image[3];
+            for (int i = 0; i < parts.Length; i++)
+            {
+                parts[i] = SceneFile.RectChild(fill, "Part" + i).gameObject.AddComponent<Image>();
+            }
+            Component fillGroup = SceneFile.Script(fill, "SelneTia.JalraTo.UI.FilledImageLayoutGroup");
+            SceneFile.Field(fillGroup, "_images", parts);
+            SceneFile.Field(view, "_progressFill", fillGroup);
+            SceneFile.Field(view, "_progressSpriteFill", new[] { BlankSprite(), BlankSprite(), BlankSprite() });
+            SceneFile.Field(view, "_progressSpriteComplete", new[] { BlankSprite(), BlankSprite(), BlankSprite() });
+            GameObject reward = SceneFile.RectChild(prefab, "ObjectiveCoinReward").gameObject;
+            SceneFile.Field(view, "_coinRewardContainer", reward);
+            SceneFile.Field(view, "_coinRewardText", SceneFile.RectChild(reward, "Value").gameObject.AddComponent<TextMeshProUGUI>());
+            GameObject percentage = SceneFile.RectChild(prefab, "ObjectivePercentage").gameObject;
+            SceneFile.Field(view, "_percentageContainer", percentage);
+            SceneFile.Field(view, "_percentageText", SceneFile.RectChild(percentage, "Value").gameObject.AddComponent<TextMeshProUGUI>());
+            GameObject collect = SceneFile.RectChild(prefab, "ObjectiveCollect").gameObject;
+            SceneFile.Field(view, "_collectContainer", collect);
+            SceneFile.Field(view, "_collectButton", SceneFile.AddButton(collect, "ObjectiveCollectButton", null, null));
+            GameObject collected = SceneFile.RectChild(prefab, "ObjectiveCollected").gameObject;
+            SceneFile.Field(view, "_collected", collected);
+            SceneFile.Field(view, "ActiveState", Shown(new[] { percentage }, new[] { collect, collected }));
+            SceneFile.Field(view, "LockedState", Shown(new GameObject[0], new[] { percentage, collect, collected }));
+            SceneFile.Field(view, "CollectedState", Shown(new[] { collect }, new[] { percentage, collected }));
+            SceneFile.Field(view, "TickedState", Shown(new[] { collected }, new[] { percentage, collect }));
+            return prefab;
+        }
+
+        // A state of an objective: the objects it shows and those it hides.
+        private static object Shown(GameObject[] shown, GameObject[] hidden)
+        {
+            System.Type itemType = SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.GameObjectActiveStateStateChangeItems");
+            System.Array items = System.Array.CreateInstance(itemType, 2);
+            for (int i = 0; i < 2; i++)
+            {
+                object item = System.Activator.CreateInstance(itemType);
+                Set(item, "Elements", i == 0 ? shown : hidden);
+                Set(item, "Active", i == 0);
+                items.SetValue(item, i);
+            }
+            object state = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.CollectionStateStateChangeItems"));
+            Set(state, "ActiveItems", items);
+            return state;
+        }
+
+        // A game's picture in the missions screen: its button, image, name and lock, as its
+        // components reference names them.
+        private static GameObject GameContainer(string name)
+        {
+            GameObject prefab = UnityEngine.Core.Engine.CreateAsset(name);
+            prefab.AddComponent<RectTransform>();
+            Component links = SceneFile.Script(prefab, "SelneTia.JalraTo.Views.ComponentsReference");
+            System.Collections.IList list = (System.Collections.IList)links.GetType().GetField("Links").GetValue(links);
+            GameObject nameContainer = SceneFile.RectChild(prefab, "NameContainer").gameObject;
+            nameContainer.SetActive(false);
+            Component[] parts =
+            {
+                SceneFile.AddButton(prefab, name + "Button", null, null), SceneFile.RectChild(prefab, "Image").gameObject.AddComponent<Image>(),
+                nameContainer.transform, SceneFile.RectChild(nameContainer, "GameNameText").gameObject.AddComponent<TextMeshProUGUI>()
+            };
+            string[] tags = { "Button", "Image", "NameContainer", "GameNameText" };
+            for (int i = 0; i < parts.Length; i++)
+            {
+                object link = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Views.ComponentLink"));
+                link.GetType().GetField("Tag").SetValue(link, tags[i]);
+                link.GetType().GetField("Reference").SetValue(link, parts[i]);
+                list.Add(link);
+            }
+            return prefab;
+        }
+
+        // A vertical scroll list with its content under it.
+        private static Component ScrollList(GameObject parent, string name)
+        {
+            GameObject list = SceneFile.RectChild(parent, name).gameObject;
+            ScrollRect scroll = list.AddComponent<ScrollRect>();
+            RectTransform content = SceneFile.RectChild(list, "Content");
+            content.gameObject.AddComponent<VerticalLayoutGroup>();
+            scroll.content = content;
+            scroll.horizontal = false;
+            return SceneFile.Script(list, "SelneTia.JalraTo.Mvp.Views.ScrollListContoller");
+        }
+
+        // The lobby's notifications: the banners' container, which makes each from its prefab,
+        // and the queue that shows the queued ones one at a time.
+        private static void LobbyNotifications(GameObject lobby)
+        {
+            GameObject container = SceneFile.RectChild(lobby, "Notifications").gameObject;
+            SceneFile.Script(container, "SelneTia.CyleBex.Integration.Downloader.DownloaderComponent");
+            // The presenter and view require each other: adding the presenter adds its view.
+            SceneFile.Script(container, "SelneTia.JalraTo.Mvp.Presenters.Notifications.NotificationsContainerPresenter");
+            Component view = container.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.Jackpots.NotificationsContainerView"));
+            object prefabs = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.Jackpots.NotificationPrefabs"));
+            Set(prefabs, "BonusNotificationPrefab", Banner("BonusNotification"));
+            object jackpots = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.Jackpots.JackpotNotificationPrefabs"));
+            foreach (string kind in new[] { "MultiTier", "Sap", "Single", "Wap", "LightningLink" })
+            {
+                Set(jackpots, kind + "JackpotNotificationPrefab", Banner("JackpotNotification"));
+            }
+            Set(prefabs, "RegularJackpotNotifications", jackpots);
+            Set(prefabs, "HighLimitJackpotNotifications", jackpots);
+            SceneFile.Field(view, "Prefabs", prefabs);
+
+            GameObject queue = SceneFile.RectChild(lobby, "NotificationsQueue").gameObject;
+            SceneFile.Script(queue, "SelneTia.JalraTo.Mvp.Presenters.Notifications.NotificationsQueuePresenter");
+            SceneFile.Script(queue, "SelneTia.JalraTo.Mvp.Views.Jackpots.Queueable.NotificationsQueueView");
+        }
+
+        // A win banner: its picture and texts; tapping it dismisses it.
+        private static GameObject Banner(string name)
+        {
+            GameObject prefab = UnityEngine.Core.Engine.CreateAsset(name);
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<Image>();
+            prefab.AddComponent<Button>();
+            Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.Jackpots.NotificationView");
+            SceneFile.Field(view, "Image", SceneFile.RectChild(prefab, "Picture").gameObject.AddComponent<Image>());
+            foreach (string text in new[] { "HeaderText", "BodyText", "FooterText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, text).gameObject.AddComponent<Text>());
+            }
+            return prefab;
+        }
+
+        private static Sprite BlankSprite()
+        {
+            return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        }
+
+        // A serialized field of an object that is no script (a serializable class or an asset).
+        private static void Set(object target, string name, object value)
+        {
+            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                System.Reflection.FieldInfo field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    field.SetValue(target, value);
+                    return;
+                }
+            }
+            Debug.LogWarning(string.Format("The serialized field {0} of {1} is gone; its value is dropped.", name, target.GetType().FullName));
+        }
+
+        /// <summary>
+        /// The animator of a prefab's art, as Animated makes it, whose events may carry a
+        /// parameter: "Function:Parameter".
+        /// </summary>
+        private static void Clips(GameObject target, params string[] states)
+        {
+            Animator animator = target.GetComponent<Animator>() ?? target.AddComponent<Animator>();
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            foreach (string state in states)
+            {
+                string[] parts = state.Split('=');
+                List<AnimationEvent> events = new List<AnimationEvent>();
+                foreach (string function in parts[1].Split(' '))
+                {
+                    string[] call = function.Split(':');
+                    events.Add(new AnimationEvent { functionName = call[0], stringParameter = call.Length > 1 ? call[1] : null, time = 0.5f * (events.Count + 1) });
+                }
+                AnimationClip clip = new AnimationClip();
+                clip.events = events.ToArray();
+                controller.AddState(parts[0], clip);
+            }
+            animator.runtimeAnimatorController = controller;
+        }
+    }
+}
