@@ -259,6 +259,7 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
                 Publish(data.BonusesStatus);
                 Publish(data.GamesConfiguration);
                 Publish(data.GlobalVault);
+                Publish(data.UncollectedRewards);
             }
 
             #region Helpers
