@@ -10,6 +10,7 @@ namespace StandIn.Player
     {
         private const string MissionsView = "ui/View_Missions";
         private const string ObjectiveIcons = "ui/MissionObjectiveIconConfigurationDatabase";
+        private const string CollectablesScene = "CollectablesScene";
 
         /// <summary>
         /// The missions', notifications' and collectables' prefabs, and the lobby's parts of them.
@@ -20,6 +21,83 @@ namespace StandIn.Player
             MissionsBar(lobby);
             Missions();
             LobbyNotifications(lobby);
+            LobbyCollectablesButton(lobby);
+            CollectablesFeature();
+            UnityEngine.Core.Engine.AddScene(CollectablesScene, BuildCollectablesScene);
+        }
+
+        // The lobby's button to the collectables album, shown while the feature is on.
+        private static void LobbyCollectablesButton(GameObject lobby)
+        {
+            GameObject navigation = SceneFile.RectChild(lobby, "CollectablesNavigation").gameObject;
+            SceneFile.Script(navigation, "SelneTia.JalraTo.Mvp.Presenters.Collectables.LobbyCollectablesNavigationPresenter");
+            Component view = SceneFile.Script(navigation, "SelneTia.JalraTo.Mvp.Views.Collectables.LobbyCollectablesNavigationView");
+            SceneFile.Field(view, "CollectablesButton", CashmanButton(navigation, "CollectablesButton"));
+            SceneFile.Field(view, "_layoutResizer", SceneFile.Script(navigation, "ResizeRectBasedOnChildren"));
+        }
+
+        // The collectables feature's states: the gate in and out of it, the loader of its scene,
+        // its home screen, the box inventory and its boxes, the loader of the boxes' art, the
+        // opening of a box and the album.
+        private static void CollectablesFeature()
+        {
+            StateView("ui/View_CollectablesGate", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Navigation.CollectablesGatePresenter", null);
+            Component preloader = StateView("ui/View_CollectablesScenePreloader", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading.CollectablesScenePreloaderPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Loading.CollectablesScenePreloaderView");
+            SceneFile.Field(preloader, "LoadingText", SceneFile.RectChild(preloader.gameObject, "LoadingText").gameObject.AddComponent<Text>());
+            SceneFile.Field(preloader, "LoadingBar", SceneFile.RectChild(preloader.gameObject, "LoadingBar").gameObject.AddComponent<Image>());
+            SceneFile.Field(preloader, "LoadingBarBackground", SceneFile.RectChild(preloader.gameObject, "LoadingBarBackground"));
+            StateView("ui/View_CollectablesScreen", "JalraTo.Mvp.Presenters.Collectables.CollectablesScreenPresenter", "JalraTo.Mvp.Views.Collectables.CollectablesScreenView");
+            BoxInventory();
+            AlbumArt();
+        }
+
+        // The season's album's configuration in its bundle: the tiles of its sets, none of them
+        // with art of their own.
+        private static void AlbumArt()
+        {
+            ScriptableObject album = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Albums.AlbumViewConfiguration"));
+            Set(album, "_setTileImages", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Albums.SetTileImage"), 0));
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1", "AlbumConfiguration", album);
+        }
+
+        // The box inventory: a box of each tier made from the box prefab under the container,
+        // with its count, picture and open button; the back and exit buttons.
+        private static void BoxInventory()
+        {
+            Component view = StateView("ui/View_CollectablesBoxInventory", "SelneTia.JalraTo.Mvp.Presenters.Collectables.BoxesInventoryPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.BoxesInventoryPopupView");
+            GameObject prefab = view.gameObject;
+            PopupButtons(view);
+            RectTransform container = SceneFile.RectChild(prefab, "Boxes");
+            SceneFile.Field(view, "_container", container);
+            GameObject box = SceneFile.RectChild(prefab, "InventoryBox").gameObject;
+            SceneFile.Script(box, "SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes.InventoryBoxItemPresenter");
+            Component boxView = SceneFile.Script(box, "JalraTo.Mvp.Views.Collectables.Popups.InventoryBoxItemView");
+            SceneFile.Field(boxView, "_button", SceneFile.AddButton(box, "OpenBoxButton", null, null));
+            SceneFile.Field(boxView, "_text", SceneFile.RectChild(box, "BoxCount").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(boxView, "_image", SceneFile.RectChild(box, "BoxImage").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_inventoryBoxItemView", boxView);
+        }
+
+        // A collectables popup's way back and out of the feature.
+        private static void PopupButtons(Component view)
+        {
+            SceneFile.Field(view, "_backButton", CashmanButton(view.gameObject, "CollectablesBackButton"));
+            SceneFile.Field(view, "_exitCollectablesButton", CashmanButton(view.gameObject, "CollectablesExitButton"));
+        }
+
+        // The collectables scene the feature's loader loads from its bundle.
+        private static void BuildCollectablesScene()
+        {
+            SceneFile.Root("CollectablesScene");
+        }
+
+        // A button of the game's own kind, its Image its target graphic.
+        private static Component CashmanButton(GameObject parent, string name)
+        {
+            RectTransform child = SceneFile.RectChild(parent, name);
+            Component button = SceneFile.Script(child.gameObject, "SelneTia.JalraTo.UI.CashmanButton");
+            ((Button)button).targetGraphic = child.gameObject.AddComponent<Image>();
+            return button;
         }
 
         // The lobby's missions button: its progress bars and label, and the animator its states play.

@@ -95,8 +95,9 @@ namespace UnityEngine
                 manifest._bundles = _assets;
                 return manifest;
             }
+            // The bundle is known by the name its bytes carry, whatever file the cache keeps it in.
             Object registered;
-            _registered.TryGetValue((this.name.EndsWith(".bundle") ? this.name.Substring(0, this.name.Length - 7) : this.name) + "/" + name, out registered);
+            _registered.TryGetValue(_assets[0] + "/" + name, out registered);
             if (registered != null && type.IsInstanceOfType(registered))
             {
                 return registered;
