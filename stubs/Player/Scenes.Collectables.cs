@@ -49,6 +49,41 @@ namespace StandIn.Player
             StateView("ui/View_CollectablesScreen", "JalraTo.Mvp.Presenters.Collectables.CollectablesScreenPresenter", "JalraTo.Mvp.Views.Collectables.CollectablesScreenView");
             BoxInventory();
             AlbumArt();
+            Tutorial();
+        }
+
+        // A tutorial of the feature: Cashman walks in (his character from its bundle, his clips
+        // from the controllers the executor names), the bubble with its text opens, and a tap
+        // closes both.
+        private static void Tutorial()
+        {
+            Component view = StateView("ui/View_CollectablesTutorial", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Tutorial.TutorialPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Tutorial.TutorialPopupView");
+            GameObject prefab = view.gameObject;
+            Clips(prefab, "BubbleOpen=AnimationEventCallBack:BubbleOpen", "Exit=AnimationEventCallBack:Exit");
+            SceneFile.Field(view, "_messageText", SceneFile.RectChild(prefab, "TutorialText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_textBubbleCorenerLeft", SceneFile.RectChild(prefab, "BubbleCornerLeft").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_textBubbleCornerRight", SceneFile.RectChild(prefab, "BubbleCornerRight").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_closeButton", SceneFile.AddButton(prefab, "TutorialCloseButton", null, null));
+            SceneFile.Field(view, "_tapToContinueObject", SceneFile.RectChild(prefab, "TapToContinue").gameObject);
+            SceneFile.Field(view, "_darkenOverlay", SceneFile.RectChild(prefab, "DarkenOverlay").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_fadeAnimationCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Component executor = prefab.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Core.SerializedCommands.Animation.AnimationCommandExecutor"));
+            SceneFile.Field(executor, "_commands", System.Activator.CreateInstance(typeof(List<>).MakeGenericType(SceneFile.ScriptType("SelneTia.JalraTo.Core.SerializedCommands.Animation.AnimationCommandWrapper"))));
+            SceneFile.Field(executor, "_requiresCashman", true);
+            SceneFile.Field(executor, "_cashmanParent", SceneFile.RectChild(prefab, "Cashman"));
+            SceneFile.Field(executor, "_uiRuntimeAnimationControllerPath", "cashman_character/CashmanTutorialUI");
+            SceneFile.Field(executor, "_meshRuntimeAnimationControllerPath", "cashman_character/CashmanTutorialMesh");
+
+            GameObject cashman = UnityEngine.Core.Engine.CreateAsset("CashmanCharacter");
+            cashman.AddComponent<RectTransform>();
+            cashman.AddComponent<Animator>();
+            GameObject model = SceneFile.Child(cashman, "Cashman3DModel");
+            model.AddComponent<Animator>();
+            SceneFile.Field(SceneFile.Script(model, "SelneTia.JalraTo.Core.Animations.GameObjectIndentifier"), "_gameObjectId", "Cashman3DModel");
+            UnityEngine.Core.Engine.AddBundleAsset("cashman_character", "CashmanCharacter", cashman);
+            Clips(cashman, "EnterLeft=AnimationEventCallBack:EnterLeft", "EnterRight=AnimationEventCallBack:EnterRight", "Exit=AnimationEventCallBack:Exit");
+            UnityEngine.Core.Engine.AddBundleAsset("cashman_character", "CashmanTutorialUI", cashman.GetComponent<Animator>().runtimeAnimatorController);
+            UnityEngine.Core.Engine.AddBundleAsset("cashman_character", "CashmanTutorialMesh", new RuntimeAnimatorController());
         }
 
         // The season's album's configuration in its bundle: the tiles of its sets, none of them
@@ -58,6 +93,22 @@ namespace StandIn.Player
             ScriptableObject album = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Albums.AlbumViewConfiguration"));
             Set(album, "_setTileImages", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Albums.SetTileImage"), 0));
             UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1", "AlbumConfiguration", album);
+
+            // The boxes' art by tier asset: the season's one tier, its pictures and the box prefab.
+            ScriptableObject boxes = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Boxes.BoxesUIConfigurationData"));
+            System.Type tierType = SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Boxes.BoxUITierInfo");
+            object tier = System.Activator.CreateInstance(tierType, 1);
+            object art = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Boxes.BoxUIData"));
+            foreach (string sprite in new[] { "_inventorySprite", "_betUpToolTipBackgroundSprite", "_notificationSprite" })
+            {
+                Set(art, sprite, BlankSprite());
+            }
+            Set(art, "_prefabPath", "collectables_boxes/Box_1");
+            Set(tier, "_value", art);
+            System.Collections.IList data = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(tierType));
+            data.Add(tier);
+            Set(boxes, "_data", data);
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_embedded", "BoxesUIConfigurationData", boxes);
         }
 
         // The box inventory: a box of each tier made from the box prefab under the container,
