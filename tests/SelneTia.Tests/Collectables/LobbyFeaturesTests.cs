@@ -1,0 +1,150 @@
+// Tests of the lobby's collectables, missions and notifications from the Player's start against the server stand-in.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using SelneTia.Cashman.Models.Missions;
+using SelneTia.CyleBex.Domains.Collectables;
+using SelneTia.JalraTo.Mvp.Models.Collectables;
+using SelneTia.JalraTo.Mvp.Models.Notifications;
+using SelneTia.Tests.Bonuses;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+namespace SelneTia.Tests.Collectables
+{
+    /// <summary>
+    /// From the lobby (LobbyOnServer): the season the preloader loads and a pushed box in the box
+    /// inventory, the running mission whose completed objective pays its reward, a queued win
+    /// banner shown and dismissed; then the rules they rest on. The server's album holds one
+    /// unopened box of its one tier (trade price 1) and no duplicates; its mission's first
+    /// objective is completed with 500 coins uncollected.
+    /// </summary>
+    [Collection("Engine")]
+    public class LobbyFeaturesTests : IClassFixture<LobbyOnServer>
+    {
+        private readonly LobbyOnServer _lobby;
+
+        public LobbyFeaturesTests(LobbyOnServer lobby)
+        {
+            _lobby = lobby;
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
+        }
+
+        private ICashmanCollectablesModel Collectables
+        {
+            get { return _lobby.Locator.Get<ICashmanCollectablesModel>(); }
+        }
+
+        private int Boxes
+        {
+            get { return Collectables.CurrentAlbum.Value.UnopenedBoxes.Where(tier => tier.Id == 1).Sum(tier => tier.Count); }
+        }
+
+        private int ServerBoxes
+        {
+            get { return (int)ServerState.ToLong(((JsonObject)_lobby.Server.State.FindAlbumStatus(1)["unopened_boxes"])["1"]); }
+        }
+
+        [Fact]
+        public void TheSeasonIsLoadedAtStart_AndAPushedBoxShowsInTheInventoryOpenedFromTheLobby()
+        {
+            // The preloader asked for the season: the album is there before any screen of it.
+            Assert.True(Collectables.HasCurrentAlbum);
+            Assert.Equal(new[] { "Cherry", "Bell", "Seven" }, Collectables.CurrentAlbum.Value.Sets.SelectMany(set => set.Items).Select(item => item.Name));
+            var before = Boxes;
+            _lobby.Push("box_triggered");
+            Assert.True(_lobby.Player.RunUntil(() => Boxes == before + 1, 10f));
+
+            // Through the gate and the feature's loader to its home screen and the inventory,
+            // whose first visit shows its tutorial over it.
+            _lobby.Player.Type("Collectables OpenFeatureAtInventoryView");
+            _lobby.Tap("TutorialCloseButton", 40f);
+            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CollectablesTutorial"), 10f));
+            Assert.Equal((before + 1).ToString(), GameObject.Find("BoxCount").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("OpenBoxButton").GetComponent<UnityEngine.UI.Button>().interactable, 10f));
+            Assert.True(_lobby.Shows("CollectablesBoxInventory"));
+
+            // Out of the feature, through its gate and the lobby's loader, back to the lobby.
+            _lobby.Tap("CollectablesExitButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby && GameObject.Find("MissionsButton") != null, 60f));
+        }
+
+        [Fact]
+        public void TheMissionsBarOpensTheRunningMission_WhoseCompletedObjectivePaysItsReward()
+        {
+            // The bar's presenter synchronized the missions model on the lobby's entry.
+            var missions = _lobby.Locator.Get<ICashmanMissionsModel>();
+            Assert.Equal("Spin the reels", missions.CurrentMission.Value.Name);
+            var before = _lobby.Server.State.Balance;
+            var wallet = _lobby.Locator.Get<SelneTia.Framework.Mvp.Models.Wallet.IWalletModel>();
+            var shown = wallet.DisplayBalance.Value;
+            _lobby.Tap("MissionsButton");
+            _lobby.Tap("ObjectiveCollectButton", 20f);
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Server.State.Balance == before + 500, 10f));
+            // The missions model raises the shown balance of the wallet it reads by the reward.
+            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == shown + 500, 10f));
+
+            // Collected, the objective is ticked and has nothing left to collect.
+            var objective = missions.CurrentMission.Value.First();
+            Assert.Empty(objective.UncollectedRewards);
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("ObjectiveCollectButton") == null && GameObject.Find("ObjectiveCollected") != null, 5f));
+            _lobby.Tap("MissionCloseButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+        }
+
+        [Fact]
+        public void AQueuedBonusWinIsShownAsABannerInTheLobby_AndATapDismissesIt()
+        {
+            _lobby.Player.Type("Notifications FakeDailyRewardNotification");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("BonusNotification(Clone)") != null, 10f));
+            var banner = GameObject.Find("BonusNotification(Clone)");
+            Assert.Equal("Notifications", banner.transform.parent.name);
+            _lobby.Player.Type("tap BonusNotification(Clone)");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("BonusNotification(Clone)") == null, 5f));
+        }
+
+        [Fact]
+        public void NotificationsQueuedWhileTheyAreOffWaitAndShowOnceTheyAreOn()
+        {
+            var notifications = _lobby.Locator.Get<ICashmanNotificationsModel>();
+            notifications.IsEnabled = false;
+            try
+            {
+                _lobby.Player.Type("Notifications FakeTurboRewardNotification");
+                _lobby.Player.RunUntil(() => false, 5f);
+                Assert.Null(GameObject.Find("BonusNotification(Clone)"));
+            }
+            finally
+            {
+                notifications.IsEnabled = true;
+            }
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("BonusNotification(Clone)") != null, 5f));
+            _lobby.Player.Type("tap BonusNotification(Clone)");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("BonusNotification(Clone)") == null, 5f));
+        }
+
+        [Fact]
+        public void AnOpenedBoxIsNoLongerHeldAndGivesTheNextItem_OneOpensAtATime_AndATradeBelowTheCheapestTierIsRefused()
+        {
+            var album = Collectables.CurrentAlbum.Value;
+            var serverBefore = ServerBoxes;
+            var heldBefore = Boxes;
+            IOpenedBox opened = null;
+            Exception second = null;
+            Collectables.OpenBox(album.Id, 1).Then(box => opened = box);
+            Collectables.OpenBox(album.Id, 1).Fail(error => second = error);
+            Assert.NotNull(second);
+            Assert.True(_lobby.Player.RunUntil(() => opened != null, 10f));
+            Assert.Equal(serverBefore - 1, ServerBoxes);
+            Assert.Equal(heldBefore - 1, Boxes);
+            Assert.Contains(opened.AllItems, item => item.Name == "Cherry");
+
+            // No duplicates, and the one tier costs one: the trade is refused before the server.
+            Exception refused = null;
+            Collectables.TradeDuplicatesValueForBox(album.Id).Fail(error => refused = error);
+            Assert.True(_lobby.Player.RunUntil(() => refused != null, 5f));
+            Assert.Equal(0, ServerState.ToLong(((JsonObject)_lobby.Server.State.FindAlbumStatus(1)["trading_status"])["duplicate_balance"]));
+        }
+    }
+}
