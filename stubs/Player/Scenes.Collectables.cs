@@ -50,6 +50,39 @@ namespace StandIn.Player
             BoxInventory();
             AlbumArt();
             Tutorial();
+            Album();
+        }
+
+        // The album: its name, reward texts and a tile per set (made from the set prefab in the
+        // scroll list) with its progress and select button.
+        private static void Album()
+        {
+            Component view = StateView("ui/View_CollectablesAlbum", "SelneTia.JalraTo.Mvp.Presenters.Collectables.AlbumPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.AlbumPopupView");
+            GameObject prefab = view.gameObject;
+            PopupButtons(view);
+            foreach (string text in new[] { "_titleText", "_rewardMessageText", "_rewardValueText", "_completedAlbumText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, "Album" + text.Substring(1)).gameObject.AddComponent<TextMeshProUGUI>());
+            }
+            SceneFile.Field(view, "_uncollectedRewardUIContainer", SceneFile.RectChild(prefab, "AlbumReward").gameObject);
+            SceneFile.Field(view, "_scrollList", ScrollList(prefab, "Sets"));
+
+            GameObject set = UnityEngine.Core.Engine.CreateAsset("SetItem");
+            set.AddComponent<RectTransform>();
+            SceneFile.Script(set, "SelneTia.JalraTo.Mvp.Presenters.Collectables.Sets.SetItemPresenter");
+            Component setView = SceneFile.Script(set, "SelneTia.JalraTo.Mvp.Views.Collectables.AlbumSets.SetItemView");
+            SceneFile.Field(setView, "_progressText", SceneFile.RectChild(set, "SetProgress").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(setView, "_selectButton", CashmanButton(set, "SetSelectButton"));
+            foreach (string image in new[] { "_frameImage", "_setImage", "_setNameImage" })
+            {
+                SceneFile.Field(setView, image, SceneFile.RectChild(set, "Set" + image.Substring(1)).gameObject.AddComponent<Image>());
+            }
+            SceneFile.Field(setView, "_incompleteFrameSprite", BlankSprite());
+            SceneFile.Field(setView, "_completeFrameSprite", BlankSprite());
+            GameObject alert = SceneFile.RectChild(set, "NewItemAlert").gameObject;
+            SceneFile.Field(setView, "_newItemAlert", alert);
+            SceneFile.Field(setView, "_newItemCountText", SceneFile.RectChild(alert, "Count").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_setItemPrefab", setView);
         }
 
         // A tutorial of the feature: Cashman walks in (his character from its bundle, his clips
