@@ -38,6 +38,8 @@ namespace SelneTia.Tests
             typeof(SelneTia.CyleBex.Infrastructure.Payments.Factory).GetProperty("AppStore").SetValue(null, null);
             typeof(ApplicationConfigurationStorage).GetField("_instance", flags).SetValue(null, null);
             typeof(PingConnectivity).GetField("_instance", flags).SetValue(null, null);
+            // The collectables service is made once a process, on the first backend context.
+            typeof(SelneTia.CyleBex.Integration.Collectables.CollectablesServiceFactory).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
             // The engine's one game and its input switch: a game a test left running is made anew
