@@ -174,6 +174,17 @@ namespace StateMachineEvents
         BackToNativeDialogue,
         BackToGDPR,
         BackToCoinRewardPopup,
-        BackToPiggyBank
+        BackToPiggyBank,
+        BackToMissions,
+        BackToMissionsPortrait,
+        BackToCollectablesGate,
+        BackToCollectablesScenePreloader,
+        BackToCollectablesScreen,
+        BackToCollectablesBoxInventory,
+        BackToCollectablesTutorial,
+        BackToCollectablesBoxesPreloader,
+        BackToCollectablesOpenBox,
+        BackToCollectablesOpenBoxPortrait,
+        BackToCollectablesAlbum
     }
 }
