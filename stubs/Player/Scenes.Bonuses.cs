@@ -1,4 +1,4 @@
-// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup, the level-up popup), with the objects, scripts and fields they would hold.
+// Stands in for the prefab files of the lobby's bonus screens (daily wheel, its collect message and win popups, the rewards popup and its vault popup, the level-up popups, the level-up animation on the lobby's experience bar), with the objects, scripts and fields they would hold.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +28,7 @@ namespace StandIn.Player
             CoinRewardPopup();
             JackpotPopup();
             LevelUpPopup();
+            LevelUpRewardsPopup();
         }
 
         // The lobby's navigation bar: the buttons to the high-roller room and back, each in its
@@ -179,6 +180,78 @@ namespace StandIn.Player
                 SceneFile.Field(view, name, button);
             }
             SceneFile.Field(view, "LevelReachedText", SceneFile.RectChild(prefab, "LevelReachedText").gameObject.AddComponent<Text>());
+        }
+
+        /// <summary>
+        /// The level-up animation beside the lobby's experience bar (its view needs the bar's view,
+        /// so this runs after the bar is made): as the bar fills to a new level, the coins' animator
+        /// shows them and starts their attractor, whose first coin at the bar collects the reward;
+        /// the notification of the reward (loaded into the bar, shown by the notifications queue)
+        /// ends its clip; then the popup of what the level unlocked, or the end of the level-up.
+        /// </summary>
+        private static void RegisterLobbyLevelUp()
+        {
+            GameObject bar = Resources.Load<GameObject>("ui/View_Lobby").transform.Find(ExperienceBar).gameObject;
+            SceneFile.Script(bar, "JalraTo.Mvp.Presenters.LevelUp.LevelUpAnimationPresenter");
+            Component view = SceneFile.Script(bar, "JalraTo.Mvp.Views.LevelUpAnimationView");
+            Component loader = bar.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.UI.GameObjectLoader"));
+            SceneFile.Field(loader, "QueueLoadedCallback", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.UI.QueueLoadedCallback")));
+
+            GameObject coins = SceneFile.RectChild(bar, "LevelUpCoins").gameObject;
+            Animated(coins, "Play=Activate");
+            ParticleSystem particles = coins.AddComponent<ParticleSystem>();
+            ParticleSystem.MainModule main = particles.main;
+            main.loop = false;
+            main.duration = 0.5f;
+            particles.startLifetime = 2f;
+            Component attractor = SceneFile.Script(coins, "JalraTo.Core.Fx.ParticleAttractor");
+            SceneFile.Field(attractor, "_target", SceneFile.RectChild(bar, "LevelUpCoinsTarget"));
+            SceneFile.Field(attractor, "_snapDistance", 1f);
+            SceneFile.Field(attractor, "_attractionForce", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+            SceneFile.Field(view, "_experienceBarLevelUpCoinsAnimator", coins.GetComponent<Animator>());
+            SceneFile.Field(view, "_particleAttractor", attractor);
+            SceneFile.Field(view, "_experienceBarFrameGlowAnimation", SceneFile.RectChild(bar, "FrameGlow").gameObject.AddComponent<Animator>());
+            SceneFile.Field(view, "_experienceBarFill", bar.transform.Find("ExperienceBarFill").GetComponent<Image>());
+
+            GameObject queue = SceneFile.RectChild(bar, "Notifications").gameObject;
+            SceneFile.Script(queue, "SelneTia.JalraTo.Mvp.Presenters.Notifications.NotificationsQueuePresenter");
+            SceneFile.Field(view, "_notificationsQueueView", SceneFile.Script(queue, "SelneTia.JalraTo.Mvp.Views.Jackpots.Queueable.NotificationsQueueView"));
+            SceneFile.Field(view, "_notificationPrefabPath", "ui/LevelUpNotification");
+            GameObject notification = SceneFile.Prefab("ui/LevelUpNotification");
+            notification.AddComponent<RectTransform>();
+            Animated(notification, "=NotifyOfAnimationCompleted");
+            Component notificationView = SceneFile.Script(notification, "JalraTo.Mvp.Views.LevelUpNotificationView");
+            SceneFile.Field(notificationView, "_coinRewardText", SceneFile.RectChild(notification, "CoinRewardText").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            SceneFile.Field(notificationView, "_animator", notification.GetComponent<Animator>());
+        }
+
+        // The lobby's level-up popup (its LevelUp, when the level unlocked a bet or games): the
+        // titles, the level and rewards texts, the respin (close) button, the scrolled list of
+        // rewards, and the animator kept off until the list is built, whose close clip dismisses it.
+        private static void LevelUpRewardsPopup()
+        {
+            Component view = StateView("ui/View_LevelUpRewards", "SelneTia.JalraTo.Mvp.Presenters.LevelUpRewardsPresenter", "SelneTia.JalraTo.Mvp.Views.LevelUpRewardsView");
+            GameObject prefab = view.gameObject;
+            Animated(prefab, "Close=DismissPopup");
+            SceneFile.Field(view, "_animator", prefab.GetComponent<Animator>());
+            SceneFile.Field(view, "_respinButton", SceneFile.AddButton(prefab, "LevelUpRespinButton", null, null));
+            foreach (string text in new[] { "_rewardsText", "_levelText", "_closeButtonText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, text).gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            }
+            foreach (string title in new[] { "_levelUpTitleObject", "_missionTitleObject" })
+            {
+                GameObject titleObject = SceneFile.RectChild(prefab, title).gameObject;
+                titleObject.SetActive(false);
+                SceneFile.Field(view, title, titleObject);
+            }
+            GameObject list = SceneFile.RectChild(prefab, "Rewards").gameObject;
+            ScrollRect scroll = list.AddComponent<ScrollRect>();
+            scroll.horizontal = true;
+            RectTransform content = SceneFile.RectChild(list, "Content");
+            content.gameObject.AddComponent<HorizontalLayoutGroup>();
+            scroll.content = content;
+            SceneFile.Field(view, "_scrollListContoller", SceneFile.Script(list, "SelneTia.JalraTo.Mvp.Views.ScrollListContoller"));
         }
 
         // The coins a reward gives, as the rewards view plays them: the description, the coin burst

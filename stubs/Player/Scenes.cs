@@ -128,6 +128,7 @@ namespace StandIn.Player
             }
             RegisterBonusPrefabs();
             RegisterSettings();
+            RegisterLobbyLevelUp();
             GatePrefabs();
             RegisterGames();
             RegisterShop();
