@@ -2,6 +2,8 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using JalraTo.Mvp.Models.LevelUp;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.JalraTo.Mvp.Models.Actions;
+using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
 using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Messages;
@@ -98,12 +100,18 @@ namespace SelneTia.Tests.Bonuses
         }
 
         [Fact]
-        public void ALevelUpPushedInTheLobbyOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid()
+        public void ALevelUpPushedInTheLobbyPlaysOnTheLobbysBar_ThenOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid_AndTheConsolesLevelUpLetsTheLobbysQueueGoOn()
         {
             var before = _lobby.Server.State.Balance;
+            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
+            var shownInLobby = wallet.DisplayBalance.Value;
             _lobby.Push("level_up");
             var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
             Assert.True(_lobby.Player.RunUntil(() => levelUp.CurrentLevelUpReward != null, 10f));
+            // The lobby's experience bar plays the level-up: its notification, and its first coin
+            // at the bar shows the reward.
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("LevelUpNotification(Clone)") != null, 10f));
+            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == shownInLobby + 5000, 10f));
             // Outside a game no bet is unlocked; the reward is level 2's coins, paid by the server.
             Assert.False(levelUp.CurrentLevelUpReward.HasUnlockedBet);
             Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
@@ -122,6 +130,16 @@ namespace SelneTia.Tests.Bonuses
 
             _lobby.Tap("HomeButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
+
+            // The console's level-up (to level 3) holds the lobby's queue only while its animation
+            // plays: a lobby action queued meanwhile runs once it ends.
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("CashmanRewardsButton") != null && _lobby.InLobby, 20f));
+            _lobby.Player.Type("\"Level Up\" LevelUp");
+            Assert.True(_lobby.Player.RunUntil(() => levelUp.LevelUpAnimationPlaying, 10f));
+            var ran = false;
+            _lobby.Locator.Get<ActionsModel>().AddAction(new ExecuteMethodAction(() => ran = true));
+            Assert.True(_lobby.Player.RunUntil(() => ran, 20f));
+            Assert.False(levelUp.LevelUpAnimationPlaying);
         }
 
         [Fact]

@@ -57,9 +57,9 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 			get { return Locator.Get<GdkModel>(); }
 		}
 
-		protected virtual UserModel UserModel
+		protected virtual IUserModel UserModel
 		{
-			get { return Locator.Get<UserModel>(); }
+			get { return Locator.Get<IUserModel>(); }
 		}
 
 		public void ToLoyalty()
