@@ -174,6 +174,7 @@ namespace StateMachineEvents
         BackToNativeDialogue,
         BackToGDPR,
         BackToCoinRewardPopup,
-        BackToPiggyBank
+        BackToPiggyBank,
+        BackToLobbyLevelUp
     }
 }
