@@ -252,6 +252,21 @@ namespace StandIn.Player
             content.gameObject.AddComponent<HorizontalLayoutGroup>();
             scroll.content = content;
             SceneFile.Field(view, "_scrollListContoller", SceneFile.Script(list, "SelneTia.JalraTo.Mvp.Views.ScrollListContoller"));
+
+            // The frame of an unlocked game's tile: the place the tile goes and its play button,
+            // linked by the ids the view asks for.
+            GameObject container = UnityEngine.Core.Engine.CreateAsset("LevelUpGameContainer");
+            container.AddComponent<RectTransform>();
+            Component links = SceneFile.Script(container, "SelneTia.JalraTo.Views.ComponentsReference");
+            System.Collections.IList linked = (System.Collections.IList)links.GetType().GetField("Links").GetValue(links);
+            foreach (Component reference in new Component[] { SceneFile.RectChild(container, "ContentPlaceHolder"), SceneFile.AddButton(container, "LevelUpPlayGameButton", null, null) })
+            {
+                object link = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Views.ComponentLink"));
+                link.GetType().GetField("TagID").SetValue(link, Animator.StringToHash(reference is Button ? "Button" : reference.name));
+                link.GetType().GetField("Reference").SetValue(link, reference);
+                linked.Add(link);
+            }
+            SceneFile.Field(view, "_gameContainerPrefab", container);
         }
 
         // The coins a reward gives, as the rewards view plays them: the description, the coin burst
