@@ -185,6 +185,7 @@ namespace StateMachineEvents
         BackToCollectablesBoxesPreloader,
         BackToCollectablesOpenBox,
         BackToCollectablesOpenBoxPortrait,
-        BackToCollectablesAlbum
+        BackToCollectablesAlbum,
+        BackToLobbyLevelUp
     }
 }
