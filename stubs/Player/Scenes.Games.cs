@@ -1,4 +1,4 @@
-// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby) and the 3D lobby's carousel place holder and camera, the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload, download-warning and single jackpot win prefabs, and the game bundle's scene.
+// Stands in for the games' prefabs and scenes of the player build: the lobby's carousels (children of ui/View_Lobby) and the 3D lobby's carousel place holder and camera (with its animation), the lobby's curtains, the game tiles and cabinet of the gametiles bundle, the game info, loader, game, recovery, fast-reload, download-warning and single jackpot win prefabs, and the game bundle's scene.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Core;
@@ -20,6 +20,7 @@ namespace StandIn.Player
         private static void RegisterGames()
         {
             LobbyCarousels(Resources.Load<GameObject>("ui/View_Lobby"));
+            LobbyCurtains();
             foreach (string game in GameTiles)
             {
                 Engine.AddBundleAsset("gametiles", "tile_" + game + "_1x1", GameTile("tile_" + game + "_1x1"));
@@ -125,12 +126,16 @@ namespace StandIn.Player
         }
 
         /// <summary>
-        /// The 3D lobby's camera and the place holder of the two carousels' showcases (tagged
+        /// The 3D lobby's cameras (the main one and the carousel's), moved by its animation, and the place holder of the two carousels' showcases (tagged
         /// Carousel when it wakes): objects of the lobby3d scene, whose tags no state retags.
         /// </summary>
         public static void LobbyCarouselScene()
         {
-            GameObject camera3D = SceneFile.Root("Camera3D");
+            GameObject animation = CameraAnimation();
+            GameObject mainCamera = SceneFile.Child(animation, "Main Camera");
+            mainCamera.tag = "MainCamera";
+            mainCamera.AddComponent<Camera>();
+            GameObject camera3D = SceneFile.Child(animation, "Camera3D");
             camera3D.tag = "Camera3D";
             camera3D.AddComponent<Camera>();
             GameObject placeHolder = SceneFile.Root("Carousel");
@@ -138,6 +143,29 @@ namespace StandIn.Player
             Component holder = SceneFile.Script(placeHolder, "SelneTia.JalraTo.Carousel.CarouselPlaceHolder");
             SceneFile.Field(holder, "CarouselLobbyTransform", ShowCaseBehaviour(placeHolder, "CarouselLobby"));
             SceneFile.Field(holder, "CarouselHiRollerTransform", ShowCaseBehaviour(placeHolder, "CarouselHiRoller"));
+        }
+
+        // The 3D cameras' animation, their parent: a state a trigger, each clip sending its event.
+        private static GameObject CameraAnimation()
+        {
+            GameObject animation = SceneFile.Root("CashLobbyAnimation");
+            SceneFile.Script(animation, "SelneTia.JalraTo.Views.CameraAnimation");
+            Animated(animation, "LobbyIntro=AnimationEventCameraIntro", "HighRollerIntro=AnimationEventCameraHighLimitRoomIntro",
+                "LobbyToHighRoller=AnimationEventLobbyToHighRoller", "HighRollerToLobby=AnimationEventHighRollerToLobby");
+            return animation;
+        }
+
+        // The curtains over the lobby as it enters from the loader (an asset of the Lobby state),
+        // whose animator the transition starts; its clip's event opens them.
+        private static void LobbyCurtains()
+        {
+            GameObject curtains = SceneFile.Prefab("ui/View_Lobby3DCurtainOpen");
+            curtains.AddComponent<RectTransform>();
+            Component view = SceneFile.Script(curtains, "SelneTia.JalraTo.Views.LobbyCurtainOpenView");
+            Animated(curtains, "=AnimationEventTrigger");
+            Animator animator = curtains.GetComponent<Animator>();
+            animator.enabled = false;
+            SceneFile.Field(view, "Animator", animator);
         }
 
         private static RectTransform ShowCaseBehaviour(GameObject placeHolder, string name)
