@@ -87,6 +87,8 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
             // The category at startup decides which carousel loads visibly; the other is only
             // preloaded.
             _returnedToHighLimitRoom = GameModel.CurrentGameCategory == GameCategory.HighLimitRoom;
+            // Cleared, so that the category LoadTiles sets is a change even back from a game.
+            GameModel.ChangeCurrentCategory(GameCategory.Unknown);
 
             // Both showcases start disabled, so neither shows while tiles are loading.
             _transitionCarouselContainer.DefaultLobbyShowCasePresenter.ShowCaseBehaviour.SetEnabled(false);
