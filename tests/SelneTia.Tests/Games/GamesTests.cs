@@ -22,8 +22,8 @@ namespace SelneTia.Tests.Games
     /// <summary>
     /// The games as the Player starts the program (bootstrapper, CoreTech, the main scene, a guest
     /// in the lobby) against the server stand-in, played through the engine stand-in
-    /// (libAndroidHostExtension). The lobby's carousel shows the lobby category as the lobby's entry
-    /// transition would choose it; the rest is the user's taps.
+    /// (libAndroidHostExtension): the lobby's entry transition chooses the lobby category; the rest
+    /// is the user's taps.
     /// </summary>
     [Collection("Engine")]
     public class GamesTests : IDisposable
@@ -81,10 +81,8 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => Exists("LoginAsGuestButton"), 40f));
             Tap("LoginAsGuestButton");
             Assert.True(_player.RunUntil(() => Exists("View_Carousel_Lobby(Clone)"), 20f));
-            var locator = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>();
-            locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
             var carousel = UnityEngine.Object.FindObjectOfType<GameShowCaseLobbyPresenter>();
-            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 10f));
+            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 20f));
         }
 
         // The first bet button of the game info in the scroller's centre (the tapped tile's game;
