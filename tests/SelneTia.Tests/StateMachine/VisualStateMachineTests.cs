@@ -45,9 +45,9 @@ namespace SelneTia.Tests.StateMachine
 
 			Assert.Equal("Lobby", _machine.CurrentState.Name);
 			Assert.Equal(new[] { "StartState>InitialLoader", "InitialLoader>PreLoader", "PreLoader>GDPR", "GDPR>Login", "Login>Lobby3DPreloader", "Lobby3DPreloader>Lobby" }, _changes);
-			// A prefab-backed state carries the prefab paths to load under its container.
+			// A prefab-backed state carries the prefab paths to load under its container (the lobby, its entry curtains).
 			Assert.Equal(typeof(List<string>), _machine.CurrentState.UserDataType);
-			Assert.Equal(new[] { "ui/View_Lobby" }, (List<string>)_machine.CurrentState.UserData);
+			Assert.Equal(new[] { "ui/View_Lobby", "ui/View_Lobby3DCurtainOpen" }, (List<string>)_machine.CurrentState.UserData);
 		}
 
 		[Fact]
