@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using JalraTo.Mvp.Models.LevelUp;
-using SelneTia.CyleBex.DataContracts;
 using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
-using SelneTia.JalraTo.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Messages;
 using UnityEngine;
@@ -118,7 +116,6 @@ namespace SelneTia.Tests.Bonuses
             Assert.Equal(before + 5000, _lobby.Server.State.Balance);
 
             // The game, once entered, finds the level-up waiting and opens its popup.
-            _lobby.Locator.Get<ICashmanGameModel>().ChangeCurrentCategory(GameCategory.Lobby);
             _lobby.Tap("tile_gold_rush_1x1(Clone)");
             _lobby.Tap("BetButton(Clone)");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 30f));
