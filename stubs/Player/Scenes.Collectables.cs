@@ -48,6 +48,9 @@ namespace StandIn.Player
             SceneFile.Field(preloader, "LoadingBarBackground", SceneFile.RectChild(preloader.gameObject, "LoadingBarBackground"));
             StateView("ui/View_CollectablesScreen", "JalraTo.Mvp.Presenters.Collectables.CollectablesScreenPresenter", "JalraTo.Mvp.Views.Collectables.CollectablesScreenView");
             BoxInventory();
+            BoxesPreloader();
+            OpeningBox();
+            ItemArt();
             AlbumArt();
             Tutorial();
             Album();
@@ -160,6 +163,129 @@ namespace StandIn.Player
             SceneFile.Field(boxView, "_text", SceneFile.RectChild(box, "BoxCount").gameObject.AddComponent<TextMeshProUGUI>());
             SceneFile.Field(boxView, "_image", SceneFile.RectChild(box, "BoxImage").gameObject.AddComponent<Image>());
             SceneFile.Field(view, "_inventoryBoxItemView", boxView);
+        }
+
+        // The loader of the boxes' bundles before a box opens: its message and the content shown
+        // while it downloads.
+        private static void BoxesPreloader()
+        {
+            Component view = StateView("ui/View_CollectablesBoxesPreloader", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading.BoxesAssetDownloadPreloaderPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Loading.BoxesAssetDownloadPreloaderView");
+            GameObject content = SceneFile.RectChild(view.gameObject, "BoxesLoading").gameObject;
+            SceneFile.Field(view, "_content", content);
+            SceneFile.Field(view, "_loadingMessageText", SceneFile.RectChild(content, "BoxesLoadingText").gameObject.AddComponent<TextMeshProUGUI>());
+        }
+
+        // Opening a box: the box made from its tier's prefab in its container, the animator whose
+        // clips tell the view the box is ready and lets its items out, the rows the revealed items
+        // land in, the parent of their flying effects, and the close, open-next and my-collection
+        // buttons.
+        private static void OpeningBox()
+        {
+            Component view = StateView("ui/View_CollectablesOpenBox", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Popups.OpeningBoxPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Popups.OpeningBoxPopupView");
+            GameObject prefab = view.gameObject;
+            Clips(prefab, "ReadyBox=AnimationEventCallBack:ReadyBox", "ReleaseItems=AnimationEventCallBack:ReleaseItems", "NextBox=AnimationEventCallBack:NextBox");
+            SceneFile.Field(view, "_dynamicCloseButton", CashmanButton(prefab, "OpenBoxCloseButton"));
+            SceneFile.Field(view, "_itemContainers", new[] { SceneFile.RectChild(prefab, "ItemsRow1"), SceneFile.RectChild(prefab, "ItemsRow2") });
+            SceneFile.Field(view, "_exitBoxFXParent", SceneFile.RectChild(prefab, "ExitBoxFX"));
+            SceneFile.Field(view, "_boxContainer", SceneFile.RectChild(prefab, "BoxContainer"));
+            SceneFile.Field(view, "_openNextButton", CashmanButton(prefab, "OpenNextBoxButton"));
+            SceneFile.Field(view, "_openNextButtonText", SceneFile.RectChild(prefab, "OpenNextBoxText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_myCollectionButton", CashmanButton(prefab, "MyCollectionButton"));
+            SceneFile.Field(view, "_myCollectionButtonText", SceneFile.RectChild(prefab, "MyCollectionText").gameObject.AddComponent<TextMeshProUGUI>());
+
+            GameObject box = UnityEngine.Core.Engine.CreateAsset("Box_1");
+            box.AddComponent<RectTransform>();
+            box.AddComponent<Image>();
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_boxes", "Box_1", box);
+
+            // The effect that flies from the box to a revealed item.
+            GameObject fx = UnityEngine.Core.Engine.CreateAsset("ExitBoxFX");
+            RectTransform fxRect = fx.AddComponent<RectTransform>();
+            Component translation = SceneFile.Script(fx, "SelneTia.JalraTo.Fx.FXTranslation");
+            SceneFile.Field(translation, "_FXImage", fx.AddComponent<Image>());
+            SceneFile.Field(translation, "_FXRectTransform", fxRect);
+            foreach (string curve in new[] { "_unlockedSizeAnimation", "_revealEffectAnimation", "_verticalDisplacementAnimation" })
+            {
+                SceneFile.Field(translation, curve, AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            }
+            SceneFile.Field(translation, "_animationLengthInSeconds", 0.5f);
+            SceneFile.Field(translation, "OnStartAnim", new UnityEngine.Events.UnityEvent());
+            SceneFile.Field(translation, "OnFinishAnim", new UnityEngine.Events.UnityEvent());
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_boxes", "ExitBoxFX", fx);
+        }
+
+        // The items' art: the item card the album and a box's reveal make (its picture, frames,
+        // stars and new badge), each rarity's frames, stars and effect, and the season's set's
+        // configuration naming its items' pictures, all blank.
+        private static void ItemArt()
+        {
+            GameObject item = UnityEngine.Core.Engine.CreateAsset("View_Collectables_Item");
+            item.AddComponent<RectTransform>();
+            SceneFile.Script(item, "SelneTia.JalraTo.Mvp.Presenters.Collectables.Items.ItemPresenter");
+            Component view = SceneFile.Script(item, "SelneTia.JalraTo.Mvp.Views.Collectables.Items.ItemView");
+            RectTransform art = SceneFile.RectChild(item, "ItemArt");
+            Image picture = SceneFile.RectChild(art.gameObject, "ItemPicture").gameObject.AddComponent<Image>();
+            SceneFile.Script(picture.gameObject, "SelneTia.JalraTo.Fx.UIAnimateMaterial");
+            SceneFile.Field(view, "_itemImage", picture);
+            SceneFile.Field(view, "NewBadge", SceneFile.RectChild(item, "NewBadge").gameObject);
+            RectTransform stars = SceneFile.RectChild(item, "Stars");
+            Component controller = SceneFile.Script(item, "ItemController");
+            SceneFile.Field(controller, "_itemRectTransform", art);
+            SceneFile.Field(controller, "_starsRectTransform", stars);
+            SceneFile.Field(controller, "_unlockBackground", SceneFile.RectChild(item, "UnlockBackground").gameObject.AddComponent<Image>());
+            SceneFile.Field(controller, "_unlockedSizeAnimation", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+            SceneFile.Field(controller, "_revealEffectAnimation", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            foreach (string unityEvent in new[] { "OnAwakeAnim", "OnStartAnim", "OnFinishAnim" })
+            {
+                SceneFile.Field(controller, unityEvent, new UnityEngine.Events.UnityEvent());
+            }
+            Component links = SceneFile.Script(item, "SelneTia.JalraTo.Views.Collectables.CollectablesItemContainerComponentReference");
+            System.Collections.IList list = (System.Collections.IList)links.GetType().GetField("Links").GetValue(links);
+            Component[] parts = { stars, SceneFile.RectChild(item, "LockedFrame").gameObject.AddComponent<Image>(), SceneFile.RectChild(item, "UnlockedFrame").gameObject.AddComponent<Image>() };
+            string[] tags = { "StarsContainer", "LockedFrameImage", "UnlockedFrameImage" };
+            for (int i = 0; i < parts.Length; i++)
+            {
+                object link = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Views.CollectablesItemContainerComponentLink"));
+                Set(link, "Tag", tags[i]);
+                Set(link, "TagID", Animator.StringToHash(tags[i]));
+                Set(link, "Reference", parts[i]);
+                list.Add(link);
+            }
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_shared", "View_Collectables_Item", item);
+
+            GameObject starsPrefab = UnityEngine.Core.Engine.CreateAsset("ItemStars");
+            starsPrefab.AddComponent<RectTransform>();
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_shared", "ItemStars", starsPrefab);
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_shared", "ItemFrameLocked", BlankSprite());
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_shared", "ItemFrameUnlocked", BlankSprite());
+            System.Type rarityType = SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Items.ItemRarityUIConfiguration");
+            System.Array rarities = System.Array.CreateInstance(rarityType, 3);
+            for (int i = 0; i < rarities.Length; i++)
+            {
+                object rarity = System.Activator.CreateInstance(rarityType);
+                Set(rarity, "_rarity", i + 1);
+                Set(rarity, "_lockedFrameSpriteAssetPath", "collectables_shared/ItemFrameLocked");
+                Set(rarity, "_unlockedFrameSpriteAssetPath", "collectables_shared/ItemFrameUnlocked");
+                Set(rarity, "_starsPrefab", "collectables_shared/ItemStars");
+                Set(rarity, "_exitBoxFX", "collectables_boxes/ExitBoxFX");
+                rarities.SetValue(rarity, i);
+            }
+            ScriptableObject database = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Items.ItemRarityConfigurationDatabase"));
+            Set(database, "_configurations", rarities);
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_shared", "ItemRarityConfigurationDatabase", database);
+
+            // The one set's configuration in its data bundle, its items' pictures in its texture bundle.
+            ScriptableObject set = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Sets.SetViewConfiguration"));
+            List<string> pictures = new List<string>();
+            foreach (string name in new[] { "Cherry", "Bell", "Seven" })
+            {
+                UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_item_texture", name, BlankSprite());
+                pictures.Add("collectables_season_1_album_1_set_1_item_texture/" + name);
+            }
+            Set(set, "_itemAssetPaths", pictures);
+            Set(set, "_backgroundAssetPath", string.Empty);
+            Set(set, "_characterAssetPath", string.Empty);
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_data", "SetConfiguration", set);
         }
 
         // A collectables popup's way back and out of the feature.
