@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.Cashman.Models.Missions;
+using SelneTia.CyleBex.Collectables.Model;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
@@ -14,8 +15,8 @@ using Xunit;
 namespace SelneTia.Tests.Collectables
 {
     /// <summary>
-    /// From the lobby (LobbyOnServer): the season the preloader loads and a pushed box in the box
-    /// inventory, the running mission whose completed objective pays its reward, a queued win
+    /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
+    /// inventory opened there and its item counted in the album, the running mission whose completed objective pays its reward, a queued win
     /// banner shown and dismissed; then the rules they rest on. The server's album holds one
     /// unopened box of its one tier (trade price 1) and no duplicates; its mission's first
     /// objective is completed with 500 coins uncollected.
@@ -47,7 +48,7 @@ namespace SelneTia.Tests.Collectables
         }
 
         [Fact]
-        public void TheSeasonIsLoadedAtStart_AndAPushedBoxShowsInTheInventoryOpenedFromTheLobby()
+        public void TheSeasonIsLoadedAtStart_AndAPushedBoxShowsInTheInventory_OpensThere_AndItsItemCountsInTheAlbum()
         {
             // The preloader asked for the season: the album is there before any screen of it.
             Assert.True(Collectables.HasCurrentAlbum);
@@ -64,6 +65,32 @@ namespace SelneTia.Tests.Collectables
             Assert.Equal((before + 1).ToString(), GameObject.Find("BoxCount").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("OpenBoxButton").GetComponent<UnityEngine.UI.Button>().interactable, 10f));
             Assert.True(_lobby.Shows("CollectablesBoxInventory"));
+
+            // Its open button opens a box through the boxes' loader: the server's next item is
+            // revealed, then each box left opens with the next button until none is held.
+            var serverBefore = ServerBoxes;
+            _lobby.Tap("OpenBoxButton");
+            Assert.True(_lobby.Player.RunUntil(() => ServerBoxes == serverBefore - 1 && GameObject.Find("View_Collectables_Item(Clone)") != null, 30f));
+            while (ServerBoxes > 0)
+            {
+                var left = ServerBoxes;
+                _lobby.Tap("OpenNextBoxButton", 30f);
+                Assert.True(_lobby.Player.RunUntil(() => ServerBoxes == left - 1, 30f));
+            }
+            Assert.Equal(0, Boxes);
+
+            // My collection shows the album, whose set counts the items collected.
+            _lobby.Tap("MyCollectionButton", 30f);
+            var items = Collectables.CurrentAlbum.Value.Sets.SelectMany(set => set.Items);
+            Assert.NotEqual(ItemState.UNCOLLECTED, items.First(item => item.Name == "Cherry").State);
+            var progress = items.Count(item => item.State != ItemState.UNCOLLECTED) + "/3";
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("SetProgress") != null && GameObject.Find("SetProgress").GetComponent<TMPro.TextMeshProUGUI>().text == progress, 30f));
+            Assert.True(_lobby.Shows("CollectablesAlbum"));
+            if (_lobby.Player.RunUntil(() => GameObject.Find("TutorialCloseButton") != null, 10f))
+            {
+                _lobby.Tap("TutorialCloseButton");
+                Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CollectablesTutorial"), 10f));
+            }
 
             // Out of the feature, through its gate and the lobby's loader, back to the lobby.
             _lobby.Tap("CollectablesExitButton");
@@ -128,8 +155,12 @@ namespace SelneTia.Tests.Collectables
         public void AnOpenedBoxIsNoLongerHeldAndGivesTheNextItem_OneOpensAtATime_AndATradeBelowTheCheapestTierIsRefused()
         {
             var album = Collectables.CurrentAlbum.Value;
+            var pushed = Boxes + 1;
+            _lobby.Push("box_triggered");
+            Assert.True(_lobby.Player.RunUntil(() => Boxes == pushed, 10f));
             var serverBefore = ServerBoxes;
             var heldBefore = Boxes;
+            var next = album.Sets.SelectMany(set => set.Items).First(item => item.State == ItemState.UNCOLLECTED).Name;
             IOpenedBox opened = null;
             Exception second = null;
             Collectables.OpenBox(album.Id, 1).Then(box => opened = box);
@@ -138,7 +169,7 @@ namespace SelneTia.Tests.Collectables
             Assert.True(_lobby.Player.RunUntil(() => opened != null, 10f));
             Assert.Equal(serverBefore - 1, ServerBoxes);
             Assert.Equal(heldBefore - 1, Boxes);
-            Assert.Contains(opened.AllItems, item => item.Name == "Cherry");
+            Assert.Contains(opened.AllItems, item => item.Name == next);
 
             // No duplicates, and the one tier costs one: the trade is refused before the server.
             Exception refused = null;
