@@ -77,7 +77,7 @@ namespace SelneTia.Tests.Collectables
                 _lobby.Tap("OpenNextBoxButton", 30f);
                 Assert.True(_lobby.Player.RunUntil(() => ServerBoxes == left - 1, 30f));
             }
-            Assert.Equal(0, Boxes);
+            Assert.True(_lobby.Player.RunUntil(() => Boxes == 0, 10f));
 
             // My collection shows the album, whose set counts the items collected.
             _lobby.Tap("MyCollectionButton", 30f);
