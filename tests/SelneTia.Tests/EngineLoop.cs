@@ -55,7 +55,7 @@ namespace SelneTia.Tests
             return player;
         }
 
-        private static string Copy(string from, string to)
+        public static string Copy(string from, string to)
         {
             foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {

@@ -32,11 +32,11 @@ namespace SelneTia.Tests.Bonuses
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
-            Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
+            EngineLoop.Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
             Server = new StandInServer(EngineLoop.FreePort(), Path.Combine(_home, "data"));
             Server.Start();
             Player = new Player(project, _home);
-            Application.streamingAssetsPath = Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
+            Application.streamingAssetsPath = EngineLoop.Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
             var config = Path.Combine(Application.streamingAssetsPath, "config.json");
             File.WriteAllText(config, File.ReadAllText(config).Replace("http://127.0.0.1:8780", Server.BaseUrl));
             Player.Start();
@@ -110,17 +110,6 @@ namespace SelneTia.Tests.Bonuses
         public bool Shows(string state)
         {
             return new[] { "PopupLayer", "MessageLayer" }.Any(layer => GameObject.Find(layer).transform.Find(state) != null);
-        }
-
-        private static string Copy(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return to;
         }
 
         public void Dispose()

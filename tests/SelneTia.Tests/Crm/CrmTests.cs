@@ -37,7 +37,7 @@ namespace SelneTia.Tests.Crm
             ProcessStatics.Forget();
             FileManagerFactory.WipeAllPersistentData();
             var project = Player.FindProject(AppContext.BaseDirectory);
-            var data = Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
+            var data = EngineLoop.Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
             var init = Path.Combine(data, "init.json");
             File.WriteAllText(init, File.ReadAllText(init).Replace("\"interval_time\": 60", "\"interval_time\": 1"));
             _server = new StandInServer(EngineLoop.FreePort(), data);
@@ -46,7 +46,7 @@ namespace SelneTia.Tests.Crm
             _server.Start();
             _player = new Player(project, _home);
             // The build's console samples name the stand-in's address as config.json does.
-            Application.streamingAssetsPath = Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
+            Application.streamingAssetsPath = EngineLoop.Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
             foreach (var file in Directory.GetFiles(Application.streamingAssetsPath, "*.json", SearchOption.AllDirectories))
             {
                 File.WriteAllText(file, File.ReadAllText(file).Replace("http://127.0.0.1:8780", _server.BaseUrl));
@@ -75,17 +75,6 @@ namespace SelneTia.Tests.Crm
         private void Logged(string condition, string stackTrace, LogType type)
         {
             _log.Add(type + ": " + condition);
-        }
-
-        private static string Copy(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return to;
         }
 
         private void Tap(string button)

@@ -36,14 +36,14 @@ namespace SelneTia.Tests.Settings
             Application.logMessageReceived += OnLog;
             var project = Player.FindProject(AppContext.BaseDirectory);
             Port = EngineLoop.FreePort();
-            var data = CopyTree(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
+            var data = EngineLoop.Copy(Path.Combine(project, "stubs", "Server", "data"), Path.Combine(_home, "data"));
             var init = Path.Combine(data, "init.json");
             File.WriteAllText(init, Regex.Replace(File.ReadAllText(init), "(\"faye\":[\\s\\S]*?\"enabled\": )true", "$1false"));
             Server = new StandInServer(Port, data);
             Server.Start();
 
             Player = new Player(project, _home);
-            Application.streamingAssetsPath = CopyTree(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
+            Application.streamingAssetsPath = EngineLoop.Copy(Application.streamingAssetsPath, Path.Combine(_home, "StreamingAssets"));
             var config = Path.Combine(Application.streamingAssetsPath, "config.json");
             File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8780", "127.0.0.1:" + Port));
             Player.Start();
@@ -96,17 +96,6 @@ namespace SelneTia.Tests.Settings
             {
                 return Server.State.Events.Any(line => parts.All(line.Contains));
             }
-        }
-
-        private static string CopyTree(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return to;
         }
 
         private void OnLog(string condition, string stackTrace, LogType type)
