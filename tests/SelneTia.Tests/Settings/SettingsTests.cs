@@ -185,6 +185,18 @@ namespace SelneTia.Tests.Settings
             CommandHandlers.Execute("Loyalty PrintPercentToNextLevel");
             CommandHandlers.Execute("Loyalty PrintNextLevel");
             Assert.True(_start.Logged("PercentToNextLevel: 0.5") && _start.Logged("NextLevel: Silver"));
+
+            // The loyalty commands change what the prints read: loyalty hidden, Gold made current,
+            // then 8750 points, a quarter of the way from Silver (5000) to Gold (20000).
+            CommandHandlers.Execute("Loyalty LoyaltyEnableCommand false");
+            CommandHandlers.Execute("Loyalty PrintIsEnabled");
+            CommandHandlers.Execute("Loyalty LoyaltyLevelCommand gold");
+            CommandHandlers.Execute("Loyalty PrintCurrentLevel");
+            CommandHandlers.Execute("Loyalty LoyaltyLevelCommand 8750");
+            CommandHandlers.Execute("Loyalty PrintPercentToNextLevel");
+            Assert.True(_start.Logged("IsEnabled: False") && _start.Logged("CurrentLevel: Gold") && _start.Logged("PercentToNextLevel: 0.25"));
+            CommandHandlers.Execute("Loyalty LoyaltyEnableCommand true");
+            CommandHandlers.Execute("Loyalty LoyaltyLevelCommand 2500");
         }
     }
 }

@@ -51,6 +51,8 @@ namespace SelneTia.CyleBex.Integration.Loyalty
 
         public ILoyaltyStoreReader LoyaltyStoreReader { get { return Service.LoyaltyStoreReader; } }
 
+        public ILoyaltyStoreWriter LoyaltyStoreWriter { get { return Service.LoyaltyStoreWriter; } }
+
 
         /// <summary>
         /// Debug hooks inject data without the router; no-op unless the service is a

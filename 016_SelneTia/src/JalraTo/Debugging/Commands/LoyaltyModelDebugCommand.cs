@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using CodeTitans.JSon;
 using Selderen.CommandHandlerSystem;
 using SelneTia.CyleBex.DataContracts;
+using SelneTia.CyleBex.DataContracts.Impl;
 using SelneTia.Framework.Debugging;
 using SelneTia.Framework.Mvp.Models.Loyalty.Impl;
 
@@ -36,8 +40,10 @@ namespace SelneTia.JalraTo.Debugging.Commands
             switch (isEnabled)
             {
                 case "true":
+                    ShowLoyalty(isEnabled);
                     break;
                 case "false":
+                    ShowLoyalty(isEnabled);
                     break;
             }
         }
@@ -49,14 +55,19 @@ namespace SelneTia.JalraTo.Debugging.Commands
             switch (levelChanged)
             {
                 case "member":
+                    MakeCurrent(levelChanged);
                     break;
                 case "bronze":
+                    MakeCurrent(levelChanged);
                     break;
                 case "silver":
+                    MakeCurrent(levelChanged);
                     break;
                 case "gold":
+                    MakeCurrent(levelChanged);
                     break;
                 case "platinum":
+                    MakeCurrent(levelChanged);
                     break;
             }
         }
@@ -67,6 +78,42 @@ namespace SelneTia.JalraTo.Debugging.Commands
         [CommandHandler(Group = "Loyalty", Description = "Loyalty Progress Command")]
         private void LoyaltyLevelCommand(int progress)
         {
+            SetProgress(progress);
+        }
+
+        /// <summary>
+        /// The configuration is read as the server's "show" setting is; with no levels given, the
+        /// store keeps its levels and bonus table and takes only the configuration.
+        /// </summary>
+        private void ShowLoyalty(string show)
+        {
+            var configuration = new LoyaltyConfiguration();
+            configuration.Read(new JSonReader().ReadAsJSonObject("{\"show\": " + show + "}"));
+            GetCoreTechContext().Loyalty.LoyaltyStoreWriter.UpdateLoyaltyMetaData(configuration, new ILoyaltyLevel[0], null);
+        }
+
+        /// <summary>
+        /// The served level names are capitalised; the level is made current at its first point.
+        /// </summary>
+        private void MakeCurrent(string levelName)
+        {
+            foreach (ILoyaltyLevel level in Get<LoyaltyModel>().Levels)
+            {
+                if (string.Equals(level.Name, levelName, StringComparison.OrdinalIgnoreCase))
+                {
+                    SetProgress(level.PointsToUnlock);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The levels are in ascending order of points, so the current one is the last the points
+        /// unlock; points below the first level give position -1, which the manager drops.
+        /// </summary>
+        private void SetProgress(long points)
+        {
+            int position = Get<LoyaltyModel>().Levels.Count(level => level.PointsToUnlock <= points) - 1;
+            GetCoreTechContext().Loyalty.LoyaltyStoreWriter.UpdateLoyaltyLevel(position, points);
         }
     }
 }

@@ -65,6 +65,8 @@ namespace SelneTia.CyleBex.Integration.Loyalty.Impl
 
         public ILoyaltyStoreReader LoyaltyStoreReader { get { return _loyaltyManager.LoyaltyStoreReader; } }
 
+        public ILoyaltyStoreWriter LoyaltyStoreWriter { get { return _loyaltyManager; } }
+
         public void OnPlayerData(IPlayer playerData)
         {
             _loyaltyManager.UpdateLoyaltyLevel(playerData);
