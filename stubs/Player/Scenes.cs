@@ -217,6 +217,8 @@ namespace StandIn.Player
 
             GameObject commands = SceneFile.Root("DebugCommandRegister");
             SceneFile.Script(commands, CommandRegister);
+            // The native dialogs' answers, sent to this object by name in every state.
+            SceneFile.Script(SceneFile.Root("CashmanNativeDialogModel"), "SelneTia.JalraTo.Mvp.Presenters.CashmanNativeDialogPresenter");
             Watchers(coreTech, messageLayer);
         }
     }
