@@ -1,3 +1,4 @@
+using System.Linq;
 using Selderen.CommandHandlerSystem;
 using SelneTia.JalraTo.Debugging;
 using SelneTia.JalraTo.Mvp.Models.Game;
@@ -17,7 +18,8 @@ namespace SelneTia.JalraTo.Debugging.Commands
             // than four tiles, or gives null if that tile is not an IGameTile.
             var tile = category.Tiles.ToList()[3] as IGameTile;
 
-            Dispatch(StateMachineEvents.Triggers.ToGamePreloader, tile.Game);
+            // The loader takes the game with a coin denomination, as a tile's play button sends it.
+            Dispatch(StateMachineEvents.Triggers.ToGamePreloader, new Framework.Mvp.Models.Games.CurrentGamePayload(tile.Game, tile.Game.CoinDenominations.First()));
         }
     }
 }
