@@ -30,8 +30,9 @@ namespace SelneTia.Framework.Debugging.Commands
 
             var e = new Exception("Test new relic exception");
             // Records the exception event before throwing, so it is reported even if the thrown
-            // exception is never caught and logged.
-            ApplicationConfigurationStorage.Instance.CoreTechContext.NewRelic.RecordExceptionEvent(e.Message, e.StackTrace);
+            // exception is never caught and logged. The exception has no stack trace before it is
+            // thrown, so the event takes the stack of this call.
+            ApplicationConfigurationStorage.Instance.CoreTechContext.NewRelic.RecordExceptionEvent(e.Message, Environment.StackTrace);
             throw e;
         }
 
