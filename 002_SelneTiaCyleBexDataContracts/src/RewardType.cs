@@ -24,7 +24,7 @@ namespace SelneTia.CyleBex.DataContracts
         /// Append new types at the end to keep the values stable.
         /// </summary>
         CollectableBox,
-        // A trade's box-tier upgrade (no reward code maps to it yet).
+        // A trade's box tier, whose multiplier its coins follow ("box_tier_progress").
         BoxTierProgress
     }
 }

@@ -35,6 +35,8 @@ namespace SelneTia.CyleBex.DataContracts {
                 // "collectables_box". Each resolver matches only its own spelling.
                 case "collectable_box" :
                     return RewardType.CollectableBox;
+                case "box_tier_progress" :
+                    return RewardType.BoxTierProgress;
                 default :
                     return RewardType.Unknown;
             }

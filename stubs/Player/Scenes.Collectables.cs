@@ -54,6 +54,9 @@ namespace StandIn.Player
             AlbumArt();
             Tutorial();
             Album();
+            Trade();
+            TradeResult();
+            Info();
         }
 
         // The album: its name, reward texts and a tile per set (made from the set prefab in the
@@ -63,6 +66,7 @@ namespace StandIn.Player
             Component view = StateView("ui/View_CollectablesAlbum", "SelneTia.JalraTo.Mvp.Presenters.Collectables.AlbumPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.AlbumPopupView");
             GameObject prefab = view.gameObject;
             PopupButtons(view);
+            HomeScreenButtons(prefab);
             foreach (string text in new[] { "_titleText", "_rewardMessageText", "_rewardValueText", "_completedAlbumText" })
             {
                 SceneFile.Field(view, text, SceneFile.RectChild(prefab, "Album" + text.Substring(1)).gameObject.AddComponent<TextMeshProUGUI>());
@@ -130,7 +134,8 @@ namespace StandIn.Player
             Set(album, "_setTileImages", System.Array.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Albums.SetTileImage"), 0));
             UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1", "AlbumConfiguration", album);
 
-            // The boxes' art by tier asset: the season's one tier, its pictures and the box prefab.
+            // The boxes' art by tier asset: the season's one tier, its pictures, the box prefab and
+            // the pictures of its trade (for a box or coins, affordable or not).
             ScriptableObject boxes = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Boxes.BoxesUIConfigurationData"));
             System.Type tierType = SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Boxes.BoxUITierInfo");
             object tier = System.Activator.CreateInstance(tierType, 1);
@@ -140,6 +145,11 @@ namespace StandIn.Player
                 Set(art, sprite, BlankSprite());
             }
             Set(art, "_prefabPath", "collectables_boxes/Box_1");
+            foreach (string trade in new[] { "BoxAvailable", "BoxUnavailable", "CoinAvailable", "CoinUnavailable" })
+            {
+                UnityEngine.Core.Engine.AddBundleAsset("collectables_boxes", "Trade" + trade + "_1", BlankSprite());
+                Set(art, "_trade" + trade + "SpritePath", "collectables_boxes/Trade" + trade + "_1");
+            }
             Set(tier, "_value", art);
             System.Collections.IList data = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(tierType));
             data.Add(tier);
@@ -154,6 +164,7 @@ namespace StandIn.Player
             Component view = StateView("ui/View_CollectablesBoxInventory", "SelneTia.JalraTo.Mvp.Presenters.Collectables.BoxesInventoryPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.BoxesInventoryPopupView");
             GameObject prefab = view.gameObject;
             PopupButtons(view);
+            HomeScreenButtons(prefab);
             RectTransform container = SceneFile.RectChild(prefab, "Boxes");
             SceneFile.Field(view, "_container", container);
             GameObject box = SceneFile.RectChild(prefab, "InventoryBox").gameObject;
@@ -200,10 +211,19 @@ namespace StandIn.Player
 
             // The effect that flies from the box to a revealed item.
             GameObject fx = UnityEngine.Core.Engine.CreateAsset("ExitBoxFX");
-            RectTransform fxRect = fx.AddComponent<RectTransform>();
+            fx.AddComponent<RectTransform>();
+            Translation(fx, null);
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_boxes", "ExitBoxFX", fx);
+        }
+
+        // An effect that moves its picture towards its target (the one it is given, or one set by
+        // the code), scaling and fading it.
+        private static Component Translation(GameObject fx, RectTransform target)
+        {
             Component translation = SceneFile.Script(fx, "SelneTia.JalraTo.Fx.FXTranslation");
-            SceneFile.Field(translation, "_FXImage", fx.AddComponent<Image>());
-            SceneFile.Field(translation, "_FXRectTransform", fxRect);
+            SceneFile.Field(translation, "_FXImage", fx.GetComponent<Image>() ?? fx.AddComponent<Image>());
+            SceneFile.Field(translation, "_FXRectTransform", fx.GetComponent<RectTransform>());
+            SceneFile.Field(translation, "_targetFXRectTransform", target);
             foreach (string curve in new[] { "_unlockedSizeAnimation", "_revealEffectAnimation", "_verticalDisplacementAnimation" })
             {
                 SceneFile.Field(translation, curve, AnimationCurve.Linear(0f, 0f, 1f, 1f));
@@ -211,7 +231,7 @@ namespace StandIn.Player
             SceneFile.Field(translation, "_animationLengthInSeconds", 0.5f);
             SceneFile.Field(translation, "OnStartAnim", new UnityEngine.Events.UnityEvent());
             SceneFile.Field(translation, "OnFinishAnim", new UnityEngine.Events.UnityEvent());
-            UnityEngine.Core.Engine.AddBundleAsset("collectables_boxes", "ExitBoxFX", fx);
+            return translation;
         }
 
         // The items' art: the item card the album and a box's reveal make (its picture, frames,
@@ -286,6 +306,122 @@ namespace StandIn.Player
             Set(set, "_backgroundAssetPath", string.Empty);
             Set(set, "_characterAssetPath", string.Empty);
             UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_data", "SetConfiguration", set);
+        }
+
+        // The home screen's buttons over the album and the inventory: the trade button with the
+        // duplicates text and the mark of a trade afforded, the state shown while trading is off,
+        // the bubble telling the cheapest price, and the inventory and info buttons.
+        private static void HomeScreenButtons(GameObject prefab)
+        {
+            GameObject buttons = SceneFile.RectChild(prefab, "HomeScreenButtons").gameObject;
+            SceneFile.Script(buttons, "SelneTia.JalraTo.Mvp.Presenters.Collectables.CollectablesHomeScreenButtonsPresenter");
+            Component view = SceneFile.Script(buttons, "SelneTia.JalraTo.Mvp.Views.Collectables.CollectablesHomeScreenButtonsView");
+            Component trade = CashmanButton(buttons, "CollectablesTradeButton");
+            SceneFile.Field(view, "_tradeButton", trade);
+            SceneFile.Field(view, "_tradeButtonText", SceneFile.RectChild(trade.gameObject, "DuplicatesText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_tradeMark", SceneFile.RectChild(trade.gameObject, "TradeMark").gameObject);
+            SceneFile.Field(view, "_disableTradeState", SceneFile.RectChild(buttons, "TradeOff").gameObject);
+            GameObject bubble = SceneFile.RectChild(buttons, "TradeBubble").gameObject;
+            SceneFile.Field(view, "_tradeButtonBubble", bubble);
+            SceneFile.Field(view, "_tradeMinStarsText", SceneFile.RectChild(bubble, "TradeMinPrice").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_tradeBubbleCloseButton", SceneFile.AddButton(bubble, "TradeBubbleCloseButton", null, null));
+            SceneFile.Field(view, "_inventoryButton", CashmanButton(buttons, "CollectablesInventoryButton"));
+            SceneFile.Field(view, "_infoButton", CashmanButton(buttons, "CollectablesInfoButton"));
+        }
+
+        // The trade of duplicates: the bar filling towards the tiers' markers (made from the
+        // marker prefab in their container), the box of the tier traded for in its parent or the
+        // coins, the texts, the trade button and its shine, the star flying off the balance, and
+        // the animator playing the machine's clips in its base layer and the box's and coins' in
+        // theirs; the back and exit buttons.
+        private static void Trade()
+        {
+            Component view = StateView("ui/View_CollectablesTrade", "SelneTia.JalraTo.Mvp.Presenters.Collectables.TradePopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.TradePopupView");
+            GameObject prefab = view.gameObject;
+            List<string> clips = new List<string>();
+            foreach (string trigger in new[] { "TradeEnter", "TradeExit", "Box_Trade/BoxEnter", "Box_Trade/TradeBox", "Box_Trade/BoxExit", "Coins_Trade/CoinsEnter", "Coins_Trade/TradeCoins", "Coins_Trade/CoinsExit" })
+            {
+                clips.Add(trigger + "=AnimationEventCallBack:" + trigger.Substring(trigger.IndexOf('/') + 1));
+            }
+            Clips(prefab, clips.ToArray());
+            PopupButtons(view);
+            Component button = CashmanButton(prefab, "TradeDuplicatesButton");
+            SceneFile.Field(view, "_tradeButton", button);
+            SceneFile.Field(view, "_buttonHighlightFx", Shine(button.gameObject));
+            foreach (string text in new[] { "_tradeButtonText", "_tradeGuiBodyHeader", "_tradeGuiBodyReward", "_tradeBalanceText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(prefab, "T" + text.Substring(2)).gameObject.AddComponent<TextMeshProUGUI>());
+            }
+            SceneFile.Field(view, "_fillImage", SceneFile.RectChild(prefab, "TradeFill").gameObject.AddComponent<Image>());
+            RectTransform box = SceneFile.RectChild(prefab, "TradeBox");
+            SceneFile.Field(view, "_boxParentTransform", box);
+            SceneFile.Field(view, "_markerContainer", SceneFile.RectChild(prefab, "TradeMarkers"));
+            SceneFile.Field(view, "_coinFXObject", SceneFile.RectChild(prefab, "TradeCoinsFX").gameObject);
+            SceneFile.Field(view, "_boxFXObject", SceneFile.RectChild(prefab, "TradeBoxFX").gameObject);
+            SceneFile.Field(view, "_starTranslationFx", Translation(SceneFile.RectChild(prefab, "TradeStarFX").gameObject, box));
+            SceneFile.Field(view, "_delayBeforeQualifyingMarkerAnimation", 0.5f);
+            SceneFile.Field(view, "_qualifyingMarkerInitialAnimationInterval", 0.5f);
+            SceneFile.Field(view, "_onBarFillStartSound", "audio/Coins Ascending Sequence Faster");
+
+            // A tier's marker on the bar: its picture (which shines once afforded), price and the
+            // effects of qualifying.
+            GameObject marker = UnityEngine.Core.Engine.CreateAsset("Item_TradeScreen");
+            RectTransform markerRect = marker.AddComponent<RectTransform>();
+            Component markerView = SceneFile.Script(marker, "SelneTia.JalraTo.Mvp.Views.Collectables.Boxes.TradeBoxMarkerView");
+            Image picture = SceneFile.RectChild(marker, "MarkerImage").gameObject.AddComponent<Image>();
+            SceneFile.Field(markerView, "_image", picture);
+            SceneFile.Field(markerView, "_text", SceneFile.RectChild(marker, "MarkerPrice").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(markerView, "_qualifyFX", Translation(SceneFile.RectChild(marker, "QualifyFX").gameObject, markerRect));
+            SceneFile.Field(markerView, "_flashFX", Translation(SceneFile.RectChild(marker, "FlashFX").gameObject, markerRect));
+            SceneFile.Field(markerView, "_blinkControl", Shine(picture.gameObject));
+            UnityEngine.Core.Engine.AddBundleAsset("collectables_views", "Item_TradeScreen", marker);
+        }
+
+        // The shine sweeping over an image, on its own material, still until the code plays it.
+        private static Component Shine(GameObject target)
+        {
+            Image image = target.GetComponent<Image>() ?? target.AddComponent<Image>();
+            image.material = new Material((Shader)null);
+            Component shine = SceneFile.Script(target, "SelneTia.JalraTo.Fx.UIAnimateMaterialBlink");
+            SceneFile.Field(shine, "_isPlaying", false);
+            return shine;
+        }
+
+        // The result of a trade: its coins alone with the multiplier, or the box with its tier's
+        // name and picture beside the coins; the collect button with its text, the coins' burst
+        // and the animator playing the result's clips.
+        private static void TradeResult()
+        {
+            Component view = StateView("ui/View_CollectablesTradeResult", "SelneTia.JalraTo.Mvp.Presenters.Collectables.TradeResultPopupPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.TradeResultPopupView");
+            GameObject prefab = view.gameObject;
+            Clips(prefab, "SingleItemEnter=AnimationEventCallBack:SingleItemEnter", "SingleItemExit=AnimationEventCallBack:SingleItemExit",
+                "DualItemEnter=AnimationEventCallBack:DualItemEnter", "DualItemExit=AnimationEventCallBack:DualItemExit", "Multiplier/StartTradeMultiplier=AnimationEventCallBack:StartTradeMultiplier");
+            Button collect = SceneFile.AddButton(prefab, "TradeResultCollectButton", null, null);
+            SceneFile.Field(view, "_collectButton", collect);
+            SceneFile.Field(view, "_buttonText", SceneFile.RectChild(collect.gameObject, "Text").gameObject.AddComponent<TextMeshProUGUI>());
+            RectTransform root = SceneFile.RectChild(prefab, "TradeResultScale");
+            SceneFile.Field(view, "_uiScaleRoot", root);
+            GameObject single = SceneFile.RectChild(root.gameObject, "SingleReward").gameObject;
+            SceneFile.Field(view, "_singleRewardGameObject", single);
+            SceneFile.Field(view, "_coinsValueSingleRewardText", SceneFile.RectChild(single, "Coins").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_coinsSingleRewardImage", SceneFile.RectChild(single, "CoinsImage").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_multiplierText", SceneFile.RectChild(single, "Multiplier").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_coinBurst", CoinBurst(root.gameObject));
+            GameObject dual = SceneFile.RectChild(root.gameObject, "DualReward").gameObject;
+            SceneFile.Field(view, "_dualRewardGameObject", dual);
+            SceneFile.Field(view, "_coinsValueDualRewardText", SceneFile.RectChild(dual, "Coins").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_coinsDualRewardImage", SceneFile.RectChild(dual, "CoinsImage").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_boxTierText", SceneFile.RectChild(dual, "BoxTier").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_boxImage", SceneFile.RectChild(dual, "BoxImage").gameObject.AddComponent<Image>());
+        }
+
+        // The feature's information page over the album or the inventory, with its back and exit
+        // buttons (named apart from theirs, which stay under it).
+        private static void Info()
+        {
+            Component view = StateView("ui/View_CollectablesInfo", "SelneTia.JalraTo.Mvp.Presenters.Collectables.InfoPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.InfoView");
+            SceneFile.Field(view, "_backButton", CashmanButton(view.gameObject, "InfoBackButton"));
+            SceneFile.Field(view, "_exitCollectablesButton", CashmanButton(view.gameObject, "InfoExitButton"));
         }
 
         // A collectables popup's way back and out of the feature.
@@ -521,7 +657,8 @@ namespace StandIn.Player
 
         /// <summary>
         /// The animator of a prefab's art, as Animated makes it, whose events may carry a
-        /// parameter: "Function:Parameter".
+        /// parameter: "Function:Parameter"; a state of a layer other than the base one is
+        /// "Layer/Trigger=…".
         /// </summary>
         private static void Clips(GameObject target, params string[] states)
         {
@@ -538,7 +675,15 @@ namespace StandIn.Player
                 }
                 AnimationClip clip = new AnimationClip();
                 clip.events = events.ToArray();
-                controller.AddState(parts[0], clip);
+                string[] layer = parts[0].Split('/');
+                if (layer.Length > 1)
+                {
+                    controller.AddState(layer[0], layer[1], clip);
+                }
+                else
+                {
+                    controller.AddState(parts[0], clip);
+                }
             }
             animator.runtimeAnimatorController = controller;
         }

@@ -7,7 +7,8 @@ namespace StandIn.Server
     /// <summary>
     /// The season and its albums come from data/collectables.json at each call (their times are
     /// relative to now); the player's album status (items, unopened boxes, duplicates) is kept.
-    /// A box gives the album's next uncollected item, or one duplicate once all are collected.
+    /// A box gives the album's next uncollected item, or one duplicate once all are collected;
+    /// duplicates trade for a box, or coins once the album is complete.
     /// Errors answer 422 with {code, message}.
     /// </summary>
     public class CollectablesApi
@@ -158,7 +159,10 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// Trading turns the duplicates into one box of the album's first tier.
+        /// Trading pays the dearest tier the duplicate balance affords its trade price: while the
+        /// album has an item uncollected it gives a box of that tier, once all are collected the
+        /// album's trade coins times the tier's multiplier, paid at once. The rewards name the tier
+        /// traded at (box_tier_progress). Too few duplicates for the cheapest tier are refused.
         /// </summary>
         private ServerReply Trade(ServerRequest request)
         {
@@ -170,22 +174,59 @@ namespace StandIn.Server
                 return Failure(Unprocessable, "Unknown album " + albumId);
             }
             var tradingStatus = (JsonObject)status["trading_status"];
-            if (ServerState.ToLong(tradingStatus["duplicate_balance"]) <= 0)
+            var balance = ServerState.ToLong(tradingStatus["duplicate_balance"]);
+            JsonObject tier = null;
+            foreach (JsonObject candidate in (JsonArray)album["box_tiers"])
             {
-                return Failure(Unprocessable, "No duplicates to trade");
+                var price = candidate["trade_price"];
+                if (price != null && ServerState.ToLong(price) <= balance && (tier == null || ServerState.ToLong(price) > ServerState.ToLong(tier["trade_price"])))
+                {
+                    tier = candidate;
+                }
             }
-            tradingStatus["duplicate_balance"] = 0;
-            var tierId = ServerState.ToLong(((JsonObject)((JsonArray)album["box_tiers"])[0])["id"]).ToString();
-            var boxes = (JsonObject)status["unopened_boxes"];
-            boxes[tierId] = (boxes.ContainsKey(tierId) ? ServerState.ToLong(boxes[tierId]) : 0) + 1;
-            _state.Record("traded duplicates: album " + albumId);
+            if (tier == null)
+            {
+                return Failure(Unprocessable, "Too few duplicates to trade");
+            }
+            tradingStatus["duplicate_balance"] = balance - ServerState.ToLong(tier["trade_price"]);
+            var tierId = ServerState.ToLong(tier["id"]).ToString();
+            var rewarded = new JsonArray { TradeReward(tierId, "box_tier_progress", null) };
+            var complete = true;
+            foreach (var item in (JsonObject)status["items"])
+            {
+                complete &= (string)item.Value != "Uncollected";
+            }
+            if (!complete)
+            {
+                var boxes = (JsonObject)status["unopened_boxes"];
+                boxes[tierId] = (boxes.ContainsKey(tierId) ? ServerState.ToLong(boxes[tierId]) : 0) + 1;
+                rewarded.Add(TradeReward(tierId, "collectable_box", null));
+            }
+            else
+            {
+                var coins = ServerState.ToLong(album["trade_coins"]) * ServerState.ToLong(tier["multiplier"]);
+                _state.Balance += coins;
+                rewarded.Add(TradeReward(tierId, "coins", coins));
+            }
+            _state.Record("traded duplicates: album " + albumId + " tier " + tierId + (complete ? " coins" : " box"));
             return new ServerReply(new JsonObject
             {
                 ["album_id"] = albumId,
                 ["user"] = _state.UserCopy(),
-                ["rewarded"] = new JsonArray(),
+                ["rewarded"] = rewarded,
                 ["trading_status"] = tradingStatus.DeepClone()
             });
+        }
+
+        // A reward of a trade, linked to the tier traded at; coins carry their value.
+        private static JsonObject TradeReward(string tierId, string type, long? value)
+        {
+            var item = new JsonObject { ["id"] = int.Parse(tierId), ["type"] = type };
+            if (value != null)
+            {
+                item["value"] = value.Value;
+            }
+            return new JsonObject { ["source"] = "collectable_trade", ["linked_id"] = tierId, ["item"] = item, ["collected"] = true };
         }
 
         /// <summary>

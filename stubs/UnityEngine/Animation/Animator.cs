@@ -1,4 +1,4 @@
-// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layer weights and the state it was told to play; nothing is animated, but the events of the clips its controller holds reach the object's scripts.
+// Stands in for UnityEngine Animator, AnimatorStateInfo, AnimatorControllerParameter(Type), RuntimeAnimatorController and StateMachineBehaviour: an animator keeps its controller, parameters, layers and their weights and the state it was told to play; nothing is animated, but the events of the clips its controller holds reach the object's scripts.
 using System;
 using System.Collections.Generic;
 
@@ -7,11 +7,14 @@ namespace UnityEngine
     /// <summary>
     /// A controller that no one can load is a blank one: it has no clips. One that a scene file
     /// holds has the clip of each state a trigger (or a bool set true) leads to (AddState); the
-    /// state under "" is the entry state, played when the animator first runs.
+    /// state under "" is the entry state, played when the animator first runs. A state may sit in
+    /// a named layer (the base layer is 0), whose clip plays beside those of the other layers.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
         private readonly Dictionary<string, AnimationClip> _states = new Dictionary<string, AnimationClip>();
+        private readonly Dictionary<string, int> _stateLayers = new Dictionary<string, int>();
+        private readonly List<string> _layers = new List<string> { "Base Layer" };
 
         public AnimationClip[] animationClips
         {
@@ -24,6 +27,31 @@ namespace UnityEngine
         public void AddState(string trigger, AnimationClip clip)
         {
             _states[trigger] = clip;
+        }
+
+        /// <summary>
+        /// Not Unity's: a state of the layer of that name.
+        /// </summary>
+        public void AddState(string layer, string trigger, AnimationClip clip)
+        {
+            if (!_layers.Contains(layer))
+            {
+                _layers.Add(layer);
+            }
+            _stateLayers[trigger] = _layers.IndexOf(layer);
+            AddState(trigger, clip);
+        }
+
+        internal int LayerIndex(string layer)
+        {
+            return _layers.IndexOf(layer);
+        }
+
+        internal int LayerOf(string trigger)
+        {
+            int layer;
+            _stateLayers.TryGetValue(trigger, out layer);
+            return layer;
         }
 
         internal AnimationClip StateFor(string trigger)
@@ -64,7 +92,8 @@ namespace UnityEngine
     {
         // Every animator made, until it is destroyed: the clock plays their states' events.
         private static readonly List<Animator> _made = new List<Animator>();
-        private readonly List<KeyValuePair<float, AnimationEvent>> _dueEvents = new List<KeyValuePair<float, AnimationEvent>>();
+        // The events of the clip playing in each layer, by the time they fall due.
+        private readonly Dictionary<int, List<KeyValuePair<float, AnimationEvent>>> _dueEvents = new Dictionary<int, List<KeyValuePair<float, AnimationEvent>>>();
         private bool _entered;
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly HashSet<int> _triggers = new HashSet<int>();
@@ -134,7 +163,7 @@ namespace UnityEngine
             }
         }
 
-        // The state's clip replaces what was playing: its events fall due at their times from now.
+        // The state's clip replaces what was playing in its layer: its events fall due at their times from now.
         private bool PlayState(string trigger)
         {
             AnimationClip clip = runtimeAnimatorController == null ? null : runtimeAnimatorController.StateFor(trigger);
@@ -142,10 +171,15 @@ namespace UnityEngine
             {
                 return false;
             }
-            _dueEvents.Clear();
+            int layer = runtimeAnimatorController.LayerOf(trigger);
+            if (!_dueEvents.ContainsKey(layer))
+            {
+                _dueEvents[layer] = new List<KeyValuePair<float, AnimationEvent>>();
+            }
+            _dueEvents[layer].Clear();
             foreach (AnimationEvent animationEvent in clip.events)
             {
-                _dueEvents.Add(new KeyValuePair<float, AnimationEvent>(Time.time + animationEvent.time, animationEvent));
+                _dueEvents[layer].Add(new KeyValuePair<float, AnimationEvent>(Time.time + animationEvent.time, animationEvent));
             }
             return true;
         }
@@ -169,22 +203,25 @@ namespace UnityEngine
                     animator._entered = true;
                     animator.PlayState("");
                 }
-                while (animator._dueEvents.Count > 0 && animator._dueEvents[0].Key <= Time.time && animator.isActiveAndEnabled)
+                foreach (List<KeyValuePair<float, AnimationEvent>> layer in new List<List<KeyValuePair<float, AnimationEvent>>>(animator._dueEvents.Values))
                 {
-                    AnimationEvent due = animator._dueEvents[0].Value;
-                    animator._dueEvents.RemoveAt(0);
-                    foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
+                    while (layer.Count > 0 && layer[0].Key <= Time.time && animator.isActiveAndEnabled)
                     {
-                        // An event with a parameter calls the function taking one, an enum's by its name.
-                        System.Reflection.MethodInfo method = due.stringParameter == null ? null : Core.Messages.Find(script.GetType(), due.functionName, 1);
-                        if (method == null)
+                        AnimationEvent due = layer[0].Value;
+                        layer.RemoveAt(0);
+                        foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
                         {
-                            Core.Messages.Call(script, due.functionName);
-                        }
-                        else
-                        {
-                            System.Type type = method.GetParameters()[0].ParameterType;
-                            Core.Messages.Call(script, due.functionName, type.IsEnum ? System.Enum.Parse(type, due.stringParameter) : (object)due.stringParameter);
+                            // An event with a parameter calls the function taking one, an enum's by its name.
+                            System.Reflection.MethodInfo method = due.stringParameter == null ? null : Core.Messages.Find(script.GetType(), due.functionName, 1);
+                            if (method == null)
+                            {
+                                Core.Messages.Call(script, due.functionName);
+                            }
+                            else
+                            {
+                                System.Type type = method.GetParameters()[0].ParameterType;
+                                Core.Messages.Call(script, due.functionName, type.IsEnum ? System.Enum.Parse(type, due.stringParameter) : (object)due.stringParameter);
+                            }
                         }
                     }
                 }
@@ -246,7 +283,7 @@ namespace UnityEngine
         /// </summary>
         public int GetLayerIndex(string layerName)
         {
-            return -1;
+            return runtimeAnimatorController == null ? -1 : runtimeAnimatorController.LayerIndex(layerName);
         }
 
         public void SetLayerWeight(int layerIndex, float weight)
