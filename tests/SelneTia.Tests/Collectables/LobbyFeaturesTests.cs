@@ -16,10 +16,11 @@ namespace SelneTia.Tests.Collectables
 {
     /// <summary>
     /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
-    /// inventory opened there and its item counted in the album, the running mission whose completed objective pays its reward, a queued win
-    /// banner shown and dismissed; then the rules they rest on. The server's album holds one
-    /// unopened box of its one tier (trade price 1) and no duplicates; its mission's first
-    /// objective is completed with 500 coins uncollected.
+    /// inventory opened there and its item counted in the album, duplicates traded for a box from the album's trade button, the running mission whose completed objective pays its reward, a queued win
+    /// banner shown and dismissed; then the rules they rest on. The server's album holds no
+    /// unopened box of its one tier (trade price 2) and three duplicates, so that the three items
+    /// are enough for the boxes the tests push and trade for; its mission's first objective is
+    /// completed with 500 coins uncollected.
     /// </summary>
     [Collection("Engine")]
     public class LobbyFeaturesTests : IClassFixture<LobbyOnServer>
@@ -45,6 +46,11 @@ namespace SelneTia.Tests.Collectables
         private int ServerBoxes
         {
             get { return (int)ServerState.ToLong(((JsonObject)_lobby.Server.State.FindAlbumStatus(1)["unopened_boxes"])["1"]); }
+        }
+
+        private long ServerDuplicates
+        {
+            get { return ServerState.ToLong(((JsonObject)_lobby.Server.State.FindAlbumStatus(1)["trading_status"])["duplicate_balance"]); }
         }
 
         [Fact]
@@ -93,6 +99,48 @@ namespace SelneTia.Tests.Collectables
             }
 
             // Out of the feature, through its gate and the lobby's loader, back to the lobby.
+            _lobby.Tap("CollectablesExitButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby && GameObject.Find("MissionsButton") != null, 60f));
+        }
+
+        [Fact]
+        public void TheAlbumsTradeButtonTradesDuplicatesForABoxOfTheTier_AndRefusesTooFewDuplicates()
+        {
+            var album = Collectables.CurrentAlbum.Value;
+            var price = album.MinTradePrice;
+            var duplicates = album.DuplicatesBalance;
+            var held = Boxes;
+            var serverHeld = ServerBoxes;
+            // The album, its tutorial over it on the first visit, whose buttons wait for it.
+            _lobby.Tap("CollectablesButton");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TutorialCloseButton") != null
+                || (GameObject.Find("CollectablesTradeButton") != null && GameObject.Find("CollectablesTradeButton").GetComponent<UnityEngine.UI.Button>().interactable), 40f));
+            if (GameObject.Find("TutorialCloseButton") != null)
+            {
+                _lobby.Tap("TutorialCloseButton");
+            }
+
+            // The trade popup, its tutorial over it on the first visit, trades the duplicates for a
+            // box of the tier they afford: its result shows the box, held on the server and here.
+            _lobby.Tap("CollectablesTradeButton", 20f);
+            _lobby.Tap("TutorialCloseButton", 30f);
+            _lobby.Tap("TradeDuplicatesButton", 30f);
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CollectablesTradeResult"), 30f));
+            Assert.Equal(duplicates - price, ServerDuplicates);
+            Assert.Equal(serverHeld + 1, ServerBoxes);
+            Assert.Equal(duplicates - price, Collectables.CurrentAlbum.Value.DuplicatesBalance);
+            Assert.Equal(held + 1, Boxes);
+
+            // Its button opens the box; back in the album, the duplicates left are fewer than the
+            // price: the trade button tells the price instead of trading.
+            _lobby.Tap("TradeResultCollectButton", 30f);
+            _lobby.Tap("MyCollectionButton", 40f);
+            _lobby.Tap("CollectablesTradeButton", 30f);
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TradeBubble") != null, 5f));
+            Assert.Equal(price.ToString(), GameObject.Find("TradeMinPrice").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(_lobby.Shows("CollectablesAlbum"));
+            Assert.Equal(duplicates - price, ServerDuplicates);
+
             _lobby.Tap("CollectablesExitButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby && GameObject.Find("MissionsButton") != null, 60f));
         }
@@ -152,7 +200,7 @@ namespace SelneTia.Tests.Collectables
         }
 
         [Fact]
-        public void AnOpenedBoxIsNoLongerHeldAndGivesTheNextItem_OneOpensAtATime_AndATradeBelowTheCheapestTierIsRefused()
+        public void AnOpenedBoxIsNoLongerHeldAndGivesTheNextItem_OneOpensAtATime()
         {
             var album = Collectables.CurrentAlbum.Value;
             var pushed = Boxes + 1;
@@ -170,12 +218,6 @@ namespace SelneTia.Tests.Collectables
             Assert.Equal(serverBefore - 1, ServerBoxes);
             Assert.Equal(heldBefore - 1, Boxes);
             Assert.Contains(opened.AllItems, item => item.Name == next);
-
-            // No duplicates, and the one tier costs one: the trade is refused before the server.
-            Exception refused = null;
-            Collectables.TradeDuplicatesValueForBox(album.Id).Fail(error => refused = error);
-            Assert.True(_lobby.Player.RunUntil(() => refused != null, 5f));
-            Assert.Equal(0, ServerState.ToLong(((JsonObject)_lobby.Server.State.FindAlbumStatus(1)["trading_status"])["duplicate_balance"]));
         }
     }
 }
