@@ -186,6 +186,9 @@ namespace StateMachineEvents
         BackToCollectablesOpenBox,
         BackToCollectablesOpenBoxPortrait,
         BackToCollectablesAlbum,
-        BackToLobbyLevelUp
+        BackToLobbyLevelUp,
+        BackToCollectablesTrade,
+        BackToCollectablesTradeResult,
+        BackToCollectablesInfo
     }
 }
