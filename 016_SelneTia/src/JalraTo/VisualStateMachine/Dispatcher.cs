@@ -70,6 +70,9 @@ namespace SelneTia.JalraTo.VisualStateMachine
             if (_gateExitTriggers.TryGetValue(currentGate, out exitTriggerString))
             {
                 StateMachineEvents.Triggers exitTrigger = (StateMachineEvents.Triggers)Enum.Parse(typeof(StateMachineEvents.Triggers), exitTriggerString); 
+                // The steps taken inside the gate can't be stepped back once it is left: its own
+                // way back would enter it again with no payload.
+                _backTriggersStack.Clear();
                 _stateMachine.Trigger(exitTrigger, payload);
 
                 // The entry is set to null rather than removed, so a second ExitGate finds a null
