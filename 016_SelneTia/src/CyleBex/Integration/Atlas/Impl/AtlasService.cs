@@ -112,6 +112,7 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
 				Routers.Subscribe<IPaymentCreatedData>(PaymentCreatedDataSplitter);
 				Routers.Subscribe<IPaymentsConsumedData>(PaymentsConsumedDataSplitter);
 				Routers.Subscribe<IBonusesCollectedData>(BonusesCollectedDataSplitter);
+				Routers.Subscribe<IRewardsCollectedData>(RewardsCollectedDataSplitter);
 				Routers.Subscribe<IFacebookConnectedData>(FacebookDataSplitter);
 				Routers.Subscribe<IMobilePayloadSentData>(MobilePayloadDataSentSplitter);
 				Routers.Subscribe<ICrmActionLoggedData>(CrmActionLoggedDataSplitter);
@@ -179,6 +180,11 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
 			{
                 Publish(data.User);
                 Publish(data.Bonuses);
+            }
+
+			private void RewardsCollectedDataSplitter(IRewardsCollectedData data)
+			{
+                Publish(data.User);
             }
 
 			private void FacebookDataSplitter(IFacebookConnectedData data)
