@@ -476,6 +476,11 @@ namespace StandIn.Player
             }
             Set(prefabs, "RegularJackpotNotifications", jackpots);
             Set(prefabs, "HighLimitJackpotNotifications", jackpots);
+            // The missions' banners, a completed objective's and a completed mission's: their art alone.
+            object missions = System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Mvp.Views.Jackpots.MissionNotificationPair"));
+            Set(missions, "ObjectiveCompleted", Banner("ObjectiveCompletedNotification", false));
+            Set(missions, "MissionCompleted", Banner("MissionCompletedNotification", false));
+            Set(prefabs, "MissionNotification", missions);
             SceneFile.Field(view, "Prefabs", prefabs);
 
             GameObject queue = SceneFile.RectChild(lobby, "NotificationsQueue").gameObject;
@@ -483,8 +488,8 @@ namespace StandIn.Player
             SceneFile.Script(queue, "SelneTia.JalraTo.Mvp.Views.Jackpots.Queueable.NotificationsQueueView");
         }
 
-        // A win banner: its picture and texts; tapping it dismisses it.
-        private static GameObject Banner(string name)
+        // A win banner: its picture and texts (where it has them); tapping it dismisses it.
+        private static GameObject Banner(string name, bool texts = true)
         {
             GameObject prefab = UnityEngine.Core.Engine.CreateAsset(name);
             prefab.AddComponent<RectTransform>();
@@ -492,7 +497,7 @@ namespace StandIn.Player
             prefab.AddComponent<Button>();
             Component view = SceneFile.Script(prefab, "SelneTia.JalraTo.Mvp.Views.Jackpots.NotificationView");
             SceneFile.Field(view, "Image", SceneFile.RectChild(prefab, "Picture").gameObject.AddComponent<Image>());
-            foreach (string text in new[] { "HeaderText", "BodyText", "FooterText" })
+            foreach (string text in texts ? new[] { "HeaderText", "BodyText", "FooterText" } : new string[0])
             {
                 SceneFile.Field(view, text, SceneFile.RectChild(prefab, text).gameObject.AddComponent<Text>());
             }

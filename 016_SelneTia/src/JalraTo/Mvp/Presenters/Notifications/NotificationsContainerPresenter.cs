@@ -35,6 +35,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 		public event Action<bool> JackpotEligibilityNotificationReceived; 
 		public event Action JackpotDisabledNotificationReceived; 
 		public event Action<IRewardBonusWinInfo> BonusWinNotificationReceived; 
+		public event Action<bool> MissionNotificationReceived;
 
 		protected virtual JackpotsModel JackpotsModel
 		{
@@ -69,6 +70,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 			NotificationModel.BonusWinNotificationReceived += OnBonusWinNotificationReceived;
 			CashmanNotificationsModel.Subscribe<CashmanJackpotWinNotification>(OnJackpotWinQueued);
 			CashmanNotificationsModel.Subscribe<BonusWinNotification>(OnBonusWinQueued);
+			CashmanNotificationsModel.Subscribe<CashmanMissionNotification>(OnMissionQueued);
 		}
 		public void OnDisable()
 		{
@@ -78,6 +80,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 			NotificationModel.BonusWinNotificationReceived -= OnBonusWinNotificationReceived;
 			CashmanNotificationsModel.Unsubscribe<CashmanJackpotWinNotification>(OnJackpotWinQueued);
 			CashmanNotificationsModel.Unsubscribe<BonusWinNotification>(OnBonusWinQueued);
+			CashmanNotificationsModel.Unsubscribe<CashmanMissionNotification>(OnMissionQueued);
 		}
 
 		// The lobby and the game queue their notifications into the Cashman notifications model.
@@ -89,6 +92,12 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Notifications
 		private void OnBonusWinQueued(BonusWinNotification notification)
 		{
 			OnBonusWinNotificationReceived(notification.RewardBonusWinInfo);
+		}
+
+		private void OnMissionQueued(CashmanMissionNotification notification)
+		{
+			if (null != MissionNotificationReceived)
+				MissionNotificationReceived(notification.IsObjectiveCompleted);
 		}
 
 		/// <summary>

@@ -44,5 +44,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
         public JackpotNotificationPrefabs RegularJackpotNotifications;
 
         public PiggyBankNotificationPrefabs PiggyBankNotification;
+
+        public MissionNotificationPair MissionNotification;
     }
 }

@@ -34,6 +34,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 			Presenter.JackpotEligibilityNotificationReceived += OnShowJackpotEligibilityNotification;
 			Presenter.JackpotDisabledNotificationReceived += OnShowJackpotDisabledNotification;
 			Presenter.BonusWinNotificationReceived += OnBonusNotification;
+			Presenter.MissionNotificationReceived += OnMissionNotification;
 			Presenter.NotificationsAreEnabled.OnChange += OnNotificationsEnabled;
 			
 			// Applies the current value at once, since OnChange only fires on later changes.
@@ -46,6 +47,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 			Presenter.JackpotEligibilityNotificationReceived -= OnShowJackpotEligibilityNotification;
 			Presenter.JackpotDisabledNotificationReceived -= OnShowJackpotDisabledNotification;
 			Presenter.BonusWinNotificationReceived -= OnBonusNotification;
+			Presenter.MissionNotificationReceived -= OnMissionNotification;
 			Presenter.NotificationsAreEnabled.OnChange -= OnNotificationsEnabled;
 		}
 
@@ -75,6 +77,11 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 		private void OnBonusNotification(SelneTia.CyleBex.DataContracts.IRewardBonusWinInfo bonusNotificationInfo)
 		{
 			ScheduleNotification(_notificationsFactory.CreateBonusNotification(bonusNotificationInfo));
+		}
+
+		private void OnMissionNotification(bool isObjectiveCompleted)
+		{
+			ScheduleNotification(_notificationsFactory.CreateMissionNotification(isObjectiveCompleted));
 		}
 
 		/// <summary>

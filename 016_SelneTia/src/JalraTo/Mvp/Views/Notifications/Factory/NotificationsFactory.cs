@@ -53,6 +53,11 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
         {
             return _miscNotificationFactory.CreateJackpotDisabledNotification();
         }
+
+        public IPromise<Notification> CreateMissionNotification(bool isObjectiveCompleted)
+        {
+            return _miscNotificationFactory.CreateMissionNotification(isObjectiveCompleted);
+        }
     }
 
     public class BaseNotificationFactory
@@ -407,7 +412,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
         }
     }
 
-    public class MiscNotificationFactory : BaseNotificationFactory
+    public class MiscNotificationFactory : BaseNotificationFactory, IMissionNotificationFactory
     {
         public MiscNotificationFactory(FacebookModel facebookModel, LocaleModel localeModel, NotificationPrefabs prefabs, DownloaderComponent downloader) : base(facebookModel, localeModel, prefabs, downloader)
         {
@@ -430,7 +435,20 @@ namespace SelneTia.JalraTo.Mvp.Views.Notifications.Factory
 
         public IPromise<Notification> CreateJackpotDisabledNotification()
         {
-            GameObject prefab = InstantiatePrefab(Prefabs.JackpotHasBeenDisabled);
+            return CreatePlainNotification(Prefabs.JackpotHasBeenDisabled);
+        }
+
+        public IPromise<Notification> CreateMissionNotification(bool isObjectiveCompleted)
+        {
+            return CreatePlainNotification(isObjectiveCompleted ? Prefabs.MissionNotification.ObjectiveCompleted : Prefabs.MissionNotification.MissionCompleted);
+        }
+
+        /// <summary>
+        /// A banner of its prefab alone, with no text or picture to load.
+        /// </summary>
+        private IPromise<Notification> CreatePlainNotification(GameObject source)
+        {
+            GameObject prefab = InstantiatePrefab(source);
             IPromise<Notification> result = new Promise<Notification>();
             var notification = new Notification(prefab);
             SetNotificationViewData(notification);
