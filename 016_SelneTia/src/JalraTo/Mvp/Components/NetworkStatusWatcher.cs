@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.Mvp.Components
             // The error model follows the reachability itself; it is only told of the notice.
             if (isNetworkAvailable)
             {
-                ErrorModel.NotifyErrorDismissed();
+                ErrorModel.NotifyNetworkLossDismissed();
                 ApplicationFlowModel.DisableNetworkLoss();
 
                 // Destroying a null instance does nothing, so a "reachable" event with no alert
@@ -62,7 +62,7 @@ namespace SelneTia.JalraTo.Mvp.Components
             }
             else
             {
-                ErrorModel.NotifyErrorDisplayed();
+                ErrorModel.NotifyNetworkLossDisplayed();
                 ApplicationFlowModel.EnableNetworkLoss();
 
                 // Each loss event builds a new group. Only the last one is tracked, so a second
