@@ -203,6 +203,8 @@ namespace StandIn.Player
                 SceneFile.RectChild(tile, border).gameObject.AddComponent<Image>();
             }
             SceneFile.Script(tile, "SelneTia.JalraTo.Carousel.CashManCarouselGameTileView");
+            // The title the lobby's level-up popup writes on the tile of a game a level unlocked.
+            Link(SceneFile.Script(tile, "SelneTia.JalraTo.Views.ComponentsReference"), "GameTitle", SceneFile.RectChild(tile, "GameTitle").gameObject.AddComponent<TMPro.TextMeshProUGUI>());
             return tile;
         }
 
@@ -262,12 +264,13 @@ namespace StandIn.Player
             return button;
         }
 
-        // A link of a components reference: its tag and the component it names.
+        // A link of a components reference: its tag (by name and by id) and the component it names.
         private static void Link(Component links, string tag, Component reference)
         {
             System.Collections.IList list = (System.Collections.IList)links.GetType().GetField("Links").GetValue(links);
             object link = System.Activator.CreateInstance(list.GetType().GetGenericArguments()[0]);
             link.GetType().GetField("Tag").SetValue(link, tag);
+            link.GetType().GetField("TagID").SetValue(link, Animator.StringToHash(tag));
             link.GetType().GetField("Reference").SetValue(link, reference);
             list.Add(link);
         }
