@@ -106,18 +106,28 @@ namespace SelneTia.Tests.Collectables
             var before = _lobby.Server.State.Balance;
             var wallet = _lobby.Locator.Get<SelneTia.Framework.Mvp.Models.Wallet.IWalletModel>();
             var shown = wallet.DisplayBalance.Value;
+            var serverBalance = wallet.ServerBalance.Value;
             _lobby.Tap("MissionsButton");
             _lobby.Tap("ObjectiveCollectButton", 20f);
             Assert.True(_lobby.Player.RunUntil(() => _lobby.Server.State.Balance == before + 500, 10f));
             // The missions model raises the shown balance of the wallet it reads by the reward.
             Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == shown + 500, 10f));
+            // The collect's reply carries the server's user, whose balance the wallet takes.
+            Assert.True(_lobby.Player.RunUntil(() => wallet.ServerBalance.Value == serverBalance + 500, 10f));
 
             // Collected, the objective is ticked and has nothing left to collect.
             var objective = missions.CurrentMission.Value.First();
             Assert.Empty(objective.UncollectedRewards);
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("ObjectiveCollectButton") == null && GameObject.Find("ObjectiveCollected") != null, 5f));
+
+            // An objective completed on the missions screen is a banner among the lobby's
+            // notifications, shown once the lobby is back (it hears its notifications there).
+            _lobby.Player.Type("Notifications ObjectiveCompletedNotification");
+            _lobby.Player.RunUntil(() => false, 4f);
             _lobby.Tap("MissionCloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("ObjectiveCompletedNotification(Clone)") != null, 10f));
+            Assert.Equal("Notifications", GameObject.Find("ObjectiveCompletedNotification(Clone)").transform.parent.name);
         }
 
         [Fact]
