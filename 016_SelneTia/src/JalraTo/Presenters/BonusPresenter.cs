@@ -7,6 +7,8 @@ using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.LevelUp;
+using JalraTo.Mvp.Models.Bonus;
+using SelneTia.JalraTo.Mvp.Models.Wallet;
 
 namespace SelneTia.JalraTo.Presenters
 {
@@ -26,9 +28,9 @@ namespace SelneTia.JalraTo.Presenters
             }
         }
 
-        protected BonusModel BonusModel { get { return Locator.Get<BonusModel>(); } }
+        protected ICashmanBonusModel BonusModel { get { return Locator.Get<ICashmanBonusModel>(); } }
 
-        protected WalletModel WalletModel { get { return Locator.Get<WalletModel>();}}
+        protected ICashmanWalletModel WalletModel { get { return Locator.Get<ICashmanWalletModel>();}}
 
         protected GameModel GameModel { get { return Locator.Get<GameModel>(); } }
 

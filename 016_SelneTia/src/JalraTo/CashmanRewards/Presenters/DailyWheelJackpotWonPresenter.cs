@@ -2,6 +2,7 @@ using SelneTia.Cashman.CashmanRewards.Models;
 using SelneTia.JalraTo.Mvp.Models.Rewards;
 using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Wallet;
 
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {
@@ -15,9 +16,9 @@ namespace SelneTia.JalraTo.CashmanRewards.Presenters
             get { return Locator.Get< CashmanRewardsModel >(); }
         }
 
-        private WalletModel WalletModel
+        private ICashmanWalletModel WalletModel
         {
-            get { return Locator.Get<WalletModel>(); }
+            get { return Locator.Get<ICashmanWalletModel>(); }
         }
 
         public bool IsVault

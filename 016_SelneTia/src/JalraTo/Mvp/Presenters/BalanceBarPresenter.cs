@@ -2,6 +2,7 @@ using SelneTia.Framework.Mvp;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.StateMachine;
+using SelneTia.JalraTo.Mvp.Models.Wallet;
 
 namespace SelneTia.JalraTo.Mvp.Presenters
 {
@@ -10,7 +11,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 	/// </summary>
 	public class BalanceBarPresenter : PresenterBehaviour
 	{
-		private WalletModel WalletModel { get{ return Locator.Get<WalletModel>(); }}
+		private ICashmanWalletModel WalletModel { get{ return Locator.Get<ICashmanWalletModel>(); }}
         private GameModel GameModel { get { return Locator.Get<GameModel>(); } }
 
 		public BindableProperty<long> DisplayBalance

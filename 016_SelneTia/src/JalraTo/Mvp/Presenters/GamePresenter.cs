@@ -61,7 +61,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         private BonusModel BonusModel => Locator.Get<BonusModel>();
         protected virtual GdkModel GdkModel => Locator.Get<GdkModel>();
         protected virtual UserModel UserModel => Locator.Get<UserModel>();
-        protected virtual WalletModel WalletModel => Locator.Get<WalletModel>();
+        protected virtual SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel WalletModel => Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
         protected virtual JackpotsModel JackpotsModel => Locator.Get<JackpotsModel>();
         protected virtual GameModel GameModel => Locator.Get<GameModel>();
         protected virtual LevelUpModel LevelUpModel => Locator.Get<LevelUpModel>();
