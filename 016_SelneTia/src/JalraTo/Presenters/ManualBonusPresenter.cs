@@ -3,7 +3,8 @@ using SelneTia.JalraTo.Mvp.Views.Rewards;
 using SelneTia.CyleBex.Core.Logging;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models.Messages;
+using SelneTia.Framework.Mvp.Models.Errors;
+using SelneTia.JalraTo.Mvp.Models.Message;
 using SelneTia.Framework.StateMachine;
 
 namespace SelneTia.JalraTo.Presenters
@@ -27,7 +28,7 @@ namespace SelneTia.JalraTo.Presenters
                     .Then(Lambda<IBonusesCollectedData>(OnBonusCollected))
                     .Fail(Lambda<System.Exception>(error =>
                     {
-                        ThrowError(Error.InvalidBonus, CollectCallComplete);
+                        Locator.Get<ICashmanErrorModel>().Post(Error.InvalidBonus, CollectCallComplete);
                     }));
             }
             else if (_bonus.Value is IManualVipWeeklyBonus)
@@ -37,7 +38,7 @@ namespace SelneTia.JalraTo.Presenters
                     .Then(Lambda<IBonusesCollectedData>(OnBonusCollected))
                     .Fail(Lambda<System.Exception>(error =>
                     {
-                        ThrowError(Error.InvalidBonus, CollectCallComplete);
+                        Locator.Get<ICashmanErrorModel>().Post(Error.InvalidBonus, CollectCallComplete);
                     }));
             }
             else if (_bonus.Value is IManualVipDiscretionaryBonus)
@@ -47,7 +48,7 @@ namespace SelneTia.JalraTo.Presenters
                     .Then(Lambda<IBonusesCollectedData>(OnBonusCollected))
                     .Fail(Lambda<System.Exception>(error =>
                     {
-                        ThrowError(Error.InvalidBonus, CollectCallComplete);
+                        Locator.Get<ICashmanErrorModel>().Post(Error.InvalidBonus, CollectCallComplete);
                     }));
             }
             else
