@@ -12,7 +12,7 @@ namespace SelneTia.Framework.Mvp
     using UnityEngine;
     using Utilities.Lambda;
     using VisualStateMachine;
-    using ApplicationFlowModel = Models.ApplicationFlowModel;
+    using ApplicationFlowModel = SelneTia.JalraTo.Mvp.Models.ApplicationFlowModel;
     // The scene's state machine is JalraTo's (the Framework copy is not in any scene).
     using Dispatcher = SelneTia.JalraTo.VisualStateMachine.Dispatcher;
 
