@@ -40,13 +40,13 @@ namespace SelneTia.Framework.Mvp
             }
         }
 
-        private ApplicationModel ApplicationModel
+        private IApplicationModel ApplicationModel
         {
             get
             {
                 // Every property below asks the locator again on each read instead of caching the
                 // model.
-                return Locator.Get<ApplicationModel>();
+                return Locator.Get<IApplicationModel>();
             }
         }
 

@@ -102,7 +102,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
         protected virtual GameModel GameModel => Locator.Get<GameModel>();
         protected virtual IJackpotsModel JackpotsModel => Locator.Get<IJackpotsModel>();
         protected virtual GdkAssetModel GdkAssetModel => Locator.Get<GdkAssetModel>();
-        protected virtual ApplicationModel ApplicationModel => Locator.Get<ApplicationModel>();
+        protected virtual IApplicationModel ApplicationModel => Locator.Get<IApplicationModel>();
         protected virtual WalletModel WalletModel => Locator.Get<WalletModel>();
         protected virtual UserModel UserModel => Locator.Get<UserModel>();
         /// <summary>
