@@ -335,8 +335,8 @@ namespace SelneTia.Framework.Mvp.Models.Application
 			Router.Subscribe<VersionRequiredException>(OnVersionRequiredException);
 			Router.Subscribe<IConfiguration>(OnConfigureData);
 
-			// Paired with Destroy, which removes these subscriptions and the pause handler.
-			Locator.OnPause += OnApplicationPause;
+			// Paired with Destroy, which removes these subscriptions. Pauses are logged by the
+			// program's application model (Impl), which hears the same pause relay.
 		}
 
         private void ConfigureAtlas()
@@ -351,8 +351,6 @@ namespace SelneTia.Framework.Mvp.Models.Application
 			Router.Unsubscribe<IInitData>(OnInitData);
 			Router.Unsubscribe<VersionRequiredException>(OnVersionRequiredException);
 			Router.Unsubscribe<IConfiguration>(OnConfigureData);
-
-			Locator.OnPause -= OnApplicationPause;
 		}
 
 		private void OnApplicationPause(bool paused)
