@@ -3,8 +3,9 @@ using System.Text.Json.Nodes;
 using JalraTo.Mvp.Models.LevelUp;
 using SelneTia.JalraTo.Mvp.Models.Actions;
 using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
-using SelneTia.Framework.Mvp.Models.Bonus;
-using SelneTia.Framework.Mvp.Models.Messages;
+using JalraTo.Mvp.Models.Bonus;
+using SelneTia.Framework.Mvp.Models.Errors;
+using SelneTia.JalraTo.Mvp.Models.Message;
 using UnityEngine;
 using Xunit;
 
@@ -51,11 +52,12 @@ namespace SelneTia.Tests.Bonuses
             _lobby.Tap("CollectButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 15f));
             Assert.Equal(before + 2500, _lobby.Server.State.Balance);
-            Assert.Equal(_lobby.Server.State.Balance, _lobby.Wallet.DisplayBalance.Value);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.Bar);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.ConsoleDisplayBalance());
 
             // Nothing is left of it to collect, on the server or in the model the lobby reads.
             Assert.Equal(0, StandIn.Server.ServerState.ToLong(ServerBonus("manual_other_bonus")["amount"]));
-            Assert.Null(_lobby.Locator.Get<BonusModel>().ManualOtherBonus.Value);
+            Assert.Null(_lobby.Locator.Get<ICashmanBonusModel>().ManualOtherBonus.Value);
         }
 
         [Fact]
@@ -69,13 +71,14 @@ namespace SelneTia.Tests.Bonuses
             Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CoinRewardPopup"), 15f));
             Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CoinRewardPopup"), 15f));
             Assert.Equal(before + 500, _lobby.Server.State.Balance);
-            // Back in the rewards popup, its presenters show the server's balance (on the wallet
-            // model they read, not the one the lobby's balance bar reads).
-            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
-            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
+            // Back in the rewards popup, it shows the server's balance; so do the lobby's bar
+            // and the console.
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             Assert.Null(GameObject.Find("InstantBonusCollectAvailable"));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.Bar);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.ConsoleDisplayBalance());
         }
 
         [Fact]
@@ -91,8 +94,7 @@ namespace SelneTia.Tests.Bonuses
             Assert.Equal(before + 2000, _lobby.Server.State.Balance);
             _lobby.Tap("JackpotCollectButton");
             Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("VaultCollectPopup") && _lobby.Shows("CashmanRewardsPopup"), 15f));
-            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
-            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Wallet.DisplayBalance.Value == _lobby.Server.State.Balance, 5f));
             _lobby.Tap("CloseButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 10f));
         }
@@ -101,15 +103,14 @@ namespace SelneTia.Tests.Bonuses
         public void ALevelUpPushedInTheLobbyPlaysOnTheLobbysBar_ThenOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid_AndTheConsolesLevelUpLetsTheLobbysQueueGoOn()
         {
             var before = _lobby.Server.State.Balance;
-            var wallet = _lobby.Locator.Get<SelneTia.JalraTo.Mvp.Models.Wallet.ICashmanWalletModel>();
-            var shownInLobby = wallet.DisplayBalance.Value;
+            var shownInLobby = _lobby.Bar;
             _lobby.Push("level_up");
             var levelUp = _lobby.Locator.Get<ICashmanLevelUpModel>();
             Assert.True(_lobby.Player.RunUntil(() => levelUp.CurrentLevelUpReward != null, 10f));
             // The lobby's experience bar plays the level-up: its notification, and its first coin
             // at the bar shows the reward.
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("LevelUpNotification(Clone)") != null, 10f));
-            Assert.True(_lobby.Player.RunUntil(() => wallet.DisplayBalance.Value == shownInLobby + 5000, 10f));
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Bar == shownInLobby + 5000, 10f));
             // Outside a game no bet is unlocked; the reward is level 2's coins, paid by the server.
             Assert.False(levelUp.CurrentLevelUpReward.HasUnlockedBet);
             Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
@@ -140,7 +141,7 @@ namespace SelneTia.Tests.Bonuses
         }
 
         [Fact]
-        public void ACollectTheServerRefusesLeavesTheServerAndShownBalances()
+        public void ACollectTheServerRefusesShowsTheErrorAlert_WhoseButtonClosesThePopup_AndLeavesTheServerAndShownBalances()
         {
             // The server withdraws the pushed bonus before the player collects it.
             _lobby.Push("manual_bonus");
@@ -149,14 +150,29 @@ namespace SelneTia.Tests.Bonuses
                 ServerBonus("manual_other_bonus")["amount"] = 0;
             }
             var before = _lobby.Server.State.Balance;
-            var errors = _lobby.Locator.Get<ErrorModel>();
-            Assert.True(_lobby.Player.RunUntil(() => errors.Any(), 15f));
+            var errors = _lobby.Locator.Get<ICashmanErrorModel>();
+            Assert.True(_lobby.Player.RunUntil(() => errors.Any() && GameObject.Find("ErrorContinueButton") != null, 15f));
             Assert.True(errors.Peek().IsEqual(Error.InvalidBonus));
-            errors.Pop().CallBack();
+            _lobby.Tap("ErrorContinueButton");
             _lobby.Tap("CollectButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 15f));
             Assert.Equal(before, _lobby.Server.State.Balance);
-            Assert.Equal(before, _lobby.Wallet.DisplayBalance.Value);
+            Assert.Equal(before, _lobby.Bar);
+        }
+
+        [Fact]
+        public void TheFacebookConnectBonusTheLobbyOffersIsCollectedByItsPopup_WithNoError()
+        {
+            // The console's fake bonus (1000) is offered by the lobby; its popup collects that one,
+            // not the server's (5000), and goes back to the lobby.
+            var before = _lobby.Server.State.Balance;
+            _lobby.Player.Type("Bonuses FacebookConnect");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("FacebookBonusPopup"), 15f));
+            _lobby.Tap("CollectButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 15f));
+            Assert.False(_lobby.Locator.Get<ICashmanErrorModel>().Any());
+            Assert.Equal(before, _lobby.Server.State.Balance);
+            Assert.Equal(before, _lobby.Bar);
         }
 
         private JsonObject ServerBonus(string type)

@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
-using SelneTia.Framework.Mvp.Models;
+using Selderen.Console;
 using SelneTia.JalraTo.Mvp.Models;
+using SelneTia.JalraTo.Mvp.Models.Wallet;
+using SelneTia.JalraTo.Mvp.Presenters;
 using StandIn.Player;
 using StandIn.Server;
 using UnityEngine;
@@ -44,13 +46,13 @@ namespace SelneTia.Tests.Bonuses
             Tap("LoginAsGuestButton", 60f);
             Assert.True(Player.RunUntil(() => GameObject.Find("SpinTheWheelButton") != null, 30f));
             BalanceBeforeWheel = Server.State.Balance;
-            ShownBeforeWheel = Wallet.DisplayBalance.Value;
+            ShownBeforeWheel = Bar;
             // The wheel spins by itself five seconds after it is ready, then opens the collect message.
             Tap("ButtonCollect", 30f);
             WheelPrize = Locator.Get<SelneTia.Cashman.CashmanRewards.Models.ICashmanRewardsModel>().DailyReward.LastCoinReward;
             Assert.True(Player.RunUntil(() => InLobby, 20f));
             BalanceAfterWheel = Server.State.Balance;
-            ShownAfterWheel = Wallet.DisplayBalance.Value;
+            ShownAfterWheel = Bar;
         }
 
         public long BalanceBeforeWheel { get; private set; }
@@ -67,9 +69,29 @@ namespace SelneTia.Tests.Bonuses
         /// <summary>
         /// The balance the lobby's balance bar shows.
         /// </summary>
-        public WalletModel Wallet
+        public ICashmanWalletModel Wallet
         {
-            get { return Locator.Get<WalletModel>(); }
+            get { return Locator.Get<ICashmanWalletModel>(); }
+        }
+
+        /// <summary>
+        /// The balance bar's own reading, while the lobby shows it.
+        /// </summary>
+        public long Bar
+        {
+            get { return UnityEngine.Object.FindObjectOfType<BalanceBarPresenter>().DisplayBalance.Value; }
+        }
+
+        /// <summary>
+        /// The display balance the console prints for the player's line User PrintDisplayBalance.
+        /// </summary>
+        public long ConsoleDisplayBalance()
+        {
+            int seen = DebugConsole.Instance.LogEntries.Count;
+            Player.Type("User PrintDisplayBalance");
+            Func<ConsoleLogEntry> printed = () => DebugConsole.Instance.LogEntries.Skip(seen).FirstOrDefault(entry => entry.Message.Contains("DisplayBalance: "));
+            Assert.True(Player.RunUntil(() => printed() != null, 5f));
+            return long.Parse(printed().Message.Split(' ').Last());
         }
 
         /// <summary>

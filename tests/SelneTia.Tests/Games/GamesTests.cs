@@ -234,9 +234,12 @@ namespace SelneTia.Tests.Games
             Assert.Null(Recorded("bet placed: "));
             Assert.Equal(0, _server.State.Balance);
 
-            // Dismissed, it goes back to the lobby.
+            // Dismissed, it goes back to the lobby, whose tiles open their games again.
             Tap("ErrorContinueButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+            var carousel = UnityEngine.Object.FindObjectOfType<GameShowCaseLobbyPresenter>();
+            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 20f));
+            OpenGameInfo("tile_wild_wolf_1x1(Clone)");
         }
 
         private int Count(string start)
