@@ -14,7 +14,8 @@ namespace SelneTia.Tests.Bonuses
     /// <summary>
     /// The lobby's bonus screens from the start (LobbyOnServer), each from the lobby and back: the
     /// daily wheel it opens on entry, a manual bonus a push grants, a reward of the rewards popup,
-    /// a vault prize and its popup, then a collect the server refuses. The server's player starts with 50000.
+    /// a vault prize and its popup, a collect the server refuses and the console's Facebook-connect bonus.
+    /// The server's player starts with 50000.
     /// </summary>
     [Collection("Engine")]
     public class BonusScreensTests : IClassFixture<LobbyOnServer>

@@ -67,7 +67,7 @@ namespace SelneTia.Tests.Bonuses
         }
 
         /// <summary>
-        /// The balance the lobby's balance bar shows.
+        /// The wallet model whose display balance the lobby's balance bar shows.
         /// </summary>
         public ICashmanWalletModel Wallet
         {
