@@ -283,7 +283,7 @@ namespace StandIn.Server
             _state.Balance += win;
             _state.RoundOpen = false;
             _state.Record("bet settled: " + win);
-            var reply = new JsonObject();
+            var reply = new JsonObject { ["user"] = _state.UserCopy() };
             var jackpotWins = _gameJackpots.Settle(request.GetInt("game_id", -1), GdkParam(request, "wager"), ref _nextJackpotWinId);
             if (jackpotWins.Count > 0)
             {
