@@ -43,9 +43,9 @@ namespace SelneTia.JalraTo.Data.Game
 		{
 			get
 			{
-                // A tile set as Locked reports Available once the game model says the game is
-                // enabled or unlocked. Any other configured status is returned as is.
-                if (_gameTileConfiguration.Status == GameStatus.Locked &&_gameTile != null)
+                // A tile set as Locked or LevelLocked reports Enabled once the game model says the
+                // game is enabled or unlocked. Any other configured status is returned as is.
+                if ((_gameTileConfiguration.Status == GameStatus.Locked || _gameTileConfiguration.Status == GameStatus.LevelLocked) &&_gameTile != null)
                 {
                     var gameIsEnabled = _gameModel.IsEnabledOrUnlocked(_gameTile);
                     if (gameIsEnabled)

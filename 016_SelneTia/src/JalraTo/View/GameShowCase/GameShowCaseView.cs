@@ -51,12 +51,14 @@ namespace SelneTia.JalraTo.View.GameShowCase
             // no presenter events.
             Presenter.CurrentCategoryChange += OnCurrentCategoryChange;
             Presenter.UserExperienceChanged += OnUserExperienceChanged;
+            Presenter.GameModel.GameUnlocked += OnGameUnlocked;
 		}
 
 		public void OnDisable()
 		{
             Presenter.CurrentCategoryChange -= OnCurrentCategoryChange;
             Presenter.UserExperienceChanged -= OnUserExperienceChanged;
+            Presenter.GameModel.GameUnlocked -= OnGameUnlocked;
 		}
 
         void OnUserExperienceChanged(IPlayerExperience playerExperience)
@@ -68,6 +70,12 @@ namespace SelneTia.JalraTo.View.GameShowCase
                 Presenter.ShowCaseBehaviour.UpdateTilesStatus();
                 CoroutineScheduler.Instance.RunCoroutine(Presenter.ShowCaseBehaviour.ForceUpdate(), CoroutineScheduler.CoroutineGroupType.LobbyGroup, null, null);
             }
+        }
+
+        void OnGameUnlocked(IGameConfiguration game)
+        {
+            // An unlocked game's tile reads its status again, as on a level change.
+            OnUserExperienceChanged(null);
         }
 
         void OnCurrentCategoryChange(IEnumerable<ITileConfiguration> tiles)

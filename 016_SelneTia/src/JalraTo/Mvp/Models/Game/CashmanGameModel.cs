@@ -9,6 +9,7 @@ using SelneTia.Framework.Mvp.Models.Game;
 using SelneTia.Framework.Mvp.Models.Game.Data;
 using SelneTia.Framework.Mvp.Models.Game.Data.Impl;
 using SelneTia.Framework.Mvp.Models.User;
+using SelneTia.JalraTo.Data.Game;
 using SelneTia.JalraTo.View.GameShowCase.Tiles;
 
 namespace SelneTia.JalraTo.Mvp.Models.Game
@@ -46,7 +47,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Game
             // On a game shown on several tiles, the last tile's configuration wins.
             if (game != null)
             {
-                _gameTileConfigurations[game.GameId] = data;
+                _gameTileConfigurations[game.GameId] = new GameTileConfigurationDecorator(data, this);
             }
 
             return base.DecorateGameTile(data, game);
