@@ -187,6 +187,7 @@ namespace StandIn.Player
             GameObject canvas = SceneFile.Root("Canvas");
             canvas.AddComponent<RectTransform>();
             Canvas canvasComponent = canvas.AddComponent<Canvas>();
+            SceneFile.Script(canvas, "SelneTia.JalraTo.Render.CanvasUpdater");
             RectTransform screenLayer = SceneFile.RectChild(canvas, "ScreenLayer");
             RectTransform popupLayer = SceneFile.RectChild(canvas, "PopupLayer");
             RectTransform messageLayer = SceneFile.RectChild(canvas, "MessageLayer");
