@@ -4,8 +4,8 @@
  * It draws nothing. It keeps one game made from the configuration createGame hands it (balance,
  * session, round token, bets) and answers the calls GdkGame makes; its events go out through the
  * stored callback, one a frame, on the render event GdkGame issues through GL.IssuePluginEvent.
- * A spin's win comes from the wager and the library's own spin counter; every tenth spin of a
- * game with jackpot levels triggers a jackpot, collected once the lobby answers jackpotWinAvailable.
+ * A spin's win comes from the wager and the game's spin counter (from its createGame); every tenth
+ * spin of a game with jackpot levels triggers a jackpot, collected once the lobby answers jackpotWinAvailable.
  * Built by stubs/Stubs.csproj with the machine's C compiler.
  */
 #include <stdio.h>
@@ -250,6 +250,8 @@ static void jackpot_win_available(const char *arguments)
 const char *unityHandleCall(const char *name, const char *arguments)
 {
 	snprintf(reply, sizeof reply, "{\"r\":true}");
+	if (strcmp(name, "createGame") == 0)
+		game.spins = 0;
 	if (strcmp(name, "createGame") == 0 || strcmp(name, "restartGame") == 0)
 		load(arguments);
 	else if (strcmp(name, "destroyGame") == 0)
