@@ -114,13 +114,19 @@ namespace StandIn.Player
         }
 
         // The lobby's two carousels, children of the lobby prefab found by the names their prefab
-        // instances have, each with a jackpot ticker for the tiles of games with a jackpot.
+        // instances have, each with a jackpot ticker for the tiles of games with a jackpot (its
+        // single value's text and a lightning link's tier texts).
         private static void LobbyCarousels(GameObject lobby)
         {
             GameObject ticker = Engine.CreateAsset("JackpotTicker");
             Text tickerText = SceneFile.RectChild(ticker, "Text").gameObject.AddComponent<Text>();
             Component links = SceneFile.Script(ticker, "SelneTia.JalraTo.Views.ComponentsReference");
             Link(links, "Text", tickerText);
+            // A lightning link's tier values, top tier first (LightningLinkJackpotHandler).
+            foreach (string tier in new[] { "LightningJackpotText", "MajorJackpotText", "MinorJackpotText", "MiniJackpotText" })
+            {
+                Link(links, tier, SceneFile.RectChild(ticker, tier).gameObject.AddComponent<Text>());
+            }
             Carousel(lobby, "View_Carousel_Lobby(Clone)", "GameShowCaseLobbyPresenter", "GameShowCaseLobbyView", ticker);
             Carousel(lobby, "View_Carousel_HiRoller(Clone)", "GameShowCaseHiRollerPresenter", "GameShowCaseHighRollerView", ticker);
         }
