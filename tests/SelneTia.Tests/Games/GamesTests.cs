@@ -117,8 +117,11 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => Recorded("bet settled: ") != null, 10f));
             var wager = long.Parse(Recorded("bet placed: "));
             var win = long.Parse(Recorded("bet settled: "));
-            Assert.True(wager > 0);
+            Assert.True(wager > 0 && win > 0);
             Assert.Equal(balance - wager + win, _server.State.Balance);
+            // The settle's reply brings the win to the client's balance (and the engine's).
+            var wallet = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<SelneTia.Framework.Mvp.Models.Wallet.IWalletModel>();
+            Assert.True(_player.RunUntil(() => wallet.ServerBalance.Value == _server.State.Balance, 5f), "client " + wallet.ServerBalance.Value);
 
             Tap("HomeButton");
             Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
@@ -146,7 +149,6 @@ namespace SelneTia.Tests.Games
         [Fact]
         public void AJackpotWinInTheGameIsShownAndPaid()
         {
-            _server.State.Balance = 1000000;
             ToLobby();
             var balance = _server.State.Balance;
             // Its tile's ticker counts the jackpot up from its starting fund towards its value.
@@ -175,7 +177,6 @@ namespace SelneTia.Tests.Games
         [Fact]
         public void AnInGameJackpotTheEngineTriggersIsWonAndPaid()
         {
-            _server.State.Balance = 1000000;
             ToLobby();
             var balance = _server.State.Balance;
             PlayTenSpins("tile_gold_rush_1x1(Clone)");
@@ -200,11 +201,15 @@ namespace SelneTia.Tests.Games
         }
 
         [Fact]
-        public void ALevelLockedGamesTileDoesNotOpenIt()
+        public void ALevelLockedGamesTileOpensItOnlyOnceTheConsoleUnlocksIt()
         {
             ToLobby();
             Tap("tile_lucky_reels_1x1(Clone)");
             Assert.False(_player.RunUntil(() => State != "Lobby", 3f), "state " + State);
+
+            _player.Type("Game UnlockGame 3");
+            Tap("tile_lucky_reels_1x1(Clone)");
+            Assert.True(_player.RunUntil(() => State == "GameInfo", 10f), "state " + State);
         }
 
         /// <summary>
