@@ -183,13 +183,19 @@ namespace SelneTia.CyleBex.Core.Promises
 
         private void NotifySettled()
         {
-            for (var i = 0; i < _listeners.Count; i++)
+            // Taken out before they run (a settled promise has no further use for them), so a
+            // listener that removes others (a bundle's download handler leaving its outcome)
+            // moves none of the rest out of its turn.
+            Listener[] listeners;
+            lock (_sync)
             {
-                Notify(_listeners[i]);
+                listeners = _listeners.ToArray();
+                _listeners.Clear();
             }
-
-            // A settled promise has no further use for its listeners.
-            _listeners.Clear();
+            foreach (var listener in listeners)
+            {
+                Notify(listener);
+            }
         }
 
         private void Notify(Listener listener)
