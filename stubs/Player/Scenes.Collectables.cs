@@ -48,12 +48,13 @@ namespace StandIn.Player
             SceneFile.Field(preloader, "LoadingBarBackground", SceneFile.RectChild(preloader.gameObject, "LoadingBarBackground"));
             StateView("ui/View_CollectablesScreen", "JalraTo.Mvp.Presenters.Collectables.CollectablesScreenPresenter", "JalraTo.Mvp.Views.Collectables.CollectablesScreenView");
             BoxInventory();
-            BoxesPreloader();
+            AssetPreloader("Boxes");
             OpeningBox();
             ItemArt();
             AlbumArt();
             Tutorial();
             Album();
+            SetScreen();
         }
 
         // The album: its name, reward texts and a tile per set (made from the set prefab in the
@@ -86,6 +87,59 @@ namespace StandIn.Player
             SceneFile.Field(setView, "_newItemAlert", alert);
             SceneFile.Field(setView, "_newItemCountText", SceneFile.RectChild(alert, "Count").gameObject.AddComponent<TextMeshProUGUI>());
             SceneFile.Field(view, "_setItemPrefab", setView);
+        }
+
+        // The set screen: the loader of a set's bundles, and a scroller of the album's sets (its
+        // next and previous buttons) that makes two pages from the set page prefab.
+        private static void SetScreen()
+        {
+            AssetPreloader("Set");
+            Component view = StateView("ui/View_CollectablesSet", "SelneTia.JalraTo.Mvp.Presenters.Collectables.SetScrollerPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.SetScrollerView");
+            GameObject prefab = view.gameObject;
+            RectTransform content = SceneFile.RectChild(prefab, "Content");
+            content.gameObject.AddComponent<HorizontalLayoutGroup>();
+            prefab.GetComponent<ScrollRect>().content = content;
+            Component inset = SceneFile.Script(prefab, "SelneTia.JalraTo.Render.RectTransformInset");
+            SceneFile.Field(inset, "_location", System.Activator.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Core.LocationMask")));
+            Component input = prefab.GetComponent(SceneFile.ScriptType("SelneTia.JalraTo.Views.ScrollerInput"));
+            SceneFile.Field(input, "_nextButton", CashmanButton(prefab, "SetNextButton"));
+            SceneFile.Field(input, "_prevButton", CashmanButton(prefab, "SetPreviousButton"));
+            SceneFile.Field(view, "_subViewPrefab", SetPage());
+        }
+
+        // A page of the set screen: the set's texts and reward, its background, the rows its items
+        // are made in, its character (a tap shows or hides the speech bubble) under the darkening
+        // overlay and the speech bubble of a first visit with its close button, and the back and
+        // exit buttons.
+        private static GameObject SetPage()
+        {
+            GameObject page = UnityEngine.Core.Engine.CreateAsset("SetView");
+            page.AddComponent<RectTransform>();
+            page.AddComponent<CanvasGroup>();
+            page.AddComponent<LayoutElement>();
+            SceneFile.Script(page, "SelneTia.JalraTo.Mvp.Presenters.Collectables.SetPresenter");
+            Component view = SceneFile.Script(page, "SelneTia.JalraTo.Mvp.Views.Collectables.SetView");
+            PopupButtons(view);
+            foreach (string text in new[] { "_titleText", "_rewardMessageText", "_rewardValueText", "_completedSetText" })
+            {
+                SceneFile.Field(view, text, SceneFile.RectChild(page, "Set" + text.Substring(1)).gameObject.AddComponent<TextMeshProUGUI>());
+            }
+            SceneFile.Field(view, "_uncollectedRewardUIContainer", SceneFile.RectChild(page, "SetReward").gameObject);
+            SceneFile.Field(view, "_backgroundImage", SceneFile.RectChild(page, "SetBackground").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_contentContainers", new[] { SceneFile.RectChild(page, "SetItemsRow1"), SceneFile.RectChild(page, "SetItemsRow2") });
+            Button character = SceneFile.AddButton(SceneFile.RectChild(page, "SetCharacter").gameObject, "SetCharacterButton", null, null);
+            SceneFile.Field(view, "_characterImage", character.targetGraphic);
+            SceneFile.Field(view, "_tooltipButton", character);
+            SceneFile.Field(view, "_characterDarkenOverlay", SceneFile.RectChild(page, "SetDarkenOverlay").gameObject.AddComponent<Image>());
+            SceneFile.Field(view, "_fadeAnimationCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            GameObject bubble = SceneFile.RectChild(page, "SetSpeechBubble").gameObject;
+            SceneFile.Field(view, "_speechBubbleContainer", bubble.transform);
+            SceneFile.Field(view, "_speechBubbleCanvasGroup", bubble.AddComponent<CanvasGroup>());
+            SceneFile.Field(view, "_speechBubbleBackgroundRectTransform", SceneFile.RectChild(bubble, "SpeechBubbleBackground"));
+            SceneFile.Field(view, "_tooltipText", SceneFile.RectChild(bubble, "SetTooltipText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_tapToContinueObject", SceneFile.RectChild(bubble, "TapToContinue").gameObject);
+            SceneFile.Field(view, "_closeTooltipButton", SceneFile.AddButton(bubble, "SetTooltipCloseButton", null, null));
+            return page;
         }
 
         // A tutorial of the feature: Cashman walks in (his character from its bundle, his clips
@@ -165,14 +219,14 @@ namespace StandIn.Player
             SceneFile.Field(view, "_inventoryBoxItemView", boxView);
         }
 
-        // The loader of the boxes' bundles before a box opens: its message and the content shown
-        // while it downloads.
-        private static void BoxesPreloader()
+        // The loader of the boxes' or a set's bundles ("Boxes", "Set") before they open: its
+        // message and the content shown while it downloads.
+        private static void AssetPreloader(string kind)
         {
-            Component view = StateView("ui/View_CollectablesBoxesPreloader", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading.BoxesAssetDownloadPreloaderPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Loading.BoxesAssetDownloadPreloaderView");
-            GameObject content = SceneFile.RectChild(view.gameObject, "BoxesLoading").gameObject;
+            Component view = StateView("ui/View_Collectables" + kind + "Preloader", "SelneTia.JalraTo.Mvp.Presenters.Collectables.Loading." + kind + "AssetDownloadPreloaderPresenter", "SelneTia.JalraTo.Mvp.Views.Collectables.Loading." + kind + "AssetDownloadPreloaderView");
+            GameObject content = SceneFile.RectChild(view.gameObject, kind + "Loading").gameObject;
             SceneFile.Field(view, "_content", content);
-            SceneFile.Field(view, "_loadingMessageText", SceneFile.RectChild(content, "BoxesLoadingText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_loadingMessageText", SceneFile.RectChild(content, kind + "LoadingText").gameObject.AddComponent<TextMeshProUGUI>());
         }
 
         // Opening a box: the box made from its tier's prefab in its container, the animator whose
@@ -283,8 +337,12 @@ namespace StandIn.Player
                 pictures.Add("collectables_season_1_album_1_set_1_item_texture/" + name);
             }
             Set(set, "_itemAssetPaths", pictures);
-            Set(set, "_backgroundAssetPath", string.Empty);
-            Set(set, "_characterAssetPath", string.Empty);
+            // The set screen's background and character in the set's background texture bundle.
+            foreach (string name in new[] { "Background", "Character" })
+            {
+                UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_background_texture", name, BlankSprite());
+                Set(set, "_" + name.ToLowerInvariant() + "AssetPath", "collectables_season_1_album_1_set_1_background_texture/" + name);
+            }
             UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_data", "SetConfiguration", set);
         }
 
