@@ -34,10 +34,20 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
+        private static Material _defaultGraphicMaterial;
+
+        /// <summary>
+        /// As in Unity, a graphic with no material of its own has the UI's default one.
+        /// </summary>
         public virtual Material material
         {
-            get { return m_Material; }
+            get { return m_Material != null ? m_Material : defaultGraphicMaterial; }
             set { m_Material = value; }
+        }
+
+        public static Material defaultGraphicMaterial
+        {
+            get { return _defaultGraphicMaterial ?? (_defaultGraphicMaterial = new Material(Shader.Find("UI/Default"))); }
         }
 
         public virtual Texture mainTexture
