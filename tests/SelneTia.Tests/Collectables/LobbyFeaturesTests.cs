@@ -16,7 +16,8 @@ namespace SelneTia.Tests.Collectables
 {
     /// <summary>
     /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
-    /// inventory opened there and its item counted in the album, the running mission whose completed objective pays its reward, a queued win
+    /// inventory opened there and its item counted in the album, a set opened from the album with
+    /// its items, the running mission whose completed objective pays its reward, a queued win
     /// banner shown and dismissed; then the rules they rest on. The server's album holds one
     /// unopened box of its one tier (trade price 1) and no duplicates; its mission's first
     /// objective is completed with 500 coins uncollected.
@@ -95,6 +96,46 @@ namespace SelneTia.Tests.Collectables
             // Out of the feature, through its gate and the lobby's loader, back to the lobby.
             _lobby.Tap("CollectablesExitButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby && GameObject.Find("MissionsButton") != null, 60f));
+        }
+
+        [Fact]
+        public void ASetOpenedFromTheAlbumShowsItsItems_TheOnesTheAlbumCountsRevealed_AndGoesBackToTheAlbum()
+        {
+            // The box the album holds at the start, unless another test has opened it, is opened
+            // first, so the set holds an item collected.
+            var album = Collectables.CurrentAlbum.Value;
+            var set = album.Sets.First();
+            if (Boxes > 0 && set.Items.Any(item => item.State == ItemState.UNCOLLECTED))
+            {
+                IOpenedBox opened = null;
+                Collectables.OpenBox(album.Id, 1).Then(box => opened = box);
+                Assert.True(_lobby.Player.RunUntil(() => opened != null, 10f));
+            }
+            var counted = set.Items.Where(item => item.State != ItemState.UNCOLLECTED).Select(item => item.Name).ToArray();
+
+            // The album's set button opens the set through its loader; its first visit's speech
+            // bubble closed, the items the album counts are revealed and reported seen.
+            _lobby.Tap("CollectablesButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CollectablesAlbum"), 40f));
+            if (_lobby.Player.RunUntil(() => GameObject.Find("TutorialCloseButton") != null, 10f))
+            {
+                _lobby.Tap("TutorialCloseButton");
+            }
+            _lobby.Tap("SetSelectButton", 40f);
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TapToContinue") != null, 40f));
+            _lobby.Tap("SetTooltipCloseButton");
+            Assert.True(_lobby.Shows("CollectablesSet"));
+            var views = GameObject.Find("SetItemsRow1").GetComponentsInChildren<SelneTia.JalraTo.Mvp.Views.Collectables.Items.ItemView>();
+            Assert.Equal(set.Items.Select(item => item.Name), views.Select(view => view.Item.Name));
+            Assert.True(_lobby.Player.RunUntil(() => views.Where(view => view.transform.Find("NewBadge").gameObject.activeSelf).Select(view => view.Item.Name).SequenceEqual(counted), 30f));
+            var serverItems = (JsonObject)_lobby.Server.State.FindAlbumStatus(1)["items"];
+            Assert.Equal(set.Items.Select(item => counted.Contains(item.Name) ? "Shown" : "Uncollected"), set.Items.Select(item => (string)serverItems[item.Id.ToString()]));
+
+            // Back to the album, and out of the feature.
+            _lobby.Tap("CollectablesBackButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CollectablesAlbum") && !_lobby.Shows("CollectablesSet"), 20f));
+            _lobby.Tap("CollectablesExitButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 60f));
         }
 
         [Fact]
