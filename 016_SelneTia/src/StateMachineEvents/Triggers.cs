@@ -186,6 +186,8 @@ namespace StateMachineEvents
         BackToCollectablesOpenBox,
         BackToCollectablesOpenBoxPortrait,
         BackToCollectablesAlbum,
-        BackToLobbyLevelUp
+        BackToLobbyLevelUp,
+        BackToCollectablesSetPreloader,
+        BackToCollectablesSet
     }
 }
