@@ -189,6 +189,8 @@ namespace StateMachineEvents
         BackToLobbyLevelUp,
         BackToCollectablesTrade,
         BackToCollectablesTradeResult,
-        BackToCollectablesInfo
+        BackToCollectablesInfo,
+        BackToCollectablesSetPreloader,
+        BackToCollectablesSet
     }
 }

@@ -16,7 +16,7 @@ namespace SelneTia.Tests.Collectables
 {
     /// <summary>
     /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
-    /// inventory opened there and its item counted in the album, duplicates traded for a box from the album's trade button, the running mission whose completed objective pays its reward, a queued win
+    /// inventory opened there and its item counted in the album and shown in its set, duplicates traded for a box from the album's trade button, the running mission whose completed objective pays its reward, a queued win
     /// banner shown and dismissed; then the rules they rest on. The server's album holds no
     /// unopened box of its one tier (trade price 2) and three duplicates, so that the three items
     /// are enough for the boxes the tests push and trade for; its mission's first objective is
@@ -54,7 +54,7 @@ namespace SelneTia.Tests.Collectables
         }
 
         [Fact]
-        public void TheSeasonIsLoadedAtStart_AndAPushedBoxShowsInTheInventory_OpensThere_AndItsItemCountsInTheAlbum()
+        public void TheSeasonIsLoadedAtStart_AndAPushedBoxShowsInTheInventory_OpensThere_AndItsItemCountsInTheAlbumAndShowsInItsSet()
         {
             // The preloader asked for the season: the album is there before any screen of it.
             Assert.True(Collectables.HasCurrentAlbum);
@@ -97,6 +97,22 @@ namespace SelneTia.Tests.Collectables
                 _lobby.Tap("TutorialCloseButton");
                 Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("CollectablesTutorial"), 10f));
             }
+
+            // The album's set button opens the set through its loader; its first visit's speech
+            // bubble closed, it shows its items, the ones the album counts revealed and reported seen.
+            var set = Collectables.CurrentAlbum.Value.Sets.First();
+            var counted = set.Items.Where(item => item.State != ItemState.UNCOLLECTED).Select(item => item.Name).ToArray();
+            _lobby.Tap("SetSelectButton", 40f);
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("TapToContinue") != null, 40f));
+            _lobby.Tap("SetTooltipCloseButton");
+            Assert.True(_lobby.Shows("CollectablesSet"));
+            var views = GameObject.Find("SetItemsRow1").GetComponentsInChildren<SelneTia.JalraTo.Mvp.Views.Collectables.Items.ItemView>();
+            Assert.Equal(set.Items.Select(item => item.Name), views.Select(view => view.Item.Name));
+            Assert.True(_lobby.Player.RunUntil(() => views.Where(view => view.transform.Find("NewBadge").gameObject.activeSelf).Select(view => view.Item.Name).SequenceEqual(counted), 30f));
+            var serverItems = (JsonObject)_lobby.Server.State.FindAlbumStatus(1)["items"];
+            Assert.Equal(set.Items.Select(item => counted.Contains(item.Name) ? "Shown" : "Uncollected"), set.Items.Select(item => (string)serverItems[item.Id.ToString()]));
+            _lobby.Tap("CollectablesBackButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("CollectablesAlbum") && !_lobby.Shows("CollectablesSet"), 20f));
 
             // Out of the feature, through its gate and the lobby's loader, back to the lobby.
             _lobby.Tap("CollectablesExitButton");
