@@ -206,7 +206,7 @@ namespace UnityEngine.Core
             PlayerPrefs.Save();
         }
 
-        // Forgets every object, coroutine, scene, registered resource, open bundle and clock, and
+        // Forgets every object, coroutine, scene, registered resource, open bundle, request in flight and clock, and
         // reads the prefs and bundle cache anew from the (new) paths: a fresh start for tests.
         public static void Reset()
         {
@@ -233,6 +233,7 @@ namespace UnityEngine.Core
             Resources.Reset();
             PlayerPrefs.Reset();
             AssetBundle.Reset();
+            UnityEngine.Networking.UnityWebRequest.Reset();
             Caching.Reset();
             Time.Reset();
         }

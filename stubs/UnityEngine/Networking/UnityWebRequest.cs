@@ -277,6 +277,16 @@ namespace UnityEngine.Networking
             }
         }
 
+        // Called by Engine.Reset: a request still in flight is aborted and never finishes.
+        internal static void Reset()
+        {
+            foreach (UnityWebRequest request in _inFlight.ToArray())
+            {
+                request.Abort();
+            }
+            _inFlight.Clear();
+        }
+
         // Called by the frame loop: finishes the requests whose answer has come.
         internal static void PollAll()
         {
