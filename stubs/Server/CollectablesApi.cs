@@ -129,15 +129,7 @@ namespace StandIn.Server
 
             var updates = new JsonObject();
             var items = (JsonObject)status["items"];
-            string given = null;
-            foreach (var item in items)
-            {
-                if ((string)item.Value == "Uncollected")
-                {
-                    given = item.Key;
-                    break;
-                }
-            }
+            var given = FirstUncollected(items);
             var tradingStatus = (JsonObject)status["trading_status"];
             if (given != null)
             {
@@ -191,11 +183,7 @@ namespace StandIn.Server
             tradingStatus["duplicate_balance"] = balance - ServerState.ToLong(tier["trade_price"]);
             var tierId = ServerState.ToLong(tier["id"]).ToString();
             var rewarded = new JsonArray { TradeReward(tierId, "box_tier_progress", null) };
-            var complete = true;
-            foreach (var item in (JsonObject)status["items"])
-            {
-                complete &= (string)item.Value != "Uncollected";
-            }
+            var complete = FirstUncollected((JsonObject)status["items"]) == null;
             if (!complete)
             {
                 var boxes = (JsonObject)status["unopened_boxes"];
@@ -216,6 +204,19 @@ namespace StandIn.Server
                 ["rewarded"] = rewarded,
                 ["trading_status"] = tradingStatus.DeepClone()
             });
+        }
+
+        // The id of the album's first item not collected yet; none once all are.
+        private static string FirstUncollected(JsonObject items)
+        {
+            foreach (var item in items)
+            {
+                if ((string)item.Value == "Uncollected")
+                {
+                    return item.Key;
+                }
+            }
+            return null;
         }
 
         // A reward of a trade, linked to the tier traded at; coins carry their value.
