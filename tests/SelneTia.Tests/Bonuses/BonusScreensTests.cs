@@ -6,6 +6,7 @@ using SelneTia.JalraTo.Mvp.Models.Actions.Concrete.Common;
 using JalraTo.Mvp.Models.Bonus;
 using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.JalraTo.Mvp.Models.Message;
+using SelneTia.JalraTo.VisualStateMachine;
 using UnityEngine;
 using Xunit;
 
@@ -101,7 +102,7 @@ namespace SelneTia.Tests.Bonuses
         }
 
         [Fact]
-        public void ALevelUpPushedInTheLobbyPlaysOnTheLobbysBar_ThenOpensTheLevelUpPopupInTheGame_WhoseCollectShowsTheRewardTheServerPaid_AndTheConsolesLevelUpLetsTheLobbysQueueGoOn()
+        public void ALevelUpPushedInTheLobbyPlaysOnTheLobbysBar_AndTheGameThenEnteredNeitherShowsNorPaysItAgain_AndTheConsolesLevelUpLetsTheLobbysQueueGoOn()
         {
             var before = _lobby.Server.State.Balance;
             var shownInLobby = _lobby.Bar;
@@ -117,15 +118,14 @@ namespace SelneTia.Tests.Bonuses
             Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
             Assert.Equal(before + 5000, _lobby.Server.State.Balance);
 
-            // The game, once entered, finds the level-up waiting and opens its popup.
+            // The game then entered has no level-up waiting: no popup, no second payment.
             _lobby.Tap("tile_gold_rush_1x1(Clone)");
             _lobby.Tap("BetButton(Clone)");
-            Assert.True(_lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 30f));
-            var shown = _lobby.Wallet.DisplayBalance.Value;
-            _lobby.Tap("LevelUpCollectButton");
-            Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows("LevelUp"), 15f));
+            Assert.True(_lobby.Player.RunUntil(() => Object.FindObjectOfType<VisualStateMachineBehaviour>().CurrentState.Name == "Game", 30f));
+            _lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 5f);
+            Assert.False(_lobby.Shows("LevelUp"));
             Assert.Equal(before + 5000, _lobby.Server.State.Balance);
-            Assert.Equal(shown + 5000, _lobby.Wallet.DisplayBalance.Value);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.Wallet.DisplayBalance.Value);
 
             _lobby.Tap("HomeButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));

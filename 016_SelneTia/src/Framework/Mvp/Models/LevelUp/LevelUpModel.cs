@@ -109,7 +109,12 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp
             return previous > current;
         }
 
-        protected virtual int PreviousLevel { get; set; } //Last level claim by the UI
+        //Last level claim by the UI, kept by the lobby's level-up model too: a claim through either is a claim for both
+        protected virtual int PreviousLevel
+        {
+            get { return Locator.Get<Impl.LevelUpModel>().PreviousLevel; }
+            set { Locator.Get<Impl.LevelUpModel>().PreviousLevel = value; }
+        }
         protected virtual int CurrentLevel { get; set; } //User level in the App
 
         //Computed Properties

@@ -96,7 +96,7 @@ namespace SelneTia.Framework.Mvp.Models.LevelUp.Impl
             return previous > current;
         }
 
-        public int PreviousLevel { get; protected set; }
+        public int PreviousLevel { get; set; }
         public int CurrentLevel { get; protected set; }
 
         protected virtual long RewardAmount
