@@ -351,7 +351,7 @@ namespace StandIn.Player
             // The one set's configuration in its data bundle, its items' pictures in its texture bundle.
             ScriptableObject set = ScriptableObject.CreateInstance(SceneFile.ScriptType("SelneTia.JalraTo.Data.Collectables.Sets.SetViewConfiguration"));
             List<string> pictures = new List<string>();
-            foreach (string name in new[] { "Cherry", "Bell", "Seven" })
+            foreach (string name in new[] { "Cherry", "Bell", "Seven", "Bar" })
             {
                 UnityEngine.Core.Engine.AddBundleAsset("collectables_season_1_album_1_set_1_item_texture", name, BlankSprite());
                 pictures.Add("collectables_season_1_album_1_set_1_item_texture/" + name);

@@ -8,7 +8,8 @@ namespace StandIn.Server
     /// The season and its albums come from data/collectables.json at each call (their times are
     /// relative to now); the player's album status (items, unopened boxes, duplicates) is kept.
     /// A box gives the album's next uncollected item, or one duplicate once all are collected;
-    /// duplicates trade for a box, or coins once the album is complete.
+    /// duplicates trade for a box, or coins once the album is complete. The box that completes a
+    /// set or the album pays its rewards.
     /// Errors answer 422 with {code, message}.
     /// </summary>
     public class CollectablesApi
@@ -19,6 +20,8 @@ namespace StandIn.Server
 
         private readonly ServerState _state;
         private readonly DataFiles _data;
+        // Rewards paid since the last update_items reply, which reports them.
+        private JsonArray _unreported = new JsonArray();
 
         public CollectablesApi(ServerState state, DataFiles data)
         {
@@ -135,6 +138,7 @@ namespace StandIn.Server
             {
                 items[given] = "Collected";
                 updates[given] = "Collected";
+                PayCompleted(albumId, items, given);
             }
             else
             {
@@ -206,6 +210,46 @@ namespace StandIn.Server
             });
         }
 
+        /// <summary>
+        /// The set of the item just given, and then its album, completed by it: their coin rewards
+        /// are paid at once, each once, and kept for the next update_items reply, where the client
+        /// reads each as the set's or album's reward unlocked and as its completion's reward collected.
+        /// </summary>
+        private void PayCompleted(int albumId, JsonObject items, string given)
+        {
+            var album = FindAlbum(albumId);
+            foreach (JsonObject set in (JsonArray)album["sets"])
+            {
+                var complete = true;
+                var holds = false;
+                foreach (JsonObject item in (JsonArray)set["items"])
+                {
+                    var id = ServerState.ToLong(item["id"]).ToString();
+                    complete = complete && (string)items[id] != "Uncollected";
+                    holds = holds || id == given;
+                }
+                if (holds && complete)
+                {
+                    Pay((JsonArray)set["rewards"], "set", ServerState.ToLong(set["id"]).ToString());
+                }
+            }
+            if (FirstUncollected(items) == null)
+            {
+                Pay((JsonArray)album["rewards"], "album", albumId.ToString());
+            }
+        }
+
+        private void Pay(JsonArray rewards, string source, string linkedId)
+        {
+            foreach (JsonObject reward in rewards)
+            {
+                _state.Balance += ServerState.ToLong(reward["value"]);
+                _unreported.Add(new JsonObject { ["source"] = source, ["linked_id"] = linkedId, ["item"] = reward.DeepClone(), ["collected"] = false });
+                _unreported.Add(new JsonObject { ["source"] = source + "_completed", ["linked_id"] = linkedId, ["item"] = reward.DeepClone(), ["collected"] = true });
+                _state.Record(source + " " + linkedId + " completed: paid " + reward["value"]);
+            }
+        }
+
         // The id of the album's first item not collected yet; none once all are.
         private static string FirstUncollected(JsonObject items)
         {
@@ -251,11 +295,13 @@ namespace StandIn.Server
                     updates[id] = "Shown";
                 }
             }
+            var rewards = _unreported;
+            _unreported = new JsonArray();
             return new ServerReply(new JsonObject
             {
                 ["album_id"] = albumId,
                 ["item_updates"] = updates,
-                ["rewards"] = new JsonArray()
+                ["rewards"] = rewards
             });
         }
 

@@ -18,8 +18,8 @@ namespace SelneTia.Tests.Collectables
     /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
     /// inventory opened there and its item counted in the album and shown in its set, duplicates traded for a box from the album's trade button, the running mission whose completed objective pays its reward, a queued win
     /// banner shown and dismissed; then the rules they rest on. The server's album holds no
-    /// unopened box of its one tier (trade price 2) and three duplicates, so that the three items
-    /// are enough for the boxes the tests push and trade for; its mission's first objective is
+    /// unopened box of its one tier (trade price 2) and three duplicates, so that three of its four
+    /// items are enough for the boxes the tests push and trade for, and the last completes its set; its mission's first objective is
     /// completed with 500 coins uncollected.
     /// </summary>
     [Collection("Engine")]
@@ -58,7 +58,7 @@ namespace SelneTia.Tests.Collectables
         {
             // The preloader asked for the season: the album is there before any screen of it.
             Assert.True(Collectables.HasCurrentAlbum);
-            Assert.Equal(new[] { "Cherry", "Bell", "Seven" }, Collectables.CurrentAlbum.Value.Sets.SelectMany(set => set.Items).Select(item => item.Name));
+            Assert.Equal(new[] { "Cherry", "Bell", "Seven", "Bar" }, Collectables.CurrentAlbum.Value.Sets.SelectMany(set => set.Items).Select(item => item.Name));
             var before = Boxes;
             _lobby.Push("box_triggered");
             Assert.True(_lobby.Player.RunUntil(() => Boxes == before + 1, 10f));
@@ -89,7 +89,7 @@ namespace SelneTia.Tests.Collectables
             _lobby.Tap("MyCollectionButton", 30f);
             var items = Collectables.CurrentAlbum.Value.Sets.SelectMany(set => set.Items);
             Assert.NotEqual(ItemState.UNCOLLECTED, items.First(item => item.Name == "Cherry").State);
-            var progress = items.Count(item => item.State != ItemState.UNCOLLECTED) + "/3";
+            var progress = items.Count(item => item.State != ItemState.UNCOLLECTED) + "/4";
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("SetProgress") != null && GameObject.Find("SetProgress").GetComponent<TMPro.TextMeshProUGUI>().text == progress, 30f));
             Assert.True(_lobby.Shows("CollectablesAlbum"));
             if (_lobby.Player.RunUntil(() => GameObject.Find("TutorialCloseButton") != null, 10f))

@@ -254,7 +254,7 @@ namespace SelneTia.Tests.Models
             reply = reply.Replace("\"1\": \"Uncollected\"", "\"1\": \"Collected\"");
             _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
 
-            Assert.Equal(1f / 3f, collectables.CurrentAlbum.Value.AverageProgress, 3);
+            Assert.Equal(1f / 4f, collectables.CurrentAlbum.Value.AverageProgress, 3);
         }
 
         [Fact]
