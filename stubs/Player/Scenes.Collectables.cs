@@ -58,6 +58,7 @@ namespace StandIn.Player
             TradeResult();
             Info();
             SetScreen();
+            CoinValueReward();
         }
 
         // The album: its name, reward texts and a tile per set (made from the set prefab in the
@@ -144,6 +145,17 @@ namespace StandIn.Player
             SceneFile.Field(view, "_tapToContinueObject", SceneFile.RectChild(bubble, "TapToContinue").gameObject);
             SceneFile.Field(view, "_closeTooltipButton", SceneFile.AddButton(bubble, "SetTooltipCloseButton", null, null));
             return page;
+        }
+
+        // The coins of a completed set or album: its animator's start clip has the view count them
+        // up, and its next clip reveals the collect button.
+        private static void CoinValueReward()
+        {
+            Component view = StateView("ui/View_CollectablesCoinValueReward", "SelneTia.JalraTo.Mvp.Presenters.Rewards.CollectablesCoinValueRewardPresenter", "SelneTia.JalraTo.Mvp.Views.Rewards.CollectablesCoinValueRewardView");
+            GameObject prefab = view.gameObject;
+            Clips(prefab, "Start=BeginShowingCoinCountText", "RevealCollectButton=AnimationEventCallBack:RevealCollectButton");
+            SceneFile.Field(view, "_rewardText", SceneFile.RectChild(prefab, "CoinRewardText").gameObject.AddComponent<TextMeshProUGUI>());
+            SceneFile.Field(view, "_collectButton", CashmanButton(prefab, "CoinRewardCollectButton"));
         }
 
         // A tutorial of the feature: Cashman walks in (his character from its bundle, his clips

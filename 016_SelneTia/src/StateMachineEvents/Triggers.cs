@@ -191,6 +191,8 @@ namespace StateMachineEvents
         BackToCollectablesTradeResult,
         BackToCollectablesInfo,
         BackToCollectablesSetPreloader,
-        BackToCollectablesSet
+        BackToCollectablesSet,
+        BackToCollectablesSetCompleteReward,
+        BackToCollectablesAlbumCompleteReward
     }
 }
