@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.CyleBex.Collectables.Model;
+using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.Domains.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Collectables;
 using SelneTia.JalraTo.Mvp.Models.Notifications;
@@ -17,7 +18,7 @@ namespace SelneTia.Tests.Collectables
     /// <summary>
     /// From the lobby (LobbyOnServer): the season the preloader loads, a pushed box in the box
     /// inventory opened there and its item counted in the album and shown in its set, duplicates traded for a box from the album's trade button, the running mission whose completed objective pays its reward, a queued win
-    /// banner shown and dismissed; then the rules they rest on. The server's album holds no
+    /// banner shown and dismissed, the set completed by a box and its reward screen; then the rules they rest on. The server's album holds no
     /// unopened box of its one tier (trade price 2) and three duplicates, so that three of its four
     /// items are enough for the boxes the tests push and trade for, and the last completes its set; its mission's first objective is
     /// completed with 500 coins uncollected.
@@ -244,6 +245,48 @@ namespace SelneTia.Tests.Collectables
             Assert.Equal(serverBefore - 1, ServerBoxes);
             Assert.Equal(heldBefore - 1, Boxes);
             Assert.Contains(opened.AllItems, item => item.Name == next);
+        }
+
+        [Fact]
+        public void TheBoxThatCompletesTheSetPaysItsRewardOnce_WhoseScreenShowsWhenTheSetOpensFromTheAlbum_AndItsCollectGoesBackToTheSet()
+        {
+            // Boxes opened until the set is complete (xunit runs a class's tests in the order of
+            // their names' hashes, this one last): the last opening pays the set's coins and, the
+            // album's one set complete, the album's, once.
+            var album = Collectables.CurrentAlbum.Value;
+            var set = album.Sets.First();
+            var setCoins = set.Rewards.OfType<IReward<long>>().Single().Value;
+            var albumCoins = album.Rewards.OfType<IReward<long>>().Single().Value;
+            var paid = _lobby.Server.State.Balance + setCoins + albumCoins;
+            while (set.Items.Any(item => item.State == ItemState.UNCOLLECTED))
+            {
+                var pushed = Boxes + 1;
+                _lobby.Push("box_triggered");
+                Assert.True(_lobby.Player.RunUntil(() => Boxes == pushed, 10f));
+                IOpenedBox opened = null;
+                Collectables.OpenBox(album.Id, 1).Then(box => opened = box);
+                Assert.True(_lobby.Player.RunUntil(() => opened != null, 10f));
+            }
+            Assert.Equal(paid, _lobby.Server.State.Balance);
+
+            // The set opened from the album: its new item revealed, its reward screen counts the
+            // set's coins; collected, it goes back to the set, which goes back to the album for
+            // the album's.
+            _lobby.Tap("CollectablesButton");
+            _lobby.Tap("SetSelectButton", 40f);
+            foreach (var coins in new[] { setCoins, albumCoins })
+            {
+                Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("CoinRewardText") != null && GameObject.Find("CoinRewardText").GetComponent<TMPro.TextMeshProUGUI>().text == coins.ToString("N0"), 40f));
+                _lobby.Tap("CoinRewardCollectButton");
+                Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows(coins == setCoins ? "CollectablesSetCompleteReward" : "CollectablesAlbumCompleteReward")
+                    && _lobby.Shows(coins == setCoins ? "CollectablesSet" : "CollectablesAlbum"), 20f));
+            }
+            Assert.Equal(paid, _lobby.Server.State.Balance);
+            Assert.Equal(paid, _lobby.ConsoleDisplayBalance());
+
+            _lobby.Tap("CollectablesExitButton");
+            Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby && GameObject.Find("MissionsButton") != null, 60f));
+            Assert.Equal(paid, _lobby.Bar);
         }
     }
 }
