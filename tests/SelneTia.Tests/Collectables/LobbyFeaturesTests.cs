@@ -274,12 +274,11 @@ namespace SelneTia.Tests.Collectables
             // the album's.
             _lobby.Tap("CollectablesButton");
             _lobby.Tap("SetSelectButton", 40f);
-            foreach (var coins in new[] { setCoins, albumCoins })
+            foreach (var (coins, screen) in new[] { (setCoins, "CollectablesSet"), (albumCoins, "CollectablesAlbum") })
             {
                 Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("CoinRewardText") != null && GameObject.Find("CoinRewardText").GetComponent<TMPro.TextMeshProUGUI>().text == coins.ToString("N0"), 40f));
                 _lobby.Tap("CoinRewardCollectButton");
-                Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows(coins == setCoins ? "CollectablesSetCompleteReward" : "CollectablesAlbumCompleteReward")
-                    && _lobby.Shows(coins == setCoins ? "CollectablesSet" : "CollectablesAlbum"), 20f));
+                Assert.True(_lobby.Player.RunUntil(() => !_lobby.Shows(screen + "CompleteReward") && _lobby.Shows(screen), 20f));
             }
             Assert.Equal(paid, _lobby.Server.State.Balance);
             Assert.Equal(paid, _lobby.ConsoleDisplayBalance());
