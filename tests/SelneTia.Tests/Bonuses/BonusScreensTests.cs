@@ -118,19 +118,29 @@ namespace SelneTia.Tests.Bonuses
             Assert.Equal(5000, levelUp.CurrentLevelUpReward.Coins);
             Assert.Equal(before + 5000, _lobby.Server.State.Balance);
 
+            // A second level-up in the same visit, once the first has played, adds only its own
+            // reward (level 3's) to the shown balance, which stays the server's.
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("LevelUpNotification(Clone)") == null, 15f));
+            _lobby.Push("level_up_3");
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("LevelUpNotification(Clone)") != null, 10f));
+            Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("LevelUpNotification(Clone)") == null, 15f));
+            Assert.Equal(10000, levelUp.CurrentLevelUpReward.Coins);
+            Assert.Equal(before + 15000, _lobby.Server.State.Balance);
+            Assert.Equal(_lobby.Server.State.Balance, _lobby.Bar);
+
             // The game then entered has no level-up waiting: no popup, no second payment.
             _lobby.Tap("tile_gold_rush_1x1(Clone)");
             _lobby.Tap("BetButton(Clone)");
             Assert.True(_lobby.Player.RunUntil(() => Object.FindObjectOfType<VisualStateMachineBehaviour>().CurrentState.Name == "Game", 30f));
             _lobby.Player.RunUntil(() => _lobby.Shows("LevelUp"), 5f);
             Assert.False(_lobby.Shows("LevelUp"));
-            Assert.Equal(before + 5000, _lobby.Server.State.Balance);
+            Assert.Equal(before + 15000, _lobby.Server.State.Balance);
             Assert.Equal(_lobby.Server.State.Balance, _lobby.Wallet.DisplayBalance.Value);
 
             _lobby.Tap("HomeButton");
             Assert.True(_lobby.Player.RunUntil(() => _lobby.InLobby, 20f));
 
-            // The console's level-up (to level 3) holds the lobby's queue only while its animation
+            // The console's level-up (to level 4) holds the lobby's queue only while its animation
             // plays: a lobby action queued meanwhile runs once it ends.
             Assert.True(_lobby.Player.RunUntil(() => GameObject.Find("CashmanRewardsButton") != null && _lobby.InLobby, 20f));
             _lobby.Player.Type("\"Level Up\" LevelUp");

@@ -45,6 +45,12 @@ namespace JalraTo.Mvp.Presenters.LevelUp
         public void CollectCoinReward()
         {
             WalletModel.IncrementDisplayBalance(LevelUpCoinReward);
+            // The shown reward is claimed, so the next level-up counts from its level; one that the
+            // popup shows is claimed by the popup.
+            if (LevelUpModel.CurrentLevelUpReward != null && !LevelUpModel.CurrentLevelUpReward.HasToBeDisplayedInLevelUpPopup())
+            {
+                LevelUpModel.Collect();
+            }
         }
 
         public void OnLevelUpAnimationCompleted()
