@@ -73,6 +73,7 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Collections
         public override void Suspend(CrmItem item)
         {
             var type = item.DeliveryMethod.GetType();
+            ((ICollection<KeyValuePair<ICrmDeliveryMethod, CrmItem>>)_readyItems).Remove(new KeyValuePair<ICrmDeliveryMethod, CrmItem>(item.DeliveryMethod, item));
 
             if (_suspendedItems.ContainsKey(type))
             {
@@ -96,7 +97,7 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Collections
             var method = item.DeliveryMethod;
             _readyItems.Remove(method);
             var type = method.GetType();
-            _suspendedItems.Remove(type);
+            ((ICollection<KeyValuePair<Type, CrmItem>>)_suspendedItems).Remove(new KeyValuePair<Type, CrmItem>(type, item));
         }
 
         public override bool IsEnabled
