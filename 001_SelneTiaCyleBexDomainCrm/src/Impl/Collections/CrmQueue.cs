@@ -135,13 +135,13 @@ namespace SelneTia.CyleBex.Domain.Crm.Impl.Collections
 
         private void RemoveExpired(DateTime currentTime)
         {
-            // The item on show sits at index 0 and is kept even if expired.
-            int i = _current == _queue[0] ? 1 : 0;
+            // The item on show is kept even if expired, wherever it sits.
+            int i = 0;
             int index = i;
 
             for (; i < _queue.Count; i++)
             {
-                if (currentTime > _queue[i].ExpirationTime)
+                if (_queue[i] != _current && currentTime > _queue[i].ExpirationTime)
                 {
                     _queue[i].Expire();
                 }

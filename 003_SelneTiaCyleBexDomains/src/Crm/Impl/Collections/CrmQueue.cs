@@ -196,17 +196,17 @@ namespace SelneTia.CyleBex.Domains.Crm.Impl.Collections
         }
 
         /// <summary>
-        /// Compacts in place, keeping survivors in order; the item on screen at the head is never
-        /// expired here. Needs a non-empty queue.
+        /// Compacts in place, keeping survivors in order; the item on screen, wherever it sits, is
+        /// never expired here.
         /// </summary>
         private void RemoveExpired(DateTime currentTime)
         {
-            var i = ReferenceEquals(_current, _queue[0]) ? 1 : 0;
+            var i = 0;
             var j = i;
 
             for (; i < _queue.Count; i++)
             {
-                if (currentTime > _queue[i].DeliveryDeadline)
+                if (!ReferenceEquals(_queue[i], _current) && currentTime > _queue[i].DeliveryDeadline)
                 {
                     _queue[i].Expire();
                     continue;
