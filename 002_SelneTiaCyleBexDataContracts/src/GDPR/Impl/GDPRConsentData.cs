@@ -10,15 +10,15 @@ namespace SelneTia.CyleBex.DataContracts.GDPR.Impl
         public string Url { get; private set; }
 
         /// <summary>
-        /// popup_text and consent_form_url are read without a presence check, unlike
-        /// consent_required, which defaults to false when absent.
+        /// popup_text and consent_form_url default to null when absent, and
+        /// consent_required defaults to false when absent.
         /// </summary>
         public override void Read(IJSonObject input)
         {
             base.Read(input);
-            PromptText = input["popup_text"].StringValue;
+            PromptText = input.Contains("popup_text") ? input["popup_text"].StringValue : null;
             ShouldAsk = input.Contains("consent_required") ? input["consent_required"].BooleanValue : false;
-            Url = input["consent_form_url"].StringValue;
+            Url = input.Contains("consent_form_url") ? input["consent_form_url"].StringValue : null;
         }
     }
 }
