@@ -416,7 +416,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl {
 		public void Read(IJSonObject input) {
 			// server_time is an epoch value converted to a DateTime.
 			ServerTime = Json.ToDateTimeFromEpoch(input["server_time"]);
-			SessionToken = input["server_time"].StringValue;
+			SessionToken = input.Contains("session_token") ? input["session_token"].StringValue : null;
 			ValidateSessionToken = input["validate_session_token"].BooleanValue;
 			SoundEnabled = input["sound_enabled"].BooleanValue;
 			BaseUrl = input["base_url"].StringValue;
