@@ -38,7 +38,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
     }
 
     /// <summary>
-    /// Logout result; unlike the connect result, "user" is read without a presence check.
+    /// Logout result; like the connect result, "user" is read only when present.
     /// </summary>
     internal class FacebookLogout : ErrorableData, IFacebookLogout
     {
@@ -50,7 +50,10 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         { 
             base.Read(input);
 
-            User = Json.ToObject<Player>(input[UserKey]);
+            if (input.Contains(UserKey))
+            {
+                User = Json.ToObject<Player>(input[UserKey]);
+            }
         }
     }
 }
