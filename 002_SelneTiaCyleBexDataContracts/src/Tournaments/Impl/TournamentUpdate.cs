@@ -23,9 +23,9 @@ namespace SelneTia.CyleBex.DataContracts.Tournaments.Impl
         {
             Tournaments = Json.ToArray<ITournamentData, TournamentData>(TournamentsKey, input);
             TournamentWins = Json.ToArray<ITournamentWin, TournamentWin>(TournamentWinsKey, input);
-	        // The user key is indexed without a Contains check, unlike the optional user reads in
+	        // The user key is optional, as in the user reads in
 	        // the reward replies.
-	        User = Json.ToObject<Player>(input[UserKey]);
+	        User = input.Contains(UserKey) ? Json.ToObject<Player>(input[UserKey]) : null;
 
 			// Base error fields are read last here, while the other ErrorableData readers call the
 			// base first.
