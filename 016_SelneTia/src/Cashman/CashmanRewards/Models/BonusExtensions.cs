@@ -60,9 +60,11 @@ namespace SelneTia.Cashman.CashmanRewards.Models
         {
             var currentPrize = GetCurrentPrize(vaultPrize);
             // Growth is minutes since the prize was received times the minimum per-minute
-            // increment, added to MultipliedValue. The cap is not applied here.
+            // increment times the prize's multiplier ratio, added to MultipliedValue. The cap is not
+            // applied here.
             long GetMultipliedPrizeValue = Convert.ToInt64((DateTime.UtcNow - vaultPrize.ReceivedAt).TotalMinutes
-                                                           * Convert.ToDouble(vaultPrize.IncrementPerMinuteMin)) + vaultPrize.MultipliedValue;
+                                                           * Convert.ToDouble(vaultPrize.IncrementPerMinuteMin)
+                                                           * Convert.ToDouble(vaultPrize.MultipliedValue) / Convert.ToDouble(vaultPrize.Value)) + vaultPrize.MultipliedValue;
 
             // Once the unmultiplied balance reaches MaxBalance, the multiplied value is scaled by
             // the same ratio instead. For example, with MaxBalance 1000, Value 100 and
