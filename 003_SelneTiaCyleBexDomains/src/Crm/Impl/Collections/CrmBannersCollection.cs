@@ -91,7 +91,11 @@ namespace SelneTia.CyleBex.Domains.Crm.Impl.Collections
             _readyItems.Remove(deliveryMethod);
 
             var type = deliveryMethod.GetType();
-            _suspendedItems.Remove(type);
+            CrmItem suspended;
+            if (_suspendedItems.TryGetValue(type, out suspended) && ReferenceEquals(suspended, item))
+            {
+                _suspendedItems.Remove(type);
+            }
         }
 
         public override bool IsEnabled
