@@ -58,11 +58,11 @@ namespace SelneTia.CyleBex.Domains.Crm.Impl.Items
 
         /// <summary>
         /// Closing the primary action does nothing but return an already-dispatched promise; other
-        /// actions log a closed event for this offer.
+        /// actions log a closed event for this offer when an action logger is configured.
         /// </summary>
         public override IPromise Closed(CrmAction action = CrmAction.Primary)
         {
-            if (action == CrmAction.Primary)
+            if (action == CrmAction.Primary || Manager.ActionLogger == null)
             {
                 var source = new Promise();
                 source.Dispatch();
