@@ -72,8 +72,14 @@ namespace SelneTia.CyleBex.Domains.Inventory.Impl
                 _nextRewardTime = _time.Now + subscription.TimeToNextReward;
             }
 
+            var previousStatus = Status;
             _subscription = subscription;
             ScheduleEvents();
+
+            if (previousStatus != Status)
+            {
+                StatusChanged?.Invoke();
+            }
 
             Updated?.Invoke();
         }
