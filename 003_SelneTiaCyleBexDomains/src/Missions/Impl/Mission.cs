@@ -72,11 +72,11 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl
 
         public IEnumerable<IReward> Rewards => _mission?.Rewards;
         /// <summary>
-        /// Combines objective, mission and milestone rewards; Rewards may be null here, since
-        /// Concat needs a non-null sequence.
+        /// Combines objective, mission and milestone rewards; a null Rewards is replaced by an
+        /// empty sequence, since Concat needs a non-null sequence.
         /// </summary>
         public IEnumerable<IReward> AllRewards =>
-            _objectives.Values.SelectMany(o => o.Rewards).Concat(Rewards).Concat(_milestones.Rewards);
+            _objectives.Values.SelectMany(o => o.Rewards).Concat(Rewards ?? Enumerable.Empty<IReward>()).Concat(_milestones.Rewards);
 
         public bool IsAssignedToGame(IGameConfiguration game)
         {
@@ -191,7 +191,7 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl
         
         /// <summary>
         /// Objectives are matched by InstanceId. Any existing objective not in the new data is
-        /// reported as removed but stays in the dictionary, so later passes still count it. A null
+        /// reported as removed and dropped from the dictionary. A null
         /// collection leaves objectives unchanged.
         /// </summary>
         private void UpdateObjectives(ICollection<IMissionObjective> objectives)
@@ -218,6 +218,12 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl
                 }
 
                 _objectives[objective.InstanceId].Update(objective);
+            }
+
+            foreach (var pair in _objectives.Where(p => oldObjectives.Contains(p.Value)).ToList())
+            {
+                pair.Value.Updated -= Recalculate;
+                _objectives.Remove(pair.Key);
             }
 
             if (newObjectives.Any())
