@@ -206,11 +206,10 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl
                 if (updateGameMapping)
                 {
                     // Mission.GameIds comes from mission data, so for missions assigned to all
-                    // games it may not list every set the mission was added to.
-                    foreach (var gameId in mission.GameIds)
+                    // games it may not list every set the mission was added to; every set is checked.
+                    foreach (var gameMissions in _gamesToMissions.Values)
                     {
-                        if (_gamesToMissions.ContainsKey(gameId))
-                            _gamesToMissions[gameId].Remove(mission);
+                        gameMissions.Remove(mission);
                     }
                 }
 
