@@ -99,7 +99,7 @@ namespace SelneTia.CyleBex.Domains.Missions.Impl {
 
             // Limits of the previous data, keyed by type, compared below to detect a reset.
             var existingLimits =
-                _objective?.Limits?.ToDictionary(l => l.Type, l => l);
+                _objective?.Limits?.Where(l => l != null).GroupBy(l => l.Type).ToDictionary(g => g.Key, g => g.Last());
 
             _objective = objective;
             // Reads Rewards after the assignment, so reward templates come from the new data.
