@@ -309,14 +309,18 @@ namespace SelneTia.CyleBex.Domains.Missions {
 
             if (removed.Any())
             {
+                foreach (var key in _quests.Where(p => removed.Contains(p.Value)).Select(p => p.Key).ToList())
+                {
+                    _quests.Remove(key);
+                }
                 foreach (var quest in removed)
                 {
+                    quest.Dispose();
                     quest.ObjectivesAdded -= ObjectivesAdded;
                     quest.ObjectivesRemoved -= ObjectivesRemoved;
                     quest.MissionCompleted -= HandleMissionOrObjectiveCompleted;
                     quest.MissionsAdded -= OnQuestMissionsAdded;
                     quest.MissionsRemoved -= OnQuestMissionsRemoved;
-                    quest.Dispose();
                 }
                 QuestsRemoved?.Invoke(removed.Cast<IQuest>());
             }
@@ -382,6 +386,7 @@ namespace SelneTia.CyleBex.Domains.Missions {
 
         public void DoReset()
         {
+            _gamesConfig = null;
             Initialise();
             Reset?.Invoke();
         }
