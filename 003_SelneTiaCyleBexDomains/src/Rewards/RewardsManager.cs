@@ -154,6 +154,10 @@ namespace SelneTia.CyleBex.Domains.Rewards
                 AddReward(reward.Collected ? _collectedRewards : _uncollectedRewards, reward);
                 AddChanges(changes, reward);
                 newRewards.Add(reward.Item);
+                if (reward.Collected)
+                {
+                    RemoveReward(_uncollectedRewards, reward);
+                }
 
                 NotifyRewardWatchers(reward, reward.Collected);
             }
@@ -185,6 +189,10 @@ namespace SelneTia.CyleBex.Domains.Rewards
                 AddChanges(changes, reward);
                 newRewards.Add(reward.Item);
                 rewardsLeft.Remove(reward);
+                if (reward.Collected)
+                {
+                    RemoveReward(_uncollectedRewards, reward);
+                }
 
                 NotifyRewardWatchers(reward, reward.Collected);
             }
