@@ -265,7 +265,7 @@ namespace SelneTia.CyleBex.Domains.Tournaments
 			var updated = new List<ITournament>();
 			// With a game id only that game's tournaments are considered; any tournament in scope
 			// that gets no update below is disqualified.
-			var outdated = currentGameId == null ? _tournaments.ToDictionary(x => x.Key, x => x.Value) : _tournaments.Where(x => _gameIdToTournaments[currentGameId.Value].ContainsKey(x.Key)).ToDictionary(x => x.Key, x => x.Value);
+			var outdated = currentGameId == null ? _tournaments.ToDictionary(x => x.Key, x => x.Value) : _tournaments.Where(x => _gameIdToTournaments.ContainsKey(currentGameId.Value) && _gameIdToTournaments[currentGameId.Value].ContainsKey(x.Key)).ToDictionary(x => x.Key, x => x.Value);
 			foreach (var update in updates)
 			{
 				var template = update?.Template;
