@@ -172,9 +172,12 @@ namespace SelneTia.CyleBex.Infrastructure.Faye2.Impl
             // A new connection has no subscriptions, so every known channel is queued again.
             // Duplicates from Subscribe calls are harmless, because MainLoop skips channels the
             // connection already reports as subscribed.
-            foreach (var channelName in _subscribers)
+            lock (_subscribers)
             {
-                _channelsSubscribeQueue.Enqueue(channelName.Key);
+                foreach (var channelName in _subscribers)
+                {
+                    _channelsSubscribeQueue.Enqueue(channelName.Key);
+                }
             }
 
             // Cleared so FayeReady is raised again once this connection's subscriptions are done.
@@ -224,7 +227,11 @@ namespace SelneTia.CyleBex.Infrastructure.Faye2.Impl
                 Interlocked.Exchange(ref _weakLock, 0);
                 try
                 {
-                    var channel = _channelsUnsubscribeQueue.Dequeue();
+                    string channel;
+                    lock (_subscribers)
+                    {
+                        channel = _channelsUnsubscribeQueue.Dequeue();
+                    }
 
                     _isReadyToAcceptPushes = false;
                     if (_connection.Subscribed(channel))
@@ -249,7 +256,11 @@ namespace SelneTia.CyleBex.Infrastructure.Faye2.Impl
                 Interlocked.Exchange(ref _weakLock, 0);
                 try
                 {
-                    var channel = _channelsSubscribeQueue.Dequeue();
+                    string channel;
+                    lock (_subscribers)
+                    {
+                        channel = _channelsSubscribeQueue.Dequeue();
+                    }
 
                     _isReadyToAcceptPushes = false;
                     if (!_connection.Subscribed(channel))
@@ -697,6 +708,7 @@ namespace SelneTia.CyleBex.Infrastructure.Faye2.Impl
         {
             if (disposing)
             {
+                _stopEvent.Set();
                 lock (_subscribers)
                 {
                     if (_connection != null)

@@ -195,9 +195,12 @@ namespace SelneTia.CyleBex.Infrastructure.Faye.Impl
 		/// </summary>
 		private void RecoverSubscriptions()
 		{
-			foreach ( var item in _subscribers )
+			lock ( _subscribers )
 			{
-				_channelsSubscribeQueue.Enqueue( item.Key );
+				foreach ( var item in _subscribers )
+				{
+					_channelsSubscribeQueue.Enqueue( item.Key );
+				}
 			}
 		}
 
