@@ -87,10 +87,10 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
             output.WriteMember(IdKey, Id);
             output.WriteMember(AssetIdKey, AssetId);
             output.WriteMember(NameKey, Name);
-            // This writes .NET ticks (100 ns units since year 1), not the epoch milliseconds that
-            // Read expects, so the written text does not read back to the same time.
-            output.WriteMember(StartTsKey, StartTs.Ticks);
-            output.WriteMember(EndTsKey, EndTs.Ticks);
+            // This writes Unix epoch milliseconds, the form that Read expects, so the written text
+            // reads back to the same time.
+            output.WriteMember(StartTsKey, (StartTs.ToUniversalTime().Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / TimeSpan.TicksPerMillisecond);
+            output.WriteMember(EndTsKey, (EndTs.ToUniversalTime().Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / TimeSpan.TicksPerMillisecond);
             using (IJSonWriterArrayItem arrayWriter = output.WriteArray(AlbumsKey))
             {
                 foreach (var item in Albums)
