@@ -101,10 +101,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
                     itemValue = pair.Value;
                     // The Int32 key is written back as its string, so Read can parse it again with
                     // Int32.Parse.
-                    using (CodeTitans.JSon.IJSonWriterObjectItem itemWriter = objectWriter.WriteObject(pair.Key.ToString()))
-                    {
-                        itemWriter.Write((Object)itemValue);
-                    }
+                    objectWriter.WriteMember(pair.Key.ToString(), ItemStateConverter.ToString(itemValue));
                 }
             }
             using (CodeTitans.JSon.IJSonWriterObjectItem objectWriter = output.WriteObject(UserAlbumStatus.UnopenedBoxesKey))
