@@ -44,7 +44,8 @@ namespace SelneTia.CyleBex.Infrastructure.Utility {
                         // action.
                         _timer.Change(-1, -1);
                         _scheduler.SubmitAction(Execute);
-                    }, null, (int)time.TotalMilliseconds, -1);
+                    }, null, -1, -1);
+                    _timer.Change((int)time.TotalMilliseconds, -1);
                 } else {
                     _scheduler.SubmitAction(Execute);
                 }

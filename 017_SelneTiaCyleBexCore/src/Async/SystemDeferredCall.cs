@@ -35,9 +35,10 @@ namespace SelneTia.CyleBex.Core.Async
                             OnTimeout();
                         },
                         null,
-                        (long) timeout.TotalMilliseconds,
+                        Timeout.Infinite,
                         Timeout.Infinite
                         );
+                    _timer.Change((long) timeout.TotalMilliseconds, Timeout.Infinite);
                 }
             }
             else
