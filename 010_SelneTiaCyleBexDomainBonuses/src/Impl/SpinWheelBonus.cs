@@ -37,7 +37,7 @@ namespace SelneTia.CyleBex.Domain.Bonuses.Impl
             var reorderedList = CollectionUtils.DefaultList<List<long>, long>(sortOrder.Count);
             var u = 0;
 
-            foreach (int element in Prizes)
+            foreach (long element in Prizes)
             {
                 reorderedList[sortOrder[u++]] = element;
             }
