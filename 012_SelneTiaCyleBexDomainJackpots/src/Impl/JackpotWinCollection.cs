@@ -36,8 +36,12 @@ namespace SelneTia.CyleBex.Domain.Jackpots.Impl
         {
             if (_wins.ContainsKey(win.Type))
             {
-                // Removes by equality and fires no event. A win that is not held is ignored.
-                _wins[win.Type].Remove(win);
+                // Removes by equality and fires WinsUpdated. A win that is not held is ignored.
+                if (_wins[win.Type].Remove(win))
+                {
+                    var handlers = WinsUpdated;
+                    if (handlers != null) handlers();
+                }
             }
         }
 

@@ -41,12 +41,15 @@ namespace SelneTia.CyleBex.Domains.Jackpots.v2.Impl {
         }
 
         /// <summary>
-        /// Removal uses the win's equality, and only the first match is taken out. Consuming does
-        /// not raise WinsUpdated.
+        /// Removal uses the win's equality, and only the first match is taken out. Consuming a
+        /// held win raises WinsUpdated.
         /// </summary>
         public void ConsumeWin<T>(T win) where T : IJackpotWin {
-            if (_wins.ContainsKey(win.Type)) {
-                _wins[win.Type].Remove(win);
+            if (_wins.ContainsKey(win.Type) && _wins[win.Type].Remove(win)) {
+                var handler = WinsUpdated;
+                if (handler != null) {
+                    handler();
+                }
             }
         }
 
