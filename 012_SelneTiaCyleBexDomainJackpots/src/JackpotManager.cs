@@ -319,9 +319,9 @@ namespace SelneTia.CyleBex.Domain.Jackpots
 
         public ICollection<IJackpotTierTuple> GetTiers(int gameId)
         {
-            // A total bet of 0 passes the totalBet check whenever the highest MinWager is zero or
-            // more, so this returns the tiers of the jackpot with the largest MinWager.
-            return GetHighestQualifyingTiers(gameId, 0);
+            // Every MinWager is at or below long.MaxValue, so this returns the tiers of the
+            // jackpot with the largest MinWager.
+            return GetHighestQualifyingTiers(gameId, long.MaxValue);
         }
 
         public ICollection<IJackpotTierTuple> GetHighestQualifyingTiers(int gameId, long totalBet)
@@ -331,18 +331,18 @@ namespace SelneTia.CyleBex.Domain.Jackpots
             foreach (IJackpot jackpot in GetJackpotsByGameId(gameId))
             {
                 IJackpotTemplate template = jackpot.Template;
-                if (template.MinWager > highestQualifyingLevel)
+                if (template.MinWager <= totalBet && template.MinWager > highestQualifyingLevel)
                 {
                     highestQualifyingLevel = template.MinWager;
                     highestQualifyingJackpot = jackpot;
                 }
             }
-            // Only the jackpot with the largest MinWager is considered, and its tiers come back
-            // only when totalBet does not exceed that MinWager. Example: MinWagers 100 and 500
-            // with totalBet 300 give the 500 jackpot's tiers; totalBet 600 gives an empty array.
+            // Only jackpots whose MinWager does not exceed totalBet are considered, and the one
+            // with the largest MinWager gives the tiers. Example: MinWagers 100 and 500 with
+            // totalBet 300 give the 100 jackpot's tiers; totalBet 600 gives the 500 jackpot's tiers.
             // Ties keep the first jackpot because the comparison is strict.
             ICollection<IJackpotTierTuple> tiers = (highestQualifyingJackpot == null
-                                                   || highestQualifyingLevel < totalBet
+                                                   || highestQualifyingLevel > totalBet
                                                    ? null : GetTiers(highestQualifyingJackpot.Template, highestQualifyingJackpot.Status));
             return tiers == null ? new IJackpotTierTuple[0] : tiers;
         }
