@@ -187,11 +187,11 @@ namespace SelneTia.CyleBex.LiveOpsClient.DataContracts.Impl
             {
                 output.WriteMember(EventNotificationHeightKey, EventNotificationHeight.Value);
             }
-            // This writes the DateTime tick count, not the epoch-seconds form that Read expects
+            // This writes the Unix epoch-seconds form that Read expects
             // for this key.
             if(EndDate != null)
             {
-                output.WriteMember(EndDateKey, EndDate.Value.Ticks);
+                output.WriteMember(EndDateKey, (long)(EndDate.Value.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
             }
             if(UncollectedRewards != null)
             {
