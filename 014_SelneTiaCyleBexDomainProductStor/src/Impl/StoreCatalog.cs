@@ -37,9 +37,12 @@ namespace SelneTia.CyleBex.Domain.ProductStore.Impl
 
                     UpsaleProducts.Add(upsaleProduct.ProductId, upsaleProduct);
 
-                    // The return value is not checked, so a shop list shorter than the upsale list
-                    // leaves Current undefined for the extra entries.
-                    shopEnumerator.MoveNext();
+                    // A shop list shorter than the upsale list leaves the extra upsale entries
+                    // without a paired shop product.
+                    if(!shopEnumerator.MoveNext())
+                    {
+                        continue;
+                    }
 
                     var shopProduct = new StoreProduct(CatalogId, shopEnumerator.Current);
                     shopProduct.UpsaleProduct = upsaleProduct;
