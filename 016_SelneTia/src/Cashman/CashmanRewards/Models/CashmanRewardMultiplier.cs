@@ -54,8 +54,8 @@ namespace SelneTia.Cashman.CashmanRewards.Models
         }
 
         /// <summary>
-        /// Levels are read in list order and must be sorted by rising Xp. Using _levels directly
-        /// throws if neither Levels nor init data has set it. With Xp 2500 and the built-in table
+        /// Levels are read in list order and must be sorted by rising Xp; the built-in table applies
+        /// until init data arrives. With Xp 2500 and the built-in table
         /// this yields x1, x1.5, x2.
         /// </summary>
         public List<CashmanRewardMultiplierLevel> MultiplierLevelsAchieved
@@ -63,7 +63,7 @@ namespace SelneTia.Cashman.CashmanRewards.Models
             get
             {
                 List<CashmanRewardMultiplierLevel> multiplierLevelsAchieved = new List<CashmanRewardMultiplierLevel>();
-                foreach (CashmanRewardMultiplierLevel multiplierLevel in _levels)
+                foreach (CashmanRewardMultiplierLevel multiplierLevel in Levels)
                 {
                     if (_rewardMultiplierInfo.Value.Xp >= multiplierLevel.Xp)
                         multiplierLevelsAchieved.Add(multiplierLevel);
@@ -71,7 +71,7 @@ namespace SelneTia.Cashman.CashmanRewards.Models
                 // Never empty: Xp below every threshold still gives the first level, so callers
                 // can take Last().
                 if (multiplierLevelsAchieved.Count == 0)
-                    multiplierLevelsAchieved.Add(_levels[0]);
+                    multiplierLevelsAchieved.Add(Levels[0]);
                 return multiplierLevelsAchieved;
             }
         }
@@ -84,7 +84,7 @@ namespace SelneTia.Cashman.CashmanRewards.Models
             get
             {
                 CashmanRewardMultiplierLevel result = null;
-                foreach(CashmanRewardMultiplierLevel multiplierLevel in _levels)
+                foreach(CashmanRewardMultiplierLevel multiplierLevel in Levels)
                 {
                     if(_rewardMultiplierInfo.Value.Xp >= multiplierLevel.Xp)
                         result = multiplierLevel;
@@ -100,7 +100,7 @@ namespace SelneTia.Cashman.CashmanRewards.Models
         {
             get
             {
-                foreach(CashmanRewardMultiplierLevel multiplierLevel in _levels)
+                foreach(CashmanRewardMultiplierLevel multiplierLevel in Levels)
                 {
                     if (_rewardMultiplierInfo.Value.Xp < multiplierLevel.Xp)
                         return multiplierLevel;
@@ -122,7 +122,8 @@ namespace SelneTia.Cashman.CashmanRewards.Models
                 // At the top level there is no next level, so progress shows as full.
                 if(next == null)
                     return 1f;
-                return Convert.ToSingle((Convert.ToDouble(_rewardMultiplierInfo.Value.Xp - current.Xp) / Convert.ToDouble(next.Xp - current.Xp)));
+                long currentXp = current != null ? current.Xp : 0L;
+                return Convert.ToSingle((Convert.ToDouble(_rewardMultiplierInfo.Value.Xp - currentXp) / Convert.ToDouble(next.Xp - currentXp)));
             }
         }
 
