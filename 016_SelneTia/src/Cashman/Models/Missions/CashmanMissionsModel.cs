@@ -123,12 +123,13 @@ namespace SelneTia.Cashman.Models.Missions
 		}
 		
 		/// <summary>
-		/// Clears both selections without unbinding, so handlers stay on the last current mission
-		/// until GetCurrentMission binds a new one.
+		/// Clears both selections, taking the handlers off the last current mission first so
+		/// GetCurrentMission can bind a new one cleanly.
 		/// </summary>
 		public void CleanCache()
 		{
 			_comingSoonMission.Value = null;
+			CurrentMissionUnBind();
 			_currentMission.Value = null;
 			
 			MissionsApi.StopUpdating();
