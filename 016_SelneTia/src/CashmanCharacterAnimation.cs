@@ -136,8 +136,11 @@ public class CashmanCharacterAnimation : BasicViewBehaviour
 
     public void ResetTriggersInCashmanAnimator()
     {
-        // ResetTrigger(int) takes a parameter hash, so this resets only a trigger whose hash is 0,
-        // not every trigger.
-        CashmanAnimator.ResetTrigger(0);
+        // ResetTrigger(int) takes a parameter hash, so each trigger parameter is reset by its own hash.
+        foreach (AnimatorControllerParameter param in CashmanAnimator.parameters)
+        {
+            if (param.type == AnimatorControllerParameterType.Trigger)
+                CashmanAnimator.ResetTrigger(param.nameHash);
+        }
     }
 }
