@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Google.GData.Client;
 using Google.GData.Spreadsheets;
@@ -207,7 +208,7 @@ namespace SelneTia.Collectables.Prototype.GoogleSheets
             IDictionary<string, string> boxWagerConfiguration)
         {
             return boxWagerConfiguration.Where(kvp => kvp.Key.ToLower().Contains("tier")).ToDictionary(
-                kvp => StripGoogleSpreadSheetColumnHeaderWorkAround(kvp.Key), kvp => float.Parse(kvp.Value));
+                kvp => StripGoogleSpreadSheetColumnHeaderWorkAround(kvp.Key), kvp => float.Parse(kvp.Value, CultureInfo.InvariantCulture));
         }
 
         static bool IsTier(KeyValuePair<string, string> arg) 
@@ -217,7 +218,7 @@ namespace SelneTia.Collectables.Prototype.GoogleSheets
         {
             var tiersAndWeights = boxWagerConfiguration
                 .Where(kvp => kvp.Key.ToLower().Contains("tier")).ToDictionary(
-                kvp => StripGoogleSpreadSheetColumnHeaderWorkAround(kvp.Key), kvp => float.Parse(kvp.Value));
+                kvp => StripGoogleSpreadSheetColumnHeaderWorkAround(kvp.Key), kvp => float.Parse(kvp.Value, CultureInfo.InvariantCulture));
 
             return tiersAndWeights.Where(kvp => kvp.Value > 0f).Last().Key;
         }
