@@ -67,6 +67,7 @@ namespace SelneTia.Collectables.Prototype.GoogleSheets
     }
 
 	  private static SpreadsheetFeed	_feed;
+	  private static readonly object _cacheLock = new object();
 	  /// <summary>
 	  /// Fetched once on first use and then cached statically, so spreadsheets created later are
 	  /// not seen. Requires _service to be set by a completed sign-in.
@@ -75,11 +76,14 @@ namespace SelneTia.Collectables.Prototype.GoogleSheets
 	  {
 	    get
 	    {
-	      if (_feed == null)
+	      lock (_cacheLock)
 	      {
-	        _feed = GetFeed();  
+	        if (_feed == null)
+	        {
+	          _feed = GetFeed();  
+	        }
+	        return _feed;
 	      }
-	      return _feed;
 	    }
 	  }
 
@@ -131,33 +135,40 @@ namespace SelneTia.Collectables.Prototype.GoogleSheets
     }
 
     /// <summary>
-    /// Keyed only by worksheet name, so two spreadsheets with same-named sheets share one entry.
+    /// Keyed by spreadsheet title and worksheet name.
     /// Not found lookups are cached as null and never retried.
     /// </summary>
     private readonly System.Collections.Generic.IDictionary<string, WorksheetEntry> _cachedWorksheets = new System.Collections.Generic.Dictionary<string, WorksheetEntry>();
 
 	  private SpreadsheetEntry GetSpreadsheet(string spreadsheetName)
 	  {
-	    SpreadsheetEntry spreadSheetEntry;
-      if (!_cachedSpreadsheets.TryGetValue(spreadsheetName, out spreadSheetEntry))
+	    lock (_cacheLock)
 	    {
-	      // Make sure we have the spreadsheet we are after
-	      spreadSheetEntry = AccessSpreadsheet(Feed, spreadsheetName);
-	      _cachedSpreadsheets[spreadsheetName] = spreadSheetEntry;
+	      SpreadsheetEntry spreadSheetEntry;
+	      if (!_cachedSpreadsheets.TryGetValue(spreadsheetName, out spreadSheetEntry))
+	      {
+	        // Make sure we have the spreadsheet we are after
+	        spreadSheetEntry = AccessSpreadsheet(Feed, spreadsheetName);
+	        _cachedSpreadsheets[spreadsheetName] = spreadSheetEntry;
+	      }
+	      return spreadSheetEntry;
 	    }
-	    return spreadSheetEntry;
 	  }
 
 	  private WorksheetEntry GetWorksheet(SpreadsheetEntry spreadsheet, string worksheetName)
 	  {
-	    WorksheetEntry worksheetEntry;
-	    if (!_cachedWorksheets.TryGetValue(worksheetName, out worksheetEntry))
+	    lock (_cacheLock)
 	    {
-	      // Make sure we have the worksheet we are after
-	      worksheetEntry = AccessWorksheet(spreadsheet, worksheetName);
-	      _cachedWorksheets[worksheetName] = worksheetEntry;
+	      var key = spreadsheet.Title.Text + "\u0000" + worksheetName;
+	      WorksheetEntry worksheetEntry;
+	      if (!_cachedWorksheets.TryGetValue(key, out worksheetEntry))
+	      {
+	        // Make sure we have the worksheet we are after
+	        worksheetEntry = AccessWorksheet(spreadsheet, worksheetName);
+	        _cachedWorksheets[key] = worksheetEntry;
+	      }
+	      return worksheetEntry;
 	    }
-	    return worksheetEntry;
 	  }
 
 	  public void RunTask(WorksheetTask worksheetTask)
