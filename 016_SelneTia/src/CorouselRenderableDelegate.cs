@@ -87,8 +87,7 @@ public class CorouselRenderableDelegate: ICarouselRenderableComponent
     {
         get
         {
-            // The array is rebuilt only when the counts differ, so swapping one entry for another
-            // without a change in count keeps the stale array.
+            // The array is rebuilt when it was cleared by a change to the list or the counts differ.
             if (_canvasRenderers == null || _canvasRenderers.Length != _canvasRenderersList.Count)
             {
                 _canvasRenderers = _canvasRenderersList.ToArray();
@@ -119,9 +118,8 @@ public class CorouselRenderableDelegate: ICarouselRenderableComponent
             // renderers up to date.
             if (_initialized && renderer != null && renderer.cull != !_isVisible)
             {
-                // An inactive GameObject is never culled here, and its mesh renderers are never
-                // enabled.
-                renderer.cull = !_isVisible && GameObject.activeSelf;
+                // A renderer is shown only while the delegate is visible and its GameObject active.
+                renderer.cull = !(_isVisible && GameObject.activeSelf);
             }
         }
             
@@ -177,9 +175,14 @@ public class CorouselRenderableDelegate: ICarouselRenderableComponent
         _canvasRenderers = null;
         _renderersList.Clear();
         _renderers = null;
-        AddRenderersFromObject(GameObject);
-        // A fresh object starts hidden; the setter only acts when the delegate was visible before.
+        _transform = null;
+        if (GameObject != null)
+        {
+            AddRenderersFromObject(GameObject);
+        }
+        // A fresh object starts hidden, whether or not the delegate was visible before.
         Visible = false;
+        UpdateRendererVisibility();
 
         if (_continuosCanvasUpdate)
         {
@@ -221,6 +224,8 @@ public class CorouselRenderableDelegate: ICarouselRenderableComponent
 
     public void AddRenderersFromObject(GameObject obj)
     {
+        _canvasRenderers = null;
+        _renderers = null;
         var canvasRenderers = obj.GetComponentsInChildren<CanvasRenderer>(true);
         foreach (var canvasRenderer in canvasRenderers)
         {
@@ -244,6 +249,8 @@ public class CorouselRenderableDelegate: ICarouselRenderableComponent
 
     public void RemoveRenderersFromObject(GameObject obj)
     {
+        _canvasRenderers = null;
+        _renderers = null;
         var canvasRenderers = obj.GetComponentsInChildren<CanvasRenderer>(true);
         foreach (var canvasRenderer in canvasRenderers)
         {
