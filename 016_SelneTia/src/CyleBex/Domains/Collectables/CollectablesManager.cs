@@ -335,10 +335,9 @@ namespace SelneTia.CyleBex.Domains.Collectables
         }
 
         /// <summary>
-        /// Only rewards whose Source is one of the three "active" completion kinds survive the
-        /// first filter. The album and set loops below then look for albumCompletion and
-        /// setCompletion, so with this filter in place they match nothing, and every surviving
-        /// reward falls through to the orphaned collection.
+        /// Only rewards whose Source is one of the completion kinds survive the first filter.
+        /// The album and set loops below take the albumCompletion and setCompletion rewards, and
+        /// every other surviving reward falls through to the orphaned collection.
         /// </summary>
         public void Update(IEnumerable<IUncollectedReward> rewards)
         {
@@ -346,6 +345,8 @@ namespace SelneTia.CyleBex.Domains.Collectables
 
             //album completion must use live, active albums
             IEnumerable<IUncollectedReward> uncollectedRewardsDataSet = rewards.Where(r =>
+                r.Source == RewardSourceType.albumCompletion ||
+                r.Source == RewardSourceType.setCompletion ||
                 r.Source == RewardSourceType.activeAlbumCompletion ||
                 r.Source == RewardSourceType.activeSetCompletion ||
                 r.Source == RewardSourceType.activeArtistAlbumCompletion).ToList();
