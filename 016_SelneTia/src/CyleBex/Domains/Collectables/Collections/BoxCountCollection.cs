@@ -94,7 +94,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Collections
 					}
 				}
 			}
-			if(newBoxes.Any() || _valueUpdated)
+			if(newBoxes.Any() || _valueUpdated || (isAbsoluteUpdate && removedBoxesAny))
 			{
 				if(Updated != null)
 				{
