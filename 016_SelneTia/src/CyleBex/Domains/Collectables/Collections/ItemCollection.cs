@@ -54,10 +54,13 @@ namespace SelneTia.CyleBex.Domains.Collectables.Collections
             if (addedItems.Any())
                 HandleItemsAdded(addedItems);
 
-            // remainingItems are disposed and reported but not taken out of _items, so they are
-            // still enumerated afterwards.
+            // remainingItems are taken out of _items, then disposed and reported.
             if(remainingItems.Any())
+            {
+                foreach (var key in _items.Where(pair => remainingItems.Contains(pair.Value)).Select(pair => pair.Key).ToList())
+                    _items.Remove(key);
                 RemoveItems(remainingItems);
+            }
         }
 
         private IItem CreateItem(IItemConfiguration data)
