@@ -138,8 +138,8 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
 
         public IDictionary<int, IMutableItem> AllItemsMap
         {
-            // Built once on first read and never rebuilt, so sets or items added later by a
-            // configuration update are not in this map. ToDictionary throws if two sets hold items
+            // Built on first read and rebuilt after a configuration update changes the sets.
+            // ToDictionary throws if two sets hold items
             // with the same Id.
             get { return _allItemsMap ?? (_allItemsMap = AllItems.ToDictionary(item => item.Id, item => item as IMutableItem)); }
         }
@@ -280,8 +280,8 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
 
 
         /// <summary>
-        /// Min throws InvalidOperationException when no tier has a positive trade price, so
-        /// CanAffordTrade and IsTradeAvailable also throw in that case.
+        /// Min throws InvalidOperationException when no tier has a positive trade price;
+        /// CanAffordTrade and IsTradeAvailable report false in that case.
         /// </summary>
         public long MinTradePrice
         {
@@ -340,7 +340,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
 
         public bool CanAffordTrade
         {
-            get { return DuplicatesBalance >= MinTradePrice; }
+            get { return BoxTierTradePrices.Count > 0 && DuplicatesBalance >= MinTradePrice; }
         }
 
         public bool IsTradeAvailable
@@ -488,6 +488,7 @@ namespace SelneTia.CyleBex.Domains.Collectables.Impl
             if (data.Sets != null)
             {
                 _sets.Update(data.Sets, this);
+                _allItemsMap = null;
                 // Item statuses are rebuilt from the freshly updated sets, so this must follow
                 // _sets.Update.
                 _albumStatus.Update(AllItems);
