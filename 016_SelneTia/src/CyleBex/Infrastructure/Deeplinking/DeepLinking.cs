@@ -31,13 +31,13 @@ namespace SelneTia.CyleBex.Infrastructure.Deeplinking
 
             var dictionary = new Dictionary<string, string>();
             // The whole string is unescaped before splitting, so encoded '&' or '=' also split.
-            // "a=1&b" gives {a:1}, and "a=1=2" keeps "1". A repeated key throws from Add.
+            // "a=1&b" gives {a:1}, and "a=1=2" keeps "1". A repeated key keeps its last value.
             var parameters = WWW.UnEscapeURL(deepLink).Split('&');
             foreach (var parameter in parameters)
             {
                 var pair = parameter.Split('=');
                 if(pair.Length>1)
-                    dictionary.Add(pair[0], pair[1]);
+                    dictionary[pair[0]] = pair[1];
             }
 
             DeepLink = dictionary;
