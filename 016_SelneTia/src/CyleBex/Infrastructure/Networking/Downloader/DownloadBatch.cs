@@ -36,6 +36,11 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.Downloader
       var outcome = new Promise();
       var downloaded = 0;
 
+      if (_list.Count == 0)
+      {
+        outcome.Dispatch();
+      }
+
       foreach (var job in _list)
       {
         _downloader.Download(job.Url, job.Handler).Then(delegate(IDownload download)
