@@ -158,8 +158,8 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.RestClientBridge.Impl
             var url = new StringBuilder(_url + "?");
             foreach (var param in _queryParams)
             {
-                // Keys and values are inserted as they are, with no URL encoding.
-                url.AppendFormat("{0}={1}&", param.Key, param.Value);
+                // Keys are inserted as they are; values are URL-encoded.
+                url.AppendFormat("{0}={1}&", param.Key, System.Uri.EscapeDataString(System.Convert.ToString(param.Value)));
             }
 
             url.Remove(url.Length - 1, 1);
