@@ -89,12 +89,13 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.WebClient.Http
                 
                 if (values != null)
                 {
+                    int i = 0;
                     foreach (var value in values)
                     {
                         if (value == null) continue;
-                        // Dictionary.Add throws ArgumentException when a sequence has two or more
-                        // non-null elements, since each one repeats the key.
-                        dictionary.Add(kvp.Key,value.ToString());
+                        // Indexes elements as name[0], name[1] and so on, as ToObjectDictionary
+                        // does, so each element gets its own key.
+                        dictionary.Add(string.Format("{0}[{1}]", kvp.Key, i++), value.ToString());
                     }
                 }
                 else if (kvp.Value != null)
