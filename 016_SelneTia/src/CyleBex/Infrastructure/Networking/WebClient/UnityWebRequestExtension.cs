@@ -24,10 +24,11 @@ namespace SelneTia.CyleBex.Infrastructure.Networking.WebClient
                 yield return null;
             }
             _current++;
-            yield return request.Send();
-            // Runs only if the coroutine is resumed to completion. Stopping it mid-send leaves the
-            // slot counted.
-            _current--;
+            var operation = request.Send();
+            // Releases the slot when the operation completes, even if the coroutine is stopped
+            // mid-send.
+            operation.completed += _ => _current--;
+            yield return operation;
         }
     }
 }
