@@ -250,26 +250,27 @@ namespace SelneTia.CyleBex.Infrastructure.OS
         #endregion
 
         /// <summary>
-        /// Resolves filename to an absolute path and returns the first device whose mount point
-        /// prefixes it, with that mount and the remainder. Returns nulls when none matches.
+        /// Resolves filename to an absolute path and returns the device whose mount point is the
+        /// longest one prefixing it, with that mount and the remainder. Returns nulls when none matches.
         /// </summary>
         public static IStorageInformation GetDeviceInfo(string filename, out string location, out string relative)
         {
             var devices = GetStorageDevices();
             filename = OsUtils.JavaCall<string>("com.selnetia.android.DiskUtils", "getAbsoluteFile", filename);
 
+            IStorageInformation best = null;
+            string bestLoc = null;
             foreach (var device in devices)
                 foreach (var loc in device.MountLocations)
-                    if (filename.StartsWith(loc))
+                    if (filename.StartsWith(loc) && (bestLoc == null || loc.Length > bestLoc.Length))
                     {
-                        location = loc;
-                        relative = filename.Substring(loc.Length);
-                        return device;
+                        bestLoc = loc;
+                        best = device;
                     }
 
-            location = null;
-            relative = null;
-            return null;
+            location = bestLoc;
+            relative = best == null ? null : filename.Substring(bestLoc.Length);
+            return best;
         }
 
         public static IList<IStorageInformation> GetStorageDevices()
