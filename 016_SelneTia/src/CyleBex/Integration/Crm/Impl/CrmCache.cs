@@ -50,7 +50,7 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
                 return;
             }
             
-            foreach (string crmStr in data.Split(Separator))
+            foreach (string crmStr in SplitEntries(data))
             {
                 ITuple<ICrm, DateTime> crm = Deserialise(crmStr);
                 // Entries that fail to parse are skipped; the rest still load.
@@ -118,6 +118,46 @@ namespace SelneTia.CyleBex.Integration.Crm.Impl
             _file.Write(sb.ToString());
         }
         
+        private static List<string> SplitEntries(string data)
+        {
+            // The separator only joins entries when it appears outside a JSON string.
+            List<string> entries = new List<string>();
+            int start = 0;
+            bool inString = false;
+            bool escaped = false;
+            for (int i = 0; i < data.Length; i++)
+            {
+                char c = data[i];
+                if (inString)
+                {
+                    if (escaped)
+                    {
+                        escaped = false;
+                    }
+                    else if (c == '\\')
+                    {
+                        escaped = true;
+                    }
+                    else if (c == '"')
+                    {
+                        inString = false;
+                    }
+                }
+                else if (c == '"')
+                {
+                    inString = true;
+                }
+                else if (c == Separator)
+                {
+                    entries.Add(data.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+
+            entries.Add(data.Substring(start));
+            return entries;
+        }
+
         private string Serialise(ICrm crm, DateTime shownTime)
         {
             JSonWriter writer = new JSonWriter();
