@@ -99,16 +99,17 @@ namespace SelneTia.CyleBex.Integration.GDPR.Impl
 			}
 			// Repeated calls while a request is in flight return the same promise and keep the
 			// first popup delegate; later delegates are ignored.
-			if (_request == null)
+			var request = _request;
+			if (request == null)
 			{
-				_request = new Promise();
+				request = _request = new Promise();
 
 				_popupDelegate = popupDelegate;
 
 				CheckConsent();
 			}
 
-			return _request;
+			return request;
 		}
 
 		public IPromise ReviewConsent()
@@ -166,7 +167,10 @@ namespace SelneTia.CyleBex.Integration.GDPR.Impl
 			if (_url == null)
 			{
 				// Dispatch success anyway
-				_request.Dispatch();
+				var request = _request;
+				_request = null;
+				_popupDelegate = null;
+				request.Dispatch();
 				return;
 			}
 
