@@ -132,8 +132,8 @@ namespace SelneTia.CyleBex.Integration.IronSource.Impl
  
         /// <summary>
         /// Settings present while enabled means a routine update and changes nothing; settings
-        /// absent while enabled turns ads off; any message while disabled turns them on, even one
-        /// without settings.
+        /// absent while enabled turns ads off; a message with settings while disabled turns them
+        /// on, and one without settings while disabled changes nothing.
         /// </summary>
         private void ToggleEnable(IDisplayAdSettings settings)
         {
@@ -142,7 +142,7 @@ namespace SelneTia.CyleBex.Integration.IronSource.Impl
                 return;
 
             // Enable Display Ads
-            if (!_isEnabled)
+            if (!_isEnabled && settings != null)
             {
                 Enable();
                 
@@ -158,11 +158,18 @@ namespace SelneTia.CyleBex.Integration.IronSource.Impl
                 });
             }
             // Disable Display Ads
-            else
+            else if (_isEnabled)
             {
                 Disable();
-                // Tokens already in flight are left as they are, so their promises settle only if
-                // the matching events were raised before this point.
+                // A video token still in flight is failed and cleared, since its events no longer
+                // arrive; other tokens are left as they are.
+                if (_videoToken != null)
+                {
+                    _videoToken.LoadTimeout?.Abort();
+                    var res = _videoToken.Result;
+                    _videoToken = null;
+                    res.ReportFail(new Exception("Display ads disabled"));
+                }
                 _router.Unsubscribe<IPaymentsConsumedData>(OnPaymentReceived);
             }
         }
@@ -497,17 +504,19 @@ namespace SelneTia.CyleBex.Integration.IronSource.Impl
             }
             else if (loadOnDemand)
             {
-                // The load itself may return null when disabled or already loading, which would
-                // throw here.
-                LoadInterstitial().Then(() => ShowInterstitial()
+                // The load itself returns null when already loading or ready, so the existing
+                // token's promise is awaited instead.
+                (LoadInterstitial() ?? _adToken.Result).Then(() => ShowInterstitial()
                     .Then(result.Dispatch)
-                    .Fail(ex => result.ReportFail(ex)));
+                    .Fail(ex => result.ReportFail(ex)))
+                    .Fail(ex => result.ReportFail(ex));
             }
             else
             {
-                // Without on-demand loading, an unavailable interstitial drops any pending token,
-                // so its load promise is never settled.
-                _adToken = null;
+                // Without on-demand loading, an unavailable interstitial drops a stale ready token;
+                // a token still loading or showing is kept so its promise can settle.
+                if (_adToken != null && _adToken.State == AdState.Ready)
+                    _adToken = null;
                 result.ReportFail(new Exception("Not available"));
             }
 
