@@ -103,9 +103,10 @@ namespace SelneTia.CyleBex.Integration.Session.Impl
             // Listeners are detached only when the current call's handle still has a timer, so a
             // one-off call that is running keeps its continuation.
             if (_current != null && _schedulers.ContainsKey(_current.Item1))
+            {
                 _current.Item2.RemoveAllListeners();
-
-            _current = null;
+                _current = null;
+            }
 
             lock (_delegateQueue)
             {
