@@ -13,10 +13,11 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
         public static readonly INotifications Instance = new Service();
         protected readonly Manager NotificationsManager = Manager.Instance;
         /// <summary>
-        /// Source of local notification ids, starting at 0 for each process run. It is not
-        /// persisted, so ids can repeat across app restarts.
+        /// Source of local notification ids. The next id is saved in PlayerPrefs, so ids go on
+        /// across app restarts.
         /// </summary>
         static int _uuid = 0;
+        const string NextLocalIdOptionName = "NOTIFICATIONS_NEXT_LOCAL_ID";
 
         public event Action<string, string> Registered;
         public event Action<IList<INotificationData>> ReceivedNotification;
@@ -100,8 +101,12 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
 
         static int GetNextId()
         {
-            // Post-increment, so the first id returned is 0. The counter is not synchronized.
-            return _uuid++;
+            // The first id ever returned is 0. The counter is not synchronized.
+            int id = Math.Max(_uuid, UnityEngine.PlayerPrefs.GetInt(NextLocalIdOptionName, 0));
+            _uuid = id + 1;
+            UnityEngine.PlayerPrefs.SetInt(NextLocalIdOptionName, _uuid);
+            UnityEngine.PlayerPrefs.Save();
+            return id;
         }
 
         protected virtual void OnRegistered(string providerName, string registrationId)

@@ -10,6 +10,7 @@ namespace SelneTia.CyleBex.Plugins.Notifications.Impl
     public class NotificationsBridge : MonoBehaviour, INotificationsBridge
 	{
         private const string EnabledOptionName = "NOTIFICATIONS_ENABLED";
+        private const string NextLocalIdOptionName = "NOTIFICATIONS_NEXT_LOCAL_ID";
 		/// <summary>
 		/// Built during static initialisation, which creates and keeps a GameObject; touching any
 		/// static member of this class creates it.
@@ -134,8 +135,8 @@ namespace SelneTia.CyleBex.Plugins.Notifications.Impl
 
             if (_enabled)
             {
-                // Ids come from a static counter shared by all callers that starts at 0 per
-                // process. It is separate from the push id counter.
+                // Ids come from a counter shared by all callers that is saved in PlayerPrefs,
+                // so it continues across launches. It is separate from the push id counter.
                 id = GetNextId();
                 
                 try 
@@ -403,7 +404,11 @@ namespace SelneTia.CyleBex.Plugins.Notifications.Impl
     
         private static int GetNextId()
         {
-            return _uuid++;
+            int id = Math.Max(_uuid, PlayerPrefs.GetInt(NextLocalIdOptionName, 0));
+            _uuid = id + 1;
+            PlayerPrefs.SetInt(NextLocalIdOptionName, _uuid);
+            PlayerPrefs.Save();
+            return id;
         }
         
         private void OnRegistrationError(string errorMessage)
