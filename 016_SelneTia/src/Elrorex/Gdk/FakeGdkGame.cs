@@ -313,7 +313,7 @@ namespace Elrorex.Gdk
                 return;
             }
 
-            _initialConfiguration = _restartConfiguration;
+            LoadConfiguration(_restartConfiguration);
             _restartConfiguration = null;
             IsRestarting = true;
             StartProcessingQueue(LoadingOrder);
