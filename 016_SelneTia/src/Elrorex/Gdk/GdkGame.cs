@@ -64,7 +64,7 @@ namespace Elrorex.Gdk
         public event Action PlayEnded;
         public event Action<BalanceInsufficientPayload> BalanceInsufficient;
         public event Action Destroyed;
-        public event Action<GdkError> Error;
+        public event Action<GdkError> Error = delegate { };
         public event Action RestartStarted;
         public event Action RestartEnded;
         public event Action<string> Log;
