@@ -37,9 +37,10 @@ namespace Elrorex.Gdk
                 // Only the first touch is read; extra fingers are ignored.
                 phase = UnityEngine.Input.GetTouch(0).phase;
 
-                // Ended and Canceled touches leave position null, so a finger lift yields no
-                // event.
-                if (phase == TouchPhase.Began || phase == TouchPhase.Moved || phase == TouchPhase.Stationary)
+                // Ended touches also set position, so a finger lift is reported like a mouse
+                // release; Canceled touches leave position null.
+                if (phase == TouchPhase.Began || phase == TouchPhase.Moved || phase == TouchPhase.Stationary
+                    || phase == TouchPhase.Ended)
                 {
                     position = UnityEngine.Input.GetTouch(0).position;
                     id = UnityEngine.Input.GetTouch(0).fingerId;
