@@ -110,13 +110,21 @@ namespace SelneTia.Framework.Models.Game.Impl
             // Mark both requests as "sending" so they don't get resent if executing the queue before the requests return
             roundStarted.IsSending = roundEnded.IsSending = true;
             
-            // The process-spin promise resolves the settle-bet promise and then clears the whole
-            // queue, so the place-bet promise is not dispatched here and its Then in ExecuteQueue
-            // never runs.
+            // The process-spin promise removes both requests from the head of the queue, resolves the
+            // place-bet and settle-bet promises, and then runs any request queued behind them.
             DoProcessSpin(roundStarted,roundEnded) // ProcessSpin takes PlaceBet's place in the queue
-                .Then(roundEnded.Promise.Dispatch) // IMPORTANT: dispatch the SettleBet promise as it will never be dispatched from here.
-                .Then(_requestQueue.Clear)
-                .Fail(roundEnded.Promise.ReportFail);
+                .Then(() =>
+                {
+                    if (_requestQueue.Count >= 2 && _requestQueue.Peek() == roundStarted)
+                    {
+                        _requestQueue.Dequeue();
+                        _requestQueue.Dequeue();
+                    }
+                    roundStarted.Promise.Dispatch();
+                    roundEnded.Promise.Dispatch(); // IMPORTANT: dispatch the SettleBet promise as it will never be dispatched from here.
+                    ExecuteQueue();
+                })
+                .Fail(e => { roundStarted.Promise.ReportFail(e); roundEnded.Promise.ReportFail(e); });
         }
 
         private void ExecuteQueue()
