@@ -45,11 +45,15 @@ namespace Framework.Models.Game.Impl
             _gdkGameEventsQueue.Enqueue(gdkGameEvent);
             LogQueueContents();
 
-            // This listener fires only on success; if an event fails, the queue is not re-run from
-            // here and any later events wait until another enqueue happens.
+            // The queue is re-run from here whether the event succeeds or fails.
             gdkGameEvent.Promise.Then(() =>
             {
                 Log.Debug(this, "GDKEventQ: Completed the {0} GDK Event.", gdkGameEvent.GdkGameEventType);
+                LogQueueContents();
+                ProcessGdkGameEvents();
+            }).Fail(_ =>
+            {
+                Log.Debug(this, "GDKEventQ: Failed the {0} GDK Event.", gdkGameEvent.GdkGameEventType);
                 LogQueueContents();
                 ProcessGdkGameEvents();
             });
@@ -116,13 +120,13 @@ namespace Framework.Models.Game.Impl
                 _inFlightGdkGameEventPromise = DoProcessSpin(thisGdkRoundStartedEvent, thisGdkRoundEndedEvent)
                     .Then(() =>
                     {
-                        // Anything queued while the spin call was in flight is cleared here, so
-                        // its promises never settle.
+                        // Anything queued while the spin call was in flight is sent on from here.
                         if (_gdkGameEventsQueue.Any())
                         {
-                            Log.Warn(this, "GDKEventQ: Queue still contains events after a ProcessSpin combine, the following events will be discarded...");
+                            Log.Warn(this, "GDKEventQ: Queue still contains events after a ProcessSpin combine, the following events will be sent next...");
                             LogQueueContents();
-                            _gdkGameEventsQueue.Clear();
+                            _inFlightGdkGameEventPromise = null;
+                            ProcessGdkGameEvents();
                         }
                         Log.Debug(this, "GDKEventQ: Done processing the ProcessSpin GDK Event.");
                     })
