@@ -191,10 +191,10 @@ namespace SelneTia.Framework.Mvp.Models.Application
 		{
 			get
 			{
-				// Milliseconds since the Unix epoch plus the offset from the last init response;
+				// Milliseconds since the Unix epoch minus the offset from the last init response;
 				// the offset is zero until init data arrives.
 				var nowToEpoch = (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
-				return nowToEpoch + _serverTimeOffset;
+				return nowToEpoch - _serverTimeOffset;
 			}
 		}
 

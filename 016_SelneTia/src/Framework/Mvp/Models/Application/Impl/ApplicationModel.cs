@@ -84,8 +84,8 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
         {
             AbTesting = data.AbTesting;
             ReinitInterval = data.Settings.ReinitInterval;
-            // Positive when the device clock is ahead of the server. ServerTime adds this offset
-            // to device time.
+            // Positive when the device clock is ahead of the server. ServerTime subtracts this
+            // offset from device time.
             ServerTimeOffset = (long) (DateTime.UtcNow - data.Settings.ServerTime).TotalMilliseconds;
             DisplayFeedbackButton = data.Settings.DisplayFeedbackButton;
         }
@@ -227,9 +227,9 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
                 // Device time in milliseconds since the Unix epoch, in UTC.
                 var epochDateTime = (long) (DateTime.UtcNow - Epoch).TotalMilliseconds;
 
-                // Adds the offset stored at init, e.g. 1,000,000 device ms and a 500 ms offset
-                // give 1,000,500; the offset is 0 before init data arrives.
-                return epochDateTime + ServerTimeOffset;
+                // Subtracts the offset stored at init, e.g. 1,000,000 device ms and a 500 ms offset
+                // give 999,500; the offset is 0 before init data arrives.
+                return epochDateTime - ServerTimeOffset;
             }
         }
 
