@@ -279,11 +279,11 @@ namespace SelneTia.Framework.Mvp.Models.Assets
 
                 if (useCache == true)
                 {
-                    // Cache entries are added only on success; a second successful non-shared load
-                    // of the same url throws on the duplicate Add.
+                    // Cache entries are set only on success; a second successful non-shared load
+                    // of the same url overwrites the earlier entry.
                     resourcePromise.Then(Lambda<T>((obj) =>
                     {
-                        cachedObjects.Add(assetUrl, (UnityEngine.Object)obj);
+                        cachedObjects[assetUrl] = (UnityEngine.Object)obj;
                     }));
                 }
 
