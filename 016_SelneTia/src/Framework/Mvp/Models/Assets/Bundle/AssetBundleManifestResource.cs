@@ -143,13 +143,15 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
                 if (_manifest == null)
                 {
                     Log.Error(this, "Manifest not found: " + _url);
+                    assetBundle.Unload(false);
+                    Outcome.ReportFail(new System.Exception("Manifest not found: " + _url));
+                    return;
                 }
 
                 // Unload(false) frees the bundle but keeps the loaded manifest object alive.
                 assetBundle.Unload(false);
 
-                // Outcome is dispatched even when the manifest was not found, so later calls on
-                // _manifest may hit null.
+                // Outcome is dispatched only when the manifest was found.
                 Outcome.Dispatch(this);
 
                 Log.Info(this, "{0} bundle downloaded.", _url);

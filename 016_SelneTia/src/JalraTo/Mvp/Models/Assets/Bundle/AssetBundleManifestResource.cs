@@ -140,10 +140,12 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
                 if (_manifest == null)
                 {
                     Log.Error(this, "Manifest not found: " + url);
+                    assetBundleData.AssetBundle.Unload(false);
+                    Outcome.ReportFail(new Exception("Manifest not found: " + url));
+                    return;
                 }
                 assetBundleData.AssetBundle.Unload(false);
-                // Dispatch still happens when the manifest was not found, so waiters are resolved
-                // even though _manifest is null.
+                // Outcome is dispatched only when the manifest was found.
                 Outcome.Dispatch(this);
                 Log.Info(this, "{0} manifest downloaded.", url);
             }).Fail(exception =>
