@@ -418,8 +418,8 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
         }
 
         /// <summary>
-        /// Unloads every cached bundle but keeps the entries, so later loads return the cached,
-        /// already unloaded objects.
+        /// Unloads every cached bundle and drops the entries, so later loads download the
+        /// bundles again.
         /// </summary>
         public void UnloadAllBundles(bool unloadAllLoadedObject)
         {
@@ -427,6 +427,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle
             {
                 asset.Value.Unload(unloadAllLoadedObject);
             }
+            this._cachedBundles.Clear();
         }
 
         public void PrintCachedBundles()
