@@ -80,8 +80,13 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
                 // missed.
                 bundle.Outcome.Then((bundleDone) =>
                 {
-                    BundleProcessed(bundleDone);
-                }).Fail((exception) => { _assetBundleCacher.SetState(bundle.NameNoVariant, AssetBundleDownloadState.Aborted);});
+                    BundleProcessed(bundle);
+                }).Fail((exception) =>
+                {
+                    _assetBundleCacher.SetState(bundle.NameNoVariant, AssetBundleDownloadState.Aborted);
+                    _bundlesInDownload.Remove(bundle);
+                    CheckToProcess();
+                });
 
                 _assetBundleCacher.SetState(bundle.NameNoVariant, AssetBundleDownloadState.InDownload);
                 bundle.Download(_downloaderComponent, _assetBundlesMetafileManager, _cached);
@@ -98,10 +103,12 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
 
                 foreach (var bundle in toDownload)
                 {
+                    if (_assetBundleCacher.GetState(bundle.NameNoVariant) != AssetBundleDownloadState.Completed)
+                    {
+                        _bundlesInDownload.Add(bundle);
+                    }
                     DownloadBundle(bundle);
                 }
-
-                toDownload.AddRange(toDownload);
                 // Items leave the waiting queue only after their downloads have been started.
                 _bundlesToDownload.RemoveRange(0, countToDownload);
             }
