@@ -76,15 +76,16 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
             float time = Time.realtimeSinceStartup;
 
             // Each retry disposes the request and runs a nested DownloadBundle, which resolves or
-            // fails the promise itself. The loop then re-checks the new _www.
+            // fails the promise itself. This call then ends.
             while (_www.assetBundle == null)
             {
                 retriesFalied++;
 
-                // When retries are used up, the error is reported but the promise is left pending.
+                // When retries are used up, the error is reported and the promise is failed.
                 if (retriesFalied > MaXRetries)
                 {
                     DownloadErrorsReporter.Instance.ReportDownloadError(url, "GET", "_www assetBundle was null");
+                    promise.ReportFail(new System.Exception(string.Format("AssetBundle download from [{0}] failed with error: '{1}'", url, _www.error)));
                     yield break;
                 }
 
@@ -96,6 +97,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
                 yield return null;
 
                 yield return DownloadBundle(url, cache, promise, retriesFalied);
+                yield break;
             }
 
             // A cached load that fails is not sent to the reporter, but the promise is still
