@@ -38,6 +38,8 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Mapper
 
                     // The cast assumes Bundle-type infos are always AssetBundleInfo.
                     AssetBundleInfo assetBundleInfo = (AssetBundleInfo)info;
+                    if (assetBundleInfo.AssetBundleName == null)
+                        break;
 
                     List<AssetBundleInfo> assetBundles;
                     if (!_resourcesInBundle.TryGetValue(assetBundleInfo.AssetBundleName, out assetBundles))
