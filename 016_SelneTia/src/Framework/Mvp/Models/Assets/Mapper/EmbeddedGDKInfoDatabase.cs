@@ -226,6 +226,10 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Mapper
         public IEnumerator ReadConfigFile()
         {
             string path = AbsoluteJsonPath;
+            if (!path.Contains("://"))
+            {
+                path = "file://" + path;
+            }
             WWW textLoader = new WWW(path);
 
             while (!textLoader.isDone)
