@@ -46,10 +46,15 @@ namespace SelneTia.Framework.Mvp.Models.Assets
             {
                 IPromise<ResourceRequest> waitOperation = new Promise<ResourceRequest>();
                 // The coroutine resolves waitOperation only after Unity finishes the request. The
-                // asset can still be null if the path is missing, and that null is dispatched as a
-                // success.
+                // asset can still be null if the path is missing, and that null is reported as a
+                // failure.
                 Scheduler.Instance.SubmitCoroutine(MakeRequest(resourceRequest, waitOperation));
                 waitOperation.Then((ResourceRequest resourceRequestReady) => {
+                    if (resourceRequestReady.asset == null)
+                    {
+                        promise.ReportFail(new Exception(resourceInfo.AssetPath + " doesn't exist in resource"));
+                        return;
+                    }
                     // The cast throws if the loaded asset is not a T.
                     T assetLoaded = (T)resourceRequestReady.asset;
                     promise.Dispatch(assetLoaded);
