@@ -95,10 +95,7 @@ namespace SelneTia.Framework.Mvp.Models.Errors.Impl
                     }
                     else if(newError.Priority == error.Priority)
                     {
-                        needsNotify = true;
-                        bypassedErrors = true;
                         newQueue.Add(error);
-                        newQueue.Add(newError);
                     }
                     else
                     {
