@@ -136,6 +136,7 @@ namespace SelneTia.Framework.Mvp.Models.Faye.Impl
 			// stop reconnect without auto reconnect
 			// full stop because the device has been offline for a while.
 			ConnectionAttemptInProgress = false;
+			_restartFayeOnDisconnectHandler = null;
 			// Passing false stops without auto reconnect; only a resume brings it back.
 			CoreTechContext.Faye.StopFaye(false);
 		}
@@ -227,9 +228,12 @@ namespace SelneTia.Framework.Mvp.Models.Faye.Impl
 		{
 			Log.Debug(this, "FAYE: Timer complete, StoppingFaye at: {0}", DateTime.Now.ToLongTimeString());
 
-			if (DisconnectTimeout != null)
+			lock (_mutex)
 			{
-				DisconnectTimeout.Abort();
+				if (_disconnectTimeout != null)
+				{
+					_disconnectTimeout.Abort();
+				}
 			}
 
 			DisposeDeferredCalls();
@@ -238,17 +242,23 @@ namespace SelneTia.Framework.Mvp.Models.Faye.Impl
 
 		private void DisposeDeferredCalls()
 		{
-			if (DisconnectTimeout != null)
+			SystemDeferredCall disconnectTimeout;
+			lock (_mutex)
+			{
+				disconnectTimeout = _disconnectTimeout;
+				_disconnectTimeout = null;
+			}
+
+			if (disconnectTimeout != null)
 			{
 				// Abort only a call still pending; Dispose and null run in every case so the next
 				// suspend starts fresh.
-				if(!DisconnectTimeout.IsComplete && !DisconnectTimeout.IsAborted)
+				if(!disconnectTimeout.IsComplete && !disconnectTimeout.IsAborted)
 				{
-					DisconnectTimeout.Abort();
+					disconnectTimeout.Abort();
 				}
 
-				DisconnectTimeout.Dispose();
-				DisconnectTimeout = null;
+				disconnectTimeout.Dispose();
 			}
 		}
 	}
