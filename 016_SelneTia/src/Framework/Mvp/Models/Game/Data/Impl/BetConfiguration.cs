@@ -98,8 +98,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Data.Impl
 		}
 
         /// <summary>
-        /// The first denomination always seeds both min and max, even when it is outside the level
-        /// range; later ones replace it only if they are available at this level.
+        /// Only denominations available at this level are considered for min and max.
         /// </summary>
         private void CalculateAvailableBetRange( IEnumerable<ICoinDenomination> coinDenominations, int level )
         {
@@ -107,6 +106,9 @@ namespace SelneTia.Framework.Mvp.Models.Game.Data.Impl
             ICoinDenomination maxValue = null;
             foreach ( var denomination in coinDenominations )
 			{
+                if ( denomination.AvailableFrom > level || denomination.AvailableTo < level )
+                    continue;
+
                 if ( minValue == null )
                     minValue = denomination;
                 else
@@ -120,7 +122,7 @@ namespace SelneTia.Framework.Mvp.Models.Game.Data.Impl
                         maxValue = denomination;
 			}
 
-            // Throws when there are no denominations, because minValue stays null.
+            // Throws when no denomination is available at this level, because minValue stays null.
             MinBetLevel = (uint) Array.IndexOf( AvailableBets, minValue.Amount );
             MaxBetLevel = (uint) Array.IndexOf( AvailableBets, maxValue.Amount );
         }
