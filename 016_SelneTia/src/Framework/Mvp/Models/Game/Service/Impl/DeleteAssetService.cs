@@ -43,9 +43,13 @@ namespace SelneTia.Framework.Mvp.Models.Game.Service.Impl
 
         public void DeleteRawAsset(SelneTia.Framework.Mvp.Models.Game.Data.IGameZipAsset asset)
         {
-            // Only the folder contents are deleted and the folder itself is kept; GetFiles throws
-            // if the folder does not exist.
+            // Only the folder contents are deleted and the folder itself is kept; a missing folder
+            // is left alone.
             var directory = new DirectoryInfo(asset.LocalRawDirectoryUrl);
+            if (!directory.Exists)
+            {
+                return;
+            }
             
             foreach (FileInfo file in directory.GetFiles())
             {
