@@ -248,12 +248,16 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
 
         /// <summary>
         /// Unlike IsGameDownloadedAndUpToDate, this also requires the provider to be extracted. It
-        /// assumes a "gdk" common asset exists; if none does, a null asset is passed on to
-        /// GetCommonZipAsset.
+        /// returns false if no "gdk" common asset exists.
         /// </summary>
         public virtual bool IsProviderDownloadedAndUpToDate()
         {
-            IGameZipAsset asset = GetCommonZipAsset(GetCommonProviderAsset());
+            ICommonAsset common = null == CommonAssets.Value ? null : GetCommonProviderAsset();
+            if (null == common)
+            {
+                return false;
+            }
+            IGameZipAsset asset = GetCommonZipAsset(common);
             if (IsDownloaded(asset) && IsLatest(asset) && IsUnzipped(asset))
             {
                 return true;
@@ -304,8 +308,7 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
         /// <summary>
         /// Ensures a loaded copy is current. Stale or half-extracted copies are removed first, then
         /// the zip is downloaded if it is absent. If the zip is present, it is unzipped only when
-        /// requested. A failed unzip never reaches outcome here, so the returned promise stays
-        /// pending in that case.
+        /// requested. A failed unzip is reported through the returned promise.
         /// </summary>
         protected virtual IPromise LoadAsset(IGameZipAsset asset, bool unzip)
         {
@@ -332,7 +335,12 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
                 {
                     if (unzip)
                     {
-                        AttemptToUnzipAsset(asset).Then(() =>
+                        AttemptToUnzipAsset(asset)
+                        .Fail(e =>
+                        {
+                            outcome.ReportFail(e);
+                        })
+                        .Then(() =>
                         {
                             outcome.Dispatch();
                         });
