@@ -207,7 +207,7 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
 			}
 
 			var tiers = GetAllTiers(totalBet);
-			return tiers.Count(tier => tier.DoesQualify(totalBet));
+			return tiers.Count(tier => tier != null && tier.DoesQualify(totalBet));
 		}
 
 		protected IJackpotTierDecorator GetTierDecorator(ITier tier)
