@@ -186,8 +186,9 @@ namespace SelneTia.Framework.Mvp.Models.Jackpots.Impl
             IMultiTierSegment jackpotSegment = _winSegments.LastOrDefault((s) => s.Type == WheelSegmentType.Jackpot);
 
             _winSegments = coinSegments;
-            // Only the last jackpot segment is kept; if there is none, a null entry is appended.
-            _winSegments.Add(jackpotSegment);
+            // Only the last jackpot segment is kept; if there is none, nothing is appended.
+            if (jackpotSegment != null)
+                _winSegments.Add(jackpotSegment);
         }
 
         public IGameSession CurrentGameSession { get; private set; }
