@@ -115,8 +115,6 @@ namespace SelneTia.Framework.Mvp.Models.Messages
             // existing 500 and before the 0. An ignorable match anywhere drops the new error.
             foreach (var oldError in _queue)
             {
-                // A duplicate found after insertion still sets the flag, but the new error is
-                // already in the queue by then.
                 if (ShouldIgnoreError(newError, oldError))
                 {
                     skipDuplicate = true;
@@ -133,10 +131,7 @@ namespace SelneTia.Framework.Mvp.Models.Messages
                     }
                     else if (newError.Priority == oldError.Priority)
                     {
-                        requireResend = true;
-                        skipDuplicate = true; // exit else if chain
-                        newQueue.Add(oldError);
-                        newQueue.Add(newError); // insert errors with the same priority in chronological order
+                        newQueue.Add(oldError); // keep going so errors with the same priority stay in chronological order
                     }
                     else
                     {
