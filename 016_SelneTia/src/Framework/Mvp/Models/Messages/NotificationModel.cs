@@ -134,11 +134,15 @@ namespace SelneTia.Framework.Mvp.Models.Messages
 
         public virtual void ShowJackpotWinNotification(IWinInfoNotification winInfoNotification)
         {
-            // While enabled, this dispatches immediately and does not store the value, yet the
-            // queue is still added to _notifications.
+            // While enabled, this dispatches immediately and does not store the value, so the
+            // queue is added to _notifications only when the value was stored.
+            int storedCount = _jackpotWin.Queue.Count;
             _jackpotWin.AddToQueue(winInfoNotification);
-            _notifications.Add(_jackpotWin);
-            UpdateQueue();    
+            if (_jackpotWin.Queue.Count > storedCount)
+            {
+                _notifications.Add(_jackpotWin);
+                UpdateQueue();
+            }
         }
 
         public virtual void ShowJackpotEligibilityNotification(bool value)
@@ -148,7 +152,8 @@ namespace SelneTia.Framework.Mvp.Models.Messages
             if(_jackpotEligibility.Queue.Count == 0)
             {
                 _jackpotEligibility.AddToQueue(value);
-                _notifications.Add(_jackpotEligibility);
+                if (_jackpotEligibility.Queue.Count > 0)
+                    _notifications.Add(_jackpotEligibility);
             }
             else
             {
@@ -163,7 +168,8 @@ namespace SelneTia.Framework.Mvp.Models.Messages
             if(_jackpotDisabled.Queue.Count == 0)
             {
                 _jackpotDisabled.AddToQueue(value);
-                _notifications.Add(_jackpotDisabled);
+                if (_jackpotDisabled.Queue.Count > 0)
+                    _notifications.Add(_jackpotDisabled);
             }
             else
             {
@@ -177,7 +183,8 @@ namespace SelneTia.Framework.Mvp.Models.Messages
         public virtual void ShowBonusWinNotification(IRewardBonusWinInfo value)
         {
             _bonusWin.AddToQueue(value);
-            _notifications.Add(_bonusWin);
+            if (_bonusWin.Queue.Count > 0)
+                _notifications.Add(_bonusWin);
             UpdateQueue();
         }
         
