@@ -156,7 +156,7 @@ namespace SelneTia.Framework.Mvp.Models.PersistentStore
                 result = true;
                 PersistentStore.Numbers.Remove(key);
             }
-            else
+            else if (PersistentStore.Reals.ContainsKey(key))
             {
                 result = true;
                 PersistentStore.Reals.Remove(key);
