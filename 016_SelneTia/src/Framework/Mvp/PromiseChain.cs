@@ -87,7 +87,9 @@ namespace SelneTia.Framework.Mvp
 
                 // Each step is taken from the queue before it is invoked. A re-entrant ProcessNext
                 // therefore never runs the same step twice.
-                _currentPromise = ((IBasePromise)next().Then(ProcessNext))
+                var promise = next();
+                _currentPromise = (IBasePromise)promise;
+                ((IBasePromise)promise.Then(ProcessNext))
                     .Fail(ProcessFailure)
                     .Progress(ProcessProgress);
             }
