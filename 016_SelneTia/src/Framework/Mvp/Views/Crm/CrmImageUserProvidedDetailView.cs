@@ -15,6 +15,7 @@ namespace SelneTia.Framework.Mvp.Views.Crm
         {
             base.OnEnable();
             Presenter.TextFieldHeightRatio.AddListenerAndCallIt(UpdateTextFieldHeightRatio);
+            SubmitButton.onClick.RemoveListener(Submit);
             SubmitButton.onClick.AddListener(Submit);
         }
 
@@ -37,8 +38,8 @@ namespace SelneTia.Framework.Mvp.Views.Crm
 
         private void Submit()
         {
-            // Reads the Text component, not InputField.text.
-            Presenter.OnSubmit(TextField.text);
+            // Reads InputField.text, not the rendered Text component.
+            Presenter.OnSubmit(InputField.text);
         }
     }
 }
