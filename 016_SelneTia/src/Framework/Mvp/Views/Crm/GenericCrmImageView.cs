@@ -22,9 +22,10 @@ namespace SelneTia.Framework.Mvp.Views.Crm
         public Button CloseButton;
         public Button ImageButton;
 
+        private bool _unbound;
+
         /// <summary>
-        /// Bindings are added in Awake, but OnDisable removes them, so a re-enabled view no longer
-        /// updates.
+        /// Bindings are added in Awake; OnDisable removes them and OnEnable adds them again.
         /// </summary>
         protected virtual void Awake()
         {
@@ -39,6 +40,13 @@ namespace SelneTia.Framework.Mvp.Views.Crm
         /// </summary>
         protected virtual void OnEnable()
         {
+            if (_unbound)
+            {
+                _unbound = false;
+                Presenter.Image.AddListenerAndCallIt(SetImage);
+                Presenter.ShowFrame.AddListenerAndCallIt(SetShowBackground);
+                Presenter.ShowCloseButton.AddListenerAndCallIt(SetShowCloseButton);
+            }
             CloseButton.onClick.AddListener(Presenter.Dismiss);
             ImageButton.onClick.AddListener(Presenter.Clicked);
         }
@@ -48,6 +56,7 @@ namespace SelneTia.Framework.Mvp.Views.Crm
             Presenter.Image.OnChange -= SetImage;
             Presenter.ShowFrame.OnChange -= SetShowBackground;
             Presenter.ShowCloseButton.OnChange -= SetShowCloseButton;
+            _unbound = true;
             CloseButton.onClick.RemoveAllListeners();
             ImageButton.onClick.RemoveAllListeners();
         }
@@ -55,14 +64,15 @@ namespace SelneTia.Framework.Mvp.Views.Crm
         protected void SetImage(Texture texture)
         {
             Image.texture = texture;
-            // Throws when the image is null, since an undecoded image leaves the property unset.
-            AspectRatioFitter.aspectRatio = (float)texture.width / texture.height;
+            // An undecoded image leaves the property unset, so the ratio is only set for a texture.
+            if (texture != null)
+                AspectRatioFitter.aspectRatio = (float)texture.width / texture.height;
         }
 
         protected void SetShowBackground(bool showBackground)
         {
-            // Ignores the flag, so the frame is always hidden.
-            Frame.SetActive(false);
+            // The frame follows the flag.
+            Frame.SetActive(showBackground);
         }
 
         protected void SetShowCloseButton(bool showCloseButton)
