@@ -20,23 +20,25 @@ namespace SelneTia.Framework.Utilities.Lambda
         public Action Create(Action callback)
         {
             var lambda = new LambdaWrapper(callback);
+            var invoke = lambda.Invoke;
             lambda.Invoked += RemoveLambda;
             _lambdas.Add(lambda);
 
-            // The purge runs after the add. The returned delegate is read afterwards and could
-            // already be null if it was collected.
+            // The purge runs after the add. The returned delegate is read beforehand and held
+            // strongly, so it cannot be collected in between.
             Purge();
-            return lambda.Invoke;
+            return invoke;
         }
 
         public Action<T> Create<T>(Action<T> callback)
         {
             var lambda = new LambdaWrapper<T>(callback);
+            var invoke = lambda.Invoke;
             lambda.Invoked += RemoveLambda;
             _lambdas.Add(lambda);
 
             Purge();
-            return lambda.Invoke;
+            return invoke;
         }
 
         private void RemoveLambda(ILambdaWrapper lambdaWrapper)
