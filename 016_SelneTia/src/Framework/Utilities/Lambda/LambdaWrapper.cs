@@ -27,10 +27,11 @@ namespace SelneTia.Framework.Utilities.Lambda
 
         /// <summary>
         /// This is true when the method is compiler-generated on its target's type. A static
-        /// callback has a null Target and throws here.
+        /// callback has a null Target and also counts as true.
         /// </summary>
         private bool IsActionAnonymousFunction(Action<T> action)
         {
+            if (action.Target == null) return true;
             Type actionType = action.Target.GetType();
 
             return actionType.GetMethods()
@@ -101,6 +102,7 @@ namespace SelneTia.Framework.Utilities.Lambda
 
         private bool IsActionAnonymousFunction(Action action)
         {
+            if (action.Target == null) return true;
             Type actionType = action.Target.GetType();
 
             return actionType.GetMethods()

@@ -30,6 +30,7 @@ namespace SelneTia.JalraTo.Utilities.Lambda
 
         private bool IsActionAnonymousFunction(Action<T> action)
         {
+            if (action.Target == null) return true;
             //in an anonymous function, its invocation will be compiler generated
             return action.Target.GetType().GetMethods().Where(method =>
             //it could be property getter/setter, but in this case we're looking if the method is defined as a compiler generated
