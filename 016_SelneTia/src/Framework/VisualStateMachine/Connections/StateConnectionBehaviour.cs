@@ -107,8 +107,18 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
             }
             else
             {
-                TryAddAnimatorToStatesAndPlay();
+                StartCoroutine(PlayWhenControllerReady());
             }
+        }
+
+        private IEnumerator PlayWhenControllerReady()
+        {
+            while (_animatorController == null)
+            {
+                yield return null;
+            }
+
+            TryAddAnimatorToStatesAndPlay();
         }
 
         private void AcquireController()
@@ -249,7 +259,10 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
                     endAnimationBehaviour.AnimationEndEvent -= OnAnimationEnd;
                     // Balances the increment in AddAnimator for animators removed before their end
                     // callback arrived.
-                    _liveAnimationCounter--;
+                    if (_liveAnimationCounter > 0)
+                    {
+                        _liveAnimationCounter--;
+                    }
                 }
 
                 Destroy(animator);

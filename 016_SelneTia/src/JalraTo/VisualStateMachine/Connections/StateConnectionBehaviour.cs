@@ -98,8 +98,18 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
 			}
 			else
 			{
-				TryAddAnimatorToStatesAndPlay();
+				StartCoroutine(PlayWhenControllerReady());
 			}
+		}
+
+		private IEnumerator PlayWhenControllerReady()
+		{
+			while (_animatorController == null)
+			{
+				yield return null;
+			}
+
+			TryAddAnimatorToStatesAndPlay();
 		}
 
 		private void AcquireController()
@@ -222,8 +232,8 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
 			group.alpha = 1f;
 
 			var animator = stateObject.AddComponent<Animator>();
-			// AnimatorController loads asynchronously. If loading has not finished, this assigns
-			// null and GetBehaviour below finds nothing.
+			// AnimatorController loads asynchronously; ExecuteLogic waits for it before animators
+			// are added.
 			animator.runtimeAnimatorController = AnimatorController;
 			var animationBehaviour = animator.GetBehaviour<EndAnimationBehaviour>();
 			animationBehaviour.AnimationEndEvent += OnAnimationEnd;
@@ -249,7 +259,10 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
 				{
 					animationBehaviour.AnimationEndEvent -= OnAnimationEnd;
 					// Detaching here also takes this animator out of the live count.
-					_liveAnimationCounter--;
+					if (_liveAnimationCounter > 0)
+					{
+						_liveAnimationCounter--;
+					}
 				}
 				
 				Destroy(animator);
