@@ -243,7 +243,7 @@ namespace SelneTia.Framework.VisualStateMachine
                 _currentStateGameObject = new GameObject(toState.UserDataType.Name);
                 _currentStateGameObject.transform.SetParent(GetTransformFromLayer(connectionBehaviour.Connection.To as BaseState), false);
                 _currentStateGameObject.tag = toState.Name;
-                _currentStateGameObject.AddComponent(Type.GetType(toState.UserDataType.Name));
+                _currentStateGameObject.AddComponent(toState.UserDataType);
             }
         }
 

@@ -260,12 +260,11 @@ namespace SelneTia.JalraTo.VisualStateMachine
             else if(toState.UserData == null)
             {
                 // States without UserData get an empty object named after UserDataType with a
-                // component of that type; Type.GetType by plain name returns null unless the type
-                // sits in the calling assembly or mscorlib with no namespace.
+                // component of that type.
                 _currentStateGameObject = new GameObject(toState.UserDataType.Name);
                 _currentStateGameObject.transform.SetParent(GetTransformFromLayer(connectionBehaviour.Connection.To as BaseState), false);
                 _currentStateGameObject.tag = toState.Name;
-                _currentStateGameObject.AddComponent(Type.GetType(toState.UserDataType.Name));
+                _currentStateGameObject.AddComponent(toState.UserDataType);
             }
         }
 
