@@ -74,8 +74,8 @@ public class ImageClipper : MonoBehaviour
         transformTo.GetWorldCorners(_worldCorners);
 
         var pivot = transformTo.pivot;
-        // Only pivot.x scales both axes.
-        var pivotOffset = transformTo.pivot.x * _size;
+        // Each pivot component scales its own axis.
+        var pivotOffset = Vector2.Scale(pivot, _size);
 
         image.MaskSize = _size;
         var maskOriginPoint = transformTo.InverseTransformPoint(transformFrom.TransformPoint(-pivotOffset));

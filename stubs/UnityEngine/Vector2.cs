@@ -48,6 +48,11 @@ namespace UnityEngine
             get { return new Vector2(1f, 0f); }
         }
 
+        public static Vector2 Scale(Vector2 a, Vector2 b)
+        {
+            return new Vector2(a.x * b.x, a.y * b.y);
+        }
+
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y); }
