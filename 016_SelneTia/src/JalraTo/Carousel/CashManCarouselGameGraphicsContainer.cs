@@ -96,14 +96,20 @@ namespace SelneTia.JalraTo.Carousel
         {
             MultiTierJackpotCharacterTransformation.SetInformation(ClipImageCharacter.rectTransform);
             MultiTierJackpotLogoTransformation.SetInformation(ClipImageLogo.rectTransform);
-            MultiTierJackpotButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            if (ButtonGraphic != null)
+            {
+                MultiTierJackpotButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            }
         }
 
         public void SetDefaultTransformation()
         {
             OriginalCharacterTransformation.SetInformation(ClipImageCharacter.rectTransform);
             OriginalLogoTransformation.SetInformation(ClipImageLogo.rectTransform);
-            OriginalButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            if (ButtonGraphic != null)
+            {
+                OriginalButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            }
         }
 
         /// <summary>

@@ -353,14 +353,20 @@ namespace SelneTia.JalraTo.Carousel
             // can save the layout the tile already has.
             MultiTierJackpotCharacterTransformation.SetInformation(ClipImageCharacter.rectTransform);
             MultiTierJackpotLogoTransformation.SetInformation(ClipImageLogo.rectTransform);
-            MultiTierJackpotButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            if (ButtonGraphic != null)
+            {
+                MultiTierJackpotButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            }
         }
 
         public void SetDefaultTransformation()
         {
             OriginalCharacterTransformation.SetInformation(ClipImageCharacter.rectTransform);
             OriginalLogoTransformation.SetInformation(ClipImageLogo.rectTransform);
-            OriginalButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            if (ButtonGraphic != null)
+            {
+                OriginalButtonTransformation.SetInformation(ButtonGraphic.rectTransform);
+            }
         }
         
         public override void OnPointerDown(PointerEventData eventData)
