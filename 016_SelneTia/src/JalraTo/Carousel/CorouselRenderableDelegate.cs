@@ -230,7 +230,7 @@ namespace SelneTia.JalraTo.Carousel
             {
                 var element = CanvasRenderers[i];
                 if (_initialized && element != null && element.cull != !_isVisible)
-                    element.cull = !_isVisible && GameObject.activeSelf;
+                    element.cull = !(_isVisible && GameObject.activeSelf);
             }
 
             for (var i = 0; i < Renderers.Length; i++)
@@ -313,15 +313,18 @@ namespace SelneTia.JalraTo.Carousel
             _textMeshProElementsList.Clear();
             _canvasRenderersList.Clear();
             _canvasRenderers = null;
+            _rectTransform = null;
             _renderersList.Clear();
             _cullablesList.Clear();
             _renderers = null;
 
             // On an entry already in _renderableRaferences, this adds to the set kept for that
             // object.
-            AddRenderersFromObject(GameObject);
+            if (GameObject != null)
+                AddRenderersFromObject(GameObject);
 
             Visible = false;
+            UpdateRendererVisibility();
 
             if (_continuosCanvasUpdate)
                 SetDirty();
