@@ -320,9 +320,9 @@ namespace SelneTia.JalraTo.Carousel.Generic
 				// the new ends.
 				if (this._slots.Count == 0)
 				{
-					if (_gameObject != null)
+					if (GameObject != null)
 					{
-						UnityEngine.Object.Destroy(_gameObject);
+						UnityEngine.Object.Destroy(GameObject);
 					}
 				}
 				else
@@ -361,9 +361,9 @@ namespace SelneTia.JalraTo.Carousel.Generic
 					audioActionArguments.clipName = PositionalSoundClip;
 					audioActionArguments.duration = 0;
 				}
-				else if (_isPlayingAudio != Visible)
+				else if (_isPlayingAudio != (Visible && point != null && !pointIsOutsideofScreen))
 				{
-					_isPlayingAudio = Visible;
+					_isPlayingAudio = Visible && point != null && !pointIsOutsideofScreen;
 					if (_isPlayingAudio)
 					{
 						audioActionArguments.state = CarouselSlotAudioState.State.Play;
