@@ -500,8 +500,8 @@ namespace SelneTia.JalraTo.Carousel.Generic
             float minMaxDistance = slotsWidth;
              
 
-            // With no slots, only the empty content width is used. The fit branch below would then
-            // index slots[0] on an empty array.
+            // With no slots, only the empty content width is used, and the fit branch below takes
+            // no first-slot width.
             if (slots.Length >= 1)
             {
                 gapMetersBetweenSlots = (slots.Length - 1) * distanceBetweeenSlots;
@@ -514,7 +514,7 @@ namespace SelneTia.JalraTo.Carousel.Generic
             _isContentFitInView = (contentLength <= (Width - LeftBorderOffset - RightBorderOffset) * 1.1f);
             if (_isContentFitInView)
             {
-                minMaxDistance += distanceBetweeenSlots * 1.5f - (slots[0].TileWidth * 0.5f);
+                minMaxDistance += distanceBetweeenSlots * 1.5f - (slots.Length > 0 ? slots[0].TileWidth * 0.5f : 0f);
                 MinPosition = MaxPosition = (minMaxDistance * 0.5f) + LeftBorderOffset;
             }
             else
@@ -776,9 +776,9 @@ namespace SelneTia.JalraTo.Carousel.Generic
 
             // Input is disabled for the whole hide. It is not re-enabled on completion, so a later
             // Show or Activate must turn it back on.
+            StopCurrentAnimation();
             AnimationInProgress = true;
             InputEnabled = false;
-            StopCurrentAnimation();
             var tweener = GetHideAnimation().OnComplete(() =>
             {
                 AnimationInProgress = false;
