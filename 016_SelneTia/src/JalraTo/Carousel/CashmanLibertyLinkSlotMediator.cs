@@ -26,6 +26,7 @@ namespace SelneTia.JalraTo.Carousel
         private readonly int _majorValueNameID = Animator.StringToHash(MajorValueName);
 
         private CachedComponent<TextMeshProUGUI> _topBarValue = new CachedComponent<TextMeshProUGUI>();
+        private CachedComponent<TextMeshProUGUI> _majorTopBarValue = new CachedComponent<TextMeshProUGUI>();
 
         public CashmanLibertyLinkSlotMediator(CashmanMediatorAudioSettings mediatorAudioSettings) : base(mediatorAudioSettings) {
             Type = CashManSlotMediator.MediatorType.LibertyLink;
@@ -48,8 +49,7 @@ namespace SelneTia.JalraTo.Carousel
         }
         
         /// <summary>
-        /// GetSharedValue and GetMajorValue share one CachedComponent but use different name IDs.
-        /// Whether the second lookup returns the cached first result depends on CachedComponent.
+        /// GetSharedValue and GetMajorValue each use their own CachedComponent for their name ID.
         /// </summary>
         public TextMeshProUGUI GetSharedValue()
         {
@@ -58,7 +58,7 @@ namespace SelneTia.JalraTo.Carousel
         
         public TextMeshProUGUI GetMajorValue()
         {
-            return _topBarValue.GetValue(GameObject, _majorValueNameID);
+            return _majorTopBarValue.GetValue(GameObject, _majorValueNameID);
         }
     }
 }

@@ -25,9 +25,10 @@ namespace SelneTia.JalraTo.Carousel
         private readonly int _majorValueNameID = Animator.StringToHash(MajorValueName);
 
         /// <summary>
-        /// A single cache is used by both getters below, whatever key each one asks for.
+        /// Each getter below uses its own cache for the key it asks for.
         /// </summary>
         private CachedComponent<TextMeshProUGUI> _topBarValue = new CachedComponent<TextMeshProUGUI>();
+        private CachedComponent<TextMeshProUGUI> _majorTopBarValue = new CachedComponent<TextMeshProUGUI>();
 
         public JackpotWishesSlotMediator(CashmanMediatorAudioSettings mediatorAudioSettings) : base(
             mediatorAudioSettings)
@@ -55,7 +56,7 @@ namespace SelneTia.JalraTo.Carousel
 
         public TextMeshProUGUI GetMajorValue()
         {
-            return _topBarValue.GetValue(GameObject, _majorValueNameID, int.MaxValue);
+            return _majorTopBarValue.GetValue(GameObject, _majorValueNameID, int.MaxValue);
         }
     }
 }
