@@ -48,8 +48,8 @@ namespace SelneTia.JalraTo.CashmanRewards.Views
 
         private void OnDestroy()
         {
-            // Drops every listener on the shared info, not only this view's.
-            Presenter.RewardMultiplierInfo.FlushListeners();
+            // Drops only this view's listener on the shared info.
+            Presenter.RewardMultiplierInfo.OnChange -= OnRewardMultiplierUpdated;
         }
 
         private void InitRewardScale()

@@ -50,7 +50,7 @@ namespace JalraTo.CashmanRewards.Views.RewardMultiplier
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            Presenter.RewardMultiplierInfo.FlushListeners();
+            Presenter.RewardMultiplierInfo.OnChange -= OnRewardMultiplierUpdated;
         }
 
         protected virtual void OnRewardMultiplierUpdated(IRewardMultiplierInfo multiplier)
