@@ -50,6 +50,12 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Components
                 return 1f;
             }
 
+            // A multiplier that matches no level shows only the minimum fill.
+            if (currentLevelIndex < 0)
+            {
+                return MinimumFill;
+            }
+
             CashmanRewardMultiplierLevel currentMultiplierLevel = multiplierLevels[currentLevelIndex];
             CashmanRewardMultiplierLevel nextMultiplierLevel = multiplierLevels[currentLevelIndex + 1];
 

@@ -81,6 +81,12 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.RewardMultiplier.Components
                 return 1f;
             }
 
+            // A multiplier that matches no level shows only the minimum fill.
+            if (currentLevelIndex < 0)
+            {
+                return 0.03f;
+            }
+
             CashmanRewardMultiplierLevel currentMultiplierLevel = multiplierLevels[currentLevelIndex];
             CashmanRewardMultiplierLevel nextMultiplierLevel = multiplierLevels[currentLevelIndex + 1];
 
