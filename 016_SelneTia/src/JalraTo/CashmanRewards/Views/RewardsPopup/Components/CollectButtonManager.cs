@@ -86,6 +86,10 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Components
 
 		private void UpdateButton()
 		{
+		    if (_bonusData == null)
+		    {
+		        return;
+		    }
 		    _countdownText.text = FormatTime(_bonusData.SecondsToCollect());
 		    RefreshButtonState();
 		}
