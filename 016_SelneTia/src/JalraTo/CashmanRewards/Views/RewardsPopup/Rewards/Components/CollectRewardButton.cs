@@ -72,7 +72,10 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.RewardsPopup.Rewards.Components
             base.OnDestroy();
             SingletonBehaviour<CoroutineScheduler>.Instance.StopCoroutine(_updateCoroutine, CoroutineScheduler.CoroutineGroupType.LobbyGroup);
             // Reads the field directly, so it is null if the button was never accessed.
-            _collectButton.onClick.RemoveListener(OnCollectClick);
+            if (_collectButton != null)
+            {
+                _collectButton.onClick.RemoveListener(OnCollectClick);
+            }
         }
 
         private void OnCollectClick()
