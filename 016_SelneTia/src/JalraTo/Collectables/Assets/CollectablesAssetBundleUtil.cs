@@ -241,9 +241,8 @@ namespace SelneTia.JalraTo.Collectables.Assets
             IAlbum album;
             if (!_collectablesModel.TryGetParentAlbum(set, out album))
             {
-                // Returns null, not an empty sequence, for a set with no parent album; callers
-                // flattening the result will throw on it.
-                return null;
+                // Returns an empty sequence for a set with no parent album.
+                return new string[0];
             }
 
             var setAssetId = set.AssetId;
