@@ -30,6 +30,10 @@ namespace SelneTia.JalraTo.Core.Json
                     if (jsonList[i].Contains(omitVariable))
                     {
                         jsonList.RemoveAt(i);
+                        if (i > 0 && i < jsonList.Count && (jsonList[i].TrimStart().StartsWith("}") || jsonList[i].TrimStart().StartsWith("]")))
+                        {
+                            jsonList[i - 1] = jsonList[i - 1].TrimEnd().TrimEnd(',');
+                        }
                         break;
                     }
                 }
