@@ -70,7 +70,15 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
             // The completion callback is registered before Execute so a command that finishes
             // synchronously still advances the queue.
             command.OnComplete(OnCommandCompleted);
-            command.Execute();
+            try
+            {
+                command.Execute();
+            }
+            catch
+            {
+                _isExecuting = false;
+                throw;
+            }
         }
 
         private void OnCommandCompleted()
