@@ -29,9 +29,10 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
 			}
 			else
 			{
-				// Completion is not reported on this path, so anything waiting on this step keeps
-				// waiting.
+				// Completion is still reported on this path, so anything waiting on this step can
+				// continue.
 				UnityEngine.Debug.LogWarning("ExecuteMethodAnimationCommand is not properly configured");
+				_onAnimationCommandCompleted.Call();
 			}
 		}
 
