@@ -79,7 +79,7 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
 			var animator = prefab.GetComponent<Animator>();
 			// Kept so the prefab asset can get its own controller back once the copy has been
 			// made.
-			var originalRuntimeAnimatorController = animator.runtimeAnimatorController;
+			var originalRuntimeAnimatorController = animator != null ? animator.runtimeAnimatorController : null;
 
 			if (_shouldReplaceAnimator)
 			{
@@ -91,7 +91,7 @@ namespace SelneTia.JalraTo.Core.SerializedCommands
 
 			_instance = Instantiator.Instantiate(prefab, transform, false);
 
-			if (originalRuntimeAnimatorController != null)
+			if (animator != null)
 			{
 				animator.runtimeAnimatorController = originalRuntimeAnimatorController;
 			}
