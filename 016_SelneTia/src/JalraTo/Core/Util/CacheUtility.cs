@@ -63,7 +63,7 @@ namespace SelneTia.JalraTo.Core.Util
 
 			foreach(var path in paths)
 			{
-				Caching.ClearAllCachedVersions(path);
+				Caching.ClearAllCachedVersions(Path.GetFileName(path));
 			}
 		}
 
