@@ -87,12 +87,18 @@ namespace SelneTia.JalraTo.Data.Assets
 
         private void CollectionLoadSuccess()
         {
-            Outcome.Dispatch();
+            if (Outcome != null)
+            {
+                Outcome.Dispatch();
+            }
         }
 
         private void CollectionLoadFailed(Exception e)
         {
-            Outcome.ReportFail(e);
+            if (Outcome != null)
+            {
+                Outcome.ReportFail(e);
+            }
         }
 
         protected IPromise LoadAsset(string assetPath, Action<T> memberSetter)
