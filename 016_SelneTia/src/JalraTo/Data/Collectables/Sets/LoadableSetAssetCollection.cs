@@ -82,13 +82,13 @@ namespace SelneTia.JalraTo.Data.Collectables.Sets
         }
 
         /// <summary>
-        /// Throws if called before the items load has assigned _items, because All is then called
-        /// on null.
+        /// Returns false if called before the items load has assigned _items.
         /// </summary>
         public bool IsValid()
         {
             return _character != null &&
                    _background != null &&
+                   _items != null &&
                    _items.All(sprite => sprite != null);
         }
     }
