@@ -65,10 +65,10 @@ namespace SelneTia.JalraTo.Data.Collectables.Sets
 
 			if (speechBubbleRectTransform != null)
 			{
-				// Keeps the bubble's existing minimum X anchor and sets only its minimum Y, so the
-				// bubble is pinned vertically while its left edge stays where the prefab put it.
+				// Sets both the minimum and maximum anchors to the stored point, so the
+				// bubble is pinned at that anchor.
 				speechBubbleRectTransform.anchorMin =
-					new Vector2(speechBubbleRectTransform.anchorMin.x, _speechBubbleAnchorY);
+					new Vector2(_speechBubbleAnchorX, _speechBubbleAnchorY);
 				speechBubbleRectTransform.anchorMax = new Vector2(_speechBubbleAnchorX, _speechBubbleAnchorY);
 			}
 		}
