@@ -70,7 +70,7 @@ namespace SelneTia.JalraTo.Fx
             // Elapsed time divided by Duration, e.g. 1 second into a 2 second Duration gives 0.5.
             float t = time / this.Duration;
 
-            if (t > this.Duration)
+            if (t > 1f)
             {
                 Done();
             }
