@@ -144,6 +144,10 @@ namespace SelneTia.JalraTo.Fx
         {
             // Resets to a scale of one and the captured start position, even if the animation was
             // cut off partway.
+            if (!_isInitialized)
+            {
+                return;
+            }
             FxRectTransform.localScale = _initialItemScale;
             FxPosition = _initialPosition;
         }
@@ -192,6 +196,11 @@ namespace SelneTia.JalraTo.Fx
 
         private void StartAnimationUpdate()
         {
+            if (_animationUpdateRoutine != null)
+            {
+                CoroutineScheduler.Instance.StopCoroutine(_animationUpdateRoutine, CoroutineScheduler.CoroutineGroupType.LobbyGroup);
+                _frame = 0;
+            }
             _animationUpdateRoutine = CoroutineScheduler.Instance.RunCoroutine(UnlockAnimation(), CoroutineScheduler.CoroutineGroupType.LobbyGroup, OnStartAnim.Invoke, OnFXComplete);
         }
 
