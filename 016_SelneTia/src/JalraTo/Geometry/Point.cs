@@ -82,7 +82,7 @@ namespace SelneTia.JalraTo.Geometry
 		public Point LocalToGlobal(Transform transform)
 		{
 			Vector3 newPosition = transform.TransformPoint(this.Position);
-			Quaternion newRotation = this.Rotation * transform.rotation;
+			Quaternion newRotation = transform.rotation * this.Rotation;
 			return new Point(newPosition, newRotation, this.Perc);
 		}
 	}
