@@ -86,6 +86,7 @@ namespace SelneTia.JalraTo.Lobby
 
                 CreateEmptyMeshContainer();
                 CoroutineScheduler.Instance.RunCoroutine(StartBatch(), CoroutineScheduler.CoroutineGroupType.LobbyGroup, null, null);
+                StaticMeshComputed = true;
             }
         }
         
