@@ -156,6 +156,20 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Queues
 
         public void Cancel()
         {
+            while (ActionsQueue.Count > 0)
+            {
+                ActionsQueue.Dequeue().Value.OnCancelled -= OnActionCancelled;
+            }
+
+            if (_currentAction != null)
+            {
+                var current = _currentAction;
+                current.OnCompleted -= OnCurrentActionCompleted;
+                current.OnCancelled -= OnActionCancelled;
+                _currentAction = null;
+                current.Cancel();
+            }
+
             OnCancelled.Call(this);
         }
 
@@ -269,7 +283,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Actions.Queues
 
         private void OnActionCancelled(IAction action)
         {
-            ActionsQueue.Remove(new KeyValuePair<int, IAction>(action.Priority, action));
+            ActionsQueue.FindAndRemove(priorityActionPair => priorityActionPair.Value == action);
             action.OnCancelled -= OnActionCancelled;
 
             if (_currentAction == action)
