@@ -49,7 +49,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
             //WARNING: do not handle this object through these methods unless it is new or being thrown away entirely on the next frame. Performance allocation hit and life cycle issues.
             AssetBundlesMetafileInformation result = new AssetBundlesMetafileInformation();
             result.BundleInfos = new AssetBundleMetafileInformation[this.BundleInfos.Length];
-            // Copies references only, so the hash changes below also alter this object's entries.
+            // Copies references only; entries whose hash changes are copied before being altered below.
             this.BundleInfos.CopyTo(result.BundleInfos, 0);
 
             // The default Hash128 string is written for bundles that pass the filter, or for all
@@ -60,7 +60,9 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
                 AssetBundleMetafileInformation asset = result.BundleInfos[i];
                 if (filter == null || filter(asset.BundleName))
                 {
+                    asset = JsonUtility.FromJson<AssetBundleMetafileInformation>(JsonUtility.ToJson(asset));
                     asset.Hash = newBlankHash;
+                    result.BundleInfos[i] = asset;
                 }
             }
             return result;
