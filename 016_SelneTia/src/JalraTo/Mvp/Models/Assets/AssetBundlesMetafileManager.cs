@@ -40,7 +40,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
                 return _localAssetBundlesMetafileInformation.GetAssetBundleMetafileInformation(bundleName);
             }
             // We'll use the hash stored on the metafiles from the server. This is what will be put into our Asset Bundle Cachedata object
-            return _serverAssetBundlesMetafileInformation.GetAssetBundleMetafileInformation(bundleName);
+            return _serverAssetBundlesMetafileInformation?.GetAssetBundleMetafileInformation(bundleName);
         }
         
         public Hash128 GetHash(string bundleName)
@@ -105,6 +105,8 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
             // Each call replaces Outcome, so callbacks attached to an earlier promise never see
             // this run.
             Outcome = new Promise<AssetBundlesMetafileManager>();
+            _localAssetBundlesMetafileInformation = null;
+            _serverAssetBundlesMetafileInformation = null;
 
             FileDownloader fd1 = new FileDownloader();
             // Local and server metafiles download in parallel; Outcome dispatches only after both
