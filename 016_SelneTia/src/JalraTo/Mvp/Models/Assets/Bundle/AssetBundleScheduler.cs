@@ -615,6 +615,11 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
                 ReportDownloadFailed(bundle);
 
                 var relatedBundleGroupQueueElements = ExtractAffiliatedBundle(bundle);
+                foreach (var element in relatedBundleGroupQueueElements.ToList())
+                {
+                    element.Value.Outcome.ReportFail(new DiskOutOfSpaceException(string.Format("DeviceStorageFull - Cannot download assetbundle: {0}", element.Value.Name)));
+                    ReportDownloadFailed(element.Value);
+                }
             }
         }
 
