@@ -20,10 +20,10 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
         private IAssetDownloadRetryStrategy _assetDownloadRetryStrategy;
 
         /// <summary>
-        /// Shared by every call and every retry; it is created once and never replaced, so
-        /// listeners attached for one download also receive later dispatches.
+        /// Shared by every retry of one call; each call to DownloadAssetBundle replaces it with a
+        /// fresh promise.
         /// </summary>
-        private readonly IPromise<AssetBundleData> _assetBundleRetryPromise = new Promise<AssetBundleData>();
+        private IPromise<AssetBundleData> _assetBundleRetryPromise = new Promise<AssetBundleData>();
 
         private int _retryCount = 0;
         /// <summary>
@@ -88,6 +88,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             // Each call starts with a clean retry budget.
             _retryCount = 0;
+            _assetBundleRetryPromise = new Promise<AssetBundleData>();
 
             string bundleName = _assetBundleConfigInfo.GetAssetBundleNameFromURL(url);
             IAssetBundleDownloader assetBundleDownloader = _assetBundleFileDownloader;
@@ -200,10 +201,11 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 
             internal void ReportProgress(float currentPerc)
             {
-                // Elapsed time is measured from Start and is not reset at each check.
+                // Elapsed time is measured from Start or the last check and is reset at each check.
                 float deltaTime = Time.realtimeSinceStartup - _startTime;
                 if (deltaTime >= _timeThreshold)
                 {
+                    _startTime = Time.realtimeSinceStartup;
                     // Example: thresholds 0.05 and 10s, progress 0.30 at first check and 0.33 at
                     // the next gives a delta of 0.03, which marks a timeout.
                     if (currentPerc - _lastPerc < _percThreshold)
