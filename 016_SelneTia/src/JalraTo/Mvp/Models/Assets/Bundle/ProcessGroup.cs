@@ -137,7 +137,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 
             public float WeightedProgress
             {
-                get { return _progress*_weight; }
+                get { return (_state == ProcessState.Done ? 1f : _progress)*_weight; }
             }
 
             public ProcessState State
