@@ -69,9 +69,8 @@ public class ProgressReportChecker
         }
         else if (_items.Count == 0)
         {
-            // Clearing the flag then adding again before the loop's next tick can start a second
-            // loop alongside the first.
-            _active = false;
+            // The running loop clears the flag itself once it finds the list empty after its wait,
+            // so adding again before then reuses that loop.
         }
     }
 
@@ -80,9 +79,13 @@ public class ProgressReportChecker
         while (_active)
         {
             yield return new WaitForSeconds(Interval);
-            // Add or Remove called from inside CheckProgress changes the list mid-enumeration and
-            // throws.
-            foreach (var checkProgress in _items)
+            if (_items.Count == 0)
+            {
+                _active = false;
+                break;
+            }
+            // Iterate over a snapshot so Add or Remove called from inside CheckProgress is safe.
+            foreach (var checkProgress in _items.ToList())
             {
                 if (checkProgress != null)
                 {
