@@ -144,8 +144,8 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         }
         private bool IsGameTileDownloaded(IDownloadGameTile[] downloadItems)
         {
-            int sum = downloadItems.Select(bundle => bundle.IsDownloaded).Count();
-            return sum != BundleNumberXGameTile;
+            int sum = downloadItems.Count(bundle => bundle.IsDownloaded);
+            return sum == BundleNumberXGameTile;
         }
 
         public IDownloadGameTile[] GetItemsWithSpriteSheetName(string spriteSheetName)
