@@ -19,19 +19,19 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Downloader
         }
 
         /// <summary>
-        /// Completion is tracked through the text field only, so a Bytes read still reports IsDone
-        /// false and Progress 0.
+        /// Completion is tracked through the text and bytes fields, so either read reports IsDone
+        /// true and Progress 1.
         /// </summary>
         public bool IsDone
         {
-            get { return _text != null; }
+            get { return _text != null || _bytes != null; }
         }
 
         public float Progress
         {
             get
             {
-                if (_text != null)
+                if (_text != null || _bytes != null)
                 {
                     return 1f;
                 }
