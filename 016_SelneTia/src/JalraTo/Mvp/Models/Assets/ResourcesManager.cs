@@ -47,10 +47,13 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
 					var loadedObject = resourceRequestReady.asset;
 					// Logs every loaded object.
 					UnityEngine.Debug.Log("%Object loaded " + loadedObject);
-					// A loaded object of another type becomes null here and is dispatched as a
-					// success, not a failure.
+					// A missing object, or one of another type, becomes null here and is reported
+					// as a failure.
 					var resultObject = loadedObject as T;
-					promise.Dispatch(resultObject);
+					if(resultObject == null)
+						promise.ReportFail(new System.Exception(resourceInfo.AssetPath + " doesn't exist in resource"));
+					else
+						promise.Dispatch(resultObject);
 				}).Fail((exc) =>
 				{
 					promise.ReportFail(exc);
