@@ -120,9 +120,9 @@ namespace SelneTia.JalraTo.Mvp.Models.CashmanCameraAnimation
         private void ResetAnimation()
         {
             _carouselAnimationIsComplete = false;
-            // Both flags drop so the callback waits for the carousel event and, when present, the
-            // camera event.
-            _cameraAnimationIsComplete = false;
+            // The carousel flag drops, and the camera flag drops only when a camera animation is
+            // present, so the callback waits for the carousel event and, when present, the camera event.
+            _cameraAnimationIsComplete = CameraAnimation == null;
         }
 
         private GameShowCasePresenter _currentCarouselPresenter;
@@ -182,8 +182,14 @@ namespace SelneTia.JalraTo.Mvp.Models.CashmanCameraAnimation
         {
             ResetAnimation();
             _currentCarouselPresenter = GetCarousel(isLobby);
-            // Throws if the carousel for the target room is not in the scene, since GetCarousel
-            // can return null.
+            // When the carousel for the target room is not in the scene, GetCarousel returns null
+            // and the carousel counts as done.
+            if (_currentCarouselPresenter == null)
+            {
+                _carouselAnimationIsComplete = true;
+                CallAnimationCallBack();
+                return;
+            }
             _currentCarouselPresenter.OnGameShowStartAnimationComplete += OnGameShowStartAnimationComplete;
         }
         
