@@ -113,6 +113,10 @@ namespace SelneTia.JalraTo.Mvp.Models
 
 		private IEnumerator DownloadFromResource(string url, Promise<byte[]> promise)
         {
+			if (!url.Contains("://"))
+			{
+				url = "file://" + url;
+			}
 			var www = new WWW(url);
 
 			if (www == null)
@@ -159,7 +163,7 @@ namespace SelneTia.JalraTo.Mvp.Models
 				}
 			})).Fail(Lambda<Exception>(ex =>
 			{
-				outcome.Dispatch();
+				outcome.ReportFail(ex);
 			}));
 		}
 
