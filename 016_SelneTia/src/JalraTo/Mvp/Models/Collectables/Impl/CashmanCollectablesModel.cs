@@ -858,14 +858,20 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
 
         public bool IsTutorialSeen(TutorialType tutorialType)
         {
-            this.ValidateTutorialStateStore();
+            if (!this.ValidateTutorialStateStore())
+            {
+                return true;
+            }
+
             return this._tutorialStateStore.IsTutorialSeen(tutorialType);
         }
 
         public void RegisterTutorialSeen(TutorialType tutorialType)
         {
-            this.ValidateTutorialStateStore();
-            this._tutorialStateStore.RegisterTutorialSeen(tutorialType);
+            if (this.ValidateTutorialStateStore())
+            {
+                this._tutorialStateStore.RegisterTutorialSeen(tutorialType);
+            }
         }
         #endregion
 
