@@ -47,9 +47,8 @@ namespace SelneTia.JalraTo.Mvp.Models.Rewards
             {
                 var achievedMultiplierLevels = new List<CashmanRewardMultiplierLevel>();
 
-                // Reads the field directly, so this throws if neither Levels nor init data has
-                // filled it yet.
-                foreach (var level in _levels)
+                // Reads through Levels, so the defaults apply until init data arrives.
+                foreach (var level in Levels)
                 {
                     if (_rewardMultiplierInfo.Value.Xp >= level.Xp)
                     {
@@ -59,7 +58,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Rewards
 
                 // Below every threshold, the first level still counts as achieved.
                 if (achievedMultiplierLevels.Count == 0)
-                    achievedMultiplierLevels.Add(_levels[0]);
+                    achievedMultiplierLevels.Add(Levels[0]);
 
                 return achievedMultiplierLevels;
             }
@@ -75,7 +74,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Rewards
             {
                 CashmanRewardMultiplierLevel previousLevel = null;
 
-                foreach (var level in _levels)
+                foreach (var level in Levels)
                 {
                     if (_rewardMultiplierInfo.Value.Xp >= level.Xp)
                     {
@@ -94,7 +93,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Rewards
         {
             get
             {
-                foreach (var level in _levels)
+                foreach (var level in Levels)
                 {
                     if (_rewardMultiplierInfo.Value.Xp < level.Xp)
                     {
@@ -120,8 +119,9 @@ namespace SelneTia.JalraTo.Mvp.Models.Rewards
                 if (nextLevel == null)
                     return 1.0f;
 
-                var currentLevelRemainingXpToNextLevel = nextLevel.Xp - currentLevel.Xp;
-                var currentPlayerDeviationFromCurrentLevel = _rewardMultiplierInfo.Value.Xp - currentLevel.Xp;
+                var currentLevelXp = currentLevel != null ? currentLevel.Xp : 0L;
+                var currentLevelRemainingXpToNextLevel = nextLevel.Xp - currentLevelXp;
+                var currentPlayerDeviationFromCurrentLevel = _rewardMultiplierInfo.Value.Xp - currentLevelXp;
 
                 return Convert.ToSingle(Convert.ToDouble(currentPlayerDeviationFromCurrentLevel) / Convert.ToDouble(currentLevelRemainingXpToNextLevel));
             }
