@@ -210,6 +210,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             _qualifyingGamesForCurrentMission.Clear();
             _unlockedGamesForCurrentMission.Clear();
             _rewards.Clear();
+            _missionCoinReward = 0;
            
             if (HasQualifyingGames)
             {
