@@ -21,8 +21,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
         public long TotalBet => GameModel.CurrentBetConfiguration.TotalBet;
 
         /// <summary>
-        /// Cached on first read from the album current at that time, with live-ops tiers dropped. A
-        /// later album change does not refresh this list, and reading it with no album throws.
+        /// Cached on first read from the album current at that time, with live-ops tiers dropped. An
+        /// album change clears the cache so the next read rebuilds it, and reading it with no album throws.
         /// </summary>
         public IEnumerable<IBoxTier> BoxTiers => _boxTiers ?? (_boxTiers = CollectablesModel.CurrentAlbum.Value.BoxTiers.Where(tier => !tier.IsLiveOps));
         private bool BoxTiersAreValid => BoxTiers.Any();
@@ -50,7 +50,11 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
             _currentBet.Value = betConfiguration.TotalBet;
         }
 
-        private void OnCurrentAlbumChanged(IAlbum album) => EvaluateBetUpActive();
+        private void OnCurrentAlbumChanged(IAlbum album)
+        {
+            _boxTiers = null;
+            EvaluateBetUpActive();
+        }
         private void OnFeatureAccessibleChanged(bool isFeatureAccessible) => EvaluateBetUpActive();
 
         private void EvaluateBetUpActive()
