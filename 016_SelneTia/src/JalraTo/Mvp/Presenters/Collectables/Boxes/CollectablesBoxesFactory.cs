@@ -77,8 +77,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes
                 return outcome;
             }
 
-            // For a live-ops tier the promise is returned without ever being dispatched or failed,
-            // so callers waiting on it get no result.
+            // A live-ops tier has no UI data from this configuration, so the promise fails for it.
             if (!targetBoxTier.IsLiveOps)
             {
                 GetBoxesUIConfigurationData(@async, useCache)
@@ -90,6 +89,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Boxes
                             outcome.Dispatch(boxUiData);
                         })
                   .Fail(outcome.ReportFail);
+            }
+            else
+            {
+                outcome.ReportFail(new System.Exception($"No UI data for live-ops boxTier id: {tierId}"));
             }
 
             return outcome;
