@@ -121,7 +121,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables
         /// </summary>
         private bool CanPublishNotifications()
         {
-            if (!_isInState)
+            if (!_isInState || _isSpinning.Value)
             {
                 return false;
             }
