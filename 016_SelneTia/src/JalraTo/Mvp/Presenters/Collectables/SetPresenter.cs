@@ -148,6 +148,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables {
         /// <param name="payload">TypeOf ISetViewPayload</param>
         private void CachePayload(ISetViewPayload payload) {
             _setViewPayload = payload;
+            _itemsToReveal.Clear();
             _itemsToReveal.AddRange(_setViewPayload.ItemsToReveal);
         }
         
