@@ -102,7 +102,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Crms
             // Cleared before the asynchronous load so the state does not exit while the view is
             // still coming up.
             _shouldExit = false;
-            // A failed load is only logged; the CRM is neither closed nor marked shown.
+            // A failed load is logged and the CRM is closed.
             LoadAsset<UnityEngine.Object>(crmAsset)
                 .Then((asset) =>
                 {
@@ -124,7 +124,11 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Crms
                         Locator.Get<ICashmanCrmModel>().ShownCrm(crm);
                     }
                 })
-                .Fail(ex => Log.Warn(this, "Failed to load CRM with asset name:{0} ex:{1}", crmAsset, ex.Message));
+                .Fail(ex =>
+                {
+                    Log.Warn(this, "Failed to load CRM with asset name:{0} ex:{1}", crmAsset, ex.Message);
+                    Locator.Get<ICashmanCrmModel>().CloseCrm(crm);
+                });
         }
 
         public void OnExitState()
