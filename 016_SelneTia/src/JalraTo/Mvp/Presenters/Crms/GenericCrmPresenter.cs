@@ -69,8 +69,9 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Crms
         }
 
         /// <summary>
-        /// Returns false when the CRM is null, a non-banner lacks an image display action, or there
-        /// is no image. The CRM is stored before these checks, so it is kept even after a failure.
+        /// Returns false when the CRM is null, a non-banner lacks an image display action, or the
+        /// image display action has no image. The CRM is stored before these checks, so it is kept
+        /// even after a failure.
         /// </summary>
         public virtual bool Initialize(Crm crm)
         {
@@ -90,14 +91,14 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Crms
             }
 
             // A banner with no image display action reaches this line with a null displayAction
-            // and throws.
-            if (displayAction.Image == null)
+            // and is initialized without an image.
+            if (displayAction != null && displayAction.Image == null)
             {
                 Log.Warn(this, "No image loaded on crm recieved with display action type ILiveOpsImageDisplayAction");
                 return false;
             }
 
-            _image.Value = displayAction.Image;
+            _image.Value = displayAction != null ? displayAction.Image : null;
             // Banners always show the close button and frame regardless of the display action
             // flags.
             _showCloseButton.Value = isBanner || displayAction.IsShowingCloseButton;
