@@ -25,6 +25,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 	{
 		private const float MinimumLifetime = 2.0f;
 		private System.DateTime _expirationDate;
+		private bool _completed;
 
 		public GameFastReloadPresenter()
 		{
@@ -34,6 +35,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 		{
 			// Input is disabled here and re-enabled only in OnDisable.
 			ApplicationModel.DisableInput();
+			_completed = false;
 			CreateExpirationDate();
 
 			// Covers the case where the restart finishes first: after the minimum time, completion
@@ -46,11 +48,17 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 		public void OnDisable()
 		{
 			GdkModel.RestartEnded -= OnRestartEnded;
+			_completed = true;
 			ApplicationModel.EnableInput();
 		}
 
 		private void OnComplete()
 		{
+			if (_completed)
+			{
+				return;
+			}
+			_completed = true;
 			Dispatch(StateMachineEvents.Triggers.BackToGame, null);
 		}
 
@@ -78,7 +86,14 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
 		private IEnumerator OnMessageExpired()
 		{
-			yield return new WaitForSeconds(MinimumLifetime);
+			while (!HasExpired)
+			{
+				if (_completed)
+				{
+					yield break;
+				}
+				yield return null;
+			}
 
 			if (HasRestartEnded)
 			{
