@@ -234,19 +234,18 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             foreach(var feature in features)
             {
                 // FeatureInfo is assigned by value into the list below, so the icon set later in
-                // the Then callback lands on the local copy, not on the entry already added to the
-                // list.
+                // the Then callback is written back to the entry at its index in the list.
                 FeatureInfo featureInfo = default(FeatureInfo);
                 featureInfo.info = feature.Description;
+                var index = info.Count;
+                info.Add(featureInfo);
 
                 // The D2 format pads a numeric icon name to two digits, so icon 3 on sheet "abc"
                 // gives gametiles_texture/abc_03.
                 var path = $"gametiles_texture/{spritesheetName}_{feature.IconName:D2}";
                 LoadAsset<Sprite>(path)
-                    .Then(Lambda<Sprite>(sprite => { featureInfo.sprite = sprite; }))
+                    .Then(Lambda<Sprite>(sprite => { var entry = info[index]; entry.sprite = sprite; info[index] = entry; }))
                     .Fail(Lambda<Exception>(error => { Log.Error(this, $"Failed to load the feature icon: {error}"); }));
-
-                info.Add(featureInfo);
             }
 
             // The list is published right away, before any icon load has finished.
