@@ -212,7 +212,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         public void HandleBalanceAnimatingChange(bool state)
         {
-            MaintainSubscriptions();
+            if (_gameEnabled && !GdkModel.IsPlaying && !GdkModel.IsAutospinning)
+            {
+                MaintainSubscriptions();
+            }
         }
 
         public void MaintainSubscriptions()
