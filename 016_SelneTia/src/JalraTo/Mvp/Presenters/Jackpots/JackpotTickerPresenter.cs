@@ -84,7 +84,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Jackpots
 
             if (_disableJackpotListeners.Count > 0)
             {
-                foreach (var listener in _disableJackpotListeners)
+                foreach (var listener in _disableJackpotListeners.ToArray())
                 {
                     listener();
                 }
