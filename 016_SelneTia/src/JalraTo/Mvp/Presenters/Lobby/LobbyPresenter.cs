@@ -151,6 +151,10 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Lobby
                 {
                     OnFayeConnected();
                 }
+                else if (!ApplicationFlowModel.IsLobbyReadyReported)
+                {
+                    FayeModel.Connected += OnFayeConnected;
+                }
             }
         }
 
