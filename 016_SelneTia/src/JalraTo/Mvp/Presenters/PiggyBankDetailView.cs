@@ -325,7 +325,8 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         {
             foreach (var clip in controller.animationClips)
             {
-                foreach (var e in clip.events)
+                var events = clip.events;
+                foreach (var e in events)
                 {
                     if (string.IsNullOrEmpty(e.functionName))
                     {
@@ -333,6 +334,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                     }
                     e.objectReferenceParameter = this;
                 }
+                clip.events = events;
             }
         }
 
