@@ -68,6 +68,7 @@ namespace SelneTia.JalraTo.Mvp.Views {
 
         private CashmanMissionObjectiveState _currentMissionObjectiveState;
         private bool _interactable;
+        private bool _boundToPresenter;
 
         #endregion
 
@@ -152,6 +153,8 @@ namespace SelneTia.JalraTo.Mvp.Views {
             if(Presenter.Objective.Value == null) {
                 return;
             }
+            Presenter.ObjectiveUpdate -= OnObjectiveUpdated;
+            Presenter.RewardsUnlocked -= OnObjectiveRewardsUnlocked;
             Presenter.ObjectiveUpdate += OnObjectiveUpdated;
             Presenter.RewardsUnlocked += OnObjectiveRewardsUnlocked;
         }
@@ -188,10 +191,13 @@ namespace SelneTia.JalraTo.Mvp.Views {
             // InitView runs before the bindings are made, so events raised during initialisation
             // are not seen by this view.
             InitView();
-            // Each objective change binds again. A second change adds handlers without removing
-            // the earlier ones.
+            // Each objective change binds the objective events again, replacing earlier handlers.
+            // Presenter events are bound only once.
             BindToObjectiveEvents();
-            BindToPresenter();
+            if(!_boundToPresenter) {
+                _boundToPresenter = true;
+                BindToPresenter();
+            }
         }
 
         /// <summary>
