@@ -316,7 +316,7 @@ namespace SelneTia.JalraTo.Mvp.Views
                         {
                             gfxToInstantiate.Then(sprite =>
                             {
-                                SetCompatibleGameSpriteWhenReady(container, sprite, currentGame);
+                                SetRewardSpriteWhenReady(container, sprite);
                             }).Fail(ex =>
                             {
                                 // A failure here also fails the container promise after it has
@@ -388,8 +388,11 @@ namespace SelneTia.JalraTo.Mvp.Views
         
         private void InsertRewardGamesInContainer(GameObject container)
         {
-            for (int i = 0; i < Presenter.UnlockedGamesForCurrentMission.Count; i++)
+            for (int i = 0; i < Presenter.UnlockedGamesForCurrentMission.Count && i < _gameRewardContainers.Length; i++)
             {
+                if (_gameRewardContainers[i] != container)
+                    continue;
+
                 IPromise<Sprite> gfxToInstantiate;
 
                 IGameConfiguration currentGame = Presenter.UnlockedGamesForCurrentMission[i];
