@@ -77,6 +77,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables {
 			_tradeButton.onClick.RemoveListener(Presenter.NavigateToTrade);
 			_inventoryButton.onClick.RemoveListener(Presenter.NavigateToAvailableBoxes);
 			_infoButton.onClick.RemoveListener(Presenter.NavigateToInfo);
+			base.OnDestroy();
 		}
 
 		private bool AreButtonsInteractable
