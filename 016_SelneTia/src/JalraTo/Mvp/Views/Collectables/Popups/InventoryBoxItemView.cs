@@ -88,6 +88,7 @@ namespace JalraTo.Mvp.Views.Collectables.Popups
             {
                 //Hide liveops boxes that the player does not have in their inventory.
                 gameObject.SetActive(count > 0);
+                _button.interactable = count > 0;
             }
         }
     }
