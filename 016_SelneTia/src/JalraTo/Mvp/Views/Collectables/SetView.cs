@@ -141,6 +141,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
                 if (_revealItemsPromiseChain.CanBeAborted)
                 {
                     _revealItemsPromiseChain.Abort();
+                    _revealItemsPromiseChain.Dispose();
                 }
                 _revealItemsPromiseChain = null;
             }
@@ -243,10 +244,15 @@ namespace SelneTia.JalraTo.Mvp.Views.Collectables
         private void ResetView()
         {
             _itemViewsToReveal = null;
-            // Dropping the chain without aborting it lets a reveal already running keep playing on
-            // views that are about to be destroyed. OnRevealsCompletedFinally guards against the
-            // destroyed view.
+            // A reveal already running is aborted so it stops playing on views that are about to
+            // be destroyed. OnRevealsCompletedFinally guards against the destroyed view.
+            if (_revealItemsPromiseChain != null && _revealItemsPromiseChain.CanBeAborted)
+            {
+                _revealItemsPromiseChain.Abort();
+                _revealItemsPromiseChain.Dispose();
+            }
             _revealItemsPromiseChain = null;
+            _isRevealingItems = false;
 
             foreach (ItemView itemView in _views)
             {
