@@ -13,14 +13,18 @@ namespace SelneTia.JalraTo.Mvp.Views.Crm
         protected override void Awake()
         {
             base.Awake();
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
             Presenter.AdRequested += OnAdRequested;
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            // Unsubscribes in OnDisable while subscribing in Awake, so once disabled and
-            // re-enabled it no longer gets AdRequested.
+            // Unsubscribes in OnDisable; OnEnable subscribes again when re-enabled.
             Presenter.AdRequested -= OnAdRequested;
         }
 
