@@ -12,15 +12,17 @@ namespace SelneTia.JalraTo.Mvp.Views.Crm
         public Button SubmitButton;
 
         /// <summary>
-        /// Does not call base.OnEnable. Each enable adds the listeners again, and they are never
-        /// removed here.
+        /// Does not call base.OnEnable. Each enable removes the UI listeners before adding them
+        /// again.
         /// </summary>
         protected override void OnEnable()
         {
             // Image raycasts are turned off so taps reach the input field and the submit button.
             Image.raycastTarget = false;
+            InputField.onDeselect.RemoveListener(OnDeselect);
             InputField.onDeselect.AddListener(OnDeselect);
             Presenter.TextFieldHeightRatio.AddListenerAndCallIt(UpdateTextFieldHeightRatio);
+            SubmitButton.onClick.RemoveListener(Submit);
             SubmitButton.onClick.AddListener(Submit);
         }
 
