@@ -41,13 +41,18 @@ namespace SelneTia.JalraTo.Mvp.Views.Crm
 
         protected virtual void OnEnable()
         {
+            // Clear first so the bindings added in Awake are not doubled, then restore them.
+            RemoveAllListeners();
+            Presenter.Image.AddListenerAndCallIt(SetImage);
+            Presenter.ShowFrame.AddListenerAndCallIt(SetShowBackground);
+            Presenter.ShowCloseButton.AddListenerAndCallIt(SetShowCloseButton);
             SubscribeToBackroundClick();
         }
 
         protected virtual void OnDisable()
         {
-            // Listeners are stripped when disabled; OnEnable re-adds only the image click, the
-            // presenter bindings are not restored.
+            // Listeners are stripped when disabled; OnEnable re-adds the image click and the
+            // presenter bindings.
             RemoveAllListeners();
         }
 
@@ -177,14 +182,17 @@ namespace SelneTia.JalraTo.Mvp.Views.Crm
         {
             Image.texture = texture;
             // Aspect is width over height, e.g. 1024x512 gives 2; the float cast avoids integer
-            // division.
-            AspectRatioFitter.aspectRatio = texture.width / (float)texture.height;
+            // division. A banner with no image sets none.
+            if (texture != null)
+            {
+                AspectRatioFitter.aspectRatio = texture.width / (float)texture.height;
+            }
         }
 
         private void SetShowBackground(bool showBackground)
         {
-            // The frame is always hidden, whatever the flag.
-            Frame.SetActive(false);
+            // The frame follows the flag.
+            Frame.SetActive(showBackground);
         }
         
         private void SetShowCloseButton(bool showCloseButton)
