@@ -29,6 +29,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots.JackpotHandler
         protected override void OnResetComponentReference()
         {
             base.OnResetComponentReference();           
+            _renderer = null;
         }
 
         /// <summary>
