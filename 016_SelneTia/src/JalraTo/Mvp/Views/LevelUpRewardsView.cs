@@ -139,6 +139,9 @@ namespace SelneTia.JalraTo.Mvp.Views
             // Clears rewards from an earlier entry so the count check in RewardGraphicGenerated
             // starts at zero.
             _contents.Clear();
+            _elementsOrder.Clear();
+            _buttons.Clear();
+            _respinButton.interactable = true;
 
             _rewards = Presenter.UnlockedRewards;
 
@@ -190,8 +193,8 @@ namespace SelneTia.JalraTo.Mvp.Views
         {
             _contents.Add(cashmanReward, obj);
 
-            // A reward whose graphic was null or failed to load never reaches this point, so then
-            // the list is never finished.
+            // A reward whose graphic was null or failed to load also reaches this point, with a
+            // null object, so the list is still finished.
             if (_contents.Count >= _rewards.Count())
             {
                 ReportGenerationCompleteWithDelay(ResourceLoadLatencyFrames);
@@ -265,7 +268,15 @@ namespace SelneTia.JalraTo.Mvp.Views
                 {
                     promise
                         .Then(gfx => { InstantiateRewardGraphic(currentCashmanReward, gfx, currentOrder); })
-                        .Fail(ex => Log.Warn(this, "Failed to load prefab " + ex));
+                        .Fail(ex =>
+                        {
+                            Log.Warn(this, "Failed to load prefab " + ex);
+                            RewardGraphicGenerated(currentCashmanReward, null);
+                        });
+                }
+                else
+                {
+                    RewardGraphicGenerated(currentCashmanReward, null);
                 }
                 // Moves forward even when a reward has no graphic, so the indices still follow the
                 // reward order.
