@@ -174,8 +174,8 @@ namespace SelneTia.JalraTo.Mvp.Views.Overlay
 				return;
 			}
 
-			// Canvas already visible: only the sorting layer may need to change, with no fade-in
-			// again.
+			// Canvas already visible: the sorting layer may need to change, and a fade-in that
+			// was cut short continues from the current value.
 			if (!Canvas.enabled)
 			{
 				Enable();
@@ -183,6 +183,14 @@ namespace SelneTia.JalraTo.Mvp.Views.Overlay
 			}
 
 			UpdateCanvas();
+
+			if (_blur < 1)
+			{
+				_tweenIn = DOTween
+					.To(() => _blur, SetBlur, 1, _inDuration)
+					.SetEase(_ease)
+					.OnComplete(KillTweens);
+			}
 		}
 
 		private DG.Tweening.Core.TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> _tweenIn;
