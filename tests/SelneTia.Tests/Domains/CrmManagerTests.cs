@@ -104,6 +104,23 @@ namespace SelneTia.Tests.Domains
         }
 
         [Fact]
+        public void ABannerHeldWhileBannersArePausedIsShownOnResume_ThoughTheOneOnScreenLeftMeanwhile()
+        {
+            var manager = Manager();
+            manager.Add(Offer("b1", "in_lobby_image_special_offer_banner", "coin_shop"));
+            _items["b1"].Shown();
+            manager.IsBannersCollectionEnabled = false;
+            manager.Add(Offer("b2", "in_lobby_image_special_offer_banner", "coin_shop"));
+            Assert.Equal(new[] { "banner b1" }, _shown);
+
+            // The server removes the banner on screen while the other one waits.
+            manager.Add(Offer("r1", "remove_banner", "blank", "", ", 'banner_type': 'in_lobby_image_special_offer_banner'"));
+            Assert.Equal(new[] { "banner b1" }, _removed);
+            manager.IsBannersCollectionEnabled = true;
+            Assert.Equal(new[] { "banner b1", "banner b2" }, _shown);
+        }
+
+        [Fact]
         public void PopupsQueueOneAtATimeByPriorityAndWaitForAListener()
         {
             var manager = Manager(false);
