@@ -95,5 +95,21 @@ namespace SelneTia.Tests.Domains
             Assert.Equal(new[] { "one", "ended", "pending", "done" }, removed);
             Assert.Empty(manager.Missions);
         }
+
+        [Fact]
+        public void AnObjectiveTheServerNoLongerListsLeavesItsMissionAndItsProgress()
+        {
+            const string done = "{'instance_id': 'o1', 'name': 'o1', 'status': 'completed', 'type': 'total_spins', " +
+                "'targets': [{'type': 'incremental', 'value': 10, 'target_value': 10}]}";
+            const string open = "{'instance_id': 'o2', 'name': 'o2', 'status': 'in_progress', 'type': 'total_spins', " +
+                "'targets': [{'type': 'incremental', 'value': 3, 'target_value': 10}]}";
+            var manager = Manager(Mission("m1", "'game_assignment': 'all'", more: ", 'objectives': [" + done + "," + open + "]"));
+            var mission = manager.Missions.Single();
+            Assert.Equal(0.5f, mission.PercentComplete);
+
+            manager.Update(Missions(Mission("m1", "'game_assignment': 'all'", more: ", 'objectives': [" + done + "]")));
+            Assert.Equal(new[] { "o1" }, mission.Objectives.Select(o => o.Name));
+            Assert.Equal(1f, mission.PercentComplete);
+        }
     }
 }
