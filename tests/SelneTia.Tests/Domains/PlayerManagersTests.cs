@@ -126,5 +126,22 @@ namespace SelneTia.Tests.Domains
 
             Assert.Equal(new[] { "reward 12 False", "source 11 False", "source 11 True" }, seen);
         }
+
+        [Fact]
+        public void ARewardTheServerNowListsAsCollectedIsNoLongerToCollect()
+        {
+            ParseException ex;
+            const string reward = "{'uncollected_rewards': [{'uncollected_reward_id': 1, 'source': 'mission', 'linked_id': 'm1', " +
+                "'item': {'id': 11, 'type': 'coins', 'value': 500}, 'collected': COLLECTED}]}";
+            var manager = new RewardsManager();
+            manager.Sync(Factory<IUncollectedRewardsData>.Deserialize(reward.Replace("COLLECTED", "false").Replace('\'', '"'), out ex).UncollectedRewards);
+            var collected = Factory<IUncollectedRewardsData>.Deserialize(reward.Replace("COLLECTED", "true").Replace('\'', '"'), out ex).UncollectedRewards.ToList();
+
+            // Collected elsewhere: the next list from the server says so.
+            manager.Sync(collected);
+            Assert.False(manager.IsAvailableForCollection(collected[0].Item));
+            Assert.True(manager.IsCollected(collected[0].Item));
+            Assert.Empty(manager.GetUncollectedRewards());
+        }
     }
 }
