@@ -258,6 +258,21 @@ namespace SelneTia.Tests.Models
         }
 
         [Fact]
+        public void CollectablesSetDropsTheItemsTheSeasonNoLongerLists()
+        {
+            var collectables = Model<ICashmanCollectablesModel>();
+            Init();
+            var reply = ServerFile("collectables.json");
+            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+
+            // The season's set no longer holds its last item, nor the player's status.
+            reply = Regex.Replace(reply, @",\s*\{ ""id"": 4, ""name"": ""Bar""[^}]*\}", "").Replace(", \"4\": \"Uncollected\"", "");
+            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+
+            Assert.Equal(new[] { "Cherry", "Bell", "Seven" }, collectables.CurrentAlbum.Value.Sets.Single().Items.Select(item => item.Name));
+        }
+
+        [Fact]
         public void MissionsModelShowsTheObjectivesOfTheCurrentMission()
         {
             var missions = Model<ICashmanMissionsModel>();
