@@ -273,6 +273,18 @@ namespace SelneTia.Tests.Models
         }
 
         [Fact]
+        public void CollectablesAlbumWithoutATradePriceOffersNoTrade()
+        {
+            var collectables = Model<ICashmanCollectablesModel>();
+            Init();
+            var reply = ServerFile("collectables.json").Replace("\"trade_price\": 2, ", "");
+            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+
+            Assert.False(collectables.CurrentAlbum.Value.CanAffordTrade);
+            Assert.False(collectables.CurrentAlbum.Value.IsTradeAvailable);
+        }
+
+        [Fact]
         public void MissionsModelShowsTheObjectivesOfTheCurrentMission()
         {
             var missions = Model<ICashmanMissionsModel>();
