@@ -285,6 +285,19 @@ namespace SelneTia.Tests.Models
         }
 
         [Fact]
+        public void CollectablesSetHoldsTheCompletionRewardTheServerListsUncollected()
+        {
+            var collectables = Model<ICashmanCollectablesModel>();
+            Init();
+            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(ServerFile("collectables.json")).ToObject<CollectablesResponse>());
+
+            _context.Router.Publish(ServerData.Read<IUncollectedRewardsData>("{'uncollected_rewards': [{'uncollected_reward_id': 5, 'source': 'set_completion', " +
+                "'linked_id': '1', 'item': {'id': 1, 'type': 'coins', 'value': 25000}, 'collected': false}]}").UncollectedRewards);
+
+            Assert.Equal(new[] { 1 }, collectables.CurrentAlbum.Value.Sets.Single().UncollectedRewards.Select(reward => reward.Id));
+        }
+
+        [Fact]
         public void MissionsModelShowsTheObjectivesOfTheCurrentMission()
         {
             var missions = Model<ICashmanMissionsModel>();
