@@ -154,5 +154,20 @@ namespace SelneTia.Tests.Backend
             EngineLoop.Frames(() => consent.State != BasePromise.PromiseState.Pending);
             Assert.Equal(BasePromise.PromiseState.Resolved, consent.State);
         }
+
+        [Fact]
+        public void ConsentRequestedBeforeTheServerNamesItsUrl_IsCheckedOnceItHas()
+        {
+            // No consent URL before init: the request succeeds at once.
+            Assert.Equal(BasePromise.PromiseState.Resolved, _context.GDPR.RequestConsent().State);
+
+            StartSession();
+            _server.State.Settings["gdpr_consent_required"] = true;
+            string asked = null;
+            var consent = _context.GDPR.RequestConsent(text => { asked = text; return new Promise(); });
+            Assert.Equal(BasePromise.PromiseState.Pending, consent.State);
+            EngineLoop.Frames(() => asked != null);
+            Assert.Equal("We use your data to run the game.", asked);
+        }
     }
 }
