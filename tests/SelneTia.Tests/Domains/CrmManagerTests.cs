@@ -186,5 +186,14 @@ namespace SelneTia.Tests.Domains
             Manager();
             Assert.Equal(2, _shown.Count);
         }
+
+        [Fact]
+        public void ShownOffersWhoseTextHasTheStoresSeparatorComeBackAfterARestart()
+        {
+            Manager().Add(Offer("kept", "in_lobby_image_special_offer_banner", "coin_shop", ", 'expiry_in_per_user': 3600, 'name': 'Coins | Gems'"));
+
+            Manager();
+            Assert.Equal(new[] { "banner kept", "banner kept" }, _shown);
+        }
     }
 }
