@@ -186,6 +186,24 @@ namespace SelneTia.Tests.Framework
 		}
 
 		[Fact]
+		public void ErrorQueueKeepsErrorsOfOnePriorityInTheOrderPosted_AndDropsARepeatOfALaterOne()
+		{
+			var errors = new ContextErrorModel();
+
+			errors.Post(new ContextError("first"));
+			errors.Post(new ContextError("second"));
+			errors.Post(new ContextError("third"));
+			errors.Post(new ContextError("second"));
+
+			var order = new List<string>();
+			while (errors.Any())
+			{
+				order.Add(errors.Pop().Description);
+			}
+			Assert.Equal(new[] { "first", "second", "third" }, order);
+		}
+
+		[Fact]
 		public void ModelsFollowTheLocatorsResetAndDestroy()
 		{
 			var context = new ContextErrorModel();
