@@ -41,6 +41,8 @@ namespace SelneTia.Tests
             // The collectables service is made once a process, on the first backend context.
             typeof(SelneTia.CyleBex.Integration.Collectables.CollectablesServiceFactory).GetField("_instance", flags).SetValue(null, null);
             typeof(UnityWebRequestExtension).GetField("_current", flags).SetValue(null, 0);
+            // The bundle scheduler's inventory is made once a process, from the build's bundle settings.
+            typeof(SelneTia.JalraTo.DataStrutures.AssetBundleInventory).GetField("_instance", flags).SetValue(null, null);
             ((IList)typeof(CommandHandlers).GetField("_commands", flags).GetValue(null)).Clear();
             // The engine's one game and its input switch: a game a test left running is made anew
             // (after the component's own, as the newest game is the one the engine calls back).

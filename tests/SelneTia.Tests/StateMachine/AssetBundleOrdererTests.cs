@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using SelneTia.Cashman.Models.Missions;
 using SelneTia.CyleBex.Context;
+using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.CyleBex.DataContracts.Missions;
 using SelneTia.CyleBex.Infrastructure;
@@ -16,6 +17,7 @@ using SelneTia.Tests.Domains;
 using UnityEngine;
 using UnityEngine.Core;
 using Xunit;
+using AssetBundleResource = SelneTia.JalraTo.Mvp.Models.Assets.Bundle.AssetBundleResource;
 
 namespace SelneTia.Tests.StateMachine
 {
@@ -34,6 +36,21 @@ namespace SelneTia.Tests.StateMachine
 			protected override void CreateModels()
 			{
 				AddModel(new CashmanMissionsModel());
+			}
+		}
+
+		/// <summary>
+		/// The bundle scheduler on a full disk.
+		/// </summary>
+		private class FullDiskScheduler : AssetBundleScheduler
+		{
+			public FullDiskScheduler() : base(new AssetBundleCacher(), null, null, null)
+			{
+			}
+
+			protected override bool IsOutOfDiskSpace()
+			{
+				return true;
 			}
 		}
 
@@ -177,6 +194,30 @@ namespace SelneTia.Tests.StateMachine
 			Assert.True(inventory.IsCollectableBundle("collectables_season_2_data"));
 			Assert.False(inventory.IsGameTileBundle("gametiles"));
 			Assert.Throws<ArgumentException>(() => inventory.IsCollectableBundle(" "));
+		}
+
+		[Fact]
+		public void OnAFullDiskTheSchedulerFailsTheBundlesQueuedForTheSameTile_NoneIsLeftWaiting()
+		{
+			Inventory(new AssetBundleDownloadInfo("gametiles_alpha_atlas"), new AssetBundleDownloadInfo("gametiles_alpha_textures"));
+			var atlas = new AssetBundleResource("gametiles_alpha_atlas", null, null);
+			var textures = new AssetBundleResource("gametiles_alpha_textures", null, null);
+			var scheduler = new FullDiskScheduler();
+			scheduler.AddBundle(atlas);
+			scheduler.AddBundle(textures);
+
+			scheduler.Start();
+			EngineLoop.Frames(() => !scheduler.IsActive);
+
+			// The one it took fails for the full disk, and so does the other, which it took out of its queue with it.
+			Assert.Equal(0, scheduler.Count);
+			foreach (var bundle in new[] { atlas, textures })
+			{
+				Exception error = null;
+				bundle.Outcome.Fail(e => error = e);
+				Assert.Equal(BasePromise.PromiseState.Rejected, bundle.Outcome.State);
+				Assert.IsAssignableFrom<IOException>(error);
+			}
 		}
 
 		[Fact]
