@@ -151,13 +151,9 @@ namespace SelneTia.CyleBex.Domains.Rewards
 
             foreach (var reward in rewards)
             {
-                AddReward(reward.Collected ? _collectedRewards : _uncollectedRewards, reward);
+                StoreReward(reward);
                 AddChanges(changes, reward);
                 newRewards.Add(reward.Item);
-                if (reward.Collected)
-                {
-                    RemoveReward(_uncollectedRewards, reward);
-                }
 
                 NotifyRewardWatchers(reward, reward.Collected);
             }
@@ -185,14 +181,10 @@ namespace SelneTia.CyleBex.Domains.Rewards
 
             foreach (var reward in rewards)
             {
-                AddReward(reward.Collected ? _collectedRewards : _uncollectedRewards, reward);
+                StoreReward(reward);
                 AddChanges(changes, reward);
                 newRewards.Add(reward.Item);
                 rewardsLeft.Remove(reward);
-                if (reward.Collected)
-                {
-                    RemoveReward(_uncollectedRewards, reward);
-                }
 
                 NotifyRewardWatchers(reward, reward.Collected);
             }
@@ -311,6 +303,18 @@ namespace SelneTia.CyleBex.Domains.Rewards
             if (collection[reward.Item].Count == 0)
             {
                 collection.Remove(reward.Item);
+            }
+        }
+
+        /// <summary>
+        /// A collected reward is kept with the collected ones and is no longer to collect.
+        /// </summary>
+        private void StoreReward(IUncollectedReward reward)
+        {
+            AddReward(reward.Collected ? _collectedRewards : _uncollectedRewards, reward);
+            if (reward.Collected)
+            {
+                RemoveReward(_uncollectedRewards, reward);
             }
         }
 
