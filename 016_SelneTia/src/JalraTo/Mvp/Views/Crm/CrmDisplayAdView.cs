@@ -10,11 +10,6 @@ namespace SelneTia.JalraTo.Mvp.Views.Crm
     {
         public GameObject AdLoader;
 
-        protected override void Awake()
-        {
-            base.Awake();
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
