@@ -137,6 +137,12 @@ namespace SelneTia.Tests.Models
             _context.Router.Publish(ServerData.Read<T>(json));
         }
 
+        // The collectables reply as the collectables service hands it on.
+        private void PublishCollectables(string reply)
+        {
+            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+        }
+
         private void Init()
         {
             _context.Router.Publish(InitWith(""));
@@ -246,13 +252,13 @@ namespace SelneTia.Tests.Models
             var collectables = Model<ICashmanCollectablesModel>();
             Init();
             var reply = ServerFile("collectables.json");
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+            PublishCollectables(reply);
 
             Assert.Equal(1, collectables.CurrentAlbum.Value.Id);
             Assert.Equal(0f, collectables.CurrentAlbum.Value.AverageProgress);
 
             reply = reply.Replace("\"1\": \"Uncollected\"", "\"1\": \"Collected\"");
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+            PublishCollectables(reply);
 
             Assert.Equal(1f / 4f, collectables.CurrentAlbum.Value.AverageProgress, 3);
         }
@@ -263,11 +269,11 @@ namespace SelneTia.Tests.Models
             var collectables = Model<ICashmanCollectablesModel>();
             Init();
             var reply = ServerFile("collectables.json");
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+            PublishCollectables(reply);
 
             // The season's set no longer holds its last item, nor the player's status.
             reply = Regex.Replace(reply, @",\s*\{ ""id"": 4, ""name"": ""Bar""[^}]*\}", "").Replace(", \"4\": \"Uncollected\"", "");
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+            PublishCollectables(reply);
 
             Assert.Equal(new[] { "Cherry", "Bell", "Seven" }, collectables.CurrentAlbum.Value.Sets.Single().Items.Select(item => item.Name));
         }
@@ -278,7 +284,7 @@ namespace SelneTia.Tests.Models
             var collectables = Model<ICashmanCollectablesModel>();
             Init();
             var reply = ServerFile("collectables.json").Replace("\"trade_price\": 2, ", "");
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(reply).ToObject<CollectablesResponse>());
+            PublishCollectables(reply);
 
             Assert.False(collectables.CurrentAlbum.Value.CanAffordTrade);
             Assert.False(collectables.CurrentAlbum.Value.IsTradeAvailable);
@@ -289,7 +295,7 @@ namespace SelneTia.Tests.Models
         {
             var collectables = Model<ICashmanCollectablesModel>();
             Init();
-            _context.Router.Publish<ICollectablesResponse>(new JSonReader().ReadAsJSonObject(ServerFile("collectables.json")).ToObject<CollectablesResponse>());
+            PublishCollectables(ServerFile("collectables.json"));
 
             _context.Router.Publish(ServerData.Read<IUncollectedRewardsData>("{'uncollected_rewards': [{'uncollected_reward_id': 5, 'source': 'set_completion', " +
                 "'linked_id': '1', 'item': {'id': 1, 'type': 'coins', 'value': 25000}, 'collected': false}]}").UncollectedRewards);
