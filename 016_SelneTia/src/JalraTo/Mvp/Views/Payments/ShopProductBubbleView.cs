@@ -61,6 +61,7 @@ namespace JalraTo.MVP.Views.Payments
             gameObject.SetActive(true);
             // Scale is reset to zero before the tween so every show pops in from nothing, even
             // when it interrupts a running hide.
+            transform.DOKill();
             transform.localScale = Vector3.zero;
             transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
         }
