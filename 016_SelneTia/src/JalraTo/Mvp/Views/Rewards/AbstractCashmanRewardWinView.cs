@@ -68,8 +68,11 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
 
             _coinTween = DOTween.To(x =>
             {
-                UpdateReward(x.ToString("N0"));
-            }, previousRewardCoinValue, rewardValue, duration)
+                long value = x >= 1f
+                    ? rewardValue
+                    : previousRewardCoinValue + (long)((rewardValue - previousRewardCoinValue) * (double)x);
+                UpdateReward(value.ToString("N0"));
+            }, 0f, 1f, duration)
             .SetEase(_rewardCoinCountTweenEase);
         }
 
