@@ -89,7 +89,10 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
             base.UpdateButtonsState();
             // Enabled only while the UI is active and the rewards are collected, so closing cannot
             // skip collection.
-            _collectButton.interactable = UiEnabledAndStateActive.Value && Presenter.AreRewardsCollected.Value;
+            if (_collectButton != null)
+            {
+                _collectButton.interactable = UiEnabledAndStateActive.Value && Presenter.AreRewardsCollected.Value;
+            }
         }
 
         private void RunRewardCoinCountAnimation(float duration)
@@ -101,7 +104,8 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
             // Kills any running count so two tweens never write the text at once.
             _coinTween.SafeKill();
             // N0 gives the culture's digit grouping with no decimals, for example 1,234,567.
-            _coinTween = DOTween.To(x => { UpdateReward(x.ToString("N0")); }, startValue, rewardValue, duration)
+            long currentValue = startValue;
+            _coinTween = DOTween.To(() => currentValue, (long x) => { currentValue = x; UpdateReward(x.ToString("N0")); }, rewardValue, duration)
                 .SetEase(_rewardCoinCountTweenEase);
 
             if (_closeOnAnimationComplete)
