@@ -102,9 +102,12 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards.RewardsPopup
         {
             base.OnBonusChanged(bonusValue);
 
+            if (bonusValue == null)
+                return;
+
             _lastBonusValue = bonusValue;
 
-            // bonusValue is not null-checked here, unlike in the base method.
+            // bonusValue is null-checked above, as in the base method.
             UpdateAnimators(bonusValue.IsReadyToCollect());
         }
 
