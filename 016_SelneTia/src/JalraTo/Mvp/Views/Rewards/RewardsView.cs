@@ -55,6 +55,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
             if (_isFirstUnlockGameInCategory && reward.Type == RewardType.HLR_GAME_REWARD)
             {
                 RemoveGamesWithCategoryFromRewards(reward);
+                _rewards.Insert(0, reward);
             }
         }
 
