@@ -213,7 +213,7 @@ namespace SelneTia.JalraTo.Mvp.Views
                 }
                 else
                 {
-                    ContainerRectTransform.pivot = new Vector2(0.5f, 0f);
+                    ContainerRectTransform.pivot = new Vector2(0.5f, 1f);
                     _contentLayoutGroup.childAlignment = TextAnchor.UpperLeft;
                 }
             }
