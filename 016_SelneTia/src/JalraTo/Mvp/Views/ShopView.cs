@@ -39,6 +39,7 @@ namespace SelneTia.JalraTo.Mvp.Views
 		{
 			UIEnabled.OnChange -= OnUIEnabledChanged;
 			Presenter.OnCatalogueLoad -= OnCatalogueLoad;
+			ButtonClose.onClick.RemoveListener(OnCloseView);
 		}
 
         /// <summary>
@@ -49,9 +50,9 @@ namespace SelneTia.JalraTo.Mvp.Views
         {
             IEnumerable <IStoreProduct> output = products;
          
-            // The first two products decide the numbering direction, so the collection must hold
-            // at least two items or ElementAt(1) fails.
-            GetInitialProductsCoinsId(products.FirstElement(),products.ElementAt(1), products.Count, ref productCoinsId);
+            // The first two products decide the numbering direction; a single product is compared
+            // with itself.
+            GetInitialProductsCoinsId(products.FirstElement(),products.Count > 1 ? products.ElementAt(1) : products.FirstElement(), products.Count, ref productCoinsId);
        
 
             return output;
