@@ -24,7 +24,7 @@ namespace SelneTia.JalraTo.Mvp.Watchers
         protected override bool IsLobbyLocation(string location)
         {
             // HighLimitRoom never counts as a lobby location, whatever the base class says.
-            return base.IsLobbyLocation(location) && _location != "HighLimitRoom";
+            return base.IsLobbyLocation(location) && location != "HighLimitRoom";
         }
 	}
 }
