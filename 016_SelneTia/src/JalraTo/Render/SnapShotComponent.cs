@@ -128,6 +128,10 @@ namespace SelneTia.JalraTo.Render
         private void CreateRenderToTexture()
         {
             // create render texture
+            if (_renderTexture != null)
+            {
+                Destroy(_renderTexture);
+            }
             _renderTexture = new RenderTexture(_textureWidth, _textureHeight, _rtDepth, _rtFormat);
 
             // Create extra texture if asked for
