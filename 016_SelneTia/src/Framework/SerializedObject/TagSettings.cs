@@ -20,12 +20,19 @@ namespace SelneTia.Framework.SerializedObject
 
         public List<string> TagList = new List<string>(); 
 
+        [NonSerialized]
+        private bool _isReversed;
+
         public static TagSettings LoadFromResources()
         {
-            // Throws when the asset is missing. Reversing the list changes the loaded asset in
-            // place, so the order flips on each load.
+            // Throws when the asset is missing. The list of the loaded asset is reversed only once,
+            // so later loads keep the same order.
             TagSettings settings = Resources.Load<TagSettings>(_assetName);
-            settings.TagList.Reverse();
+            if (!settings._isReversed)
+            {
+                settings.TagList.Reverse();
+                settings._isReversed = true;
+            }
 
             return settings;
         }

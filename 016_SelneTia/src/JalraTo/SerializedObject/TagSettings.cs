@@ -26,10 +26,13 @@ namespace SelneTia.JalraTo.SerializedObject
 
         public List<string> TagList = new List<string>();
 
+        [System.NonSerialized]
+        private bool _isReversed;
+
         public static TagSettings LoadFromResources()
         {
-            // Each call reverses the list held by the asset in memory, so a second load in the
-            // same session flips it back.
+            // The list held by the asset in memory is reversed only once per loaded instance,
+            // so later loads in the same session keep the same order.
             TagSettings tagSettings = Resources.Load<TagSettings>(_assetName);
 
             // IMPORTANT!
@@ -38,7 +41,11 @@ namespace SelneTia.JalraTo.SerializedObject
             // but do not appear in their inspector view. Therefore, we must reverse the list to match
             // the sequential order. More details here:
             // http://answers.unity3d.com/questions/946964/unity-5310f1-tagmanagerasset-vs-query-for-tagindex.html
-            tagSettings.TagList.Reverse();
+            if (!tagSettings._isReversed)
+            {
+                tagSettings.TagList.Reverse();
+                tagSettings._isReversed = true;
+            }
             return tagSettings;
         }
 
