@@ -50,10 +50,11 @@ namespace SelneTia.JalraTo.UI
         }
         private void OnTweenComplete()
         {
-            _outcome.Dispatch();
+            var outcome = _outcome;
             // A null promise marks that no tween is running, which Reverse uses to start at once
             // instead of waiting.
             _outcome = null;
+            outcome.Dispatch();
         }
 
         public void Reverse()
