@@ -32,6 +32,7 @@ namespace SelneTia.JalraTo.UI
 		[FormerlySerializedAs("loadOnAwake")]
 		private bool _loadOnAwake = true;
 		public QueueLoadedCallback QueueLoadedCallback;
+		private bool _isLoading;
 
 		private void Awake()
 		{
@@ -44,6 +45,8 @@ namespace SelneTia.JalraTo.UI
 
 		public void Load()
 		{
+			if (_isLoading)
+				return;
 			LoadNext();
 		}
 
@@ -68,6 +71,7 @@ namespace SelneTia.JalraTo.UI
 				// The request is removed before loading starts, so a failed load is dropped rather
 				// than retried.
 				_requests.RemoveAt(0);
+				_isLoading = true;
 
 				AssetModel
 					.LoadAsset<GameObject>(request.PrefabPath, _async, _useCache)
@@ -78,6 +82,7 @@ namespace SelneTia.JalraTo.UI
 			{
 				// Runs on every call that finds the queue empty, including a Load with no requests
 				// at all.
+				_isLoading = false;
 				QueueLoadedCallback.Invoke();
 			}
 		}
