@@ -43,9 +43,9 @@ namespace SelneTia.JalraTo.Utilities.CoroutineScheduler
             {
                 frameNumber--;
 
-                if(waitFor == WaitFor.EndOfFrame)
+                if(waitFor == WaitFor.NextFrame)
                     yield return null;
-                else if(waitFor == WaitFor.NextFrame)
+                else if(waitFor == WaitFor.EndOfFrame)
                     yield return new WaitForEndOfFrame();
                 else
                     throw new Exception("Unsupported WaitFor type.");
