@@ -38,6 +38,7 @@ namespace SelneTia.JalraTo.Views
 
 		public new void OnDisable()
 		{
+			ShopButton.onClick.RemoveListener(OnShopButtonClicked);
 			UIEnabled.OnChange -= OnUiEnabledChanged;
 			Presenter.DisplayBalance.OnChange -= OnDisplayBalanceChanged;
 
