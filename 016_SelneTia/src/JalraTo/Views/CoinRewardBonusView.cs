@@ -81,15 +81,16 @@ namespace SelneTia.JalraTo.Views
             // success, whichever comes last.
             if (_rewardValueAnimated && ButtonCollect.interactable)
             {
-                // AddListener does not remove earlier entries, so each time this runs while ready
-                // adds one more listener.
+                // AddListener does not remove earlier entries, so the earlier one is removed first
+                // and only one listener stays.
+                ButtonCollect.onClick.RemoveListener(OnCollectButtonClicked);
                 ButtonCollect.onClick.AddListener(OnCollectButtonClicked);
             }
         }
 
         private void OnCollectButtonClicked()
         {
-            // Listeners may have been added more than once (see above): all go, so one click collects once.
+            // The one listener goes, so a further click does not collect again.
             ButtonCollect.onClick.RemoveListener(OnCollectButtonClicked);
             GetComponentInParent<TPresenter>().OnCollectButton();
         }
