@@ -21,9 +21,13 @@ namespace SelneTia.JalraTo.Views
         {
             // The texts are filled in only when the presenter raises OnLoaded, not when the view
             // appears.
-            Presenter.OnLoaded += OnLoaded;
             CloseButton.onClick.AddListener(Presenter.OnCancel);
             ContinueButton.onClick.AddListener(Presenter.OnContinue);
+        }
+
+        void OnEnable()
+        {
+            Presenter.OnLoaded += OnLoaded;
         }
 
         void OnDisable()
