@@ -80,19 +80,20 @@ namespace SelneTia.JalraTo.Views
                     
                     if (familyAssetType != GameFamilyType.UNKOWN)
                     {
-                        // The family logo is requested right after this, in the same call, while
-                        // the database may still be loading.
+                        // The family logo is requested only once the database has finished loading.
                         var loadGameLoaderFamilyConfig = processGroup.Add(1.0f);
+                        var loadGameFamilyLogo = processGroup.Add(1.0f);
                         GameLoaderFamilyConfiguration()
-                            .Then(loadGameLoaderFamilyConfig.OutCome.Dispatch)
+                            .Then(() =>
+                            {
+                                loadGameLoaderFamilyConfig.OutCome.Dispatch();
+                                LoadGameFamilyLogo(familyAssetType)
+                                   .Then(loadGameFamilyLogo.OutCome.Dispatch)
+                                   .Progress(loadGameFamilyLogo.OutCome.ReportProgress)
+                                   .Fail(loadGameFamilyLogo.OutCome.ReportFail);
+                            })
                             .Progress(loadGameLoaderFamilyConfig.OutCome.ReportProgress)
                             .Fail(loadGameLoaderFamilyConfig.OutCome.ReportFail);
-
-                        var loadGameFamilyLogo = processGroup.Add(1.0f);
-                        LoadGameFamilyLogo(familyAssetType)
-                           .Then(loadGameFamilyLogo.OutCome.Dispatch)
-                           .Progress(loadGameFamilyLogo.OutCome.ReportProgress)
-                           .Fail(loadGameFamilyLogo.OutCome.ReportFail);
                     }
                     else
                     {
@@ -165,8 +166,8 @@ namespace SelneTia.JalraTo.Views
             var outcome = new Promise();
             
             
-            // This uses whatever database is cached at the moment of the call; a null cache here
-            // throws.
+            // This uses the database cached by GameLoaderFamilyConfiguration, whose load the caller
+            // waits for.
             if (_gameLoaderFamilyDatabase.GetAssetPathForGameFamilyType(gameFamilyType, out string assetPath))
             {
                 AssetModel.LoadAsset<Sprite>(assetPath, false)
