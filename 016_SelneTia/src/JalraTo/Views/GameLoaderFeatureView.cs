@@ -1,4 +1,5 @@
 using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace SelneTia.JalraTo.Views
@@ -6,7 +7,7 @@ namespace SelneTia.JalraTo.Views
 	/// <summary>
 	/// Same fields as the other loader feature holder, but typed as the base text class.
 	/// </summary>
-	public class GameLoaderFeatureView
+	public class GameLoaderFeatureView : MonoBehaviour
 	{
 		public TMP_Text Info;
 		public Image Icon;
