@@ -42,6 +42,9 @@ namespace SelneTia.JalraTo.Views
 			base.OnDisable();
 
 			Presenter.GameLogo.OnChange -= SetLogo;
+			Presenter.GameCharacter.OnChange -= SetCharacter;
+			Presenter.Background.OnChange -= SetBackground;
+			Presenter.Features.OnChange -= SetFeatures;
 			PlayClip("Slot Reveal", 0f, false, AudioGroups.Sounds, 1f);
 		}
 
