@@ -109,8 +109,8 @@ namespace SelneTia.JalraTo.Views
             // These placeholders are replaced by the loaded values in the callbacks below. The
             // group's Then reads them only after all processes have dispatched.
             GameObject gameFeatureGO = new GameObject();
-            Sprite featureIcon = new Sprite();
-            Sprite featureSymbol = new Sprite();
+            Sprite featureIcon = null;
+            Sprite featureSymbol = null;
             
             ProcessGroup loadGameSymbol = new ProcessGroup();
             // Each missing reference reports a failure, but execution continues and Dispatch still
