@@ -506,10 +506,10 @@ namespace SelneTia.JalraTo.Views
                 return;
 
             // speed is the pitch that would fit the whole clip into one scroll. For example, a 1 s
-            // clip over a 0.57 s scroll gives about 1.75. The weight blends between the clip
-            // length and that value, not between 1 and it.
+            // clip over a 0.57 s scroll gives about 1.75. The weight blends between normal pitch 1
+            // and that value.
             var speed = clip.length / ScrollerTweener.TweenDuration;
-            var pitch = Mathf.Lerp(clip.length, speed, _matchSoundToScrollSpeedWeight);
+            var pitch = Mathf.Lerp(1f, speed, _matchSoundToScrollSpeedWeight);
             swipeAudioSource.pitch = pitch;
         }
     }
