@@ -31,8 +31,8 @@ namespace SelneTia.JalraTo.Views
         public Button[] UIButtonComponents;
         
         /// <summary>
-        /// Listeners are added on every enable but never removed in OnDisable, so reopening the
-        /// screen adds another copy of each handler.
+        /// Listeners are added on every enable and removed in OnDisable, so reopening the
+        /// screen keeps a single copy of each handler.
         /// </summary>
         void OnEnable()
         {
@@ -66,6 +66,14 @@ namespace SelneTia.JalraTo.Views
 
         void OnDisable()
         {
+            UIButtonComponents[(int)ButtonComponents.SignInWithFacebook].onClick.RemoveListener(OnButtonSignInWithFacebookClick);
+            UIButtonComponents[(int) ButtonComponents.Support].onClick.RemoveListener(OnButtonSupportClick);
+            UIButtonComponents[(int) ButtonComponents.PrivatePolicy].onClick.RemoveListener(OnButtonPrivatePolicyClick);
+            UIButtonComponents[(int) ButtonComponents.TermsAndConditions].onClick.RemoveListener(OnButtonTermsAndConditionsClick);
+            UIButtonComponents[(int) ButtonComponents.Close].onClick.RemoveListener(OnButtonCloseClick);
+            SoundMute.onValueChanged.RemoveListener(OnSoundMuteChanged);
+            MusicMute.onValueChanged.RemoveListener(OnMusicMuteChanged);
+
             Presenter.FacebookUserImage.OnChange -= SetFacebookUserImage;
             Presenter.FacebookUserName.OnChange -= SetFacebookUserName;
             Presenter.OnLoginCancelled -= EnableButtons;
