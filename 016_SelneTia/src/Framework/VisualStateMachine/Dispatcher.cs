@@ -73,13 +73,13 @@ namespace SelneTia.Framework.VisualStateMachine
         {
             var gateName = _stateMachine.CurrentState.Name;
             string pair;
-            if (_gateExitTriggers.TryGetValue(gateName, out pair))
+            if (_gateExitTriggers.TryGetValue(gateName, out pair) && pair != null)
             {
                 var exitTrigger = (StateMachineEvents.Triggers)System.Enum.Parse(typeof(StateMachineEvents.Triggers),
                     pair);
                 _stateMachine.Trigger(exitTrigger);
-                // The key is kept with a null value, so a second ExitGate reaches Enum.Parse with
-                // null instead of logging the error.
+                // The key is kept with a null value, so a second ExitGate finds no stored exit
+                // trigger and logs the error.
                 _gateExitTriggers[gateName] = null;
             }
             else

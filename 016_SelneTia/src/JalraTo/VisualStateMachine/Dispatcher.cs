@@ -67,7 +67,7 @@ namespace SelneTia.JalraTo.VisualStateMachine
             var currentGate = _stateMachine.CurrentState.Name;
             
             string exitTriggerString;
-            if (_gateExitTriggers.TryGetValue(currentGate, out exitTriggerString))
+            if (_gateExitTriggers.TryGetValue(currentGate, out exitTriggerString) && exitTriggerString != null)
             {
                 StateMachineEvents.Triggers exitTrigger = (StateMachineEvents.Triggers)Enum.Parse(typeof(StateMachineEvents.Triggers), exitTriggerString); 
                 // The steps taken inside the gate can't be stepped back once it is left: its own
@@ -75,8 +75,8 @@ namespace SelneTia.JalraTo.VisualStateMachine
                 _backTriggersStack.Clear();
                 _stateMachine.Trigger(exitTrigger, payload);
 
-                // The entry is set to null rather than removed, so a second ExitGate finds a null
-                // string and Enum.Parse throws.
+                // The entry is set to null rather than removed, so a second ExitGate finds no
+                // stored exit trigger and logs an error.
                 _gateExitTriggers[currentGate] = null;
             }
             else
