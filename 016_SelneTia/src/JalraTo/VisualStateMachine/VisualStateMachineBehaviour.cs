@@ -155,8 +155,8 @@ namespace SelneTia.JalraTo.VisualStateMachine
                 BaseState fromBaseState = baseStates.Find(state => state.Name == fromModel.Name);
                 BaseState toBaseState = baseStates.Find(state => state.Name == toModel.Name);
 
-                // Links with the same endpoints all resolve to the first matching model here.
-                EventConnectionModel connection = connectionModels.Find(connectionModel => connectionModel.FromId == fromModel.CanvasId && connectionModel.ToId == toModel.CanvasId);
+                // Each link carries its own model, even when several share the same endpoints.
+                EventConnectionModel connection = connectionModelIterator;
 
                 var stateConnection = new BaseConnection(
                     fromBaseState, toBaseState
