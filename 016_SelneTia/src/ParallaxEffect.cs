@@ -97,6 +97,9 @@ public class ParallaxEffect : MonoBehaviour {
 				// clipping values divide by zero.
 				float mapedValue = Map(ClipingMinMaxParallax.x, ClipingMinMaxParallax.y, MaxMinParallaxMovement.x, MaxMinParallaxMovement.y,  (viewportPointReference.x - 0.5f));
 
+				if (element.ParallaxElementRect == null)
+					continue;
+
 				// Both offsets shift by the same amount, so the layer moves without changing size,
 				// scaled by each element's speed.
 				element.ParallaxElementRect.offsetMax = (element.InitialOffsetMax + Vector2.right * mapedValue * element.ParallaxSpeed);
