@@ -42,7 +42,7 @@ public class WheelTicker : MonoBehaviour
     }
     public void MoveTicker(bool keepInPos)
     {
-        float currentAngle = _rectTransform.localRotation.eulerAngles.z;
+        float currentAngle = Mathf.DeltaAngle(0f, _rectTransform.localRotation.eulerAngles.z);
         // Extend time scales with the remaining distance; e.g. from 12.75 degrees it takes half of
         // EXTEND_TIME, so a ticker already partway out does not slow down.
         float timeElapsed = EXTEND_TIME * (1 - (currentAngle / MAX_ANGLE));
