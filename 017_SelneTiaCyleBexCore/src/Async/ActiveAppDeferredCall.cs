@@ -5,6 +5,7 @@ namespace SelneTia.CyleBex.Core.Async
     public class ActiveAppDeferredCall : BaseDeferredCall
     {
         private TimeSpan _timeout;
+        private bool _fired;
 
         public ActiveAppDeferredCall(TimeSpan time, Action action, bool executeOnMainThread = true) : base(time, action, executeOnMainThread)
         {
@@ -23,6 +24,11 @@ namespace SelneTia.CyleBex.Core.Async
         {
             base.Reset(timeout);
             _timeout = timeout;
+            if (_fired)
+            {
+                _fired = false;
+                Scheduler.GameClock += SchedulerOnGameClock;
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -42,9 +48,11 @@ namespace SelneTia.CyleBex.Core.Async
             _timeout = _timeout.Subtract(TimeSpan.FromSeconds(delta));
             if (_timeout.Ticks < 0)
             {
+                // Fires once and then unsubscribes from the clock; unsubscribed before the action
+                // runs, so a Reset from the action subscribes it again.
+                Scheduler.GameClock -= SchedulerOnGameClock;
+                _fired = true;
                 OnTimeout();
-                // Fires once and then unsubscribes from the clock.
-                Dispose();
             }
         }
     }
