@@ -158,7 +158,7 @@ namespace SelneTia.CyleBex.Integration.Websocket.Impl.Watchers
             }
 
             // Draining here makes a timed-out head release any answered items queued behind it.
-            if (id == SafePeek().Message.Id) DequeueAllProcessed();
+            if (id == PeekId()) DequeueAllProcessed();
         }
 
         /// <summary>
