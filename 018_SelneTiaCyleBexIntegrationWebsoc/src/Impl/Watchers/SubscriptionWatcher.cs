@@ -34,7 +34,21 @@ namespace SelneTia.CyleBex.Integration.Websocket.Impl.Watchers
         /// Returns a snapshot copy so callers can enumerate it while others subscribe or
         /// unsubscribe.
         /// </summary>
-        public IEnumerable<KeyValuePair<string, Action<IJSonObject>>> Subscriptions => _subscribers.ToList();
+        public IEnumerable<KeyValuePair<string, Action<IJSonObject>>> Subscriptions
+        {
+            get
+            {
+                _lock.EnterReadLock();
+                try
+                {
+                    return _subscribers.ToList();
+                }
+                finally
+                {
+                    _lock.ExitReadLock();
+                }
+            }
+        }
 
         public bool IsEmpty
         {
