@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.Framework.Mvp.Models;
 using SelneTia.Framework.Mvp.Models.Errors;
@@ -124,6 +126,20 @@ namespace SelneTia.Tests.Shop
             Assert.Equal(50000, _server.State.Balance);
             Assert.Equal(50000, wallet.ServerBalance.Value);
             Assert.Equal(50000, wallet.DisplayBalance.Value);
+        }
+
+        [Fact]
+        public void AShopWhoseCatalogSellsOneProductShowsItsRow()
+        {
+            // The catalogue now sells its first row only.
+            var data = Path.Combine(_home, "data", "catalog.json");
+            var catalog = JsonNode.Parse(File.ReadAllText(data), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
+            ((JsonArray)catalog["catalog"]["products"]).RemoveAt(1);
+            File.WriteAllText(data, catalog.ToJsonString());
+            Tap("BuyCoinsButton");
+            Assert.True(_player.RunUntil(() => IsUsable("BuyButton"), 10f));
+            var rows = GameObject.Find("ShopContainer").GetComponentsInChildren<ShopProductView>();
+            Assert.Equal(new[] { "10,000" }, rows.Select(row => row.ItemName.text));
         }
 
         [Fact]
