@@ -163,6 +163,19 @@ namespace SelneTia.Tests.Shop
             Assert.Equal(50000, _server.State.Balance);
         }
 
+        [Fact]
+        public void TheBalanceBarHiddenAndShownAgainOpensTheShopOnce_AndClosingItReturnsToTheLobby()
+        {
+            // The bar's panel hidden and shown again: one tap on its shop button enters the shop once.
+            var bar = GameObject.Find("BalanceBar");
+            bar.SetActive(false);
+            bar.SetActive(true);
+            Tap("BuyCoinsButton");
+            Assert.True(_player.RunUntil(() => IsUsable("BuyButton"), 10f));
+            Tap("ShopCloseButton");
+            Assert.True(_player.RunUntil(InLobby, 10f));
+        }
+
         private string Shown(string label)
         {
             return GameObject.Find(label).GetComponent<Text>().text;
