@@ -8,6 +8,7 @@ using SelneTia.CyleBex.Infrastructure.FileManagement;
 using SelneTia.JalraTo.Debugging;
 using SelneTia.JalraTo.Mvp.Models;
 using SelneTia.JalraTo.Mvp.Models.Audio;
+using SelneTia.JalraTo.Views;
 using SelneTia.JalraTo.VisualStateMachine;
 using StandIn.Player;
 using StandIn.Server;
@@ -148,6 +149,23 @@ namespace SelneTia.Tests.Settings
             _start.Player.Type("tap SignInWithFacebookButton");
             Assert.True(_start.Player.RunUntil(() => _start.Logged("SettingsFacebookLoginPresenter)] Facebook Exception: [Facebook Exception: Was Cancelled]") && _start.State == "Lobby", 10f));
             audio.MutedMusic.Value = false;
+        }
+
+        [Fact]
+        public void TheSettingsHiddenAndShownAgainMuteTheSoundsWithOneTap()
+        {
+            var audio = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<CashmanAudioModel>();
+            _start.Player.Type("DebugOpenSettings");
+            Assert.True(_start.Player.RunUntil(() => _start.State == "Settings", 5f));
+            var settings = UnityEngine.Object.FindObjectOfType<SettingsView>().gameObject;
+            settings.SetActive(false);
+            settings.SetActive(true);
+
+            _start.Player.Type("tap SoundMute");
+            Assert.True(_start.Player.RunUntil(() => audio.MutedSounds.Value, 5f));
+            _start.Player.Type("tap SettingsCloseButton");
+            Assert.True(_start.Player.RunUntil(() => _start.State == "Lobby" && settings == null, 10f));
+            audio.MutedSounds.Value = false;
         }
 
         [Fact]
