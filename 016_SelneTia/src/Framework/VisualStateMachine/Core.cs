@@ -167,6 +167,10 @@ namespace SelneTia.Framework.VisualStateMachine
                 // connection has loaded.
                 ClearLastConnection();
             }
+            else
+            {
+                _eventSystem.enabled = true;
+            }
         }
 
         private void ApplicationChangeLocation(BaseConnection connection)

@@ -176,6 +176,10 @@ namespace SelneTia.JalraTo.VisualStateMachine
                 // new connection has been loaded.
                 ClearLastConnection();
             }
+            else
+            {
+                _eventSystem.enabled = true;
+            }
         }
 
         private void ApplicationChangeLocation(BaseConnection connection)
