@@ -106,6 +106,28 @@ namespace SelneTia.Tests.StateMachine
 		}
 
 		[Fact]
+		public void AGateEnteredAgainWithoutANewEntryStaysThereInsteadOfThrowing()
+		{
+			var dispatcher = _machine.gameObject.AddComponent<Dispatcher>();
+			foreach (var trigger in new[] { Triggers.ToInitialLoader, Triggers.ToPreloader, Triggers.ToGDPR, Triggers.ToLogin, Triggers.To3DLobbyLoader, Triggers.ToLobby })
+			{
+				_machine.Trigger(trigger, null);
+			}
+
+			// A CRM popup through its gate, closed again: the gate leaves by the exit stored on entry.
+			dispatcher.EnterGate(Triggers.ToCrm, Triggers.ToCrm);
+			dispatcher.Dispatch(Triggers.ToCrm);
+			dispatcher.Dispatch(Triggers.ToExit);
+			dispatcher.ExitGate();
+			Assert.Equal("Lobby", _machine.CurrentState.Name);
+
+			// The gate entered again with no new EnterGate has no exit stored any more.
+			dispatcher.Dispatch(Triggers.ToCrm);
+			dispatcher.ExitGate();
+			Assert.Equal("CrmGate", _machine.CurrentState.Name);
+		}
+
+		[Fact]
 		public void EveryTriggerTheDataNamesIsATriggersMember()
 		{
 			var path = Path.Combine(Engine.ResourcesFolder, "Vsm", "StateMachineData.json");
