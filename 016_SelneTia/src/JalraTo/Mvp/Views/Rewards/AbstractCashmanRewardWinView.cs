@@ -66,13 +66,10 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
             // The running tween is killed first so two tweens never write the text at once.
             _coinTween.SafeKill();
 
-            _coinTween = DOTween.To(x =>
+            _coinTween = new LongTweener(previousRewardCoinValue, rewardValue, duration, x =>
             {
-                long value = x >= 1f
-                    ? rewardValue
-                    : previousRewardCoinValue + (long)((rewardValue - previousRewardCoinValue) * (double)x);
-                UpdateReward(value.ToString("N0"));
-            }, 0f, 1f, duration)
+                UpdateReward(x.ToString("N0"));
+            }).Tweener
             .SetEase(_rewardCoinCountTweenEase);
         }
 

@@ -104,8 +104,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
             // Kills any running count so two tweens never write the text at once.
             _coinTween.SafeKill();
             // N0 gives the culture's digit grouping with no decimals, for example 1,234,567.
-            long currentValue = startValue;
-            _coinTween = DOTween.To(() => currentValue, (long x) => { currentValue = x; UpdateReward(x.ToString("N0")); }, rewardValue, duration)
+            _coinTween = new LongTweener(startValue, rewardValue, duration, x => { UpdateReward(x.ToString("N0")); }).Tweener
                 .SetEase(_rewardCoinCountTweenEase);
 
             if (_closeOnAnimationComplete)
