@@ -1,148 +1,146 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using SelneTia.Cashman.CashmanRewards.Models;
-using SelneTia.JalraTo.Mvp.Models.Rewards;
-using CashmanRewardMultiplierLevel = SelneTia.JalraTo.Mvp.Models.Rewards.CashmanRewardMultiplierLevel;
-using SelneTia.JalraTo.Core;
-using SelneTia.CyleBex.Core.Promises;
-using SelneTia.CyleBex.DataContracts;
-using SelneTia.Framework.Mvp;
-using SelneTia.Framework.Mvp.Models;
-using SelneTia.Framework.Mvp.Models.Messages;
-using UnityEngine;
-
 namespace SelneTia.JalraTo.CashmanRewards.Presenters
 {
+    using System;
+    using System.Linq;
+    using Cashman.CashmanRewards.Models;
+    using Core.Extensions.CSharp;
+    using SelneTia.CyleBex.DataContracts;
+    using Framework.Mvp.Models.Errors;
+    using Mvp.Models.Rewards;
+    using Mvp.Models.Wallet;
+    using Mvp.Presenters;
+    using UnityEngine;
+    using StateMachine;
+    
     /// <summary>
-    /// One row of a win split: a multiplier label and its share of the coins.
+    /// Presents one of three rewards chosen by the serialized type; the reward and wallet models
+    /// are fetched from the locator on every access, not cached.
     /// </summary>
-    public class CashmanRewardBand
+    public class CashmanRewardPresenter : PresenterBehaviour, IEnterStateHandler
     {
-        public readonly string Multiplier;
-        public readonly long Coins;
+        [SerializeField] private PresentedRewardType _presenterRewardType;
+        private Action _onCollectionComplete;
+        private Action _onCollectionFailed;
 
-        public CashmanRewardBand( string multiplier, long coins )
+        public ICoinRewardPrizeValue CollectedRewardPrize
         {
-            Multiplier = multiplier;
-            Coins = coins;
-        }
-    }
-
-    /// <summary>
-    /// Shared collect and display flow for one reward type. Subclasses supply the reward model.
-    /// </summary>
-    public abstract class CashmanRewardPresenter<TBonus> : PresenterBehaviour where TBonus : class, IRewardBonus
-    {
-        /// <summary>
-        /// Once the vault result is cached, LastWinWasVault and LastCoinReward use the cached
-        /// values until DisplayWin runs.
-        /// </summary>
-        private bool _hasLastVaultWinCache;
-        private bool _lastVaultWasWinCachedValue;
-        private VaultCollectionSource _vaultCollectionSource;
-        private Action _onCollectComplete;
-        private long _coinsCollected;
-
-        protected CashmanRewardsModel RewardsModel
-        {
-            get { return Locator.Get< CashmanRewardsModel >(); }
+            get { return Reward.LastCollectedPrize; }
         }
 
-        protected WalletModel WalletModel
+        public PresentedRewardType PresenterRewardType { get { return _presenterRewardType; } }
+        protected ICashmanRewardsModel RewardsModel { get { return Locator.Get<ICashmanRewardsModel>(); } }
+        protected ICashmanWalletModel WalletModel { get { return Locator.Get<ICashmanWalletModel>(); } }
+
+        public ICashmanReward Reward
         {
-            get { return Locator.Get<WalletModel>(); }
+            get
+            {
+                ICashmanReward result = null; 
+                // Only DailyWheel, InstantBonus and TurboBonus map to a reward; any other type
+                // throws here, so every member that goes through Reward or Bonus throws as well.
+                switch (_presenterRewardType)
+                {
+                    case PresentedRewardType.DailyWheel:
+                        result = RewardsModel.DailyReward;
+                        break;
+                    case PresentedRewardType.InstantBonus:
+                        result = RewardsModel.InstantReward;
+                        break;
+                    case PresentedRewardType.TurboBonus:
+                        result = RewardsModel.TurboReward;
+                        break;
+                    default:
+                        throw new Exception("Unrecognized presented reward type.");
+                }
+
+                return result;
+            }
         }
 
         public bool LastWinWasVault
         {
-            get { return _hasLastVaultWinCache ? _lastVaultWasWinCachedValue : RewardModel.LastWinWasVault; }
+            get { return CollectedRewardPrize.Type == RewardPrizeType.Vault; }
         }
 
-        public BindableProperty<TBonus> Bonus
+        public IRewardBonus Bonus
         {
-            get { return RewardModel.Bonus; }
+            get { return Reward.RewardBonus; }
         }
-        protected abstract CashmanReward<TBonus> RewardModel { get; }
 
-        public long LastCoinReward
+        public long CollectedBonusCoinsAmount
         {
-            get { return _hasLastVaultWinCache ? _coinsCollected : RewardModel.LastCoinReward; }
+            get  {  return CollectedRewardPrize.MultipliedValue;}
         }
 
-        void OnDestroy()
+        private void OnDestroy()
         {
             InvalidateLambdas();
-        } 
-
-        /// <summary>
-        /// The failure callback goes to the error, not to _onCollectComplete.
-        /// </summary>
-        public void CollectBonus( Action onCollectComplete, Action onCollectionFailed )
-        {
-            _onCollectComplete = onCollectComplete;
-            RewardModel.CollectBonus().
-                Then( this.Lambda< IBonusesCollectedData >( OnBonusCollected ) ).
-                Fail( this.Lambda< Exception >( error => ThrowError( Error.InvalidBonus.WithCallBack( onCollectionFailed ) ) ) );
         }
 
-        /// <summary>
-        /// Reads the coins before the completion callback, so the callback sees the amount that was
-        /// collected.
-        /// </summary>
-        private void OnBonusCollected( IBonusesCollectedData data )
+        public void CollectBonus(Action onCollectionComplete, Action onCollectionFailed)
         {
-            _coinsCollected = LastCoinReward;
-            _onCollectComplete();
-            _onCollectComplete = null;
+            // Kept in fields because success is reported later through OnBonusCollected; a second
+            // call before that response arrives replaces the pending pair.
+            _onCollectionComplete = onCollectionComplete;
+            _onCollectionFailed = onCollectionFailed;
+            Reward.CollectBonus()
+                .Then(this.Lambda<IBonusesCollectedData>(OnBonusCollected))
+                .Fail(this.Lambda<Exception>((_) =>
+                {
+                    // The error carries the failure callback passed to this call, not the stored
+                    // field.
+                    ThrowError((Error.InvalidBonus.WithCallBack(onCollectionFailed)), true);
+                }));
         }
 
-        /// <summary>
-        /// A vault win passes its coins to the vault popup. A coin win adds them to the displayed
-        /// balance.
-        /// </summary>
-        public void DisplayWin( )
+        private void OnBonusCollected(IBonusesCollectedData data)
         {
-            if ( LastWinWasVault )
+            // The response can hold several bonuses; the first one whose type matches this
+            // presenter's bonus is used, and ElementAt(0) throws when none matches.
+            var bonus = data.Bonuses.Where(dataBonus => dataBonus.Type == Bonus.Type).ElementAt(0) as IRewardBonus;
+            if (bonus.IsCollected)
             {
-                UnityEngine.Debug.Log( GetType().Name + "::DisplayWin [VAULT]" );
-                Dispatch( StateMachineEvents.Triggers.ToVaultCollectPopup, new JalraTo.Core.Tuple< VaultCollectionSource, long >( _vaultCollectionSource, LastCoinReward ) );
+                _onCollectionComplete.Call();
             }
             else
             {
-                UnityEngine.Debug.Log( GetType().Name + "::DisplayWin [COINS]" );
-                WalletModel.IncrementDisplayBalance( _coinsCollected );
+                _onCollectionFailed.Call();
             }
-            // Cleared after either branch, so the next win is read from the model again.
-            ResetCachedVaultInfo();
+
+            // Both callbacks are dropped after one use so they are not held past this collection.
+            _onCollectionComplete = _onCollectionFailed = null;
+        }
+        
+        public void OpenCoinRewardCollectPopup()
+        {
+            Dispatch(StateMachineEvents.Triggers.CashmanRewardsToCollectCoinPrizePopup, CollectedRewardPrize);
         }
 
-        /// <summary>
-        /// Scales the win by each achieved multiplier over the top one. A win of 1000 at Xp 2500
-        /// gives x1 → 500, x1.5 → 750, x2 → 1000.
-        /// </summary>
-        public List< CashmanRewardBand > GetRewardBands( )
+        public void RaiseNotValidRewardError()
         {
-            List< CashmanRewardMultiplierLevel > multiplierLevelsAchieved = RewardsModel.RewardMultiplier.MultiplierLevelsAchieved;
-            double maxMultiplier = Convert.ToDouble( multiplierLevelsAchieved.Last().Multiplier );
-            return multiplierLevelsAchieved.ConvertAll( level => new CashmanRewardBand( "x" + level.Multiplier.ToString(),
-                Convert.ToInt64( Convert.ToDouble( LastCoinReward ) * Convert.ToDouble( level.Multiplier ) / maxMultiplier ) ) );
+            // Dismissing this error restarts the application.
+            ThrowError((Error.GenericError.WithCallBack(ApplicationModel.RestartApplication)), true);
+        }
+        
+        public void OpenJackpotRewardCollectPopup(
+            string rewardModelPrefabPath, 
+            string jackpotUiPrefabPath, 
+            string rewardAnimatorPath,
+            string rewardModelMeshAnimatorPath)
+        {
+            var initializer = new CashmanRewardJackpotInitializer(
+                rewardModelPrefabPath, 
+                jackpotUiPrefabPath, 
+                rewardAnimatorPath,
+                rewardModelMeshAnimatorPath,
+                CollectedRewardPrize);
+            
+            this.Dispatch(StateMachineEvents.Triggers.ToVaultCollectPopup, initializer);
         }
 
-        /// <summary>
-        /// Freezes the vault flag and records the source before the model's bonus can change.
-        /// </summary>
-        public bool GetAndCacheLastWinWasVault( VaultCollectionSource source )
+        public void OnEnterState()
         {
-            _vaultCollectionSource = source;
-            _lastVaultWasWinCachedValue = LastWinWasVault;
-            _hasLastVaultWinCache = true;
-            return _lastVaultWasWinCachedValue;
-        }
-
-        private void ResetCachedVaultInfo()
-        {
-            _hasLastVaultWinCache = false;
+            WalletModel.SynchronizeDisplayBalance();
         }
     }
 }

@@ -1,160 +1,293 @@
-using SelneTia.JalraTo.Core.Util;
-using SelneTia.JalraTo.DataStrutures;
-using SelneTia.JalraTo.Utilities.CoroutineScheduler;
-using SelneTia.CyleBex.Core.Logging;
+using System;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.Infrastructure.Networking.Downloader;
-using System;
+using SelneTia.JalraTo.Mvp.Models.Assets.Info;
+using SelneTia.JalraTo.Utilities.CoroutineScheduler;
 using UnityEngine;
-using UnityEngine.Networking;
-using Log = SelneTia.CyleBex.Core.Logging.Log;
 
 namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle.Downloader
 {
-    public class AssetBundleBundleBaseDownloader
-    {
-        protected Hash128 _hashValue = new Hash128();
-
-        public AssetBundleBundleBaseDownloader()
-        {
-        }
-
-        public Hash128 HashValue
-        {
-            get { return _hashValue; }
-            set { _hashValue = value; }
-        }
-
-        public BundleDownloadLocation Location { get; set; }
-
-        protected CoroutineScheduler.CoroutineGroupType GetDownloadGroup(string url, Hash128 hash)
-        {
-            CoroutineScheduler.CoroutineGroupType groupType = CoroutineScheduler.CoroutineGroupType.Download;
-
-            // Bundles that are local, or already cached for this URL and hash, move to the app
-            // group so they run ahead of real downloads.
-            if (Location == BundleDownloadLocation.local || CacheUtility.IsCachedByURL(url, hash))
-            {
-                /// highest priority for bundle that is cached or local
-                groupType = CoroutineScheduler.CoroutineGroupType.AppGroup;
-            }
-
-            return groupType;
-        }
-    }
-
     /// <summary>
-    /// Asset bundle downloader using unity downloadhandler.
+    /// Facade that selects a transfer method per bundle, watches for stalled transfers and retries
+    /// up to _maxRetries times before failing.
     /// </summary>
-    public class AssetBundleCTDownloader : AssetBundleBundleBaseDownloader, IAssetBundleDownloader
+    public class AssetBundleDownloader : IDisposableAssetBundleDownloader
     {
-        private readonly IDownloader _downloaderComponent;
-        private float _progress;
+        private IAssetBundleDownloader _assetBundleDownloader;
+        private AssetBundleConfigInfo _assetBundleConfigInfo;
+        private IAssetBundleDownloader _assetBundleFileDownloader;
+        private IAssetBundlesMetafileManager _assetBundlesMetafileManager;
+        private IAssetDownloadRetryStrategy _assetDownloadRetryStrategy;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="AssetBundleCTDownloader"/> class.
+        /// Shared by every retry of one call; each call to DownloadAssetBundle replaces it with a
+        /// fresh promise.
         /// </summary>
-        /// <param name="downloader">Downloader.</param>
-        public AssetBundleCTDownloader(IDownloader downloader)
+        private IPromise<AssetBundleData> _assetBundleRetryPromise = new Promise<AssetBundleData>();
+
+        private int _retryCount = 0;
+        /// <summary>
+        /// A retry is attempted while _retryCount is at most 5, so the sixth consecutive failure
+        /// reports DownloadRetriesExceededException.
+        /// </summary>
+        private const int _maxRetries = 5;
+
+        private IPromise<AssetBundleData> _bundlePromise;
+
+        public AssetBundleDownloader(IDownloader downloaderComponent, IAssetBundlesMetafileManager assetBundlesMetafileManager, AssetBundleConfigInfo configInfo, IAssetDownloadRetryStrategy assetDownloadRetryStrategy)
         {
-            _downloaderComponent = downloader;
+            _assetBundleConfigInfo = configInfo;
+            _assetBundlesMetafileManager = assetBundlesMetafileManager;
+            _assetBundleFileDownloader = new AssetBundleFileDownloader();
+            _assetDownloadRetryStrategy = assetDownloadRetryStrategy;
+
+            // CTDownloader needs the injected component; when it is null this falls through to the
+            // WWW downloader rather than the web request one.
+            if (_assetBundleConfigInfo.DownloaderType == AssetBundleDownloaderTypeEnum.CoreTechDownloader && downloaderComponent != null)
+            {
+                _assetBundleDownloader = new AssetBundleCTDownloader(downloaderComponent);
+            }
+            else if (_assetBundleConfigInfo.DownloaderType == AssetBundleDownloaderTypeEnum.WebRequest)
+            {
+                _assetBundleDownloader = new AssetBundleWebRequestDownloader();
+            }
+            else
+            {
+                _assetBundleDownloader = new AssetBundleWWWDownloader();
+            }
         }
 
-        /// <summary>
-        /// Gets the progress.
-        /// </summary>
-        /// <value>The progress.</value>
         public float Progress
         {
             get
             {
-                return _progress;
+                return _assetBundleDownloader.Progress;
+            }
+        }
+
+        public Hash128 HashValue {
+            get
+            {
+                return _assetBundleDownloader.HashValue;
+            }
+            set
+            {
+                _assetBundleDownloader.HashValue = value;
+            }
+        }
+
+        public BundleDownloadLocation Location { get; set; }
+
+        /// <summary>
+        /// Resolves the url, chooses the file loader for full urls or the configured downloader
+        /// otherwise, and forwards the result through a fresh promise.
+        /// </summary>
+        public IPromise<AssetBundleData> DownloadAssetBundle(string url, bool cache)
+        {
+            IPromise<AssetBundleData> assetBundlePromise = new Promise<AssetBundleData>();
+
+            // Each call starts with a clean retry budget.
+            _retryCount = 0;
+            _assetBundleRetryPromise = new Promise<AssetBundleData>();
+
+            string bundleName = _assetBundleConfigInfo.GetAssetBundleNameFromURL(url);
+            IAssetBundleDownloader assetBundleDownloader = _assetBundleFileDownloader;
+            bool isFullUrl = false;
+            string finalUrl = _assetBundleConfigInfo.GetFullUrl(url, _assetBundlesMetafileManager, out isFullUrl);
+            // Full urls are read from local files, so Location stays local unless the bundle is
+            // absent from the metafile cache.
+            Location = BundleDownloadLocation.local;
+            if (!isFullUrl)
+            {
+                if (!_assetBundleConfigInfo.IsBundleCached(bundleName, _assetBundlesMetafileManager))
+                {
+                    Location = BundleDownloadLocation.server;
+                }
+                assetBundleDownloader = _assetBundleDownloader;
+                if (cache)
+                {
+                    // The hash is applied only to the configured downloader, since the file loader
+                    // never reads it from here.
+                    assetBundleDownloader.HashValue = _assetBundlesMetafileManager.GetHash(bundleName);
+                }
+            }
+            AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
+
+            assetBundleDownloader.Location = Location;
+            Download(assetBundleDownloader, finalUrl, cache)
+                .Then(assetBundle =>
+                {
+                    AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
+                    assetBundlePromise.Dispatch(assetBundle);
+                })
+                .Fail(ex => assetBundlePromise.ReportFail(ex))
+                    .Progress(progress => assetBundlePromise.ReportProgress(progress));
+
+            return assetBundlePromise;
+        }
+
+        /// <summary>
+        /// Starts one attempt and returns the shared retry promise, so callers see a single outcome
+        /// across all attempts.
+        /// </summary>
+        private IPromise<AssetBundleData> Download(IAssetBundleDownloader downloader, string url, bool cache)
+        {
+            AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
+            // A new watcher per attempt, so the stall clock restarts on each retry.
+            DownloadTimeoutWatcher timeoutWatcher = new DownloadTimeoutWatcher(_assetDownloadRetryStrategy, string.Format("Timeout on url: {0}", url));
+            timeoutWatcher.Start();
+
+            _bundlePromise = downloader.DownloadAssetBundle(url, cache);
+
+            _bundlePromise
+                .Then(assetBundleData =>{
+                    AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
+                    _assetBundleRetryPromise.Dispatch(assetBundleData);
+                })
+                .Fail(ex => CheckRetry(downloader, url, cache, ex))
+                .Progress(progress =>
+                    {
+                        _assetBundleRetryPromise.ReportProgress(progress);
+                        if (timeoutWatcher != null)
+                        {
+                            timeoutWatcher.ReportProgress(progress);
+                            // The Pending check stops a timeout from firing a retry after the
+                            // request has already settled.
+                            if (timeoutWatcher.HasTimedOut && _bundlePromise.State == BasePromise.PromiseState.Pending)
+                            {
+                                CheckRetry(downloader, url, cache, timeoutWatcher.Exception);
+                                // Clearing the watcher ensures one stall triggers only one retry
+                                // for this attempt.
+                                timeoutWatcher = null;
+                            }
+                        }
+                    });
+
+            return _assetBundleRetryPromise;
+        }
+
+        /// <summary>
+        /// Flags a stall when, after each timeThreshold seconds, progress has grown by less than
+        /// percThreshold since the last check.
+        /// </summary>
+        internal class DownloadTimeoutWatcher
+        {
+            private float _startTime;
+            private float _lastPerc;
+
+            private readonly float _percThreshold;
+            private readonly float _timeThreshold;
+            private readonly string _exceptionMessage;
+
+            internal DownloadTimeoutWatcher(float percThreshold, float timeThreshold, string exceptionMessage = "Timeout")
+            {
+                _percThreshold = percThreshold;
+                _timeThreshold = timeThreshold;
+                _exceptionMessage = exceptionMessage;
+            }
+
+            internal DownloadTimeoutWatcher(IAssetDownloadRetryStrategy assetDownloadRetryStrategy, string exceptionMessage = "Timeout") : this(assetDownloadRetryStrategy.PercThreshold, assetDownloadRetryStrategy.TimeThreshold, exceptionMessage)
+            {
+            }
+
+            public Exception Exception { get; private set; }
+
+            internal void Start()
+            {
+                _startTime = Time.realtimeSinceStartup;
+                _lastPerc = 0;
+                Exception = null;
+            }
+
+            internal void ReportProgress(float currentPerc)
+            {
+                // Elapsed time is measured from Start or the last check and is reset at each check.
+                float deltaTime = Time.realtimeSinceStartup - _startTime;
+                if (deltaTime >= _timeThreshold)
+                {
+                    _startTime = Time.realtimeSinceStartup;
+                    // Example: thresholds 0.05 and 10s, progress 0.30 at first check and 0.33 at
+                    // the next gives a delta of 0.03, which marks a timeout.
+                    if (currentPerc - _lastPerc < _percThreshold)
+                    {
+                        Exception = new System.TimeoutException(_exceptionMessage);
+                    }
+                    _lastPerc = currentPerc;
+                }
+            }
+
+            internal bool HasTimedOut
+            {
+                get
+                {
+                    return Exception != null;
+                }
             }
         }
 
         /// <summary>
-        /// Downloads the asset buindle.
+        /// Detaches listeners so a late result or failure from an abandoned attempt cannot reach
+        /// the retry promise.
         /// </summary>
-        /// <param name="url">URL.</param>
-        /// <param name="cache">Whether to use the cache.</param>
-        public IPromise<AssetBundleData> DownloadAssetBundle(string url, bool cache)
+        private void CleanBundlePromise()
         {
-            IPromise<AssetBundleData> promise = new Promise<AssetBundleData>();
-
-            DownloadHandlerAssetBundle handler = null;
-
-            if (cache)
+            if (_bundlePromise != null)
             {
-                // The hash-based constructor allows Unity's cache to serve or store the bundle.
-                // The 0 is the CRC, which disables the CRC check.
-                handler = new DownloadHandlerAssetBundle(url, HashValue, 0);
+                _bundlePromise.RemoveAllListeners();
+                _bundlePromise = null;
+            }
+        }
+
+        /// <summary>
+        /// Drops the current attempt, then either fails for good or starts another attempt with the
+        /// same url.
+        /// </summary>
+        private void CheckRetry(IAssetBundleDownloader downloader, string url, bool cache, Exception exception)
+        {
+            CleanBundlePromise();
+            _retryCount++;
+
+            if (_retryCount > _maxRetries)
+            {
+                DisposeRequest();
+                AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
+                _assetBundleRetryPromise.ReportFail(new DownloadRetriesExceededException("DownloadRetry exception " + url, exception));
+                // Reset so a later call on this instance starts with a full budget.
+                _retryCount = 0;
             }
             else
             {
-                handler = new DownloadHandlerAssetBundle(url, 0);
-            }
-
-            // Marks the in-memory bundle set as changed both before and after the download,
-            // because the set changes when a new bundle is loaded.
-            AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
-
-            _downloaderComponent.Download(url, handler)
-                .Then(download =>
+                // Switching downloaders resets the count, giving the new method its own full retry
+                // budget.
+                if (downloader != _assetBundleDownloader)
                 {
-                    AssetBundleResourceManager.AssetBundleInMemoryManager.SetDirty();
-                    var assetBundleDownloadHandler = (DownloadHandlerAssetBundle)download.Handler;
+                    _retryCount = 0;
+                    _assetBundleDownloader = downloader;
+                }
+                else
+                {
+                    // The same downloader is reused, so its pending request is dropped before
+                    // restarting.
+                    bool result = DisposeRequest();
+                }
 
-                    AssetBundleData data = new AssetBundleData();
-                    // The bundle can be null when the handler could not build it. Callers receive
-                    // data without an error.
-                    data.AssetBundle = assetBundleDownloadHandler.assetBundle;
-                    data.Location = url;
-                    promise.Dispatch(data);
-                })
-                .Fail(exception => {
-                    var dexception = exception as DownloadException;
-                    if (dexception != null)
-                    {
-                        // Only a DownloadException carries the URL to report. Every failure is
-                        // still passed on to the caller.
-                        DownloadErrorsReporter.Instance.ReportDownloadError(dexception.Download.Url, "GET", dexception.StackTrace);
-                    }
-                    promise.ReportFail(exception);
-                })
-                .Progress(progress => {
-                    _progress = progress;
-                    promise.ReportProgress(progress);
-                });
-
-            return promise;
-        }
-    }
-
-    /// <summary>
-    /// Bridge existing download code to supply asset bundle to asset bunlde management code. 
-    /// </summary>
-    public class AssetBundleData
-    {
-        public AssetBundle AssetBundle;
-
-        public string Location;
-
-        public AssetBundleData()
-        {
-        }
-
-        public AssetBundleData(AssetBundle bundle)
-        {
-            AssetBundle = bundle;
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (AssetBundle != null)
-            {
-                AssetBundle.Unload(unloadAllLoadedObjects);
+                Download(_assetBundleDownloader, url, cache);
             }
         }
-    }
 
+        /// <summary>
+        /// Only downloaders implementing the disposable interface can cancel; otherwise this
+        /// returns false and does nothing.
+        /// </summary>
+        public bool DisposeRequest()
+        {
+            IDisposableAssetBundleDownloader downloader = _assetBundleDownloader as IDisposableAssetBundleDownloader;
+            if (downloader != null)
+            {
+                return downloader.DisposeRequest();
+            }
+
+            return false;
+        }
+    }
 }
