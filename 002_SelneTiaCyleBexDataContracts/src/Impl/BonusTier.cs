@@ -34,13 +34,13 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 			// return leaves PerUnit as the daily value.
 			if (input.Contains("per_day") && !input["per_day"].IsNull)
 			{
-				PerUnit = (long?) input["per_day"].Int64Value;
+				PerUnit = input["per_day"].Int64Value;
 				return;
 			}
 
 			if (input.Contains("per_friend") && !input["per_friend"].IsNull)
 			{
-				PerUnit = (long?) input["per_friend"].Int64Value;
+				PerUnit = input["per_friend"].Int64Value;
 			}
 		}
 	}

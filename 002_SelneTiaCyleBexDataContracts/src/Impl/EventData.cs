@@ -193,7 +193,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
         {
             get{
                 var t = new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime();
-                return t.AddSeconds((double)_timestamp);
+                return t.AddSeconds(_timestamp);
             }
             set{
                 var t = new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime();

@@ -77,7 +77,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl {
 								// Only game tiles also get a full GameConfiguration, parsed again
 								// from the same JSON. A game id appearing in several categories is
 								// overwritten, and the last one read wins.
-								Games[tempGame.GameId] = (IGameConfiguration)Json.ToObject<GameConfiguration>(gameConfiguration);
+								Games[tempGame.GameId] = Json.ToObject<GameConfiguration>(gameConfiguration);
 							}
 						}
 					}

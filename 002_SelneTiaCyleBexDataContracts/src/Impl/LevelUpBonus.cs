@@ -26,7 +26,7 @@ namespace SelneTia.CyleBex.DataContracts.Impl
 			LevelDelta = null;
 			if (input.Contains(LevelDeltaKey) && !input[LevelDeltaKey].IsNull)
 			{
-				LevelDelta = (int?) input[LevelDeltaKey].Int32Value;
+				LevelDelta = input[LevelDeltaKey].Int32Value;
 			}
 		}
 	}

@@ -33,7 +33,7 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
                         inputChild = itemChild;
                         // Each element is parsed as the concrete UserAlbumStatus. Write relies on
                         // this when it casts back.
-                        statuses.Add((IUserAlbumStatus)global::SelneTia.CyleBex.Infrastructure.Rest.JSon.ToObject<global::SelneTia.CyleBex.Collectables.Model.Impl.UserAlbumStatus>(inputChild));
+                        statuses.Add(global::SelneTia.CyleBex.Infrastructure.Rest.JSon.ToObject<global::SelneTia.CyleBex.Collectables.Model.Impl.UserAlbumStatus>(inputChild));
                     }
                 }
                 this.Statuses = statuses;

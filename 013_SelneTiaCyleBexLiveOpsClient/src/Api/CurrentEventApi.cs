@@ -43,7 +43,7 @@ namespace SelneTia.CyleBex.LiveOpsClient.Api
 
             // The factory parses the body into CurrentEvent, and the promise exposes it through
             // the interface. Token and account id are sent as query parameters.
-            return (IPromise<ICurrentEvent>) _requestFactory.Create<CurrentEvent, ICurrentEvent>(Host + path_).WithHttpMethod("GET").WithQueryParam("token", token).WithQueryParam("game_account_id", gameAccountId).Execute();
+            return _requestFactory.Create<CurrentEvent, ICurrentEvent>(Host + path_).WithHttpMethod("GET").WithQueryParam("token", token).WithQueryParam("game_account_id", gameAccountId).Execute();
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace SelneTia.CyleBex.LiveOpsClient.Api
 
             // This is a POST, but all three values travel as query parameters and no request body
             // is set.
-            return (IPromise<IModelEvent>) _requestFactory.Create<ModelEvent, IModelEvent>(Host + path_).WithHttpMethod("POST").WithQueryParam("token", token).WithQueryParam("game_account_id", gameAccountId).WithQueryParam("event_id", eventId).Execute();
+            return _requestFactory.Create<ModelEvent, IModelEvent>(Host + path_).WithHttpMethod("POST").WithQueryParam("token", token).WithQueryParam("game_account_id", gameAccountId).WithQueryParam("event_id", eventId).Execute();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace SelneTia.CyleBex.Domains.Bonuses.v2
             // Grows by the per-minute increment since the last update, capped at the balance
             // limit. Example: 10 minutes at 3 from 100 gives 130, capped by MaxBalance times the
             // multiplier.
-            return Math.Min(Convert.ToInt64(((IScheduledBonus)bonus).GetTimeSinceUpdate().TotalMinutes * Convert.ToDouble(prize.IncrementPerMinuteMin) * multiplier) + startingValue, prize.MaxBalance * multiplier);
+            return Math.Min(Convert.ToInt64(bonus.GetTimeSinceUpdate().TotalMinutes * Convert.ToDouble(prize.IncrementPerMinuteMin) * multiplier) + startingValue, prize.MaxBalance * multiplier);
         }
     }
 }

@@ -262,7 +262,7 @@ namespace SelneTia.CyleBex.Domains.Jackpots.v2
         public IEnumerable<IJackpot> GetCommonJackpots(IEnumerable<IGameConfiguration> games)
         {
             return from jackpot in _jackpots.Values
-                   where System.Linq.Enumerable.Any(System.Linq.Enumerable.Except(games.Select(arg => arg.GameId), (IEnumerable<int>) jackpot.Games.Keys)) == false
+                   where System.Linq.Enumerable.Any(System.Linq.Enumerable.Except(games.Select(arg => arg.GameId), jackpot.Games.Keys)) == false
                    select jackpot;
         }
 

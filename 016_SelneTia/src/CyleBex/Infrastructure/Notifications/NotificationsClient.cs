@@ -27,7 +27,7 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
       this.NotificationsManager.ReceivedNotifications += new Action<IList<Plugins.Notifications.INotificationData>>(this.OnNotificationsReceived);
       this.NotificationsManager.NotificationClicked += new Action<Plugins.Notifications.INotificationData>(this.OnNotificationClicked);
       this.NotificationsManager.MessageLogged += new Action<ErrorLevel, string>(this.OnLogMessage);
-      this.NotificationsManager.Settings = (INotificationSettings) settings;
+      this.NotificationsManager.Settings = settings;
     }
 
     public bool Initialize()
@@ -181,20 +181,20 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
         return;
       List<INotificationData> notificationDataList = new List<INotificationData>();
       foreach (Plugins.Notifications.INotificationData notification in (IEnumerable<Plugins.Notifications.INotificationData>) receivedNotifications)
-        notificationDataList.Add((INotificationData) new NotificationData(notification));
-      receivedNotification((IList<INotificationData>) notificationDataList);
+        notificationDataList.Add(new NotificationData(notification));
+      receivedNotification(notificationDataList);
     }
 
     protected virtual void OnNotificationClicked(Plugins.Notifications.INotificationData notificationData)
     {
       // The last clicked notification is kept even when no handler is attached.
       NotificationData notificationData1 = new NotificationData(notificationData);
-      this._data = (INotificationData) notificationData1;
+      this._data = notificationData1;
       Log.Debug(this, "OnNotificationClicked");
       Action<INotificationData> notificationClicked = this.NotificationClicked;
       if (notificationClicked == null)
         return;
-      notificationClicked((INotificationData) notificationData1);
+      notificationClicked(notificationData1);
     }
   }
 }

@@ -17,11 +17,11 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
     {
       // Me is failed up front, so anything waiting for the user profile sees an error instead of
       // waiting forever.
-      this.Me = (IPromise<IFacebookUser>) new Promise<IFacebookUser>();
-      this.Me.ReportFail((Exception) new Exception("FacebookStub has no Me"));
+      this.Me = new Promise<IFacebookUser>();
+      this.Me.ReportFail(new Exception("FacebookStub has no Me"));
       // Initialized is dispatched in the constructor, so code gated on it proceeds immediately
       // even though Initialize only logs.
-      this.Initialized = (IPromise) new Promise();
+      this.Initialized = new Promise();
       this.Initialized.Dispatch();
     }
 
@@ -43,15 +43,15 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
 
     public void Initialize(IFacebookApiConfiguration config, string appId = null)
     {
-      Log.Debug((object) this, "FacebookClientStub initialized");
+      Log.Debug(this, "FacebookClientStub initialized");
     }
 
     public IPromise Login()
     {
       // Login always fails, so login flows take their error path rather than appearing signed in.
       Promise promise = new Promise();
-      promise.ReportFail((Exception) new Exception("Facebook is not supported in Editor"));
-      return (IPromise) promise;
+      promise.ReportFail(new Exception("Facebook is not supported in Editor"));
+      return promise;
     }
 
     public IPromise<string> GetAppLink()
@@ -60,12 +60,12 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
       // link".
       Promise<string> promise = new Promise<string>();
       promise.Dispatch(string.Empty);
-      return (IPromise<string>) promise;
+      return promise;
     }
 
     public IEnumerable<string> GetPermissions()
     {
-      return (IEnumerable<string>) new string[0];
+      return new string[0];
     }
 
     public IPromise<string> ShowFacebookShareDialog(
@@ -76,7 +76,7 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
     {
       Promise<string> promise = new Promise<string>();
       promise.Dispatch(string.Empty);
-      return (IPromise<string>) promise;
+      return promise;
     }
 
     public IPromise<IEnumerable<FacebookFriend>> GetFriends()
@@ -84,22 +84,22 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
       // Friends resolve to an empty array rather than null, so callers can enumerate the result
       // without a check.
       Promise<IEnumerable<FacebookFriend>> promise = new Promise<IEnumerable<FacebookFriend>>();
-      promise.Dispatch((IEnumerable<FacebookFriend>) new FacebookFriend[0]);
-      return (IPromise<IEnumerable<FacebookFriend>>) promise;
+      promise.Dispatch(new FacebookFriend[0]);
+      return promise;
     }
 
     public IPromise ShowAppInvite(string appLink, string imageUrl = null)
     {
       Promise promise = new Promise();
       promise.Dispatch();
-      return (IPromise) promise;
+      return promise;
     }
 
     public IPromise PostAppScore(int score)
     {
       Promise promise = new Promise();
       promise.Dispatch();
-      return (IPromise) promise;
+      return promise;
     }
 
     public string GetProfileImageUrl(string userId)
@@ -111,7 +111,7 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook.Impl
     {
       Promise promise = new Promise();
       promise.Dispatch();
-      return (IPromise) promise;
+      return promise;
     }
 
     public void Logout()

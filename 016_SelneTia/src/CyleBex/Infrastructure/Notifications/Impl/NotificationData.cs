@@ -9,7 +9,7 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications.Impl
   public class NotificationData : INotificationData
   {
     private readonly Plugins.Notifications.INotificationData _notification;
-    private static readonly IDictionary<string, string> Empty = (IDictionary<string, string>) new Dictionary<string, string>();
+    private static readonly IDictionary<string, string> Empty = new Dictionary<string, string>();
 
     public NotificationData(Plugins.Notifications.INotificationData notification)
     {

@@ -364,7 +364,7 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
         /// </summary>
         public string ApiToken
         {
-            get { return ((IAtlas) Client).ApiToken; }
+            get { return Client.ApiToken; }
         }
 
         #endregion

@@ -219,7 +219,7 @@ namespace SelneTia.CyleBex.Integration.Bonuses.Impl
             {
                 if (user.CashbackBalance != null)
                 {
-                    cashback.Balance = (long)user.CashbackBalance.Value;
+                    cashback.Balance = user.CashbackBalance.Value;
                 }
             }
         }

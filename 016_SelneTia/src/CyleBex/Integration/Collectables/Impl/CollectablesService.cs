@@ -450,12 +450,12 @@ namespace SelneTia.CyleBex.Integration.Collectables.Impl
 
         public IEnumerator<IAlbum> GetEnumerator()
         {
-            return ((IEnumerable<IAlbum>)Model).GetEnumerator();
+            return Model.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return ((IEnumerable<IAlbum>)Model).GetEnumerator();
+            return Model.GetEnumerator();
         }
 
         /// <summary>

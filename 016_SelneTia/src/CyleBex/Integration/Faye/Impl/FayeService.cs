@@ -62,7 +62,7 @@ namespace SelneTia.CyleBex.Integration.Faye.Impl
         /// network down, and the client's own retries reconnect.
         /// </summary>
         public FayeService(IDataRouterService router, IAnalyticsEventService analytics, IUserService user)
-            : this(router, (INetworkReachability) null)
+            : this(router, null)
         {
             _actions = new Queue<Action>();
             _analytics = analytics;

@@ -29,7 +29,7 @@ namespace SelneTia.CyleBex.Integration.NewRelic.Impl
         public NewRelicService(INewRelicAgent agent, IDataRouterService router, INetworkReachability reachability,
                                IDeferredCallFactory deferredCallFactory, IScheduler scheduler, IUserService user,
                                string productName, string version)
-            : this((NewRelicAgent) null, router)
+            : this(null, router)
         {
             _agent = agent;
             _reachability = reachability;

@@ -87,7 +87,7 @@ namespace SelneTia.CyleBex.Integration.Missions.v2.Impl
 		{
 			var outcome = new Promise();
 			var rewardIds =
-				rewards.Select(r => ((IRewardable)_model).GetUncollectedReward(r))
+				rewards.Select(r => _model.GetUncollectedReward(r))
 					.Where(r => r != null && r.UncollectedRewardId != null)
 					.Select(r => r.UncollectedRewardId.Value)
 					.ToList();
@@ -193,12 +193,12 @@ private void OnMissionsData( IMissionsData data )
 		#region IMissionsReader
 		public IEnumerator<IMission> GetEnumerator()
 		{
-			return ( (IEnumerable<IMission>)_model ).GetEnumerator();
+			return _model.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return ( (IEnumerable<IMission>)_model ).GetEnumerator();
+			return _model.GetEnumerator();
 		}
 
 		public IEnumerable<IMission> GetCurrentMissionsForGame( IGameConfiguration game )
@@ -263,38 +263,38 @@ private void OnMissionsData( IMissionsData data )
 
 		public bool IsCollected(IReward reward)
 		{
-			return ((IRewardable)_model).IsCollected(reward);
+			return _model.IsCollected(reward);
 		}
 
 		public bool IsAvailableToCollect(IReward reward)
 		{
-			return ((IRewardable)_model).IsAvailableToCollect(reward);
+			return _model.IsAvailableToCollect(reward);
 		}
 
 		public bool IsReceived(IReward reward)
 		{
-			return ((IRewardable)_model).IsReceived(reward);
+			return _model.IsReceived(reward);
 		}
 
 		public IUncollectedReward GetUncollectedReward(IReward reward)
 		{
-			return ((IRewardable)_model).GetUncollectedReward(reward);
+			return _model.GetUncollectedReward(reward);
 		}
 
 		public event Action<IEnumerable<IReward>> RewardsUnlocked
 		{
-			add { ((IRewardable)_model).RewardsUnlocked += value; }
-			remove { ((IRewardable)_model).RewardsUnlocked -= value; }
+			add { _model.RewardsUnlocked += value; }
+			remove { _model.RewardsUnlocked -= value; }
 		}
 
-		public IEnumerable<IReward> UncollectedRewards => ((IRewardable)_model).UncollectedRewards;
-		public IEnumerable<IReward> CollectedRewards => ((IRewardable)_model).CollectedRewards;
-		public IEnumerable<IReward> UnlockedRewards => ((IRewardable)_model).UnlockedRewards;
+		public IEnumerable<IReward> UncollectedRewards => _model.UncollectedRewards;
+		public IEnumerable<IReward> CollectedRewards => _model.CollectedRewards;
+		public IEnumerable<IReward> UnlockedRewards => _model.UnlockedRewards;
 
 		public event Action RewardsUpdated
         		{
-        			add { ((IRewardable)_model).RewardsUpdated += value; }
-        			remove { ((IRewardable)_model).RewardsUpdated -= value; }
+        			add { _model.RewardsUpdated += value; }
+        			remove { _model.RewardsUpdated -= value; }
         		}
         #endregion
 	}
