@@ -95,8 +95,6 @@ namespace Libraries.UIExtensions
             // World-space centre of the test, also kept for the gizmos.
             VertexPosition = transform.TransformPoint(LocalPosition);
 
-            var rt = transform as RectTransform;
-
             for (var i = 0; i < verts.currentVertCount; i++)
             {
                 var uiVertex = new UIVertex();

@@ -63,9 +63,6 @@ namespace SelneTia.CyleBex.Plugins.Notifications.Impl
 		/// <param name="notificationId">Notification to cancel.</param>
 		public void CancelLocalNotification(int notificationId)
 		{			
-			// tempId is never read; the int itself goes to Java.
-			string tempId = notificationId.ToString();
-			
 			try 
 			{
 				notificationsManager.CallStatic("cancelLocalNotification", notificationId);
