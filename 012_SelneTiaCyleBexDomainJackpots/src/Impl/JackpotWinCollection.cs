@@ -91,16 +91,16 @@ namespace SelneTia.CyleBex.Domain.Jackpots.Impl
         public bool TryGetCurrentWin<T>(out T win) where T :IJackpotWin
         {
             win = default(T);
-            IJackpotWin temp;
+            IJackpotWin currentWin;
             if (IsInGameType<T>())
             {
                 // InGame wins are served before LightningLink wins.
-                var retVal = TryGetWinOfType(JackpotWinType.InGame, out temp) || TryGetWinOfType(JackpotWinType.LightningLink, out temp);
-                win = (T)temp;
+                var retVal = TryGetWinOfType(JackpotWinType.InGame, out currentWin) || TryGetWinOfType(JackpotWinType.LightningLink, out currentWin);
+                win = (T)currentWin;
                 return retVal;
             }
-            var success = TryGetWinOfType(BoltOnsTypeMap[typeof (T)], out temp);
-            win = (T)temp;
+            var success = TryGetWinOfType(BoltOnsTypeMap[typeof (T)], out currentWin);
+            win = (T)currentWin;
             return success;
         }
 

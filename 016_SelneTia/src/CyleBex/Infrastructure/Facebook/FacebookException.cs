@@ -112,12 +112,12 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook
                 Utilities.TryGetValue(errorResponse, "message", out _facebookMessage);
                 Utilities.TryGetValue(errorResponse, "error_user_msg", out _userMessage);
                 var errorCode = 0;
-                object temp;
-                if (errorResponse.TryGetValue("code", out temp))
+                object value;
+                if (errorResponse.TryGetValue("code", out value))
                 {
                     // Convert.ToInt32 accepts the boxed long or double a JSON parser produces, and
                     // numeric strings. Anything else throws out of the constructor.
-                    errorCode = Convert.ToInt32(temp);
+                    errorCode = Convert.ToInt32(value);
                     // The whole range collapses to one value. For example, 230 becomes
                     // ApiPermissionError although it is not in the map.
                     if (errorCode >= 200 && errorCode < 300)
@@ -130,10 +130,10 @@ namespace SelneTia.CyleBex.Infrastructure.Facebook
                     }
                 }
 
-                if (errorResponse.TryGetValue("error_subcode", out temp))
+                if (errorResponse.TryGetValue("error_subcode", out value))
                 {
                     // errorCode is reused for the subcode; ApiError is already set by this point.
-                    errorCode = Convert.ToInt32(temp);
+                    errorCode = Convert.ToInt32(value);
                     AuthError = AuthErrorMap.ContainsKey(errorCode) ? AuthErrorMap[errorCode] : FacebookAuthError.Unknown;
                 }
             }

@@ -328,9 +328,9 @@ namespace SelneTia.CyleBex.Integration.Collectables.Impl
             // Take the pending promise and clear the field before failing it, so a fail handler
             // that calls OpenBox again starts a new request instead of being rejected as already
             // in progress.
-            var tmp = _pendingOpeningBoxRequest;
+            var pendingRequest = _pendingOpeningBoxRequest;
             _pendingOpeningBoxRequest = null;
-            HandleCollectablesApiException(exception, tmp);
+            HandleCollectablesApiException(exception, pendingRequest);
         }
 
         /// <summary>
@@ -341,9 +341,9 @@ namespace SelneTia.CyleBex.Integration.Collectables.Impl
         {
             if (_pendingOpeningBoxRequest != null)
             {
-                var tmp = _pendingOpeningBoxRequest;
+                var pendingRequest = _pendingOpeningBoxRequest;
                 _pendingOpeningBoxRequest = null; //NB: care must be taken to ensure this variable is reset prior to the promise being dispatch, incase a new Open Request is made within the handler
-                tmp.Dispatch(openBoxResult);
+                pendingRequest.Dispatch(openBoxResult);
             }
         }
 

@@ -103,13 +103,13 @@ namespace SelneTia.CyleBex.Integration.Tournaments.Impl
         /// </summary>
         private void HandleNewTournaments(IEnumerable<ITournament> tournaments)
         {
-            foreach (var temp in tournaments)
+            foreach (var tournament in tournaments)
             {
-                temp.StateChanged += (state) =>
+                tournament.StateChanged += (state) =>
                 {
                     // The id is looked up when the state changes, not captured when the handler is
                     // attached.
-                    int id = _model.GetId(temp);
+                    int id = _model.GetId(tournament);
                     Log.Debug(this, "Tournament {0} changed state to {1}", id, state.AsString());
 
                     if (state == TournamentState.Grace)
