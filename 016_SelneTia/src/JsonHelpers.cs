@@ -21,7 +21,7 @@ internal static class JsonHelpers
         {
             // Missing or badly typed fields fall back to Unknown and an empty id instead of
             // throwing.
-            provider = (Provider)((int)(root["provider"].Int32Value));
+            provider = (Provider)root["provider"].Int32Value;
             registrationId = root["registration_id"].StringValue;
         }
         catch

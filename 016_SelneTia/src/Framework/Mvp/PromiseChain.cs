@@ -88,7 +88,7 @@ namespace SelneTia.Framework.Mvp
                 // Each step is taken from the queue before it is invoked. A re-entrant ProcessNext
                 // therefore never runs the same step twice.
                 var promise = next();
-                _currentPromise = (IBasePromise)promise;
+                _currentPromise = promise;
                 ((IBasePromise)promise.Then(ProcessNext))
                     .Fail(ProcessFailure)
                     .Progress(ProcessProgress);

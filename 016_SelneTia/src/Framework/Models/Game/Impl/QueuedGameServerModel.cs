@@ -25,7 +25,7 @@ namespace SelneTia.Framework.Models.Game.Impl
         /// <summary>
         /// Parses the configured game id on every read, so a non-numeric id throws here.
         /// </summary>
-        private int GameId { get { return int.Parse(((ISelectedGameConfiguration)this.Get<IGdkModel>().CurrentConfiguration).GameId); } }
+        private int GameId { get { return int.Parse(this.Get<IGdkModel>().CurrentConfiguration.GameId); } }
         private FrameTimer _placeBetTimer;
         private const int FramesToWaitBeforeDoingPlaceBet = 10;
         private readonly Queue<IPendingRequest> _requestQueue = new Queue<IPendingRequest>();
@@ -216,7 +216,7 @@ namespace SelneTia.Framework.Models.Game.Impl
                 Token = jacktpotTriggered.Token,
                 Wager = jacktpotTriggered.Wager,
                 BonusWin = jacktpotTriggered.Bonus,
-                WinMultiplier = (int?)jacktpotTriggered.Multiplier
+                WinMultiplier = jacktpotTriggered.Multiplier
             };
 
             return CoreTechContext.Atlas.JackpotsWinCall(jackpotsWinRequest);

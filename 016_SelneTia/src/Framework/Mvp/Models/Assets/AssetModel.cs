@@ -241,7 +241,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets
 
                 // A cache hit still comes back as a promise, dispatched at once, so callers handle
                 // both paths the same way.
-                resourcePromise.Dispatch((T)(UnityEngine.Object)cachedObject);
+                resourcePromise.Dispatch((T)cachedObject);
 
                 return resourcePromise;
             }
@@ -283,7 +283,7 @@ namespace SelneTia.Framework.Mvp.Models.Assets
                     // of the same url overwrites the earlier entry.
                     resourcePromise.Then(Lambda<T>((obj) =>
                     {
-                        cachedObjects[assetUrl] = (UnityEngine.Object)obj;
+                        cachedObjects[assetUrl] = obj;
                     }));
                 }
 

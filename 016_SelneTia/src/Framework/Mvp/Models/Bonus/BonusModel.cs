@@ -122,7 +122,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
                     _fakeFacebookConnectBonus = null;
                     _facebookConnectBonus.Value = BonusApi.BonusStoreReader.GetBonusWithType<IFacebookConnectBonus>();
                     var promise = new Promise<IBonusesCollectedData>();
-                    promise.Dispatch((IBonusesCollectedData) null);
+                    promise.Dispatch(null);
                     return promise;
                 }
                 return BonusApi.CollectBonus<IFacebookConnectBonus>();

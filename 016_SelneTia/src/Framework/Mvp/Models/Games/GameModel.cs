@@ -107,7 +107,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
 
                     if (IsGameAssetAvailable(data.Game))
                     {
-                        outputTiles.Add((ITileConfiguration)data);
+                        outputTiles.Add(data);
                     }
                     else
                     {

@@ -82,7 +82,7 @@ namespace SelneTia.Framework.Mvp.Presenters.Crm
             }
             _shouldExit = false;
 
-            var instantiatedCrmPrefab = Instantiate(prefab, transform, false) as GameObject;
+            var instantiatedCrmPrefab = Instantiate(prefab, transform, false);
             // Every registered prefab must carry a GenericCrmPresenter or a subclass. Otherwise
             // this line throws.
             instantiatedCrmPrefab.GetComponent<GenericCrmPresenter>().Initialize(crmItem);

@@ -18,7 +18,7 @@ namespace SelneTia.Framework.Mvp.Views.Crm
         {
             foreach (var product in catalogs.Catalog.Products)
             {
-                var instantiatedButton = Instantiate(buttonPrefab, layoutGroup.transform, false) as GameObject;
+                var instantiatedButton = Instantiate(buttonPrefab, layoutGroup.transform, false);
 
                 var instantiatedButtonChild = instantiatedButton.GetComponentInChildren<Button>();
                 // Copied into a local so each listener captures its own product id.

@@ -134,7 +134,7 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
 
         private void DisableScreenSleep()
         {
-            Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 
         private void ConfigureAtlas()
