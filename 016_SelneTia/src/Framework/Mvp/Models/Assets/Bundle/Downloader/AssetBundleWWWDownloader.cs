@@ -73,8 +73,6 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
 
             yield return _www;
 
-            float time = Time.realtimeSinceStartup;
-
             // Each retry disposes the request and runs a nested DownloadBundle, which resolves or
             // fails the promise itself. This call then ends.
             while (_www.assetBundle == null)
@@ -88,8 +86,6 @@ namespace SelneTia.Framework.Mvp.Models.Assets.Bundle.Downloader
                     promise.ReportFail(new System.Exception(string.Format("AssetBundle download from [{0}] failed with error: '{1}'", url, _www.error)));
                     yield break;
                 }
-
-                float timeElapsed = Time.realtimeSinceStartup - time;
 
                 _www.Dispose();
                 _www = null;
