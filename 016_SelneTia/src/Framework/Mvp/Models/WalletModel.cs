@@ -29,8 +29,8 @@ namespace SelneTia.Framework.Mvp.Models
         private IEnvironmentFlags _flags;
         private PaymentsComponent _paymentsComponent;
         private IEnumerable<IUpsaleWheelMultiplier> _upsaleWheelMultipliers;
-        // The shop's catalog view (014 ProductStore), fed with the catalog data the payments store
-        // (003 Purchasables) gets, and priced from that store's localized products.
+        // The shop's catalog view (Domain.ProductStore), fed with the catalog data the payments store
+        // (Domains.Purchasables) gets, and priced from that store's localized products.
         private readonly StoreManager _shopStore = new StoreManager();
 
         public WalletModel(IEnvironmentFlags flags, IModelLocator modelLocator, IDataRouter router, IErrorModel errorModel)
@@ -146,7 +146,7 @@ namespace SelneTia.Framework.Mvp.Models
 
         public IPromise<IPaymentTransaction> Purchase(IStoreProduct product)
         {
-            // The payments store holds its own copy of the product (003), found by store id and catalog.
+            // The payments store holds its own copy of the product, found by store id and catalog.
             var storeProduct = PaymentsComponent.StoreReader.GetProductWithStoreAndCatalogId(product.StoreProductId ?? product.ProductId, product.CatalogId);
             if (storeProduct == null)
             {

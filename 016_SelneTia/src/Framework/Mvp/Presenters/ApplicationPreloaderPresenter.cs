@@ -22,7 +22,7 @@ namespace SelneTia.Framework.Mvp.Presenters
     using Models.Messages;
     using Models.User;
     using UnityEngine;
-    // The presenter's base (JalraTo's PreloaderPresenter) throws the context-form errors, and the
+    // The presenter's base (JalraTo's PreloaderPresenter) throws Models.Errors errors, and the
     // bundles its asset model loads are JalraTo's.
     using Error = Models.Errors.Error;
     using AssetError = Models.Errors.AssetError;

@@ -22,7 +22,7 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
 
         public override void ExecuteLogic()
 		{
-		    // The camera moves back to the room the rewards were opened from (no free-spin category or move in 002/CameraAnimation).
+		    // The camera moves back to the room the rewards were opened from.
 		    var isHighLimitRoom = Locator.Get<GameModel>().CurrentCategory.Value == GameCategory.HighRollerRoom;
 		    _cameraTrigger = isHighLimitRoom
 		        ? CameraAnimation.Triggers.CashmanRewardsToHighRoller

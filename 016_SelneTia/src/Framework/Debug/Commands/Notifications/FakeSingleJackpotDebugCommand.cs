@@ -34,7 +34,7 @@ namespace SelneTia.Framework.Debug.Commands.Notifications
         public bool IsLightningLinkGame { get { return false; } }
 
         /// <summary>
-        /// The winning tier as the jackpot domain (003) names it; a fake one, made once per push.
+        /// The winning tier as the jackpot domain names it; a fake one, made once per push.
         /// </summary>
         public SelneTia.CyleBex.Domains.Jackpots.v2.ITier Tier
         {

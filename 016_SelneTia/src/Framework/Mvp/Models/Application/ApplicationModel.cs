@@ -145,7 +145,7 @@ namespace SelneTia.Framework.Mvp.Models.Application
 
 		/// <summary>
 		/// While restart is disabled a request is remembered (IsAwaitingRestart) and run by
-		/// EnableRestart, as the context-form model does; restart starts enabled here.
+		/// EnableRestart, as Impl.ApplicationModel does; restart starts enabled here.
 		/// </summary>
 		public virtual void RestartApplication()
 		{

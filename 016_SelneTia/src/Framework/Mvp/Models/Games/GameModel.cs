@@ -46,7 +46,7 @@ namespace SelneTia.Framework.Mvp.Models.Games
         private IDictionary<int, IGameConfiguration> _games = new Dictionary<int, IGameConfiguration>();
 
         private readonly MutableBindableProperty<IGameConfiguration> _currentGame = new MutableBindableProperty<IGameConfiguration>();
-        // 002 keeps a game's lobby data (unlock level, cabinet) on its tile configuration, kept here
+        // A game's lobby data (unlock level, cabinet) comes on its tile configuration, kept here
         // by game id as the tiles are read.
         private readonly Dictionary<int, IGameTileConfiguration> _tileConfigurations = new Dictionary<int, IGameTileConfiguration>();
         private ISelectedGameConfiguration _currentGameConfiguration;

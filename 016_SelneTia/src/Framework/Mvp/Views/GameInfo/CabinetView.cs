@@ -147,7 +147,7 @@ namespace SelneTia.Framework.Mvp.Views.GameInfo
             // Stored here so SetJackpotEnabled can reuse the model type of the game last
             // initialised.
             _cabinetModelType = _cabinetConfigurationDatabase.GetJackpotJackPotConfigurationTypeByGameSpritesheetName(configuration.SpritesheetName);
-            // 002 gives the cabinet on the game's lobby tile, which the game model keeps.
+            // The cabinet comes on the game's lobby tile, which the game model keeps.
             var tile = FindObjectOfType<ModelLocator>().Get<SelneTia.Framework.Mvp.Models.Games.IGameModel>().GetGameTileConfiguration(configuration);
             _cabinetType = tile == null ? GameCabinet.Unknown : tile.CabinetType;
             _currentCabinetInfo = _cabinetConfigurationDatabase.GetCabinetInfo(_cabinetType);
