@@ -8,12 +8,12 @@ public static class EnumerableCountExtension {
 		ICollection collectionObject = value as ICollection;
 		if (null != collectionObject)
 			return collectionObject.Count;
-		int num = 0;
+		int count = 0;
 		IEnumerator e = value.GetEnumerator();
 		if (null != e) {
 			while (e.MoveNext())
-				++num;
+				++count;
 		}
-		return num;
+		return count;
 	}
 }

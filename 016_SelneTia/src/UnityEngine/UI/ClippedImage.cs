@@ -73,8 +73,8 @@ namespace UnityEngine.UI
                 return;
             }
 
-            float num;
-            var vertices = GetDrawingDimensions(false, out num);
+            float ratio;
+            var vertices = GetDrawingDimensions(false, out ratio);
             var width = Mathf.Abs(vertices.x - vertices.z);
             var height = Mathf.Abs(vertices.y - vertices.w);
 
@@ -104,7 +104,7 @@ namespace UnityEngine.UI
         {
             float pixelsPerUnit;
             var v = GetDrawingDimensions(false, out pixelsPerUnit);
-            var vector4 = overrideSprite != null ? DataUtility.GetOuterUV(overrideSprite) : Vector4.zero;
+            var outerUv = overrideSprite != null ? DataUtility.GetOuterUV(overrideSprite) : Vector4.zero;
             var color32 = color;
             vh.Clear();
 
@@ -114,14 +114,14 @@ namespace UnityEngine.UI
             {
                 if (_dontMask)
                 {
-                    SetNoMasked(vh, v, vector4, color32);
+                    SetNoMasked(vh, v, outerUv, color32);
                 }
                 else
                 {
                     // Step order matters: the mask-clipped rectangle must exist before its UVs are
                     // lerped from the sprite UV range.
                     var vMaskeds = GetImageMaskedVertices(v);
-                    var newUVCoordinates = GetImageMaskedUVCoordinate(v, vMaskeds, vector4);
+                    var newUVCoordinates = GetImageMaskedUVCoordinate(v, vMaskeds, outerUv);
                     var maskOriginPoints = GetMaskPoints();
                     var newUV2maskOriginPointCoordinates = GetImageMaskedUVCoordinate(maskOriginPoints, vMaskeds, _defaultUVCoordinate);
 
@@ -135,10 +135,10 @@ namespace UnityEngine.UI
             {
                 // Corner order is bottom-left, top-left, top-right, bottom-right, matching the two
                 // triangles below; offsets push each point outward on its own side.
-                vh.AddVert(new Vector3(v.x, v.y), color32, new Vector2(vector4.x, vector4.y), GetNormalizedVector(MaskPoint[0].x, -_offset.x, MaskPoint[0].y, -_offset.y), _defaultNormal, _defaultTangent);
-                vh.AddVert(new Vector3(v.x, v.w), color32, new Vector2(vector4.x, vector4.w), GetNormalizedVector(MaskPoint[1].x, -_offset.x, MaskPoint[1].y, _offset.y), _defaultNormal, _defaultTangent);
-                vh.AddVert(new Vector3(v.z, v.w), color32, new Vector2(vector4.z, vector4.w), GetNormalizedVector(MaskPoint[2].x, _offset.x, MaskPoint[2].y, _offset.y), _defaultNormal, _defaultTangent);
-                vh.AddVert(new Vector3(v.z, v.y), color32, new Vector2(vector4.z, vector4.y), GetNormalizedVector(MaskPoint[3].x, _offset.x, MaskPoint[3].y, -_offset.y), _defaultNormal, _defaultTangent);
+                vh.AddVert(new Vector3(v.x, v.y), color32, new Vector2(outerUv.x, outerUv.y), GetNormalizedVector(MaskPoint[0].x, -_offset.x, MaskPoint[0].y, -_offset.y), _defaultNormal, _defaultTangent);
+                vh.AddVert(new Vector3(v.x, v.w), color32, new Vector2(outerUv.x, outerUv.w), GetNormalizedVector(MaskPoint[1].x, -_offset.x, MaskPoint[1].y, _offset.y), _defaultNormal, _defaultTangent);
+                vh.AddVert(new Vector3(v.z, v.w), color32, new Vector2(outerUv.z, outerUv.w), GetNormalizedVector(MaskPoint[2].x, _offset.x, MaskPoint[2].y, _offset.y), _defaultNormal, _defaultTangent);
+                vh.AddVert(new Vector3(v.z, v.y), color32, new Vector2(outerUv.z, outerUv.y), GetNormalizedVector(MaskPoint[3].x, _offset.x, MaskPoint[3].y, -_offset.y), _defaultNormal, _defaultTangent);
             }
 
             // Two triangles cover the quad through vertex indexes 0 to 3.
@@ -241,9 +241,9 @@ namespace UnityEngine.UI
             var padding = overrideSprite == null ? Vector4.zero : DataUtility.GetPadding(overrideSprite);
             var size = overrideSprite == null ? Vector2.zero : new Vector2(overrideSprite.rect.width, overrideSprite.rect.height);
             var rect = GetPixelAdjustedRect();
-            var num1 = Mathf.RoundToInt(size.x);
-            var num2 = Mathf.RoundToInt(size.y);
-            var returnValue = new Vector4(padding.x / num1, padding.y / num2, (num1 - padding.z) / num1, (num2 - padding.w) / num2);
+            var spriteW = Mathf.RoundToInt(size.x);
+            var spriteH = Mathf.RoundToInt(size.y);
+            var returnValue = new Vector4(padding.x / spriteW, padding.y / spriteH, (spriteW - padding.z) / spriteW, (spriteH - padding.w) / spriteH);
 
             ratio = 1;
 

@@ -59,13 +59,13 @@ namespace SelneTia.Framework.Mvp.Models.Locale.Impl
             {
                 if (string.IsNullOrEmpty(line) || !line.Contains("=")) { continue; }
 
-                var tmp = line.Split(seperator);
+                var keyValue = line.Split(seperator);
 
                 // Lines with a second '=' are skipped, and the first occurrence of a key wins,
                 // e.g. "A=x" then "A=y" keeps x.
-                if (tmp.Length != 2 || _locale.ContainsKey(tmp[0])) { continue; }
+                if (keyValue.Length != 2 || _locale.ContainsKey(keyValue[0])) { continue; }
 
-                _locale.Add(tmp[0], tmp[1]);
+                _locale.Add(keyValue[0], keyValue[1]);
             }
         }
 
