@@ -18,7 +18,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
     /// </summary>
     public class BonusModel : Model, IBonusModel
     {
-        private IBonusService _bonusComponent;
+        private IBonusService _bonusService;
         private IFacebookConnectBonus _fakeFacebookConnectBonus;
 
         public BonusModel(IModelLocator modelLocator, IDataRouter router, IErrorModel errorModel) : base(modelLocator, router, errorModel)
@@ -50,7 +50,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
         /// store without an earlier lookup. It is the backend context's (v2) service, whose store
         /// holds the bonus contracts (IBonus) this model reads.
         /// </summary>
-        private IBonusService BonusApi => _bonusComponent == null ? _bonusComponent = CoreTechContext.Bonuses : _bonusComponent;
+        private IBonusService BonusApi => _bonusService == null ? _bonusService = CoreTechContext.Bonuses : _bonusService;
 
         private readonly MutableBindableProperty<IManualOtherBonus> _manualOtherBonus = new MutableBindableProperty<IManualOtherBonus>();
         public BindableProperty<IManualOtherBonus> ManualOtherBonus => _manualOtherBonus;
@@ -213,7 +213,7 @@ namespace SelneTia.Framework.Mvp.Models.Bonus
         {
             // This uses the field directly rather than BonusApi, so it depends on the component
             // having been loaded already, for example by Init's subscription.
-            return _bonusComponent.RefreshBonuses(null);
+            return _bonusService.RefreshBonuses(null);
         }
     }
 }
