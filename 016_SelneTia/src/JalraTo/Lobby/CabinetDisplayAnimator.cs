@@ -78,7 +78,7 @@ namespace SelneTia.JalraTo.Lobby
                 if (!_animationGameObjects.ContainsKey(animationInfo.CabinetFrameNumber))
                 {
                     // Clone game object since they are static!
-                    GameObject goClone = GameObject.Instantiate(this.gameObject, this.transform.position, this.transform.rotation) as GameObject;
+                    GameObject goClone = GameObject.Instantiate(this.gameObject, this.transform.position, this.transform.rotation);
                     cabinetDisplayChanger = goClone.GetComponent<CabinetDisplayChanger>();
                     cabinetDisplayChanger.CabinetImageNumber = animationInfo.CabinetFrameNumber;
                     CabinetDisplayAnimator cda = goClone.GetComponent<CabinetDisplayAnimator>();

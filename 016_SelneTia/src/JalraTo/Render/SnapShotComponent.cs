@@ -81,7 +81,7 @@ namespace SelneTia.JalraTo.Render
             rawImageGameObject.transform.parent = _canvas.gameObject.transform;
 
             // initialize raw image
-            _rectTransform = rawImageGameObject.AddComponent<RectTransform>() as RectTransform;
+            _rectTransform = rawImageGameObject.AddComponent<RectTransform>();
             rawImageGameObject.AddComponent<CanvasRenderer>();
             _image = rawImageGameObject.AddComponent<RawImage>();
 

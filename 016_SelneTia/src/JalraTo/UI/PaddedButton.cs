@@ -123,8 +123,8 @@ namespace SelneTia.JalraTo.UI
 
                 // Offsets relative to stretched anchors, so that each padding side extends the
                 // proxy beyond the button edge by that many units.
-                var offsetMin = new Vector2((float)-PixelPadding.Left, (float)-PixelPadding.Bottom);
-                var offsetMax = new Vector2((float)PixelPadding.Right, (float)PixelPadding.Top);
+                var offsetMin = new Vector2(-PixelPadding.Left, -PixelPadding.Bottom);
+                var offsetMax = new Vector2(PixelPadding.Right, PixelPadding.Top);
                 _proxyRectTransform.offsetMin = offsetMin;
                 _proxyRectTransform.offsetMax = offsetMax;
             }

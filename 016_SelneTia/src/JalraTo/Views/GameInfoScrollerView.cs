@@ -165,7 +165,7 @@ namespace SelneTia.JalraTo.Views
 
         private GameInfoView InitGameInfoView(GameObject prefab, IGameConfiguration game, int gameInfoCounter)
         {
-            GameObject go = (GameObject) Instantiate(prefab);
+            GameObject go = Instantiate(prefab);
             GameInfoView gameInfoView = go.GetComponent<GameInfoView>();
             gameInfoView.LoadInitAssets(game, gameInfoCounter);
             return gameInfoView;

@@ -67,7 +67,7 @@ namespace SelneTia.JalraTo.Views
             ProcessGroup loadGameSymbols = new ProcessGroup();
             loadGameSymbols.OutCome.Then(() =>
                                          {
-                                             outcome.Dispatch((IList<GameObject>)gameFeaturesPrefabs);
+                                             outcome.Dispatch(gameFeaturesPrefabs);
                                          })
                            .Progress(outcome.ReportProgress)
                            .Fail(exception =>

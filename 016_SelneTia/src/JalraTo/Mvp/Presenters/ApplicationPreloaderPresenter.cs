@@ -250,7 +250,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         {
             IPromise outcome = new Promise();
             ErrorModel.SetAutomaticOutOfSpaceErrorDisplayingAllowed(true);
-            ((IApplicationModel)ApplicationModel).EnableRestart(false);
+            ApplicationModel.EnableRestart(false);
             // Game tiles get the highest download priority and are unpaused. Collectables are put
             // at normal priority.
             AssetModel.SetPriorityOrder(PriorityOrderEnum.Highest, AssetBundleCategory.GameTile, false);
@@ -432,7 +432,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             IPromise outcome = new Promise();
             // The provider download and its progress display are skipped when the latest common
             // asset is already loaded.
-            if (((IGameAssetsModel)GdkAssetModel).IsLatestAssetLoaded(GdkAssetModel.DefaultCommonAsset))
+            if (GdkAssetModel.IsLatestAssetLoaded(GdkAssetModel.DefaultCommonAsset))
             {
                 outcome.Dispatch();
             }
@@ -499,7 +499,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             {
                 // A game's name is shown only when it really needs downloading. LoadAsset is still
                 // called for games already up to date.
-                if (!((IGameAssetsModel)GdkAssetModel).IsLatestAssetLoaded(games[_gamesToDownloadIndex]))
+                if (!GdkAssetModel.IsLatestAssetLoaded(games[_gamesToDownloadIndex]))
                 {
                     string displayName = games[_gamesToDownloadIndex].DisplayName;
                     ReportLoadingOfGame(displayName);

@@ -110,7 +110,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
         {
             _missionUpdate = MissionsModel.UpdateOnce()
                 .Then(OnMissionApiRequestSuccess)
-                .Fail(OnMissionApiRequestFail) as IPromise;
+                .Fail(OnMissionApiRequestFail);
             
             // Aborting on exit keeps the success and fail handlers from running after the mission
             // state has been left.
@@ -249,7 +249,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
             // promise is aborted on exit like the load.
             _collectRewards = MissionsModel.CollectRewards(MissionsModel.CurrentMission.Value.UncollectedRewards)
                .Then(OnCollectRewardsSuccess)
-               .Fail(ThrowErrorOnCollectRewardsFailed) as IPromise;
+               .Fail(ThrowErrorOnCollectRewardsFailed);
 
             AddAbortPromiseOnExit(_collectRewards);
         }

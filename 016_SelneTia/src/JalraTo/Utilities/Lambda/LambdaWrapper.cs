@@ -51,7 +51,7 @@ namespace SelneTia.JalraTo.Utilities.Lambda
 
         public bool IsAlive()
         {
-            return !(Invoke as Action<T> == null);
+            return !(Invoke == null);
         }
 
         /// <summary>

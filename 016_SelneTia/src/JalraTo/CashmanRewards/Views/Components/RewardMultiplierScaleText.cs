@@ -53,7 +53,7 @@ namespace SelneTia.JalraTo.CashmanRewards.Views.Components
             // AnimateMark turns level indices back into list positions.
             for (int i = _numLevels; i >= 0; i--)
             {
-                GameObject multiplierValueGO = (GameObject)Instantiate(_multiplierValuePrefab);
+                GameObject multiplierValueGO = Instantiate(_multiplierValuePrefab);
                 if (multiplierValueGO == null)
                 {
                     throw new Exception(this + " Could not instantiate multiplierValuePrefab");

@@ -16,7 +16,7 @@ namespace SelneTia.JalraTo.Core.Extensions.CSharp
 			{
 				throw new ArgumentException("T must be of type System.Enum");
 			}
-			return ((IEnumerable)Enum.GetValues(typeof(T))).Cast<T>();
+			return Enum.GetValues(typeof(T)).Cast<T>();
 		}
 
 		// IEnumerable
@@ -149,7 +149,7 @@ namespace SelneTia.JalraTo.Core.Extensions.CSharp
 			IEnumerable<IDictionary<TKey, TValue>> dicts = new List<IDictionary<TKey, TValue>> { source }.Concat(mergers);
 
 			//we build the return dict together, so that we can call a merge behavior if we have a key clash
-			foreach (KeyValuePair<TKey, TValue> kvp in dicts.SelectMany(src => (src as IEnumerable<KeyValuePair<TKey, TValue>>)))
+			foreach (KeyValuePair<TKey, TValue> kvp in dicts.SelectMany(src => src))
 			{
 				TValue mergerValue;
 				// On the first sight of a key TryGetValue leaves mergerValue at default, and

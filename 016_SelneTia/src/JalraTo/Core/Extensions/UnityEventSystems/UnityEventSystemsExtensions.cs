@@ -20,7 +20,7 @@ namespace SelneTia.JalraTo.Core.Extensions.UnityEventSystems
         public static void BindToEventTrigger(this EventTrigger trigger, EventTriggerType type, Action<BaseEventData> action)
         {
             var entry = new EventTrigger.Entry { eventID = type, callback = new EventTrigger.TriggerEvent() };
-            entry.callback.AddListener(_data => action(_data as BaseEventData));
+            entry.callback.AddListener(_data => action(_data));
             trigger.triggers.Add(entry);
         }
         

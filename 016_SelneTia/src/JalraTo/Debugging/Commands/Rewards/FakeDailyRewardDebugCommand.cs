@@ -63,7 +63,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
                 // command therefore alternates the outcome.
                 CollectedPrizes = new List<ICoinRewardPrizeValue>
                 {
-                    ++fakeRewardCounter % 2 != 0 ? (ICoinRewardPrizeValue) vaultPrice : commonPrice,
+                    ++fakeRewardCounter % 2 != 0 ? vaultPrice : commonPrice,
                 };
             }
         }

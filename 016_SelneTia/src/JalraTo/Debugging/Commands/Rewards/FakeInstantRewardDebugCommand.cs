@@ -44,7 +44,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
                 // second commonPrice, and so on in alternation.
                 CollectedPrizes = new List<ICoinRewardPrizeValue>
                 {
-                    ++fakeRewardCounter % 2 != 0 ? (ICoinRewardPrizeValue) vaultPrice : commonPrice,
+                    ++fakeRewardCounter % 2 != 0 ? vaultPrice : commonPrice,
                 };
             }
         }

@@ -43,7 +43,7 @@ namespace SelneTia.JalraTo.Debugging.Commands.Rewards
                 // counter is incremented before the test.
                 CollectedPrizes = new List<ICoinRewardPrizeValue>
                 {
-                    ++fakeRewardCounter % 2 != 0 ? (ICoinRewardPrizeValue) vaultPrice : commonPrice,
+                    ++fakeRewardCounter % 2 != 0 ? vaultPrice : commonPrice,
                 };
             }
         }

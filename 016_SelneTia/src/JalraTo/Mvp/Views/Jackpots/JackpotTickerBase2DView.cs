@@ -24,7 +24,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
         protected override void OnEnable()
         {
             base.OnEnable();
-            ((JackpotTickerPresenter)Presenter).JackpotValueChanged += OnJackpotTextChanged;
+            Presenter.JackpotValueChanged += OnJackpotTextChanged;
             // Subscribed here but removed only in Dispose, not in OnDisable, so the view keeps
             // getting disable requests while inactive.
             Presenter.DisableJackpot += OnDisableJackpot;
@@ -33,7 +33,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
         protected override void OnDisable()
         {
             base.OnDisable();
-            ((JackpotTickerPresenter)Presenter).JackpotValueChanged -= OnJackpotTextChanged;
+            Presenter.JackpotValueChanged -= OnJackpotTextChanged;
         }
         #endregion //UnityStuff
         #region Disposable
@@ -56,7 +56,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
         {
             if (JackpotHandler != null)
             {
-                JackpotHandler.SetJackpotText(((JackpotTickerPresenter)Presenter).JackpotGame);
+                JackpotHandler.SetJackpotText(Presenter.JackpotGame);
             }
         }
 
@@ -142,7 +142,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
                 OnGfxToBeRemoved(gameObject);
             }
 
-            ((JackpotTickerPresenter)Presenter).JackpotValueChanged -= OnJackpotTextChanged;
+            Presenter.JackpotValueChanged -= OnJackpotTextChanged;
             Destroy(_jackpotObject);
 
             if (JackpotDisabled != null) {

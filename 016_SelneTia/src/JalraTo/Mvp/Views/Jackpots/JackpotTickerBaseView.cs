@@ -49,12 +49,12 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
 
         protected virtual void OnEnable()
         {
-            ((JackpotTickerPresenter)Presenter).JackpotValueChanged += JackpotTextChanged;
+            Presenter.JackpotValueChanged += JackpotTextChanged;
         }
 
         protected virtual void OnDisable()
         {
-            ((JackpotTickerPresenter)Presenter).JackpotValueChanged -= JackpotTextChanged;
+            Presenter.JackpotValueChanged -= JackpotTextChanged;
         }
         #endregion //UnityStuff
         #region Implementation
@@ -69,19 +69,19 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
         {
             BaseJackpotHandler<Text> jackpotHandler;
 
-            if (((JackpotTickerPresenter)Presenter).JackpotGame.HasLightningLink())
+            if (Presenter.JackpotGame.HasLightningLink())
             {
                 jackpotHandler = new LightningLinkJackpotHandler<Text>();
             }
-            else if (((JackpotTickerPresenter)Presenter).JackpotGame.HasJackpotsOfType(JackpotTemplateType.Single))
+            else if (Presenter.JackpotGame.HasJackpotsOfType(JackpotTemplateType.Single))
             {
                 jackpotHandler = new SingleJackpotHandler<Text>();
             }
-            else if (((JackpotTickerPresenter)Presenter).JackpotGame.HasJackpotsOfType(JackpotTemplateType.Sap))
+            else if (Presenter.JackpotGame.HasJackpotsOfType(JackpotTemplateType.Sap))
             {
                 jackpotHandler = new SapJackpotHandler<Text>();
             }
-            else if (((JackpotTickerPresenter)Presenter).JackpotGame.HasJackpotsOfType(JackpotTemplateType.Wap))
+            else if (Presenter.JackpotGame.HasJackpotsOfType(JackpotTemplateType.Wap))
             {
                 jackpotHandler = new WapJackpotHandler<Text>();
             }
@@ -97,7 +97,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Jackpots
             jackpotHandler.TicketGameObject = _jackpotObject;
             JackpotHandler = jackpotHandler;
             // Fills the amounts at once rather than waiting for the next value change.
-            JackpotHandler.SetJackpotText(((JackpotTickerPresenter)Presenter).JackpotGame);
+            JackpotHandler.SetJackpotText(Presenter.JackpotGame);
         }
 
         #endregion Implementation

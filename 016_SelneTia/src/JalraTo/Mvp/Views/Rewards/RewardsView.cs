@@ -141,7 +141,7 @@ namespace SelneTia.JalraTo.Mvp.Views.Rewards
         public void ProvideAsset(Reward reward, GameObject rewardAsset)
         {
 #pragma warning disable 219
-            var rewardsPopupBase = Instantiate(rewardAsset, transform) as GameObject;
+            var rewardsPopupBase = Instantiate(rewardAsset, transform);
 #pragma warning restore 219
             if (rewardsPopupBase == null)
                 throw new Exception(this + " could not instantiate asset.");

@@ -87,7 +87,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Mapper
 			dataBase.InitFromResource();
 			for (var i = 0; i < dataBase.Assets.Count; i++)
 			{
-				var data = (ResourceAssetsInfoDataBase.ResourceAssetInfoData) dataBase.Assets[i];
+				var data = dataBase.Assets[i];
 				// Resource assets are keyed and loaded by AssetName.
 				AddAssetInfo(data.AssetName, new AssetResourcesInfo(data.AssetName, data.AssetName));
 			}
@@ -99,7 +99,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Mapper
 			dataBase.InitFromResource();
 			for (var i = 0; i < dataBase.Assets.Count; i++)
 			{
-				var data = (BundleAssetsInfoDataBase.BundleAssetInfoData) dataBase.Assets[i];
+				var data = dataBase.Assets[i];
 				for (var j = 0; j < data.AssetsName.Length; j++)
 				{
 					var name = data.AssetsName[j];

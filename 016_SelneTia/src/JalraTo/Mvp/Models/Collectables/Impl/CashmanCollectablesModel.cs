@@ -680,7 +680,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Collectables.Impl
                 return;
             }
 
-            switch ((RewardType)reward.Type)
+            switch (reward.Type)
             {
                 case RewardType.Coins:
 

@@ -44,7 +44,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Collectables.Tutorial
 
         public void ReportViewLoadFailed()
         {
-            ThrowError((Error)CollectablesErrorModel.GenericCollectablesError, true);
+            ThrowError(CollectablesErrorModel.GenericCollectablesError, true);
         }
     }
 }
