@@ -41,7 +41,6 @@ namespace SelneTia.JalraTo.Render
 				_rectTransforms.GetWorldCorners(corners);
 
 				//Multiply the insets by the ratio between the screen and the rect transform
-				var sizeDelta = _rectTransforms.sizeDelta;
 				// The world-space size divided by the local rect size gives the world units per
 				// local unit, e.g. a 2 world-unit wide rect of 400 local width gives 0.005.
 				var width = Mathf.Abs(corners[0].x - corners[3].x);

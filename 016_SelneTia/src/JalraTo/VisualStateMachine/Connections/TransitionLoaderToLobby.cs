@@ -167,9 +167,7 @@ namespace SelneTia.JalraTo.VisualStateMachine.Connections
             get
             {
                 // Fixed at 8 seconds; the curtains stay closed this long after tiles load.
-                var atlasBindingTime = 8f;
-                atlasBindingTime = 8f;
-                return atlasBindingTime;
+                return 8f;
             }
         }
 

@@ -23,8 +23,6 @@ namespace SelneTia.JalraTo.Core.Components.UI
         /// </summary>
         public void ModifyMesh(VertexHelper verts)
         {
-            RectTransform rt = transform as RectTransform;
-
             SetUV1ToVertex(0, new Vector2(0, 0), verts);
             SetUV1ToVertex(1, new Vector2(0, 1), verts);
             SetUV1ToVertex(3, new Vector2(1, 0), verts);

@@ -184,11 +184,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets
         /// </summary>
         public static string GetPlatformName(AssetBundleConfigInfo configInfo)
         {
-            string platformName = null;
-
-            platformName = GetPlatformForAssetBundles(UnityEngine.Application.platform);
-
-            return platformName;
+            return GetPlatformForAssetBundles(UnityEngine.Application.platform);
         }
 
         /// <summary>
