@@ -156,11 +156,9 @@ namespace SelneTia.JalraTo.VisualStateMachine
                 BaseState toBaseState = baseStates.Find(state => state.Name == toModel.Name);
 
                 // Each link carries its own model, even when several share the same endpoints.
-                EventConnectionModel connection = connectionModelIterator;
-
                 var stateConnection = new BaseConnection(
                     fromBaseState, toBaseState
-                    , connectionModelIterator.Name, connection);
+                    , connectionModelIterator.Name, connectionModelIterator);
                 //set a connection from start or logic state to a another node state
                 StateMachine.AddConnection(stateConnection);
             }
