@@ -149,8 +149,7 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
         {
             get
             {
-                string serverUrl = GetUrl(AssetBundleHost);
-                return serverUrl;
+                return GetUrl(AssetBundleHost);
             }
         }
 
