@@ -155,19 +155,19 @@ namespace SelneTia.JalraTo.Mvp.Models.Assets.Bundle
 
         public string GetUrl(string url)
         {
-            var cleanUrl2 = string.Empty;
+            var cleanUrl = string.Empty;
             int startOfSiteProtocol = url.IndexOf("://");
             if (startOfSiteProtocol < 0)
             {
-                cleanUrl2 = url.Replace("//", "/");
+                cleanUrl = url.Replace("//", "/");
             }
             else
             {
                 var protocol = url.Substring(0, startOfSiteProtocol + 3);
-                cleanUrl2 = protocol + url.Substring(startOfSiteProtocol + 3).Replace("//", "/");
+                cleanUrl = protocol + url.Substring(startOfSiteProtocol + 3).Replace("//", "/");
             }
 
-            return cleanUrl2;
+            return cleanUrl;
         }
 
         /// <summary>
