@@ -236,7 +236,7 @@ namespace UnityEngine
             {
                 JsonArray array = node as JsonArray;
                 int count = array == null ? 0 : array.Count;
-                IList items = type.IsArray ? (IList)Array.CreateInstance(elementType, count) : (IList)Activator.CreateInstance(type);
+                IList items = type.IsArray ? Array.CreateInstance(elementType, count) : (IList)Activator.CreateInstance(type);
                 for (int i = 0; i < count; i++)
                 {
                     object item = ReadValue(array[i], elementType, elementType.IsValueType ? Activator.CreateInstance(elementType) : null, depth + 1);

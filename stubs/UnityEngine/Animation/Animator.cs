@@ -220,7 +220,7 @@ namespace UnityEngine
                             else
                             {
                                 System.Type type = method.GetParameters()[0].ParameterType;
-                                Core.Messages.Call(script, due.functionName, type.IsEnum ? System.Enum.Parse(type, due.stringParameter) : (object)due.stringParameter);
+                                Core.Messages.Call(script, due.functionName, type.IsEnum ? System.Enum.Parse(type, due.stringParameter) : due.stringParameter);
                             }
                         }
                     }
