@@ -352,7 +352,7 @@ namespace CodeTitans.Bayeux
 		private void Post(string channel, string body, CancellationToken token, int delay, TimeSpan timeout)
 		{
 			// Runs on its own; PostAsync reports every outcome through the events.
-			var task = PostAsync(channel, body, token, delay, timeout);
+			PostAsync(channel, body, token, delay, timeout);
 		}
 
 		private async Task PostAsync(string channel, string body, CancellationToken token, int delay, TimeSpan timeout)
