@@ -62,8 +62,7 @@ namespace UnityEngine
 
         private static Object LoadFile(string path, Type type)
         {
-            string folder = Engine.ResourcesFolder;
-            string directory = Path.Combine(folder, Path.GetDirectoryName(path) ?? string.Empty);
+            string directory = Path.Combine(Engine.ResourcesFolder, Path.GetDirectoryName(path) ?? string.Empty);
             if (!Directory.Exists(directory))
             {
                 return null;
