@@ -39,7 +39,7 @@ namespace StandIn.Player
                     return AnswerDialogManager(method, args);
                 case BuildVersion:
                     // The device's API level (a static field, read as a call is answered).
-                    return method == "SDK_INT" ? (object)28 : null;
+                    return method == "SDK_INT" ? 28 : null;
                 default:
                     return null;
             }
