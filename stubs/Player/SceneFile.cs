@@ -49,8 +49,7 @@ namespace StandIn.Player
         /// </summary>
         public static RectTransform RectChild(GameObject parent, string name)
         {
-            GameObject child = Child(parent, name);
-            return child.AddComponent<RectTransform>();
+            return Child(parent, name).AddComponent<RectTransform>();
         }
 
         /// <summary>

@@ -373,8 +373,7 @@ namespace StandIn.Server
                     copy["collected_prizes"] = new JsonArray(prize.DeepClone());
                 }
             }
-            var reply = new JsonObject { ["user"] = _state.UserCopy(), ["bonuses"] = rendered };
-            return Ok(reply);
+            return Ok(new JsonObject { ["user"] = _state.UserCopy(), ["bonuses"] = rendered });
         }
 
         /// <summary>
