@@ -237,7 +237,7 @@ namespace SelneTia.Tests.StateMachine
 			Assert.Equal(int.MaxValue, tile.Order);
 			Assert.True(tile.CompareTo(collectable) > 0);
 			tile.Pause(false);
-			Assert.Equal(100000, tile.Order);
+			Assert.Equal((int)AssetBundleDownloadPriority.SERVER, tile.Order);
 			// Anything that is no bundle orderer sorts after it.
 			Assert.Equal(-1, tile.CompareTo(null));
 			Assert.Equal(-1, tile.CompareTo("gametiles_alpha_atlas"));
