@@ -33,7 +33,7 @@ namespace SelneTia.Tests.Infrastructure
             Engine.Reset();
             SelneTia.CyleBex.Infrastructure.Factory.Initialise(Scheduler.Instance);
             _server = StartServer();
-            _client = Factory.Create(_server.BaseUrl + "/faye");
+            _client = Factory.Create(_server.BaseUrl + FayeEndpoint.Path);
             _client.TimeoutStrategy = new ExponentialEscalationStrategy(0.2, 1);
             _client.Connected += (sender, args) => Interlocked.Increment(ref _handshakes);
             _client.Subscribe(Channel, json => Interlocked.Increment(ref _received));
