@@ -98,8 +98,7 @@ namespace SelneTia.Tests.Infrastructure
 
         private void Publish(string channel, int n)
         {
-            var text = "{\"event\":\"#publish\",\"data\":{\"channel\":\"" + channel + "\",\"data\":{\"n\":" + n + "}}}";
-            _server.Broadcast(text);
+            _server.Broadcast("{\"event\":\"#publish\",\"data\":{\"channel\":\"" + channel + "\",\"data\":{\"n\":" + n + "}}}");
         }
 
         private static T Take<T>(BlockingCollection<T> items)
