@@ -158,7 +158,8 @@ namespace SelneTia.Tests.Games
             Assert.True(_player.RunUntil(() => long.TryParse((ticker.text ?? "").Replace(",", ""), out ticked) && ticked >= 100000 && ticked <= 125000, 10f), "ticker " + ticker.text);
             PlayTenSpins("tile_cash_falls_1x1(Clone)");
 
-            Assert.True(_player.RunUntil(() => State == "JackpotWinPopup", 10f), "state " + State);
+            // The state is entered before its popup has loaded; its coins text shows once it has.
+            Assert.True(_player.RunUntil(() => State == "JackpotWinPopup" && Exists("CoinsText"), 10f), "state " + State);
             var shown = GameObject.Find("CoinsText").GetComponent<UnityEngine.UI.Text>();
             Assert.True(_player.RunUntil(() => shown.text != null && shown.text.Replace(",", "").EndsWith("125000"), 10f), "shown " + shown.text);
             Assert.Null(Recorded("jackpot collected: "));
