@@ -214,13 +214,9 @@ namespace SelneTia.CyleBex.Integration.Atlas.Impl
                 Publish(data.User);
             }
 
-			/// <summary>
-			/// The explicit cast selects the User member declared on IAfterSpinUpdateData. A reply
-			/// that does not implement that interface throws InvalidCastException here.
-			/// </summary>
 			private void GdkBetSettledDataSplitter(IBetSettledData data)
 			{
-                Publish(((IAfterSpinUpdateData) data).User);
+                Publish(data.User);
                 Publish(data.GlobalVault);
             }
 
