@@ -123,9 +123,9 @@ namespace SelneTia.CyleBex.Infrastructure.Notifications
     {
       // If scheduling fails, the method returns -1. This relies on the bridge leaving -1 in the
       // out value when it fails.
-      int num = -1;
-      this.NotificationsManager.TryScheduleLocalNotification(out num, channelId, title, text, data, profile, secondsDelay, true);
-      return num;
+      int id = -1;
+      this.NotificationsManager.TryScheduleLocalNotification(out id, channelId, title, text, data, profile, secondsDelay, true);
+      return id;
     }
 
     public void CancelNotification(int notificationId)
