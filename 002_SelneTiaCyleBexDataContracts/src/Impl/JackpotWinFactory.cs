@@ -19,6 +19,8 @@ namespace SelneTia.CyleBex.DataContracts.Impl
                     return new JackpotSapWin();
                 case "wap":
                     return new JackpotWapWin();
+                case "fixed":
+                    return new JackpotFixedWin();
             }
             return null;
         }
