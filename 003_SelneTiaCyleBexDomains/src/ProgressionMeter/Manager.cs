@@ -77,6 +77,7 @@ namespace SelneTia.CyleBex.Domains.ProgressionMeter {
 			_previousMetadata = Metadata;
 
 			if (meter == null) {
+				if (_activeMeter != null) { _activeMeter.Abort(); }
 				_activeMeter = null;
 				_meterFull = false;
 				// If a full meter is removed, it raises Completed in place of Disabled, never
@@ -89,6 +90,7 @@ namespace SelneTia.CyleBex.Domains.ProgressionMeter {
 				return;
 			}
 			else if (_activeMeter == null || _activeMeter.Inner.Id != meter.Id) {
+				if (_activeMeter != null) { _activeMeter.Abort(); }
 				// The handlers are copied at this moment, so subscribers added later do not reach
 				// this meter.
 				_activeMeter = new Impl.Meter(meter, Completed, Full, Expired, TimerFactory);

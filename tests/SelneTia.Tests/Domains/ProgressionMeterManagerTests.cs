@@ -18,12 +18,23 @@ namespace SelneTia.Tests.Domains
         private readonly List<KeyValuePair<TimeSpan, Action>> _timers = new List<KeyValuePair<TimeSpan, Action>>();
 
         /// <summary>
-        /// The timer factory the context hands in: holds each expiry until the test lets it pass.
+        /// The timer factory the context hands in: holds each expiry until the test lets it pass,
+        /// and then runs it unless it was aborted.
         /// </summary>
         public IDeferredCall Create(TimeSpan time, Action onExpired)
         {
-            _timers.Add(new KeyValuePair<TimeSpan, Action>(time, onExpired));
-            return null;
+            var timer = new HeldTimer();
+            _timers.Add(new KeyValuePair<TimeSpan, Action>(time, () => { if (!timer.IsAborted) onExpired(); }));
+            return timer;
+        }
+
+        private class HeldTimer : IDeferredCall
+        {
+            public bool IsAborted { get; private set; }
+            public bool IsComplete { get { return false; } }
+            public void Reset() { }
+            public void Reset(TimeSpan period) { }
+            public void Abort() { IsAborted = true; }
         }
 
         private Manager Manager()
@@ -91,6 +102,18 @@ namespace SelneTia.Tests.Domains
 
             Assert.Equal(new[] { "new after none", "expired", "full", "completed", "new after 1", "new after 2", "completed", "disabled 3" }, _events);
             Assert.Equal(0, manager.Progress);
+        }
+
+        [Fact]
+        public void AMeterReplacedOrRemovedBeforeItsExpiryDoesNotExpire()
+        {
+            var manager = Manager();
+            manager.Update(Update(1, "in_progress").ProgressMeter);
+            manager.Update(Update(2, "in_progress").ProgressMeter);
+            manager.Update(Update(3, "in_progress", rewardType: "gems").ProgressMeter);
+            _timers.ForEach(timer => timer.Value());
+
+            Assert.Equal(new[] { "new after none", "new after 1", "disabled 2" }, _events);
         }
     }
 }

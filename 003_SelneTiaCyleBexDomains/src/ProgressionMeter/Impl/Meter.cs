@@ -82,6 +82,13 @@ namespace SelneTia.CyleBex.Domains.ProgressionMeter.Impl {
 			}
 		}
 
+		/// <summary>
+		/// Stops the expiry countdown of a meter that is being replaced or removed.
+		/// </summary>
+		public void Abort() {
+			if (_expirationTimer != null) { _expirationTimer.Abort(); }
+		}
+
 		public void Increment(TargetTrigger trigger, long value) {
 			if(trigger == Inner.TargetTrigger) {
 				// The value is capped at the target. OnFull fires on every increment that lands at
