@@ -67,12 +67,8 @@ namespace SelneTia.CyleBex.Collectables.Model.Impl
                     foreach (var item in ItemUpdates)
                     {
                         ItemState obj = item.Value;
-                        using (IJSonWriterObjectItem stateWriter = objectWriter.WriteObject(item.Key.ToString()))
-                        {
-                            // Each state is written as a nested object through the generic writer,
-                            // not through ItemStateConverter.
-                            stateWriter.Write((object)obj);
-                        }
+                        // Each state is written as the string that Read passes to ItemStateConverter.
+                        objectWriter.WriteMember(item.Key.ToString(), ItemStateConverter.ToString(obj));
                     }
                 }
             }

@@ -136,6 +136,18 @@ namespace SelneTia.Tests.DataContracts
         }
 
         [Fact]
+        public void CollectablesItemUpdatesReadAndWriteBack()
+        {
+            string updates = "'item_updates': {'7': 'Collected', '8': 'Shown'}";
+            OpenedBoxResponse box = new JSonReader().ReadAsJSonObject(Json("{'album_id': 3, 'tier_id': 1, 'duplicate_balance': 4, " + updates + "}")).ToObject<OpenedBoxResponse>();
+            ItemsStatusResponse items = new JSonReader().ReadAsJSonObject(Json("{'album_id': 3, " + updates + "}")).ToObject<ItemsStatusResponse>();
+
+            var expected = new Dictionary<int, ItemState> { { 7, ItemState.COLLECTED }, { 8, ItemState.SHOWN } };
+            Assert.Equal(expected, new JSonReader().ReadAsJSonObject(box.ToJson()).ToObject<OpenedBoxResponse>().ItemUpdates);
+            Assert.Equal(expected, new JSonReader().ReadAsJSonObject(items.ToJson()).ToObject<ItemsStatusResponse>().ItemUpdates);
+        }
+
+        [Fact]
         public void ErrorBodyIsReadIntoItsModelOrKeptAsText()
         {
             var typed = new ApiException<ErrorModel>(422, "Validation Error", Json("{'code': 404, 'message': 'no active season'}"));
