@@ -18,6 +18,8 @@ namespace SelneTia.Framework.VisualStateMachine.Connections
         /// </summary>
         public override void ExecuteLogic()
         {
+            // The wheel view must be added first, or the lookup below finds no child and throws.
+            AddView();
             // Throws if the cloned rewards view is not under the source container.
             _uiViewAnimation = _fromContainer.transform
                                              .FindChild("View_CashmanRewards(Clone)").gameObject
