@@ -207,8 +207,8 @@ namespace SelneTia.JalraTo.Audio
 
         /// <summary>
         /// The check tests the path, but the dictionary is keyed by clip name, so repeated calls
-        /// still rewrite the entry. Only the second segment is kept as the name, for example
-        /// "sfx/win/big" caches "win".
+        /// still rewrite the entry. The last segment is kept as the name, for example
+        /// "sfx/win/big" caches "big".
         /// </summary>
         protected static void CacheClipPathToName(string audioClipPath)
         {
@@ -217,7 +217,7 @@ namespace SelneTia.JalraTo.Audio
                 var parts = audioClipPath.Split('/');
                 if (parts.Length > 1)
                 {
-                    var clipName = parts[1];
+                    var clipName = parts[parts.Length - 1];
                     _cachedClipNameToPathLookup[clipName] = audioClipPath;
                 }
             }
