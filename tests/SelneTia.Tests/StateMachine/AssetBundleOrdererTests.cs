@@ -151,6 +151,7 @@ namespace SelneTia.Tests.StateMachine
 		{
 			var inventory = Inventory(
 				new AssetBundleDownloadInfo("collectables_views_data"),
+				new AssetBundleDownloadInfo("collectables_season_1_album_3_set_2_item_texture"),
 				new AssetBundleDownloadInfo("collectables_season_1_album_2_set_3_background_atlas"),
 				new AssetBundleDownloadInfo("collectables_season_1_album_2_set_3_item_texture"),
 				new AssetBundleDownloadInfo("collectables_season_1_album_1_atlas"),
@@ -166,11 +167,11 @@ namespace SelneTia.Tests.StateMachine
 			{
 				"collectables_season_1_album_2_set_3_item_atlas", "gametiles_alpha_atlas", "collectables_shared_texture", "collectables_boxes_atlas",
 				"collectables_season_1_album_1_atlas", "collectables_season_1_album_2_set_3_item_texture", "collectables_season_1_album_2_set_3_background_atlas",
-				"collectables_views_data"
+				"collectables_season_1_album_3_set_2_item_texture", "collectables_views_data"
 			}, DownloadOrder(inventory));
-			// 5000, +24 for a season, +10 x set x album, item 1-3 / background 3-5 by atlas or texture;
+			// 5000, +24 for a season, +10 x (set + 10 x album), item 1-3 / background 3-5 by atlas or texture;
 			// an embedded bundle only by its suffix; other bundles untouched.
-			Assert.Equal(new[] { 7000, 5088, 5087, 5025, 5009, 5002, 5001, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
+			Assert.Equal(new[] { 7000, 5347, 5258, 5257, 5025, 5009, 5002, 5001, 0 }, inventory.Items.Select(item => item.DownloadPriorityBase));
 		}
 
 		[Fact]

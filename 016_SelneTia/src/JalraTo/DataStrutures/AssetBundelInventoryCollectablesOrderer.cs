@@ -188,10 +188,10 @@ namespace SelneTia.JalraTo.DataStrutures
                     {
                         var albumNumber = GetAlbumNumber(splits);
                         var seasonAlbumSetNumber = GetSetNumber(splits);
-                        // For x_season_1_album_2_set_3_item_texture: 10*3*2=60, item texture
-                        // 1+2=3, plus 5000 and AlbumOffset 24 gives 5087. The season number adds
-                        // nothing.
-                        var setOffset = MaxSetBundle * seasonAlbumSetNumber * albumNumber;
+                        // For x_season_1_album_2_set_3_item_texture: 10*(3+10*2)=230, item texture
+                        // 1+2=3, plus 5000 and AlbumOffset 24 gives 5257, so sets follow album by
+                        // album. The season number adds nothing.
+                        var setOffset = MaxSetBundle * (seasonAlbumSetNumber + MaxSetBundle * albumNumber);
 
                         collectableOffsetLeft += GetSetBundleRelativeIndex(splits);
 
