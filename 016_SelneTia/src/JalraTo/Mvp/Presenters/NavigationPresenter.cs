@@ -204,8 +204,7 @@ namespace SelneTia.JalraTo.Mvp.Presenters
                     return;
             }
             // Input stays disabled until CallAnimationCallBack re-enables it. If there is no
-            // CameraAnimation, _cameraAnimationIsComplete never becomes true, so input is not
-            // re-enabled here.
+            // CameraAnimation, the carousel's start animation alone re-enables it.
             ApplicationModel.DisableInput();
             ApplicationModel.ChangeLocation(location);
             SetCurrentCarouselReference(isLobby);
@@ -236,14 +235,14 @@ namespace SelneTia.JalraTo.Mvp.Presenters
 
         private void CallAnimationCallBack()
         {
-            // The camera must be complete even when AnimationInProgress ignores it. The argument
-            // is true when the destination is the lobby.
-            if (AnimationInProgress || !_cameraAnimationIsComplete || AnimationComplete == null)
+            // AnimationInProgress waits for the camera only when there is one; input comes back
+            // whether or not anyone listens. The argument is true when the destination is the lobby.
+            if (AnimationInProgress)
             {
                 return;
             }
             ApplicationModel.EnableInput();
-            AnimationComplete(GameModel.CurrentCategory.Value == GameCategory.Lobby);
+            AnimationComplete?.Invoke(GameModel.CurrentCategory.Value == GameCategory.Lobby);
         }
 
         public void GoToCashmanRewardsPopup()
