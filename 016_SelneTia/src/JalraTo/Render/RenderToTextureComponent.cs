@@ -52,14 +52,12 @@ namespace SelneTia.JalraTo.Render
 
         public void EnableRendering()
         {
-            // Each method sets the camera the opposite way to its name: EnableRendering turns the
-            // camera off and DisableRendering turns it on.
-            _renderCamera.enabled = false;
+            _renderCamera.enabled = true;
         }
 
         public void DisableRendering()
         {
-            _renderCamera.enabled = true;
+            _renderCamera.enabled = false;
         }
     }
 }

@@ -332,13 +332,13 @@ namespace SelneTia.JalraTo.Views
 
 		public void ResumeRenderTexture()
 		{
-			_renderComponent.DisableRendering();
+			_renderComponent.EnableRendering();
 			_canvasGroup.alpha = 1;
 		}
 
 		public void PauseRenderTexture()
 		{
-			_renderComponent.EnableRendering();
+			_renderComponent.DisableRendering();
 			_canvasGroup.alpha = 0;
 		}
 
