@@ -22,8 +22,8 @@ namespace SelneTia.JalraTo.Render
 
         public void Set(int layerIndex)
         {
-            // Only 1 to 31 is accepted; anything else, including 0, leaves the value unchanged.
-            if (layerIndex > 0 && layerIndex < 32)
+            // Only 0 to 31 is accepted; anything else leaves the value unchanged.
+            if (layerIndex >= 0 && layerIndex < 32)
             {
                 _layerIndex = layerIndex;
             }
