@@ -301,9 +301,9 @@ namespace SelneTia.CyleBex.Domains.Tournaments
 				return;
 			}
 
-			// Takes the first update for any known tournament, not necessarily for templateId;
-			// without one, templateId's tournament is disqualified.
-			var update = updates.FirstOrDefault(t => t?.Template?.TemplateId != null && _tournaments.ContainsKey(t.Template.TemplateId));
+			// Takes the first update for templateId; without one, templateId's tournament is
+			// disqualified.
+			var update = updates.FirstOrDefault(t => t?.Template != null && t.Template.TemplateId == templateId);
 			
 			ITournamentWritable tournament;
 			if (update == null)
