@@ -139,9 +139,9 @@ namespace SelneTia.Framework.Mvp.Models.Application.Impl
         {
             WakeLockEnabled = GetValue("wakeLockEnabled", value).ToLower() == "true";
 
-            // WakeLockTimeout is only assigned when the key exists, so without it the property
-            // stays 0, not this default.
+            // Without the key the timeout is this default.
             float wakeLockTimeout = DEFAULT_WAKELOCK_TIMEOUT_IN_SECONDS;
+            WakeLockTimeout = wakeLockTimeout;
 
             if (TryGetFloatValue("wakeLockTimeout", value, ref wakeLockTimeout))
             {
