@@ -7,9 +7,10 @@ namespace SelneTia.JalraTo.Core.Extensions.CSharp
     {
         /// <summary>
         /// Skips a null callback and any callback already in the invocation list, so the same
-        /// handler is not added twice.
+        /// handler is not added twice. The delegate is passed by reference, so the caller's field
+        /// gains the callback.
         /// </summary>
-        public static void AddUnique(this Action action, Action callback)
+        public static void AddUnique(ref Action action, Action callback)
         {
             if (callback == null) return;
             if (action != null)
