@@ -132,6 +132,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 
 			if (RetryStrategy != null && !RetryStrategy.ShouldRetry(_numOfRetries))
 			{
+				_isRetrying = false;
 				return;
 			}
 
@@ -142,8 +143,8 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 				timeForRetry += BackOffStrategy.TimeForRetry(_numOfRetries);
 			}
 
-			// Stays true until a reconnect succeeds, which stops HandleOnClose from starting a
-			// second loop.
+			// Stays true until a reconnect succeeds, RetryStrategy refuses or retrying is stopped,
+			// which stops HandleOnClose from starting a second loop.
 			_isRetrying = true;
 
 			// The timer is created once and reset afterwards, so only one pending retry exists at
@@ -390,6 +391,7 @@ namespace SelneTia.CyleBex.Infrastructure.Websocket
 			}
 
 			_shouldRetry = false;
+			_isRetrying = false;
 		}
 
 		void Log(LogLevel logLevel, string message, params object[] parameters)
