@@ -658,10 +658,15 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// The setting "gdpr_consent_required" asks for consent until the consent form records it.
+        /// The setting "gdpr_consent_required" asks for consent until the consent form records it;
+        /// "gdpr_check_fails" answers the check with a 503, as a backend that is down.
         /// </summary>
         private ServerReply ConsentStatus(ServerRequest request)
         {
+            if (_state.SettingFlag("gdpr_check_fails"))
+            {
+                return new ServerReply(new JsonObject { ["error"] = "consent check unavailable" }, 503);
+            }
             var status = _data.LoadObject("gdpr");
             if (_state.SettingFlag("gdpr_consent_required"))
             {
