@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
-using System.Threading;
 using SelneTia.CyleBex.Context;
 using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
@@ -137,22 +136,20 @@ namespace SelneTia.Tests.Backend
         }
 
         [Fact]
-        public void FailedConsentCheck_IsRetriedUntilTheServerAnswers()
+        public void FailedConsentCheck_FailsTheRequest_AndTheCallersRetryIsCheckedOnceTheServerAnswers()
         {
             StartSession();
             _server.Stop();
 
+            // The caller (the GDPR screen) decides on retries: the failed check fails its request.
             var consent = _context.GDPR.RequestConsent(text => { var p = new Promise(); p.Dispatch(); return p; });
-            for (var i = 0; i < 20; i++)
-            {
-                Engine.Frame(0.02f);
-                Thread.Sleep(2);
-            }
-            Assert.Equal(BasePromise.PromiseState.Pending, consent.State);
+            EngineLoop.Frames(() => consent.State != BasePromise.PromiseState.Pending);
+            Assert.Equal(BasePromise.PromiseState.Rejected, consent.State);
 
             _server = StartServer();
-            EngineLoop.Frames(() => consent.State != BasePromise.PromiseState.Pending);
-            Assert.Equal(BasePromise.PromiseState.Resolved, consent.State);
+            var retry = _context.GDPR.RequestConsent(text => { var p = new Promise(); p.Dispatch(); return p; });
+            EngineLoop.Frames(() => retry.State != BasePromise.PromiseState.Pending);
+            Assert.Equal(BasePromise.PromiseState.Resolved, retry.State);
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace SelneTia.CyleBex.Integration.GDPR.Impl
 
 	/// <summary>
 	/// Consent flow: request, then popup, then browser, then complete. One outstanding consent
-	/// promise is shared by all callers until consent is given.
+	/// promise is shared by all callers until consent is given or a check fails.
 	/// </summary>
 	internal class GDPRService : IGDPRService
 	{
@@ -214,9 +214,12 @@ namespace SelneTia.CyleBex.Integration.GDPR.Impl
 
 		private void ConsentRequestFailed(System.Exception error)
 		{
-			// Retries with no delay or limit, so a backend that keeps failing causes repeated
-			// requests.
-			CheckConsent();
+			// The failure goes to the shared request, cleared first so that a caller retrying from
+			// its failure handler starts a new check; retrying is the caller's to decide.
+			var request = _request;
+			_request = null;
+			_popupDelegate = null;
+			request.ReportFail(error);
 		}
 
 		private void ConsentGiven()
