@@ -11,7 +11,9 @@ using System.Threading;
 using CodeTitans.JSon;
 using SelneTia.CyleBex.Core.Async;
 using SelneTia.CyleBex.Core.Async.Impl;
+using SelneTia.CyleBex.Core.Policies.Reconnect;
 using SelneTia.CyleBex.Core.Promises;
+using SelneTia.CyleBex.Infrastructure.Websocket;
 using SelneTia.CyleBex.Integration.LiveOps.Websocket;
 using SelneTia.CyleBex.Integration.Websocket;
 using Xunit;
@@ -31,6 +33,7 @@ namespace SelneTia.Tests.Infrastructure
         private readonly MainThread _mainThread = new MainThread();
         private readonly BlockingCollection<string> _fromClient = new BlockingCollection<string>();
         private readonly IWebsocketClient _client;
+        private readonly string _url;
 
         public WebsocketClientTests()
         {
@@ -42,7 +45,8 @@ namespace SelneTia.Tests.Infrastructure
 
             BaseDeferredCall.Initialise(_mainThread);
             _client = new LiveOpsWebsocketFactory(new DeferredCallFactory(), _mainThread).Create();
-            _client.Initialise("http://127.0.0.1:" + port + "/push");
+            _url = "http://127.0.0.1:" + port + "/push";
+            _client.Initialise(_url);
         }
 
         public void Dispose()
@@ -96,6 +100,40 @@ namespace SelneTia.Tests.Infrastructure
             Assert.Empty(received);
         }
 
+        [Fact]
+        public void AConnectionClosedWhileRetryingAndOpenedAgainReconnectsAfterItsNextDrop()
+        {
+            var events = new BlockingCollection<string>();
+            var connection = new WebsocketConnectionFactory(new DeferredCallFactory()).Create(_url);
+            connection.OnClose += () => events.Add("closed");
+            connection.OnRecover += () => events.Add("recovered");
+            // Close runs on the thread pool and, on a socket already closed, only logs this.
+            connection.OnLog += (level, message) =>
+            {
+                if (message.Contains("already been closed")) events.Add("close ran");
+            };
+            try
+            {
+                // The first outage's retry waits an hour, so Close lands while it is pending.
+                connection.BackOffStrategy = new UniformEscalationStrategy(TimeSpan.FromHours(1));
+                Assert.Null(Settle(connection.Open()));
+                _server.Drop();
+                Assert.Equal("closed", Take(events));
+                connection.Close();
+                Assert.Equal("close ran", Take(events));
+
+                connection.BackOffStrategy = null;
+                Assert.Null(Settle(connection.Open()));
+                _server.Drop();
+                Assert.Equal("closed", Take(events));
+                Assert.Equal("recovered", Take(events));
+            }
+            finally
+            {
+                connection.Dispose();
+            }
+        }
+
         private void Publish(string channel, int n)
         {
             _server.Broadcast("{\"event\":\"#publish\",\"data\":{\"channel\":\"" + channel + "\",\"data\":{\"n\":" + n + "}}}");
@@ -131,6 +169,7 @@ namespace SelneTia.Tests.Infrastructure
             private readonly HttpListener _listener = new HttpListener();
             private readonly BlockingCollection<string> _fromClient;
             private readonly List<WebSocket> _sockets = new List<WebSocket>();
+            private readonly List<HttpListenerContext> _contexts = new List<HttpListenerContext>();
 
             public PushServer(string prefix, BlockingCollection<string> fromClient)
             {
@@ -151,6 +190,22 @@ namespace SelneTia.Tests.Infrastructure
                 }
             }
 
+            /// <summary>
+            /// Drops every connection without a close handshake, as a lost network does.
+            /// </summary>
+            public void Drop()
+            {
+                lock (_sockets)
+                {
+                    foreach (var context in _contexts)
+                    {
+                        context.Response.Abort();
+                    }
+                    _contexts.Clear();
+                    _sockets.Clear();
+                }
+            }
+
             public void Dispose()
             {
                 _listener.Close();
@@ -163,6 +218,12 @@ namespace SelneTia.Tests.Infrastructure
                     while (true)
                     {
                         var context = _listener.GetContext();
+                        // Listed before the handshake completes, so a Drop after the client has
+                        // opened always finds it.
+                        lock (_sockets)
+                        {
+                            _contexts.Add(context);
+                        }
                         var socket = context.AcceptWebSocketAsync(null).Result.WebSocket;
                         lock (_sockets)
                         {
