@@ -451,12 +451,22 @@ namespace SelneTia.Framework.Mvp.Models.Gdk
         }
 
         /// <summary>
-        /// Clears the whole type folder, not just this asset's subfolder. Unzipping one game
-        /// therefore removes every other extracted game, and the same holds for provider packages.
+        /// Clears only this asset's extracted folder, when it exists, and removes its validator
+        /// file, so the next load extracts it again. Other games and provider packages in the type
+        /// folder are kept.
         /// </summary>
         protected virtual void DeleteRawAsset(IGameZipAsset asset)
         {
-            DirectoryInfo directoryInfo = new DirectoryInfo(asset.LocalRawDirectoryUrl);
+            if (File.Exists(asset.LocalRawValidatorUrl))
+            {
+                File.Delete(asset.LocalRawValidatorUrl);
+            }
+
+            DirectoryInfo directoryInfo = new DirectoryInfo(asset.LocalRawUrl);
+            if (!directoryInfo.Exists)
+            {
+                return;
+            }
 
             foreach (FileInfo file in directoryInfo.GetFiles())
             {

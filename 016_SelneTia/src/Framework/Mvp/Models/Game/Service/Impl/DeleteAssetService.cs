@@ -43,9 +43,14 @@ namespace SelneTia.Framework.Mvp.Models.Game.Service.Impl
 
         public void DeleteRawAsset(SelneTia.Framework.Mvp.Models.Game.Data.IGameZipAsset asset)
         {
-            // Only the folder contents are deleted and the folder itself is kept; a missing folder
-            // is left alone.
-            var directory = new DirectoryInfo(asset.LocalRawDirectoryUrl);
+            // Only this asset's validator file and the contents of its own unpacked folder are
+            // deleted; the folder itself is kept, a missing one is left alone, and other packages
+            // in the type folder are kept.
+            if(File.Exists(asset.LocalRawValidatorUrl))
+            {
+                File.Delete(asset.LocalRawValidatorUrl);
+            }
+            var directory = new DirectoryInfo(asset.LocalRawUrl);
             if (!directory.Exists)
             {
                 return;
