@@ -248,6 +248,43 @@ namespace SelneTia.Tests.Games
             OpenGameInfo("tile_wild_wolf_1x1(Clone)");
         }
 
+        // The game of the tile entered on the bet button given, then left by its home button for
+        // the lobby, whose tiles take taps again.
+        private void EnterGameAndLeave(string tile, string betButton)
+        {
+            OpenGameInfo(tile);
+            Tap(betButton);
+            Assert.True(_player.RunUntil(() => State == "Game", 20f), "state " + State);
+            // The top bar's buttons take taps once the game has loaded.
+            Assert.True(_player.RunUntil(() => Exists("HomeButton") && GameObject.Find("HomeButton").GetComponent<UnityEngine.UI.Button>().IsInteractable(), 20f));
+            Tap("HomeButton");
+            Assert.True(_player.RunUntil(() => State == "Lobby" && Exists("View_Carousel_Lobby(Clone)"), 20f), "state " + State);
+            var carousel = UnityEngine.Object.FindObjectOfType<GameShowCaseLobbyPresenter>();
+            Assert.True(_player.RunUntil(() => carousel.InputEnabled, 20f));
+        }
+
+        /// <summary>
+        /// A game's package is downloaded the first time it is entered and unpacked the next; a
+        /// game entered then for the first time clears only its own unpacked files, so the first
+        /// game's unpacked folder and its validator file stay.
+        /// </summary>
+        [Fact]
+        public void EnteringANewGameKeepsAnotherGamesUnpackedFiles()
+        {
+            ToLobby();
+            EnterGameAndLeave("tile_gold_rush_1x1(Clone)", CentreJackpotBetButton);
+            EnterGameAndLeave("tile_gold_rush_1x1(Clone)", CentreJackpotBetButton);
+            string games = Path.Combine(Application.persistentDataPath, "games");
+            Assert.True(File.Exists(Path.Combine(games, "goldrush", "goldrush.json")));
+            Assert.True(File.Exists(Path.Combine(games, "goldrush.unzipped")));
+
+            EnterGameAndLeave("tile_wild_wolf_1x1(Clone)", CentreBetButton);
+
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "packages", "wildwolf.zip")));
+            Assert.True(File.Exists(Path.Combine(games, "goldrush", "goldrush.json")), "goldrush unpacked files gone");
+            Assert.True(File.Exists(Path.Combine(games, "goldrush.unzipped")), "goldrush validator gone");
+        }
+
         private int Count(string start)
         {
             lock (_server.State)
