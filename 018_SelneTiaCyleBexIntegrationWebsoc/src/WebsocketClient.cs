@@ -300,7 +300,7 @@ namespace SelneTia.CyleBex.Integration.Websocket
             if (AutoManageConnection && !Connected)
             {
                 Log(LogLevel.Debug, "AutoManageConnection is true, attempting to auto connect");
-                Connect().Then(() => { send(); });
+                Connect().Then(() => { send(); }).Fail(promise.ReportFail);
             }
             else
             {

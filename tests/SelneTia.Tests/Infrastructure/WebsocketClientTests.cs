@@ -101,6 +101,15 @@ namespace SelneTia.Tests.Infrastructure
         }
 
         [Fact]
+        public void ASubscriptionWhoseConnectionsHandshakeIsUnansweredFails()
+        {
+            _server.SilentHandshakes = true;
+            _client.RequestTimeout = TimeSpan.FromMilliseconds(500);
+            Assert.IsType<TimeoutException>(Settle(_client.SubscribeTo("beta", data => { })));
+            Assert.False(_client.Connected);
+        }
+
+        [Fact]
         public void AConnectionClosedWhileRetryingAndOpenedAgainReconnectsAfterItsNextDrop()
         {
             var events = new BlockingCollection<string>();
@@ -160,7 +169,8 @@ namespace SelneTia.Tests.Infrastructure
 
         /// <summary>
         /// A push server on 127.0.0.1 that answers the client's control requests by cid: subscribing
-        /// to "denied" is refused and to "silent" never answered. Text that is not JSON (pongs) is
+        /// to "denied" is refused and to "silent" never answered, and handshakes while
+        /// SilentHandshakes is set. Text that is not JSON (pongs) is
         /// handed to the test. (WebSocketSharp's own server loses a frame that arrives right after
         /// its handshake, which this client sends, so the server side uses System.Net.)
         /// </summary>
@@ -170,6 +180,7 @@ namespace SelneTia.Tests.Infrastructure
             private readonly BlockingCollection<string> _fromClient;
             private readonly List<WebSocket> _sockets = new List<WebSocket>();
             private readonly List<HttpListenerContext> _contexts = new List<HttpListenerContext>();
+            public volatile bool SilentHandshakes;
 
             public PushServer(string prefix, BlockingCollection<string> fromClient)
             {
@@ -275,7 +286,7 @@ namespace SelneTia.Tests.Infrastructure
                 var channel = request.TryGetProperty("data", out var data) ? data.GetString() : null;
                 if (request.GetProperty("event").GetString() == "#handshake")
                 {
-                    Send(socket, "{\"rid\":" + cid + ",\"data\":{\"id\":\"client-1\",\"pingTimeout\":60000}}");
+                    if (!SilentHandshakes) Send(socket, "{\"rid\":" + cid + ",\"data\":{\"id\":\"client-1\",\"pingTimeout\":60000}}");
                 }
                 else if (channel == "denied")
                 {
