@@ -179,6 +179,23 @@ namespace SelneTia.Tests.Models
         }
 
         [Fact]
+        public void NotificationsReachTheListenersOfTheirTypeThatStaySubscribed()
+        {
+            var notifications = Model<SelneTia.JalraTo.Mvp.Models.Notifications.ICashmanNotificationsModel>();
+            notifications.IsEnabled = true;
+            int first = 0, second = 0;
+            Action<SelneTia.JalraTo.Mvp.Models.Notifications.CashmanJackpotWinNotification> firstListener = n => first++;
+            notifications.Subscribe(firstListener);
+            notifications.Subscribe<SelneTia.JalraTo.Mvp.Models.Notifications.CashmanJackpotWinNotification>(n => second++);
+
+            notifications.Unsubscribe(firstListener);
+            notifications.ShowJackpotWinNotification(null);
+
+            Assert.Equal(0, first);
+            Assert.Equal(1, second);
+        }
+
+        [Fact]
         public void WalletTakesTheBalanceTheCollectReplyCarries()
         {
             var wallet = Model<ICashmanWalletModel>();

@@ -19,6 +19,11 @@ namespace SelneTia.Framework.Mvp.Models.Notifications.Impl
             Actions -= action;
         }
 
+        public bool IsEmpty
+        {
+            get { return Actions == null; }
+        }
+
         public void UnsubscribeAll()
         {
             // Drops every subscriber at once.

@@ -164,8 +164,8 @@ namespace SelneTia.Framework.Mvp.Models.Notifications.Impl
         }
 
         /// <summary>
-        /// Removes the whole callback entry for the type, so every other subscriber of that type
-        /// stops receiving as well.
+        /// The type's callback entry is removed once its last subscriber has gone; the other
+        /// subscribers of that type go on receiving.
         /// </summary>
         public void Unsubscribe<TNotification>(Action<TNotification> callback) where TNotification : INotification
         {
@@ -173,7 +173,10 @@ namespace SelneTia.Framework.Mvp.Models.Notifications.Impl
             if (_callbacks.ContainsKey(type))
             {
                 (_callbacks[type] as NotificationCallback<TNotification>).Unsubscribe(callback);
-                _callbacks.Remove(type);
+                if ((_callbacks[type] as NotificationCallback<TNotification>).IsEmpty)
+                {
+                    _callbacks.Remove(type);
+                }
             }
         }
 
