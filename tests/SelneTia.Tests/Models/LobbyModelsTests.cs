@@ -196,6 +196,20 @@ namespace SelneTia.Tests.Models
         }
 
         [Fact]
+        public void DeviceSpecificationOnAnIOSDeviceIsTheIOSEntryForItsModel()
+        {
+            // The build's device database as the model loaded it, with this device's model in its
+            // iOS list; the Player runs as an iOS device (Dispose puts the platform back).
+            var entry = new SelneTia.JalraTo.Utilities.CustomDeviceSpecification { ModelName = SystemInfo.deviceModel };
+            var database = Resources.Load<SelneTia.JalraTo.Data.DeviceInformation.CustomDeviceInfoDatabase>("Configuration/CustomDeviceInfoDatabase");
+            ((System.Collections.Generic.List<SelneTia.JalraTo.Utilities.CustomDeviceSpecification>)database.GetType()
+                .GetField("_customDeviceIOSSpecificationList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(database)).Add(entry);
+            UnityEngine.Application.platform = RuntimePlatform.IPhonePlayer;
+
+            Assert.Same(entry, Model<SelneTia.JalraTo.Utilities.ICustomDeviceSpecificationModel>().GetCustomDeviceSpecification());
+        }
+
+        [Fact]
         public void WalletTakesTheBalanceTheCollectReplyCarries()
         {
             var wallet = Model<ICashmanWalletModel>();

@@ -31,14 +31,14 @@ namespace SelneTia.JalraTo.Data.DeviceInformation
         }
 
         /// <summary>
-        /// Only the Android list is searched, whatever the platform; the iOS list and the editor
-        /// entry are not read here. Returns null when no entry's ModelName equals
+        /// The iOS list is searched on an iOS device and the Android list on any other platform;
+        /// the editor entry is not read here. Returns null when no entry's ModelName equals
         /// SystemInfo.deviceModel exactly.
         /// </summary>
         public CustomDeviceSpecification GetCustomDeviceSpecification()
         {
             var deviceModel = SystemInfo.deviceModel;
-            return GetCustomDeviceSpecification(_customDeviceAndroidSpecificationList, deviceModel);
+            return GetCustomDeviceSpecification(UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer ? _customDeviceIOSSpecificationList : _customDeviceAndroidSpecificationList, deviceModel);
         }
     }
 }
