@@ -248,6 +248,52 @@ namespace SelneTia.Tests.Games
             OpenGameInfo("tile_wild_wolf_1x1(Clone)");
         }
 
+        // A finger's swipe over the game info scroller, as the event system hands it to the scroller's
+        // drag handlers (rightwards, positive, for the previous game).
+        private void Swipe(float distance)
+        {
+            var scroller = UnityEngine.Object.FindObjectOfType<Libraries.UIExtensions.ScrollSnap>();
+            var scroll = scroller.GetComponent<UnityEngine.UI.ScrollRect>();
+            // The scene's scroll rect names no content; the prefab's scrolls the pages' Contents.
+            if (scroll.content == null)
+            {
+                scroll.content = (RectTransform)scroller.transform.Find("Contents");
+            }
+            var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pressPosition = Vector2.zero, position = Vector2.zero };
+            scroller.OnBeginDrag(finger);
+            finger.position = new Vector2(distance, 0f);
+            scroller.OnDrag(finger);
+            scroller.OnEndDrag(finger);
+        }
+
+        // The jackpot bet buttons under a game info view's jackpot container, shown or hidden.
+        private static int JackpotBetButtons(string view)
+        {
+            return GameObject.Find(view).transform.Find("JackpotBetButtons/Buttons").GetComponentsInChildren<UnityEngine.UI.Button>(true).Count(b => b.name == "JackpotBetButton(Clone)");
+        }
+
+        /// <summary>
+        /// The game info scroller keeps three views; after a swipe to the previous game it shows
+        /// the new previous game on the view that scrolled out. Wild Wolf's info has Cash Falls
+        /// next; a swipe back reuses Cash Falls' view for Gold Rush, which then holds only Gold
+        /// Rush's jackpot bet buttons (its bets are all jackpot bets).
+        /// </summary>
+        [Fact]
+        public void AGameInfoViewTheScrollerReusesHoldsOnlyItsNewGamesJackpotBets()
+        {
+            ToLobby();
+            OpenGameInfo("tile_wild_wolf_1x1(Clone)");
+            var next = GameObject.Find("GameInfo 2").GetComponent<SelneTia.JalraTo.Mvp.Presenters.GameInfoPresenter>();
+            Assert.Equal("Cash Falls", next.CurrentGame.DisplayName);
+            Assert.True(_player.RunUntil(() => JackpotBetButtons("GameInfo 2") > 0, 10f));
+
+            Swipe(500f);
+
+            Assert.True(_player.RunUntil(() => next.CurrentGame.DisplayName == "Gold Rush", 10f), "shows " + next.CurrentGame.DisplayName);
+            int bets = next.CurrentGame.CoinDenominations.Count(d => d.IsVisble);
+            Assert.True(_player.RunUntil(() => JackpotBetButtons("GameInfo 2") == bets, 5f), JackpotBetButtons("GameInfo 2") + " jackpot bet buttons for Gold Rush's " + bets + " bets");
+        }
+
         // The game of the tile entered on the bet button given, then left by its home button for
         // the lobby, whose tiles take taps again.
         private void EnterGameAndLeave(string tile, string betButton)

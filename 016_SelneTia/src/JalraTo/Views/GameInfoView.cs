@@ -232,8 +232,8 @@ namespace SelneTia.JalraTo.Views
 		private void CreateBetButtons(GameInfoData data)
 		{
 			// UpdateView can run again, for example when the jackpot is disabled, so the earlier
-			// normal bet buttons are removed first.
-			var buttons = _betButtonsContainer.GetComponentsInChildren<Button>();
+			// normal and jackpot bet buttons are removed first.
+			var buttons = _betButtonsContainer.GetComponentsInChildren<Button>().Concat(_jackpotButtonsContainer.GetComponentsInChildren<Button>());
 			foreach(var button in buttons)
 			{
 				Destroy(button.gameObject);
