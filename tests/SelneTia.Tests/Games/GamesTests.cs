@@ -171,6 +171,42 @@ namespace SelneTia.Tests.Games
         }
 
         /// <summary>
+        /// The same win, collected elsewhere before its collect button is tapped: the server
+        /// refuses the collect, and once the coins have flown the program shows its collect error
+        /// over the popup, the jackpot unpaid; its continue button goes back to the game, which
+        /// spins on.
+        /// </summary>
+        [Fact]
+        public void AJackpotWinTheServerRefusesToCollectShowsTheErrorUnpaid_ThenTheGame()
+        {
+            ToLobby();
+            var balance = _server.State.Balance;
+            PlayTenSpins("tile_cash_falls_1x1(Clone)");
+            Assert.True(_player.RunUntil(() => State == "JackpotWinPopup" && Exists("CoinsText"), 10f), "state " + State);
+            lock (_server.State)
+            {
+                foreach (JsonObject win in _server.State.JackpotWins)
+                {
+                    win["collected"] = true;
+                }
+            }
+
+            Tap("JackpotCollectButton");
+
+            var errors = UnityEngine.Object.FindObjectOfType<ApplicationModelLocator>().Get<ICashmanErrorModel>();
+            Assert.True(_player.RunUntil(() => errors.Any(), 10f), "no error posted, state " + State);
+            Assert.Equal(GameError.CollectJackpotFailed.Description, errors.Peek().Description);
+            Assert.Null(Recorded("jackpot collected: "));
+            Assert.Equal(balance - Sum("bet placed: ") + Sum("bet settled: "), _server.State.Balance);
+            Assert.Equal("JackpotWinPopup", State);
+
+            Tap("ErrorContinueButton");
+            Assert.True(_player.RunUntil(() => State == "Game", 10f), "state " + State);
+            Tap("Spin");
+            Assert.True(_player.RunUntil(() => Count("bet settled: ") == 11, 10f));
+        }
+
+        /// <summary>
         /// Gold Rush has in-game (lightning link) jackpot levels, one of which the engine triggers
         /// on its tenth spin: the jackpot win call has the server win it, the engine collects it
         /// and the server pays it before the round settles.

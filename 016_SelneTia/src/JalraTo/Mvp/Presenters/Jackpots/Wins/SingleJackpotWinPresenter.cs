@@ -1,6 +1,8 @@
 using SelneTia.JalraTo.Mvp.Presenters;
+using SelneTia.CyleBex.Core.Promises;
 using SelneTia.CyleBex.DataContracts;
 using SelneTia.Framework.Mvp;
+using SelneTia.Framework.Mvp.Models.Errors;
 using SelneTia.Framework.Mvp.Models.Games;
 using SelneTia.Framework.Mvp.Models.Jackpots;
 using JackpotsModel = SelneTia.JalraTo.Mvp.Models.Jackpots.ICashmanJackpotsModel;
@@ -11,18 +13,22 @@ namespace SelneTia.JalraTo.Mvp.Presenters.Jackpots.Wins
     {
         protected virtual JackpotsModel JackpotsModel => Locator.Get<JackpotsModel>();
 
+        private IPromise _collect;
+
         #region Popup Lifecycle Methods
 
         public void Collect()
         {
             // Collects and consumes the wins, so TotalJackpotWin drops once this has run.
-            JackpotsModel.CollectAndConsumeJackpotWins<IJackpotSingleWin>();
+            _collect = JackpotsModel.CollectAndConsumeJackpotWins<IJackpotSingleWin>();
         }
 
         public void SequenceComplete()
         {
-            // Returns to the state the popup was opened from.
-            this.Back<StateMachineEvents.Triggers>();
+            // Returns to the state the popup was opened from once the collect has answered; a
+            // refused collect posts the collect error first, and its continue button returns.
+            _collect.Then(() => this.Back<StateMachineEvents.Triggers>())
+                .Fail(error => ThrowError(GameError.CollectJackpotFailed, () => this.Back<StateMachineEvents.Triggers>()));
         }
         #endregion
 
