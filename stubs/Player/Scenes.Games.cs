@@ -222,7 +222,10 @@ namespace StandIn.Player
             GameObject info = GameInfoView();
             SceneFile.Field(scroller, "_viewGameInfoPrefab", info);
             SceneFile.Field(scroller, "_viewGameInfoPrefabHiroller", info);
-            SceneFile.Field(scroller, "_contents", SceneFile.RectChild(scroller.gameObject, "Contents").gameObject);
+            RectTransform contents = SceneFile.RectChild(scroller.gameObject, "Contents");
+            SceneFile.Field(scroller, "_contents", contents.gameObject);
+            // A drag scrolls the pages.
+            scroller.GetComponent<ScrollRect>().content = contents;
 
             GameObject renderToTexture = SceneFile.Prefab("ui/RenderToTexture");
             SceneFile.Field(SceneFile.Script(renderToTexture, "SelneTia.JalraTo.Render.RenderToTextureComponent"), "_contentsContainer", SceneFile.Child(renderToTexture, "Contents"));

@@ -289,12 +289,6 @@ namespace SelneTia.Tests.Games
         private void Swipe(float distance)
         {
             var scroller = UnityEngine.Object.FindObjectOfType<Libraries.UIExtensions.ScrollSnap>();
-            var scroll = scroller.GetComponent<UnityEngine.UI.ScrollRect>();
-            // The scene's scroll rect names no content; the prefab's scrolls the pages' Contents.
-            if (scroll.content == null)
-            {
-                scroll.content = (RectTransform)scroller.transform.Find("Contents");
-            }
             var finger = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pressPosition = Vector2.zero, position = Vector2.zero };
             scroller.OnBeginDrag(finger);
             finger.position = new Vector2(distance, 0f);
