@@ -172,8 +172,9 @@ namespace SelneTia.Framework.Mvp.Models.Notifications.Impl
             var type = typeof (TNotification);
             if (_callbacks.ContainsKey(type))
             {
-                (_callbacks[type] as NotificationCallback<TNotification>).Unsubscribe(callback);
-                if ((_callbacks[type] as NotificationCallback<TNotification>).IsEmpty)
+                var typeCallback = _callbacks[type] as NotificationCallback<TNotification>;
+                typeCallback.Unsubscribe(callback);
+                if (typeCallback.IsEmpty)
                 {
                     _callbacks.Remove(type);
                 }
